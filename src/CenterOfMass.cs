@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class CenterOfMass : MonoBehaviour
+{
+	private Rigidbody rig;
+	// Use this for initialization
+	void Start ()
+	{
+		rig = GetComponentInParent<Rigidbody> ();
+		rig.centerOfMass = rig.transform.parent.InverseTransformPoint (transform.position);
+	}
+	
+	public void Reset ()
+	{
+		rig.ResetCenterOfMass ();
+	}
+}

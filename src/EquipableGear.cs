@@ -1,0 +1,9 @@
+using UnityEngine;
+using Sirenix.OdinInspector;
+using UnityEngine.Networking;
+using UnityEngine.PostProcessing;
+
+public class EquipableGear : MonoBehaviour
+{
+	public float damageFactor;
+}

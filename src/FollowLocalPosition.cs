@@ -1,0 +1,16 @@
+/*
+ * Defines a component whose Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class FollowLocalPosition : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Token: 0x02000348 RID: 840
+public class FootRight : MonoBehaviour
+{
+}

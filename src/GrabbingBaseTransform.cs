@@ -1,0 +1,7 @@
+using TABGPhoton.Common;
+using UnityEngine;
+
+public class GrabbingBaseTransform : MonoBehaviour
+{
+	
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HealingItem : MonoBehaviour
+{
+	public float healingAmount;
+    public float healingTime;
+}

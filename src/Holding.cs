@@ -1,0 +1,403 @@
+using UnityEngine;
+
+public class Holding : MonoBehaviour
+{
+    [HideInInspector]
+    public HoldableObject heldObject;
+    [HideInInspector]
+    public HoldableObject heldObjectOffHand;
+    [HideInInspector]
+    public Transform baseTransform;
+    private Transform grabbingBaseTransform;
+    private Rigidbody rightHand;
+    private Rigidbody leftHand;
+    [HideInInspector]
+    public ConfigurableJoint leftHandJoint;
+    [HideInInspector]
+    public ConfigurableJoint rightHandJoint;
+    public float grabForce;
+    [HideInInspector]
+    public bool isGrabbing;
+    public LayerMask mask = default(LayerMask);
+    private Transform rotaionTarget;
+    private bool hasMainHandWeapon;
+    private Player m_player;
+    private WeaponHandler weapons;
+    private Sitting sitting;
+    private PlayerDeath death;
+    private Strength str;
+    private PID leftHandPID;
+    private PID rightHandPID;
+    private StandingDataHandler standingData;
+    [FMODUnity.EventRef]
+    public string soundEvent;
+    private float strength = 1f;
+    private Skydiving skydiving;
+    private bool isgmode;
+    private ProgressBar progress;
+    private Swimming swimming;
+    public bool isGMode
+    {
+        get
+        {
+            return this.isgmode;
+        }
+        set
+        {
+            if (this.m_player.m_playerDeath.isDown || this.m_player.m_playerDeath.dead)
+            {
+                value = false;
+            }
+            bool flag = this.isgmode;
+            this.isgmode = value;
+            bool flag2 = flag != this.isgmode;
+            if (flag2)
+            {
+                GlobalInstance<GangstaModeHandler>.Instance.UpdateSound(this.m_player);
+            }
+        }
+    }
+
+    private void Awake()
+    {
+        this.death = base.GetComponent<PlayerDeath>();
+        this.sitting = base.GetComponent<Sitting>();
+        this.weapons = base.GetComponent<WeaponHandler>();
+        this.standingData = base.GetComponent<StandingDataHandler>();
+        this.str = base.GetComponent<Strength>();
+        bool flag = !this.baseTransform;
+        if (flag)
+        {
+            this.baseTransform = base.GetComponentInChildren<HoldingBaseTransform>().transform;
+        }
+        this.grabbingBaseTransform = base.GetComponentInChildren<GrabbingBaseTransform>().transform;
+        this.rightHand = base.GetComponentInChildren<HandRight>().GetComponent<Rigidbody>();
+        this.leftHand = base.GetComponentInChildren<HandLeft>().GetComponent<Rigidbody>();
+        this.rotaionTarget = base.transform.GetComponentInChildren<RotationTarget>().transform;
+        this.mask = LayerMask.GetMask(new string[]
+        {
+            "Map"
+        });
+        this.leftHandPID = this.leftHand.GetComponent<PID>();
+        this.rightHandPID = this.rightHand.GetComponent<PID>();
+        this.m_player = base.GetComponent<Player>();
+        this.progress = base.transform.GetComponentInChildren<ProgressBar>();
+        this.swimming = base.GetComponent<Swimming>();
+        this.skydiving = base.GetComponent<Skydiving>();
+    }
+
+    private void Start()
+    {
+        GlobalInstance<GangstaModeHandler>.Instance.UpdateSound(this.m_player);
+    }
+
+    private void Update()
+    {
+        bool dead = this.death.dead;
+        if (!dead)
+        {
+            bool flag = !this.heldObject;
+            if (!flag)
+            {
+                this.strength = this.str.strength;
+                bool flag2 = (this.rightHandJoint || !this.heldObject.rightHandPos) && (this.leftHandJoint || !this.heldObject.leftHandPos) && (!this.heldObjectOffHand || ((this.rightHandJoint || !this.heldObjectOffHand.rightHandPos) && (this.leftHandJoint || !this.heldObjectOffHand.leftHandPos))) || this.m_player.m_interactionHandler.hasTranscended;
+                if (flag2)
+                {
+                    bool flag3 = this.isGrabbing;
+                    if (flag3)
+                    {
+                        this.isGrabbing = false;
+                    }
+                }
+            }
+        }
+    }
+
+    private void FixedUpdate()
+    {
+        bool dead = this.death.dead;
+        if (!dead)
+        {
+            bool flag = !this.isGrabbing || this.m_player.m_interactionHandler.hasTranscended;
+            if (flag)
+            {
+                bool flag2 = this.heldObject;
+                if (flag2)
+                {
+                    this.HoldObjectInPlace(this.heldObject.rig, this.heldObject, false);
+                }
+                bool flag3 = this.heldObjectOffHand;
+                if (flag3)
+                {
+                    this.HoldObjectInPlace(this.heldObjectOffHand.rig, this.heldObjectOffHand, true);
+                }
+            }
+        }
+    }
+
+    private void HoldObjectInPlace(Rigidbody rigi, HoldableObject held, bool offHand)
+    {
+        Vector3 targetPosition = held.holdingPosition;
+        Vector3 targetRotation = held.holdingRotation;
+        Vector3 targetUpRotation = held.holdingUpRotation;
+        bool hasTranscended = this.m_player.m_interactionHandler.hasTranscended;
+        if (hasTranscended)
+        {
+            targetRotation.x = 0f;
+            targetRotation.y = 0f;
+            targetUpRotation.x = 0f;
+            targetUpRotation.z = 0f;
+            targetPosition.z += 0.3f;
+        }
+        bool flag = offHand;
+        if (flag)
+        {
+            targetPosition.x *= -1f;
+            targetRotation.x *= -1f;
+            targetUpRotation.x *= -1f;
+            targetUpRotation.z *= -1f;
+        }
+        targetPosition = this.baseTransform.TransformPoint(targetPosition);
+        Vector3 forwardDirection = this.baseTransform.TransformDirection(targetRotation);
+        Vector3 upDirection = this.baseTransform.TransformDirection(targetUpRotation);
+        bool isGMode = this.isGMode;
+        if (isGMode)
+        {
+            bool flag2 = offHand;
+            if (flag2)
+            {
+                Vector3 holdingPosition = held.holdingPosition;
+                holdingPosition.x *= -1f;
+                upDirection = this.baseTransform.TransformDirection(Vector3.right);
+                targetPosition = this.baseTransform.TransformPoint(holdingPosition + Vector3.up * 0.2f + Vector3.left * 0.2f);
+            }
+            else
+            {
+                upDirection = this.baseTransform.TransformDirection(Vector3.left);
+                targetPosition = this.baseTransform.TransformPoint(held.holdingPosition + Vector3.up * 0.2f + Vector3.right * 0.2f);
+            }
+        }
+        bool isBusy = false;
+        bool flag4 = progress && progress.isProgressing;
+        if (flag4)
+        {
+            isBusy = true;
+        }
+
+        bool flag5 = swimming.isSwimming;
+        if (flag5)
+        {
+            isBusy = true;
+        }
+
+        bool flag6 = Vector3.Distance(rigi.position, targetPosition) > ((this.sitting && this.sitting.isSeated) ? 2f : 1f) && !this.skydiving.enabled;
+        if (flag6)
+        {
+            rigi.transform.position = targetPosition;
+        }
+        held.pid.DoPID(targetPosition, forwardDirection, upDirection, this.strength, isBusy);
+    }
+
+    public void StartHolding(HoldableObject holdableObject, bool hasOffHand)
+    {
+        holdableObject.isHeld = true;
+        holdableObject.OnHold(this.m_player);
+        this.isGrabbing = true;
+        bool isOffHand = false;
+        bool flag2 = !this.hasMainHandWeapon;
+        if (flag2)
+        {
+            this.hasMainHandWeapon = true;
+            this.heldObject = holdableObject;
+            bool flag3 = this.heldObject.rightHandPos;
+            if (flag3)
+            {
+                base.StartCoroutine(this.GrabAfterAAfewFrames(true, this.rightHand, this.heldObject, false));
+            }
+            bool flag4 = this.heldObject.leftHandPos && !hasOffHand;
+            if (flag4)
+            {
+                base.StartCoroutine(this.GrabAfterAAfewFrames(false, this.leftHand, this.heldObject, false));
+            }
+        }
+        else
+        {
+            isOffHand = true;
+            this.heldObjectOffHand = holdableObject;
+            this.heldObjectOffHand.leftHandPos = this.heldObjectOffHand.rightHandPos;
+            bool flag5 = this.heldObjectOffHand.rightHandPos;
+            if (flag5)
+            {
+                base.StartCoroutine(this.GrabAfterAAfewFrames(false, this.leftHand, this.heldObjectOffHand, true));
+            }
+        }
+        base.StartCoroutine(this.HoldweaponStill(isOffHand, holdableObject));
+    }
+
+    private System.Collections.IEnumerator GrabAfterAAfewFrames(bool mainHand, Rigidbody hand, HoldableObject held, bool offHand)
+    {
+        yield return new WaitForEndOfFrame();
+        yield return new WaitForEndOfFrame();
+        base.StartCoroutine(this.Grab(mainHand, hand, held, offHand));
+        yield break;
+    }
+
+    private System.Collections.IEnumerator Grab(bool mainHand, Rigidbody hand, HoldableObject held, bool offHand)
+    {
+        this.isGrabbing = true;
+        while (this.isGrabbing && held != null)
+        {
+            if (mainHand)
+            {
+                bool flag = !this.rightHandJoint && !this.m_player.m_interactionHandler.hasTranscended;
+                if (flag)
+                {
+                    this.ReachForPoint(this.rightHand, this.rightHand.transform.GetChild(0).position, held.rightHandPos, false, held.rig, held, offHand);
+                    this.rightHand.GetComponentInChildren<Collider>().enabled = false;
+                }
+            }
+            else
+            {
+                bool flag2 = !this.leftHandJoint && !this.m_player.m_interactionHandler.hasTranscended;
+                if (flag2)
+                {
+                    this.ReachForPoint(this.leftHand, this.leftHand.transform.GetChild(0).position, held.leftHandPos, true, held.rig, held, offHand);
+                    this.leftHand.GetComponentInChildren<Collider>().enabled = false;
+                }
+            }
+            yield return null;
+        }
+        this.leftHand.GetComponentInChildren<Collider>().enabled = true;
+        this.rightHand.GetComponentInChildren<Collider>().enabled = true;
+        yield break;
+    }
+
+    private System.Collections.IEnumerator HoldweaponStill(bool offHand, HoldableObject held)
+    {
+        while (this.isGrabbing && held != null)
+        {
+            Vector3 holdingPosition = held.holdingPosition;
+            bool flag = offHand;
+            if (flag)
+            {
+                holdingPosition.x *= -1f;
+            }
+            held.rig.transform.position = this.grabbingBaseTransform.TransformPoint(holdingPosition);
+            held.rig.transform.rotation = Quaternion.LookRotation(this.grabbingBaseTransform.TransformDirection(this.heldObject.holdingRotation));
+            yield return null;
+        }
+        yield break;
+    }
+
+    public void Drop()
+    {
+        System.Collections.Generic.List<HoldableObject> list = new System.Collections.Generic.List<HoldableObject>();
+        bool flag = this.heldObject;
+        if (flag)
+        {
+            list.Add(this.heldObject);
+        }
+        bool flag2 = this.heldObjectOffHand;
+        if (flag2)
+        {
+            list.Add(this.heldObjectOffHand);
+        }
+        bool flag3 = this.heldObject;
+        if (flag3)
+        {
+            this.heldObject.OnDrop();
+        }
+        for (int i = 0; i < list.Count; i++)
+        {
+            list[i].holder = null;
+            list[i].isHeld = false;
+            list[i].rig.useGravity = true;
+            list[i].rig.drag = 0f;
+            list[i].rig.angularDrag = 0f;
+            foreach (Collider collider in list[i].GetComponentsInChildren<Collider>())
+            {
+                collider.material = null;
+            }
+        }
+        this.weapons.leftWeapon = null;
+        this.weapons.rightWeapon = null;
+        this.heldObject = null;
+        this.heldObjectOffHand = null;
+        this.hasMainHandWeapon = false;
+        this.isGrabbing = false;
+        bool flag4 = this.rightHandJoint;
+        if (flag4)
+        {
+            Object.DestroyImmediate(this.rightHandJoint);
+        }
+        bool flag5 = this.leftHandJoint;
+        if (flag5)
+        {
+            Object.DestroyImmediate(this.leftHandJoint);
+        }
+    }
+
+    private void ReachForPoint(Rigidbody rigToReach, Vector3 forcePosition, Transform targetPositionTransform, bool isLeft, Rigidbody rigToGrab, HoldableObject held, bool offHand)
+    {
+        bool flag = targetPositionTransform == null;
+        if (!flag)
+        {
+            Vector3 normalized = (targetPositionTransform.position - forcePosition).normalized;
+            rigToReach.AddForceAtPosition(normalized * this.grabForce * Mathf.Clamp(Time.deltaTime, 0f, 0.1f), forcePosition, ForceMode.Acceleration);
+            bool flag2 = Vector3.Distance(targetPositionTransform.position, forcePosition) < 0.5f;
+            if (flag2)
+            {
+                this.ConnectRig(rigToReach, rigToGrab, targetPositionTransform, isLeft, held, offHand);
+            }
+        }
+    }
+
+    private void ConnectRig(Rigidbody startRig, Rigidbody targetRig, Transform targetPositionTransform, bool isLeft, HoldableObject held, bool offHand)
+    {
+        ConfigurableJoint configurableJoint = startRig.gameObject.AddComponent<ConfigurableJoint>();
+        bool flag = offHand;
+        if (flag)
+        {
+            targetPositionTransform.localRotation = Quaternion.Euler(targetPositionTransform.localEulerAngles.x, -targetPositionTransform.localEulerAngles.y, targetPositionTransform.localEulerAngles.z);
+        }
+        startRig.transform.rotation = targetPositionTransform.rotation;
+        startRig.transform.position += targetPositionTransform.position - startRig.transform.GetChild(0).position;
+        configurableJoint.connectedBody = targetRig;
+        configurableJoint.projectionMode = JointProjectionMode.PositionAndRotation;
+        configurableJoint.xMotion = ConfigurableJointMotion.Locked;
+        configurableJoint.yMotion = ConfigurableJointMotion.Locked;
+        configurableJoint.zMotion = ConfigurableJointMotion.Locked;
+        configurableJoint.angularXMotion = ConfigurableJointMotion.Limited;
+        configurableJoint.angularYMotion = ConfigurableJointMotion.Limited;
+        configurableJoint.angularZMotion = ConfigurableJointMotion.Limited;
+        SoftJointLimit highAngularXLimit = configurableJoint.highAngularXLimit;
+        highAngularXLimit.limit = held.twistAngles.y;
+        configurableJoint.highAngularXLimit = highAngularXLimit;
+        highAngularXLimit.limit = held.twistAngles.x;
+        configurableJoint.lowAngularXLimit = highAngularXLimit;
+        highAngularXLimit.limit = held.swingAngles.x;
+        configurableJoint.angularYLimit = highAngularXLimit;
+        highAngularXLimit.limit = held.swingAngles.y;
+        configurableJoint.angularZLimit = highAngularXLimit;
+        SoftJointLimitSpring angularXLimitSpring = configurableJoint.angularXLimitSpring;
+        angularXLimitSpring.spring = held.swingSpring;
+        configurableJoint.angularXLimitSpring = angularXLimitSpring;
+        angularXLimitSpring.spring = held.twistSpring;
+        configurableJoint.angularYZLimitSpring = angularXLimitSpring;
+        configurableJoint.anchor = startRig.transform.InverseTransformPoint(startRig.transform.GetChild(0).position);
+        bool flag2 = isLeft;
+        if (flag2)
+        {
+            this.leftHandJoint = configurableJoint;
+        }
+        else
+        {
+            this.rightHandJoint = configurableJoint;
+        }
+    }
+
+    public void SetGangstaMode(bool gangstaMode)
+    {
+        this.isGMode = gangstaMode;
+    }
+}

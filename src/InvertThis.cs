@@ -1,0 +1,17 @@
+/*
+ * Component whose Start and Update are empty, so it adds no behaviour.
+ */
+using UnityEngine;
+
+public class InvertThis : MonoBehaviour {
+
+    // Use this for initialization
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

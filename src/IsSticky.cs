@@ -1,0 +1,17 @@
+/*
+ * Component with empty Start and Update, holding no state.
+ */
+using UnityEngine;
+
+public class IsSticky : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public static class JointUtilities
+{
+    public static void SetJointSettings(JointSettings settings, ConfigurableJoint jointToConfigure)
+    {
+        bool flag = jointToConfigure == null;
+        if (!flag)
+        {
+            SoftJointLimit lowAngularXLimit = jointToConfigure.lowAngularXLimit;
+            lowAngularXLimit.limit = settings.minX;
+            jointToConfigure.lowAngularXLimit = lowAngularXLimit;
+            lowAngularXLimit = jointToConfigure.highAngularXLimit;
+            lowAngularXLimit.limit = settings.maxX;
+            jointToConfigure.highAngularXLimit = lowAngularXLimit;
+            lowAngularXLimit = jointToConfigure.angularYLimit;
+            lowAngularXLimit.limit = settings.limitY;
+            jointToConfigure.angularYLimit = lowAngularXLimit;
+            lowAngularXLimit = jointToConfigure.angularZLimit;
+            lowAngularXLimit.limit = settings.limitZ;
+            jointToConfigure.angularZLimit = lowAngularXLimit;
+        }
+    }
+}

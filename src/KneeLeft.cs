@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KneeLeft : MonoBehaviour
+{
+    public KneeLeft()
+    {
+    }
+}

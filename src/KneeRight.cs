@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KneeRight : MonoBehaviour
+{
+    public KneeRight()
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Landfall.Network{
+
+    public class NetworkGun : IServerEntity
+    {
+
+        public NetworkGun(Pickup p, int i, int u)
+        {
+            PickUpGun = p;
+            GunIndex = i;
+            GunUniqueIdentifier = u;
+        }
+        public Vector3 GunPosition { get { return PickUpGun.transform.position; } }
+        public Pickup PickUpGun { get; private set; }
+        public int GunIndex { get; private set; }
+        public int GunUniqueIdentifier { get; private set; }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Landfall.Network{
+	public class ServerNetworkVehicle : MonoBehaviour
+	{
+	}
+}

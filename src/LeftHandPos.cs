@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LeftHandPos : MonoBehaviour
+{
+    public LeftHandPos()
+    {
+    }
+}

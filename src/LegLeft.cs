@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LegLeft : MonoBehaviour
+{
+	public LegLeft()
+	{
+	}
+}

@@ -1,0 +1,18 @@
+/*
+ * Turns this object to face target in LateUpdate, after this frame's Update movement.
+ */
+using UnityEngine;
+
+public class LookAt : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void LateUpdate()
+	{
+		base.transform.LookAt(this.target);
+	}
+
+	public Transform target;
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class PrefabLoader
+{
+	public static List<T> LoadAllPrefabsOfType<T>(string path) where T : MonoBehaviour
+	{
+		return new List<T>();
+	}
+}

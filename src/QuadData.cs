@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public struct QuadData
+{
+	public QuadData(Vector3[] v, Vector2[] uv, int[] t)
+	{
+		this.v = new Vector3[4];
+		this.uv = new Vector2[4];
+		this.t = new int[6];
+	}
+
+	public void OffsetQuad(Vector3 offset)
+	{
+		for (int i = 0; i < 4; i++)
+		{
+			this.v[i] += offset;
+		}
+	}
+
+	public Vector3[] v;
+
+	public Vector2[] uv;
+
+	public int[] t;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class RandomizeRotation : MonoBehaviour
+{
+	public float spread;
+
+	public bool normalized;
+
+	private void Start()
+	{
+		float num = Random.Range(0f - spread, spread);
+		if (normalized)
+		{
+			num = ((!(num > 0f)) ? (-1f * spread) : (1f * spread));
+		}
+		base.transform.Rotate(Random.insideUnitSphere.normalized, num);
+	}
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class ScreenShakeByCollision : MonoBehaviour
+{
+	private WobbleShake shake;
+
+	private Car car;
+
+	public float multiplier = 1f;
+
+	private void Start()
+	{
+		if ((bool)Player.localPlayer)
+		{
+			shake = Player.localPlayer.GetComponentInChildren<WobbleShake>();
+		}
+		car = GetComponentInParent<Car>();
+	}
+
+	private void Update()
+	{
+	}
+
+	private void OnCollisionEnter(Collision collision)
+	{
+	}
+
+	private void Collide(Collision collision)
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SeatExit : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ShellParticle : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+
+	void Update()
+	{
+
+	}
+}

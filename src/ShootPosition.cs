@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ShootPosition : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

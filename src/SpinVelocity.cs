@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SpinVelocity : MonoBehaviour
+{
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

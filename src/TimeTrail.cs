@@ -1,0 +1,60 @@
+using UnityEngine;
+using TMPro;
+
+public class TimeTrail : MonoBehaviour {
+
+
+    public Transform populateArrayFromTransform;
+    public Damagable[] targets;
+
+    public TextMeshProUGUI text;
+    public TextMeshProUGUI best;
+    int targetsKilled;
+    float counter;
+    private bool done;
+
+    // Use this for initialization
+    void Start () {
+        text = this.GetComponentInChildren<TextMeshProUGUI>();
+        if(populateArrayFromTransform){
+            targets = populateArrayFromTransform.GetComponentsInChildren<Damagable>();
+        }
+        foreach(var target in targets){
+            target.outOfLiveEvent.AddListener(KillTarget);
+        }
+
+    }
+
+    // Update is called once per frame
+    void Update () {
+        if(!done){
+            counter += Time.deltaTime;
+        }
+        if(Input.GetKey(KeyCode.P)){
+            PlayerPrefs.SetFloat("Best", 999);
+        }
+        best.text = "BEST: " + PlayerPrefs.GetFloat("Best", 999f);
+        text.text = counter.ToString("f2");
+
+    }
+
+    public void KillTarget(){
+        targetsKilled++;
+        if(targetsKilled >= targets.Length)
+        {
+            Finish();
+        }
+    }
+
+    void Finish(){
+        done = true;
+        if(counter < PlayerPrefs.GetFloat("Best", 999f)){
+            PlayerPrefs.SetFloat("Best", counter);
+        }
+    }
+
+    void Restart(){
+
+    }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Torso : MonoBehaviour {
+    public Transform weaponSlot01;
+    public Transform weaponSlot02;
+    public Transform weaponSlot03;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TranscentionEye : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    
+    void Update()
+    {
+        
+    }
+}

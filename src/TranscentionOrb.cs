@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TranscentionOrb : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

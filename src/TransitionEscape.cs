@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class TransitionEscape : MonoBehaviour
+{
+    public GameObject obj;
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void LateUpdate()
+    {
+        if (MenuState.CurrentMenuState == MenuState.TABGMenuState.Escape)
+        {
+            obj.SetActive(true);
+        }
+        else
+        {
+            obj.SetActive(false);
+        }
+    }
+}

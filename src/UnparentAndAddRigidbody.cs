@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UnparentAndAddRigidbody : MonoBehaviour {
+    public float rigidbodyMass = 2f;
+
+    public void DoThing(){
+        transform.parent = null;
+        Rigidbody r = gameObject.AddComponent<Rigidbody>();
+        r.mass = rigidbodyMass;
+    }
+}

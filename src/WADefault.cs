@@ -1,0 +1,8 @@
+/*
+ * An empty marker component with no behaviour of its own.
+ */
+using UnityEngine;
+
+public class WADefault : MonoBehaviour
+{
+}
