@@ -6,7 +6,7 @@
 using UnityEngine;
 
 using equ8;
-using equ8.client;
+using static equ8.client;
 
 using Landfall.Network;
 

@@ -5,7 +5,6 @@ using Landfall.Network;
 using Landfall.TABG.Gameplay;
 using Landfall.TABG.Client;
 using Landfall.TABG.Inventory;
-using GameMode;
 
 public class CollisionChecker : ManagedUpdateObject
 {

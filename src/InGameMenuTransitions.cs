@@ -24,7 +24,7 @@ public class InGameMenuTransitions : MonoBehaviour {
     // three below.
     if (Input.GetKeyDown(KeyCode.Escape) && !MapHandler.isMiniMap) {
 
-      if (MenuState.CurrentMenuState == MenuState.TABGMenuState.InGame) {
+      if (MenuState.CurrentMenuState == MenuState.TABGMenuState.Main) {
 
         transitions.GoToEscape();
 

@@ -66,7 +66,7 @@ namespace TABG
             }
             else
             {
-                if (m_PlayerActions.InputType == BindingSourceType.DeviceBindingSource)
+                if (m_PlayerActions.LastInputType == InControl.BindingSourceType.DeviceBindingSource)
                 {
                     // Controller bindings get 1.5 times the sensitivity.
                     sensY *= 1.5f;

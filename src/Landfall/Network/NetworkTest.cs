@@ -92,7 +92,7 @@ namespace Landfall.Network
 
 			switch ((TABGPhoton.Common.OperationCode)operationResponse.OperationCode)
 			{
-				case OperationCode.Custom:
+				case TABGPhoton.Common.OperationCode.Custom:
 					break;
 				default:
 					break;

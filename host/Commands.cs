@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    // Typed commands, one a line. Tests call Run with the same lines a player types.
+    public static class Commands
+    {
+        public const string Help =
+            "key K [N] | down K | up K | mouse DX DY [N] | mousebutton B [N] | click NAME | type NAME TEXT | " +
+            "choose NAME ENTRY | step [N] | wait SECONDS | texts | state | server CMD ... | quit";
+
+        public static IEnumerable<string> Run(string line)
+        {
+            string[] parts = (line ?? string.Empty).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#"))
+            {
+                return Array.Empty<string>();
+            }
+            try
+            {
+                return Execute(parts[0].ToLowerInvariant(), parts.Skip(1).ToArray(), line.Trim());
+            }
+            catch (Exception e)
+            {
+                return new[] { "error: " + e.Message };
+            }
+        }
+
+        private static int Count(string[] args, int index, int fallback)
+        {
+            return args.Length > index ? int.Parse(args[index], CultureInfo.InvariantCulture) : fallback;
+        }
+
+        private static float Number(string s)
+        {
+            return float.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        private static string Rest(string line, int words)
+        {
+            string rest = line;
+            for (int i = 0; i < words; i++)
+            {
+                int space = rest.IndexOf(' ');
+                rest = space < 0 ? string.Empty : rest.Substring(space + 1).TrimStart();
+            }
+            return rest;
+        }
+
+        private static IEnumerable<string> Execute(string verb, string[] args, string line)
+        {
+            switch (verb)
+            {
+                case "key":
+                    KeyCode key = ParseKey(args[0]);
+                    Input.SetKey(key, true);
+                    Game.Frames(Count(args, 1, 1));
+                    Input.SetKey(key, false);
+                    Game.Frames(1);
+                    break;
+                case "down":
+                    Input.SetKey(ParseKey(args[0]), true);
+                    Game.Frames(1);
+                    break;
+                case "up":
+                    Input.SetKey(ParseKey(args[0]), false);
+                    Game.Frames(1);
+                    break;
+                case "mouse":
+                    int frames = Count(args, 2, 1);
+                    Input.SetAxis("Mouse X", Number(args[0]));
+                    Input.SetAxis("Mouse Y", Number(args[1]));
+                    Game.Frames(frames);
+                    Input.SetAxis("Mouse X", 0f);
+                    Input.SetAxis("Mouse Y", 0f);
+                    break;
+                case "mousebutton":
+                    int button = int.Parse(args[0], CultureInfo.InvariantCulture);
+                    Input.SetMouseButton(button, true);
+                    Game.Frames(Count(args, 1, 1));
+                    Input.SetMouseButton(button, false);
+                    Game.Frames(1);
+                    break;
+                case "click":
+                    Click(Rest(line, 1));
+                    Game.Frames(1);
+                    break;
+                case "type":
+                    TypeInto(args[0], Rest(line, 2));
+                    Game.Frames(1);
+                    break;
+                case "choose":
+                    Choose(args[0], Rest(line, 2));
+                    Game.Frames(1);
+                    break;
+                case "step":
+                    Game.Frames(Count(args, 0, 1));
+                    break;
+                case "wait":
+                    Game.Seconds(Number(args[0]));
+                    break;
+                case "texts":
+                    return VisibleTexts().Select(t => "text: " + t).ToList();
+                case "state":
+                    return new[] { Game.StateLine() };
+                case "server":
+                    return new[] { "server: " + Game.Server.Admin(Rest(line, 1)) };
+                case "quit":
+                    Application.Quit();
+                    break;
+                case "help":
+                    return new[] { Help };
+                default:
+                    return new[] { "unknown command: " + verb + " (" + Help + ")" };
+            }
+            return Array.Empty<string>();
+        }
+
+        public static KeyCode ParseKey(string name)
+        {
+            if (name.Length == 1 && char.IsDigit(name[0]))
+            {
+                return KeyCode.Alpha0 + (name[0] - '0');
+            }
+            return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+        }
+
+        public static GameObject FindActive(string name)
+        {
+            GameObject found = Object.FindObjectsOfType<Transform>()
+                .Select(t => t.gameObject)
+                .FirstOrDefault(g => g.activeInHierarchy && string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase));
+            if (found == null)
+            {
+                throw new InvalidOperationException("no active object named '" + name + "'");
+            }
+            return found;
+        }
+
+        public static void Click(string name)
+        {
+            GameObject target = FindActive(name);
+            Button button = target.GetComponent<Button>();
+            if (button != null)
+            {
+                if (!button.interactable)
+                {
+                    throw new InvalidOperationException("'" + name + "' is not interactable");
+                }
+                button.onClick.Invoke();
+            }
+            Toggle toggle = target.GetComponent<Toggle>();
+            if (toggle != null)
+            {
+                toggle.isOn = !toggle.isOn;
+            }
+            PointerEventData data = new PointerEventData(EventSystem.current);
+            foreach (IPointerClickHandler handler in target.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
+            {
+                handler.OnPointerClick(data);
+            }
+            foreach (IPointerDownHandler handler in target.GetComponents<MonoBehaviour>().OfType<IPointerDownHandler>())
+            {
+                handler.OnPointerDown(data);
+            }
+        }
+
+        public static void TypeInto(string name, string text)
+        {
+            GameObject target = FindActive(name);
+            InputField field = target.GetComponent<InputField>();
+            if (field != null)
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(text);
+                return;
+            }
+            TMP_InputField tmp = target.GetComponent<TMP_InputField>();
+            if (tmp != null)
+            {
+                tmp.text = text;
+                tmp.onEndEdit.Invoke(text);
+                tmp.onSubmit.Invoke(text);
+                return;
+            }
+            Slider slider = target.GetComponent<Slider>();
+            if (slider != null)
+            {
+                slider.value = Number(text);
+                return;
+            }
+            throw new InvalidOperationException("'" + name + "' takes no text");
+        }
+
+        public static void Choose(string name, string entry)
+        {
+            TMP_Dropdown dropdown = FindActive(name).GetComponent<TMP_Dropdown>();
+            int index = dropdown.options.FindIndex(o => string.Equals(o.text, entry, StringComparison.OrdinalIgnoreCase));
+            dropdown.value = index >= 0 ? index : int.Parse(entry, CultureInfo.InvariantCulture);
+        }
+
+        public static List<string> VisibleTexts()
+        {
+            List<string> texts = new List<string>();
+            foreach (Text text in Object.FindObjectsOfType<Text>())
+            {
+                if (text.enabled && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
+                {
+                    texts.Add(text.text);
+                }
+            }
+            foreach (TMP_Text text in Object.FindObjectsOfType<TMP_Text>())
+            {
+                if (text.enabled && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
+                {
+                    texts.Add(text.text);
+                }
+            }
+            return texts;
+        }
+    }
+}

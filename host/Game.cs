@@ -1,0 +1,74 @@
+using System;
+using System.Globalization;
+using GameServer;
+using Landfall.Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    // What the engine does around the game's scripts: scenes, assets, the server, the frames.
+    public static class Game
+    {
+        public static StandInGameServer Server { get; private set; }
+
+        public static bool QuitRequested
+        {
+            get { return Application.QuitRequested; }
+        }
+
+        public static void Start()
+        {
+            EngineLoop.Reset();
+            Assets.Register();
+            SceneManager.RegisterScene(MenuScene.Index, MenuScene.Name, MenuScene.Build);
+            SceneManager.RegisterScene(MatchScene.Index, MatchScene.Name, MatchScene.Build);
+            SceneManager.RegisterScene(BrawlScene.Index, BrawlScene.Name, BrawlScene.Build);
+            Server = StandInGameServer.Start();
+            SceneManager.LoadScene(MenuScene.Index);
+            Frames(1);
+        }
+
+        public static void Stop()
+        {
+            if (Server != null)
+            {
+                Server.Stop();
+                Server = null;
+            }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count && !QuitRequested; i++)
+            {
+                EngineLoop.Frame();
+            }
+        }
+
+        public static void Seconds(float seconds)
+        {
+            float end = Time.realtimeSinceStartup + seconds;
+            while (Time.realtimeSinceStartup < end && !QuitRequested)
+            {
+                EngineLoop.Frame();
+            }
+        }
+
+        public static string StateLine()
+        {
+            string connection = PhotonServerConnector.Client == null ? "Offline" : PhotonServerConnector.Client.State.ToString();
+            string player = "none";
+            if (Player.localPlayer != null)
+            {
+                Vector3 position = Player.localPlayer.transform.position;
+                PlayerDeath death = Player.localPlayer.GetComponent<PlayerDeath>();
+                Holding holding = Player.localPlayer.GetComponent<Holding>();
+                player = string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}) health {3:F0} holding {4}",
+                    position.x, position.y, position.z, death != null ? death.health : 0f,
+                    holding != null && holding.heldObject != null ? holding.heldObject.name : "nothing");
+            }
+            return "state: scene " + SceneManager.GetActiveScene().name + " | connection " + connection + " | player " + player;
+        }
+    }
+}

@@ -1,0 +1,356 @@
+// Host player prefab: the networked ragdoll player built in code (the game's components, wired as the editor wires them).
+using FMODUnity;
+using Landfall.Network;
+using Landfall.TABG;
+using TABG;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.PostProcessing;
+
+namespace Host
+{
+    // Root "Player": Player and its ~40 peer components. Below it: "TabsUnit" (body renderers),
+    // "Armature" (Hip > Torso > Head/ArmLeft>HandLeft/ArmRight>HandRight, Hip > LegLeft > KneeLeft >
+    // FootLeft, same right), "CameraRig" (CameraMovement > Xrot > Yrot > Pivot > "Main Camera"),
+    // the UI character camera, the flight loop sound and the 2D player sounds. The template lives
+    // under SceneKit.Templates, so it never runs; PhotonServerHandler clones it.
+    public static class PlayerPrefab
+    {
+        // Animation states: 0 idle, 1 sprint, 2 walk, 3 air, 4 strafe, 5 prone, 6 crouch, 7 downed.
+        private const int States = 8;
+
+        public static GameObject Build()
+        {
+            GameObject root = new GameObject("Player");
+            root.transform.SetParent(SceneKit.Templates, false);
+            int playerLayer = PrefabKit.Layer("Player", 8);
+            int mapLayer = PrefabKit.Layer("Map", 9);
+            int terrainLayer = PrefabKit.Layer("Terrain", 12);
+            LayerMask groundMask = PrefabKit.Mask(0, mapLayer, terrainLayer);
+
+            // Peer components, in the order the prefab lists them (Awake runs in this order).
+            HasControl hasControl = root.AddComponent<HasControl>();
+            hasControl.objectsToRemove = new GameObject[0];
+            Player player = root.AddComponent<Player>();
+            root.AddComponent<RigidbodyHolder>();
+            root.AddComponent<AnimationHandler>();
+            root.AddComponent<StandingDataHandler>();
+            root.AddComponent<MovementDataHandler>();
+            root.AddComponent<Strength>();
+            root.AddComponent<RagdollHandler>();
+            root.AddComponent<Sitting>();
+            root.AddComponent<Swimming>();
+            root.AddComponent<PlayerKnockback>();
+            root.AddComponent<PhysicsEffects>();
+            PlayerDeath death = root.AddComponent<PlayerDeath>();
+            death.downTimeCurve = new TimeHandler.TimeTransition(0.5f, SceneKit.Curve(0f, 1f, 1f, 1f));
+            root.AddComponent<DamageEffects>().post = ScriptableObject.CreateInstance<PostProcessingProfile>();
+            root.AddComponent<PlayerSounds>();
+            InputHandler input = root.AddComponent<InputHandler>();
+            root.AddComponent<SetAnimationByInput>();
+            MovementHandler movement = root.AddComponent<MovementHandler>();
+            movement.animationForceAmounts = new float[] { 0f, 3f, 2f, 0.5f, 1.5f, 0.5f, 1f, 0.3f };
+            movement.jumpCurve = SceneKit.Curve(0f, 1f, 0.2f, 0f);
+            movement.jumpForce = 1500f;
+            Holding holding = root.AddComponent<Holding>();
+            holding.grabForce = 1f;
+            WeaponHandler weapons = root.AddComponent<WeaponHandler>();
+            weapons.m_fullMask = -1;
+            weapons.m_adsMask = -1;
+            InteractionHandler interaction = root.AddComponent<InteractionHandler>();
+            interaction.groundLayerMask = groundMask;
+            interaction.m_throwingMask = groundMask;
+            root.AddComponent<GroundPickup>().layerMask = -1;
+            root.AddComponent<Healing>();
+            root.AddComponent<ReachOutBehaviour>();
+            root.AddComponent<Resurection>();
+            CharacterGearHandler gear = root.AddComponent<CharacterGearHandler>();
+            Gains gains = root.AddComponent<Gains>();
+            PlayerMaterialSwapper swapper = root.AddComponent<PlayerMaterialSwapper>();
+            Skydiving skydiving = root.AddComponent<Skydiving>();
+            skydiving.downwardsControlCurve = SceneKit.Curve(0f, 0f, 1f, 1f);
+            skydiving.enabled = false;
+            Gravity gravity = root.AddComponent<Gravity>();
+            gravity.scalingGravity = 20f;
+            TABGChat chat = root.AddComponent<TABGChat>();
+            chat.m_throwingMask = groundMask;
+            root.AddComponent<MakeSureIDontGoThroughThings>().mask = groundMask;
+            root.AddComponent<MarkerRaycaster>().mask = groundMask;
+            root.AddComponent<Landfall.Network.NetworkPlayer>();
+
+            // Body renderers (the model the local player hides from its own camera).
+            GameObject model = SceneKit.Child("TabsUnit", root.transform);
+            GameObject body = SceneKit.Child("Body", model.transform);
+            SkinnedMeshRenderer bodyRenderer = body.AddComponent<SkinnedMeshRenderer>();
+            bodyRenderer.sharedMaterial = SceneKit.Material("Player Body");
+            GameObject buff = SceneKit.Inactive(SceneKit.Child("BuffBody", model.transform));
+            SkinnedMeshRenderer buffRenderer = buff.AddComponent<SkinnedMeshRenderer>();
+            buffRenderer.sharedMaterial = SceneKit.Material("Player Buff Body");
+            gains.defaultBody = body;
+            gains.newBody = buff;
+            SceneKit.Set(swapper, "m_normalRenderer", bodyRenderer);
+            SceneKit.Set(swapper, "m_buffRenderer", buffRenderer);
+
+            // The ragdoll.
+            Transform armature = SceneKit.Child("Armature", root.transform).transform;
+            Rigidbody hip = Part<Hip>("Hip", armature, new Vector3(0f, 1f, 0f), null, 12f, playerLayer);
+            PrefabKit.Box(hip.gameObject, new Vector3(0.4f, 0.25f, 0.25f));
+            SceneKit.Set(hip.GetComponent<Hip>(), "m_groundMask", groundMask);
+            Rigidbody torso = Part<Torso>("Torso", hip.transform, new Vector3(0f, 0.45f, 0f), hip, 12f, playerLayer);
+            PrefabKit.Box(torso.gameObject, new Vector3(0.5f, 0.5f, 0.3f));
+            Torso torsoMarker = torso.GetComponent<Torso>();
+            torsoMarker.weaponSlot01 = SceneKit.Child("WeaponSlot01", torso.transform, new Vector3(0.2f, 0f, -0.2f)).transform;
+            torsoMarker.weaponSlot02 = SceneKit.Child("WeaponSlot02", torso.transform, new Vector3(-0.2f, 0f, -0.2f)).transform;
+            torsoMarker.weaponSlot03 = SceneKit.Child("WeaponSlot03", torso.transform, new Vector3(0.25f, -0.4f, 0f)).transform;
+            SceneKit.Child("Neck", torso.transform, new Vector3(0f, 0.3f, 0f)).AddComponent<Neck>();
+            Rigidbody head = Part<Head>("Head", torso.transform, new Vector3(0f, 0.55f, 0f), torso, 5f, playerLayer);
+            PrefabKit.Sphere(head.gameObject, 0.2f);
+            BuildEyes(head.transform);
+            Rigidbody armLeft = Part<ArmLeft>("ArmLeft", torso.transform, new Vector3(-0.4f, 0.1f, 0f), torso, 3f, playerLayer);
+            PrefabKit.Capsule(armLeft.gameObject, 0.08f, 0.4f);
+            Rigidbody handLeft = Part<HandLeft>("HandLeft", armLeft.transform, new Vector3(-0.1f, -0.1f, 0.35f), armLeft, 2f, playerLayer);
+            Hand(handLeft);
+            Rigidbody armRight = Part<ArmRight>("ArmRight", torso.transform, new Vector3(0.4f, 0.1f, 0f), torso, 3f, playerLayer);
+            PrefabKit.Capsule(armRight.gameObject, 0.08f, 0.4f);
+            Rigidbody handRight = Part<HandRight>("HandRight", armRight.transform, new Vector3(0.1f, -0.1f, 0.35f), armRight, 2f, playerLayer);
+            Hand(handRight);
+            SceneKit.Child("ForcePosition", handRight.transform, new Vector3(0f, 0f, 0.1f)).AddComponent<ForcePosition>();
+            Rigidbody[] legs = Leg<LegLeft, KneeLeft, FootLeft>("Left", -0.15f, hip, playerLayer, false);
+            Rigidbody[] legsRight = Leg<LegRight, KneeRight, FootRight>("Right", 0.15f, hip, playerLayer, true);
+
+            player.bodyDamagable = Damage(torso, 1f, true);
+            player.headDamagable = Damage(head, 2f, false);
+            foreach (Rigidbody part in new[] { hip, armLeft, handLeft, armRight, handRight, legs[0], legs[1], legs[2], legsRight[0], legsRight[1], legsRight[2] })
+            {
+                Damage(part, 0.6f, false);
+            }
+
+            Standing standing = root.AddComponent<Standing>();
+            standing.rigsToLift = new[] { PrefabKit.Move(hip, 30f), PrefabKit.Move(torso, 40f), PrefabKit.Move(head, 30f) };
+            standing.animationLiftCurves = new AnimationCurve[States];
+            for (int i = 0; i < States; i++)
+            {
+                // Lift while the hip is lower than its standing height above the ground contact.
+                standing.animationLiftCurves[i] = SceneKit.Curve(0f, 1f, 1f, 1f, 1.3f, 0f);
+            }
+            standing.forceCapCurve = SceneKit.Curve(0f, 100f, 1f, 0f);
+            Balance balance = root.AddComponent<Balance>();
+            balance.balanceForce = Fill(States, 10f);
+            balance.footCenterForces = Fill(States, 5f);
+            RotationHandler rotation = root.AddComponent<RotationHandler>();
+            rotation.rotationTorque = 20f;
+            rotation.clamp = 5f;
+            StayInPlace stay = root.AddComponent<StayInPlace>();
+            stay.rig = hip;
+            stay.force = 20f;
+            StepHandler steps = root.AddComponent<StepHandler>();
+            steps.steps = new Step[States];
+            for (int i = 0; i < States; i++)
+            {
+                steps.steps[i] = new Step();
+                steps.steps[i].minTime = 0.3f;
+                steps.steps[i].maxTime = 0.6f;
+            }
+            skydiving.rigs = new[] { PrefabKit.Move(hip, 1f), PrefabKit.Move(torso, 1f), PrefabKit.Move(head, 1f) };
+            skydiving.rigsToMove = new[] { PrefabKit.Move(torso, 1f), PrefabKit.Move(hip, 1f) };
+            skydiving.rigsToLift = new[] { PrefabKit.Move(torso, 0.5f) };
+
+            SceneKit.Set(gear, "m_transformHead", head.transform);
+            SceneKit.Set(gear, "m_transformTorso", torso.transform);
+            SceneKit.Set(gear, "m_transformFootLeft", legs[2].transform);
+            SceneKit.Set(gear, "m_transformFootRight", legsRight[2].transform);
+            SceneKit.Set(gear, "m_loadGearOnStart", false);
+
+            GameObject cameraTarget = SceneKit.Child("CameraTarget", head.transform, new Vector3(0f, 0.1f, 0f));
+            Camera camera = BuildCameraRig(root.transform, cameraTarget.transform);
+            interaction.player = player;
+            SceneKit.Set(interaction, "m_Camera", camera);
+
+            GameObject characterPivot = SceneKit.Child("UICharacterPivot", root.transform, new Vector3(0f, 1f, 0f));
+            GameObject characterCamera = SceneKit.Child("UICharacterCamera", characterPivot.transform, new Vector3(0f, 0.3f, 3f));
+            characterCamera.AddComponent<Camera>().enabled = false;
+            characterCamera.AddComponent<UICharacterCamera>();
+
+            GameObject flight = SceneKit.Inactive(SceneKit.Child("FlightLoop", root.transform));
+            flight.AddComponent<FlightLoopTag>();
+            flight.AddComponent<StudioEventEmitter>();
+            root.AddComponent<Player2dSFX>();
+            SceneKit.Set(player, "m_player2dSFX", root.GetComponent<Player2dSFX>());
+
+            chat.m_preChatPopup = ChatPopupTemplate();
+            chat.m_rock = TalkingRockTemplate();
+
+            PrefabKit.Fill(root);
+            return root;
+        }
+
+        private static float[] Fill(int count, float value)
+        {
+            float[] values = new float[count];
+            for (int i = 0; i < count; i++)
+            {
+                values[i] = value;
+            }
+            return values;
+        }
+
+        // One body part: marker, rigidbody, joint to its parent part, drag handler, the managed
+        // collision checker and a physics animation.
+        private static Rigidbody Part<T>(string name, Transform parent, Vector3 localPosition, Rigidbody connected, float mass, int layer) where T : Component
+        {
+            GameObject go = SceneKit.Child(name, parent, localPosition);
+            go.layer = layer;
+            go.AddComponent<T>();
+            Rigidbody body = PrefabKit.Body(go, mass, 7f, 7f);
+            if (connected != null)
+            {
+                PrefabKit.Joint(go, connected, 45f);
+            }
+            go.AddComponent<DragHandler>();
+            CollisionChecker checker = go.AddComponent<CollisionChecker>();
+            checker.allowedSteepnesAngle = 60f;
+            checker.onlyRemoveGravity = typeof(T) != typeof(FootLeft) && typeof(T) != typeof(FootRight) && typeof(T) != typeof(KneeLeft) && typeof(T) != typeof(KneeRight);
+            checker.playFootSound = !checker.onlyRemoveGravity;
+            AnimationObject animation = go.AddComponent<AnimationObject>();
+            animation.animations = new PhysicsAnimation[States];
+            for (int i = 0; i < States; i++)
+            {
+                animation.animations[i] = new PhysicsAnimation();
+            }
+            animation.switchToForwardEvent = new UnityEvent();
+            animation.switchToBackwardsEvent = new UnityEvent();
+            return body;
+        }
+
+        private static Rigidbody[] Leg<TLeg, TKnee, TFoot>(string side, float x, Rigidbody hip, int layer, bool right) where TLeg : Component where TKnee : Component where TFoot : Component
+        {
+            Rigidbody leg = Part<TLeg>("Leg" + side, hip.transform, new Vector3(x, -0.3f, 0f), hip, 5f, layer);
+            PrefabKit.Capsule(leg.gameObject, 0.1f, 0.45f);
+            Rigidbody knee = Part<TKnee>("Knee" + side, leg.transform, new Vector3(0f, -0.35f, 0f), leg, 4f, layer);
+            PrefabKit.Capsule(knee.gameObject, 0.09f, 0.4f);
+            knee.GetComponent<AnimationObject>().isLeft = !right;
+            knee.gameObject.AddComponent<FootHandler>();
+            Rigidbody foot = Part<TFoot>("Foot" + side, knee.transform, new Vector3(0f, -0.3f, 0.05f), knee, 2f, layer);
+            PrefabKit.Box(foot.gameObject, new Vector3(0.12f, 0.08f, 0.25f));
+            return new[] { leg, knee, foot };
+        }
+
+        private static void Hand(Rigidbody hand)
+        {
+            PrefabKit.Sphere(hand.gameObject, 0.07f);
+            PID pid = hand.gameObject.AddComponent<PID>();
+            pid.maxForce = 50f;
+            pid.proportionalGain = 10f;
+            pid.differentialGain = 0.5f;
+            pid.maxTorque = 20f;
+            pid.proportionalGainTorque = 5f;
+            pid.differentialGainTorque = 0.2f;
+            hand.gameObject.AddComponent<MeleeSFX>();
+            MeleeWeapon punch = hand.gameObject.AddComponent<MeleeWeapon>();
+            punch.animationCurve = SceneKit.Curve(0f, 1f, 0.5f, 0f);
+            punch.force = 50f;
+            punch.damageOnHit = 10f;
+            punch.cd = 0.5f;
+            punch.swingEvent = new UnityEvent();
+        }
+
+        private static Damagable Damage(Rigidbody part, float multiplier, bool main)
+        {
+            Damagable damagable = part.gameObject.AddComponent<Damagable>();
+            damagable.multiplier = multiplier;
+            damagable.isMainDamagableOnBody = main;
+            damagable.outOfLiveEvent = new UnityEvent();
+            damagable.damageEvent = new UnityEvent();
+            return damagable;
+        }
+
+        private static void BuildEyes(Transform head)
+        {
+            GameObject eyes = SceneKit.Child("Eyes", head, new Vector3(0f, 0.05f, 0.18f));
+            eyes.AddComponent<Eyes>();
+            EyeObjects objects = eyes.AddComponent<EyeObjects>();
+            GameObject open = SceneKit.Child("EyesOpen", eyes.transform);
+            GameObject blink = SceneKit.Inactive(SceneKit.Child("EyesClosed", eyes.transform));
+            GameObject dead = SceneKit.Inactive(SceneKit.Child("EyesDead", eyes.transform));
+            objects.disableOnDeath = new[] { open };
+            objects.blinkObjects = new[] { blink };
+            objects.enableOnDeath = new[] { dead };
+        }
+
+        // CameraRig follows the head; Xrot turns with the mouse's x about world up; "Yaw" keeps
+        // only the heading (the damage-direction reference); Yrot pitches; the camera sits on Pivot.
+        private static Camera BuildCameraRig(Transform root, Transform target)
+        {
+            GameObject rig = SceneKit.Child("CameraRig", root, new Vector3(0f, 1.7f, 0f));
+            CameraMovement movement = rig.AddComponent<CameraMovement>();
+            rig.AddComponent<GodCam>().enabled = false;
+            movement.positionTarget = target;
+            movement.bobberTarget = target;
+            movement.m_truckMask = -1;
+
+            GameObject xrot = SceneKit.Child("Xrot", rig.transform);
+            RotateByMouseInput rotateX = xrot.AddComponent<RotateByMouseInput>();
+            rotateX.useX = true;
+            rotateX.xSpace = RotateByMouseInput.XSpace.world;
+            rotateX.xVector = Vector3.up;
+            rotateX.needControl = true;
+            rotateX.needAlive = true;
+            GameObject yaw = SceneKit.Child("Yaw", xrot.transform);
+            yaw.AddComponent<IgnoreLocalAxis>();
+            SceneKit.Child("RotationTarget", xrot.transform, new Vector3(0f, -0.7f, 3f)).AddComponent<RotationTarget>();
+            SceneKit.Child("SpectateHaxRotator", rig.transform);
+
+            GameObject yrot = SceneKit.Child("Yrot", xrot.transform);
+            yrot.AddComponent<MouseYLook>();
+            CameraRecoil recoil = xrot.AddComponent<CameraRecoil>();
+            recoil.xRotation = xrot.transform;
+            recoil.yRotation = yrot.transform;
+            SceneKit.Child("HoldingBase", yrot.transform, new Vector3(0.2f, -0.3f, 0.5f)).AddComponent<HoldingBaseTransform>();
+            SceneKit.Child("GrabbingBase", yrot.transform, new Vector3(0f, -0.3f, 0.5f)).AddComponent<GrabbingBaseTransform>();
+            GameObject pivot = SceneKit.Child("Pivot", yrot.transform);
+            movement.pivot = pivot.transform;
+
+            GameObject cameraObject = SceneKit.Child("Main Camera", pivot.transform);
+            cameraObject.tag = "MainCamera";
+            Camera camera = cameraObject.AddComponent<Camera>();
+            camera.fieldOfView = 80f;
+            movement.m_Camera = camera;
+            cameraObject.AddComponent<AudioListener>();
+            cameraObject.AddComponent<StudioListener>();
+            PostProcessingProfile profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+            profile.name = "Player Profile";
+            cameraObject.AddComponent<PostProcessingBehaviour>().profile = profile;
+            PlayerCamera playerCamera = cameraObject.AddComponent<PlayerCamera>();
+            SceneKit.Set(playerCamera, "defaultPost", profile);
+            SceneKit.Set(playerCamera, "uiPost", ScriptableObject.CreateInstance<PostProcessingProfile>());
+            SceneKit.Set(playerCamera, "waterPost", ScriptableObject.CreateInstance<PostProcessingProfile>());
+
+            // Shakes are leaves, so their springs never turn the view.
+            SceneKit.Child("WobbleShake", rig.transform).AddComponent<WobbleShake>();
+            SceneKit.Child("PositionShake", rig.transform).AddComponent<PositionShake>();
+            return camera;
+        }
+
+        private static GameObject ChatPopupTemplate()
+        {
+            GameObject popup = SceneKit.Template("ChatPopup");
+            popup.AddComponent<FollowTransform>();
+            SceneKit.Label("ChatPopupText", popup.transform, string.Empty);
+            popup.AddComponent<TABGChatPopup>();
+            return popup;
+        }
+
+        private static GameObject TalkingRockTemplate()
+        {
+            GameObject rock = new GameObject("TalkingRock");
+            rock.transform.SetParent(SceneKit.Templates, false);
+            PrefabKit.Body(rock, 5f, 0.1f, 0.1f);
+            PrefabKit.Sphere(rock, 0.3f);
+            GameObject text = SceneKit.Child("TextRoot", rock.transform, new Vector3(0f, 0.6f, 0f));
+            SceneKit.Label("RockText", text.transform, string.Empty);
+            rock.AddComponent<TalkingRock>().textRoot = text;
+            return rock;
+        }
+    }
+}

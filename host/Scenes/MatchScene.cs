@@ -1,0 +1,356 @@
+// Host match scenes (battle royale, brawl), built in code with the game's own components, wired as the editor wires them.
+using Landfall.Network;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    // Roots, in activation order: Managed (the managed update handlers), HaxInput, EventSystem,
+    // World (ground, light, day cycle, stream tweaker, particle player, pickup manager, loot spawn
+    // markers), Markers (MarkerHandler), Network (PhotonServerHandler). Templates: "Player" (whose
+    // m_inventoryPrefab is "MatchHUD", the in-match UI the local player spawns), "TheRing", "Plane".
+    // HUD object names the host's commands can use: MatchHUD, InventoryScreen, ItemList,
+    // NearbyList, CountdownText, PlayersAliveText, SpectatorText, KillFeedText, KillBanner,
+    // EndGame/PlacementText, ChatInput, ProgressBar, DownedText, Map, ConnectionProblem, AmmoText.
+    public static class MatchScene
+    {
+        public const int Index = 1;
+        public const string Name = "BattleRoyale";
+
+        public static void Build()
+        {
+            BuildCommon(false);
+        }
+
+        public static void BuildCommon(bool brawl)
+        {
+            SceneKit.Begin();
+            GameObject managed = SceneKit.Root("Managed");
+            managed.AddComponent<ManagedUpdateHandler>();
+            managed.AddComponent<ManagedFixedUpdateHandler>();
+            SceneKit.Root("HaxInput").AddComponent<HaxInput>();
+            SceneKit.Root("EventSystem").AddComponent<EventSystem>();
+            BuildWorld(brawl);
+            BuildMarkers();
+
+            GameObject player = PlayerPrefab.Build();
+            SceneKit.Set(player.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD());
+            GameObject network = SceneKit.Root("Network");
+            PhotonServerHandler handler = network.AddComponent<PhotonServerHandler>();
+            SceneKit.Set(handler, "m_PlayerObject", player);
+            SceneKit.Set(handler, "m_TheRing", RingTemplate());
+            SceneKit.Set(handler, "m_Plane", PlaneTemplate());
+            SceneKit.Set(handler, "m_enemyMaterial", SceneKit.Material("Enemy"));
+            if (brawl)
+            {
+                BrawlScene.BuildExtras();
+            }
+            SceneKit.ActivateRoots();
+        }
+
+        private static void BuildWorld(bool brawl)
+        {
+            GameObject world = SceneKit.Root("World");
+            GameObject ground = SceneKit.Child("Ground", world.transform, new Vector3(0f, -0.5f, 0f));
+            ground.layer = PrefabKit.Layer("Terrain", 12);
+            PrefabKit.Box(ground, new Vector3(4000f, 1f, 4000f));
+            PrefabKit.Mesh(SceneKit.Child("GroundModel", ground.transform), "Ground");
+
+            GameObject sun = SceneKit.Child("Sun", world.transform, new Vector3(0f, 100f, 0f));
+            Light light = sun.AddComponent<Light>();
+            DayAndNightCycle cycle = world.AddComponent<DayAndNightCycle>();
+            cycle.light = light;
+            cycle.sunX = sun.transform;
+            cycle.sunY = sun.transform;
+            cycle.lightCurve = SceneKit.Curve(0f, 0f, 0.5f, 1f, 1f, 0f);
+            cycle.exposureCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            cycle.saturationCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            cycle.sunXCurve = SceneKit.Curve(0f, 0f, 1f, 360f);
+            cycle.sunYCurve = SceneKit.Curve(0f, 0f, 1f, 360f);
+            cycle.defaultUI = ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();
+            cycle.ignoreRandom = true;
+            world.AddComponent<SkydivingStreamTweaker>();
+            PickupManager pickups = world.AddComponent<PickupManager>();
+            pickups.m_Pickups = new System.Collections.Generic.List<Pickup>();
+
+            // Effects by id: 0 explosion, 6 landing dust; the rest are plain puffs.
+            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
+            particles.effects = new GameObject[8];
+            for (int i = 0; i < particles.effects.Length; i++)
+            {
+                GameObject effect = SceneKit.Template("Effect" + i);
+                effect.AddComponent<ParticleSystem>();
+                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
+                particles.effects[i] = effect;
+            }
+
+            GameObject loot = SceneKit.Child("LootSpawns", world.transform);
+            for (int i = 0; i < 4; i++)
+            {
+                SceneKit.Child("LootSpawn" + i, loot.transform, new Vector3(5f * i - 7.5f, 0.5f, 10f)).AddComponent<SpawnPointTAG>();
+            }
+            PrefabKit.Fill(world);
+        }
+
+        // Team markers: one per teammate, each a marker object with a renderer.
+        private static void BuildMarkers()
+        {
+            GameObject root = SceneKit.Root("Markers");
+            MarkerHandler handler = root.AddComponent<MarkerHandler>();
+            handler.markers = new Marker[4];
+            for (int i = 0; i < handler.markers.Length; i++)
+            {
+                GameObject marker = SceneKit.Inactive(SceneKit.Child("Marker" + i, root.transform));
+                PrefabKit.Mesh(SceneKit.Child("MarkerModel", marker.transform), "Marker" + i);
+                handler.markers[i] = new Marker();
+                handler.markers[i].markerObject = marker.transform;
+            }
+        }
+
+        // The ring: white (next circle) and blue (current circle) transforms, the pillar walls
+        // (RingEffect clones its pillarBase child) and the hot-spot holder.
+        private static GameObject RingTemplate()
+        {
+            GameObject ring = new GameObject("TheRing");
+            ring.transform.SetParent(SceneKit.Templates, false);
+            GameObject white = SceneKit.Child("White", ring.transform);
+            GameObject blue = SceneKit.Child("Blue", ring.transform);
+            PrefabKit.Mesh(white, "White Ring");
+            PrefabKit.Mesh(blue, "Blue Ring");
+            GameObject effects = SceneKit.Child("RingEffect", ring.transform);
+            GameObject pillarBase = SceneKit.Child("RingPillar", effects.transform);
+            RingPillar pillar = pillarBase.AddComponent<RingPillar>();
+            GameObject column = SceneKit.Child("Pillar", pillarBase.transform, new Vector3(0f, 0f, 1000f));
+            column.AddComponent<FollowTransform>().target = pillarBase.transform;
+            PrefabKit.Mesh(column, "Pillar");
+            column.AddComponent<Raycast>();
+            SceneKit.Child("Ground", column.transform).AddComponent<GroundMover>();
+            pillar.pillar = column.transform;
+            pillar.pillarParent = pillarBase.transform;
+            pillar.anims = SceneKit.Child("Anims", column.transform);
+            GameObject lava = SceneKit.Inactive(SceneKit.Child("Lava", effects.transform));
+            RingEffect ringEffect = effects.AddComponent<RingEffect>();
+            ringEffect.pillarBase = pillarBase;
+            ringEffect.lava = lava;
+            TheRing theRing = ring.AddComponent<TheRing>();
+            theRing.white = white.transform;
+            theRing.blue = blue.transform;
+            theRing.ringSizes = new float[0];
+            theRing.ringSpeeds = new float[0];
+            theRing.ringTimes = new float[0];
+            theRing.ringCurve = SceneKit.Curve(0f, 0f, 1f, 1f);
+            theRing.ringHotSpots = SceneKit.Child("HotSpots", ring.transform).transform;
+            PrefabKit.Fill(ring);
+            return ring;
+        }
+
+        // The plane: Dropper with the seat the players ride in before they jump.
+        private static GameObject PlaneTemplate()
+        {
+            GameObject plane = new GameObject("Plane");
+            plane.transform.SetParent(SceneKit.Templates, false);
+            PrefabKit.Mesh(SceneKit.Child("Model", plane.transform), "Plane");
+            plane.AddComponent<DropperBaseTag>();
+            Dropper dropper = plane.AddComponent<Dropper>();
+            dropper.PlayerSeat = SceneKit.Child("PlayerSeat", plane.transform, new Vector3(0f, -1f, 0f)).transform;
+            PrefabKit.Fill(plane);
+            return plane;
+        }
+
+        // The in-match UI the local player instantiates (Player.m_inventoryPrefab).
+        private static GameObject BuildHUD()
+        {
+            GameObject hud = SceneKit.Template("MatchHUD");
+            hud.AddComponent<Canvas>();
+            hud.AddComponent<CanvasScaler>();
+            hud.AddComponent<InterfaceSoundHandler>();
+            Transform t = hud.transform;
+
+            GameObject inGame = SceneKit.UI("InGameHUD", t);
+            TextMeshProUGUI countdown = SceneKit.Label("CountdownText", inGame.transform, "WAITING FOR PLAYERS");
+            TextMeshProUGUI alive = SceneKit.Label("PlayersAliveText", inGame.transform, string.Empty);
+            TextMeshProUGUI spectator = SceneKit.Label("SpectatorText", inGame.transform, string.Empty);
+            TextMeshProUGUI ringText = SceneKit.Label("RingProgressText", inGame.transform, string.Empty);
+            TextMeshProUGUI kills = SceneKit.Label("KillsText", inGame.transform, "0");
+            TextMeshProUGUI prompt = SceneKit.Label("PromptText", inGame.transform, string.Empty);
+            TextMeshProUGUI lives = SceneKit.Label("LivesLeftText", inGame.transform, string.Empty);
+            TextMeshProUGUI teamKills = SceneKit.Label("TeamKillsText", inGame.transform, string.Empty);
+            GameObject brawlUI = SceneKit.UI("BrawlUI", inGame.transform);
+            GameObject dot = SceneKit.Image("Dot", inGame.transform, new Vector2(4f, 4f)).gameObject;
+            GameObject connection = SceneKit.Inactive(SceneKit.Label("ConnectionProblem", inGame.transform, "CONNECTION PROBLEM").gameObject);
+            TextMeshProUGUI feed = SceneKit.Label("KillFeedText", inGame.transform, string.Empty);
+            feed.gameObject.AddComponent<KillFeedUI>();
+
+            GameObject killBanner = SceneKit.UI("KillBanner", inGame.transform);
+            KillFeedback killFeedback = killBanner.AddComponent<KillFeedback>();
+            killFeedback.youKilledText = SceneKit.Label("PlayerName", killBanner.transform, string.Empty);
+            killFeedback.totalKillText = SceneKit.Label("TotalKills", killBanner.transform, string.Empty);
+            killFeedback.killTextCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            killFeedback.totalKillsCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            killFeedback.alphaCurve = SceneKit.Curve(0f, 1f, 3f, 1f, 4f, 0f);
+            killBanner.AddComponent<OneShotSFX>();
+
+            GameObject endGame = SceneKit.Inactive(SceneKit.UI("EndGame", inGame.transform));
+            SceneKit.Label("PlacementText", endGame.transform, string.Empty);
+
+            GameObject weapons = SceneKit.UI("Weapons", inGame.transform);
+            GameObject uiWeapon = SceneKit.Template("UIWeapon");
+            SceneKit.Image("WeaponIcon", uiWeapon.transform, new Vector2(64f, 32f));
+            uiWeapon.AddComponent<UIWeapon>();
+
+            GameObject ammo = SceneKit.UI("Ammo", inGame.transform);
+            TextMeshProUGUI[] ammoTexts = new TextMeshProUGUI[13];
+            string[] ammoNames = { "AmmoText", "AmmoSeparator", "MoreAmmoText", "FireModeText", "Weapon01AmmoText", "Weapon01AmmoSeparator", "Weapon01MoreAmmoText", "Weapon02AmmoText", "Weapon02AmmoSeparator", "Weapon02MoreAmmoText" };
+            for (int i = 0; i < ammoNames.Length; i++)
+            {
+                ammoTexts[i] = SceneKit.Label(ammoNames[i], ammo.transform, string.Empty);
+            }
+
+            GameUIHandler ui = hud.AddComponent<GameUIHandler>();
+            SceneKit.Set(ui, "m_CountdownObject", countdown.gameObject);
+            SceneKit.Set(ui, "m_PlayersAliveObject", alive.gameObject);
+            SceneKit.Set(ui, "m_EndGameObject", endGame);
+            SceneKit.Set(ui, "m_KillObject", killBanner);
+            SceneKit.Set(ui, "m_Dot", dot);
+            SceneKit.Set(ui, "m_Weapons", weapons);
+            SceneKit.Set(ui, "m_UIWeapon", uiWeapon);
+            SceneKit.Set(ui, "m_ConnectionProblemObject", connection);
+            SceneKit.Set(ui, "m_SpectatorTextObject", spectator.gameObject);
+            SceneKit.Set(ui, "m_RingProgressTextObject", ringText.gameObject);
+            SceneKit.Set(ui, "m_BrawlUIObject", brawlUI);
+            SceneKit.Set(ui, "m_InGameHUD", inGame);
+            SceneKit.Set(ui, "m_KillsText", kills);
+            SceneKit.Set(ui, "m_AmmoText", ammoTexts[0]);
+            SceneKit.Set(ui, "m_AmmoSeparator", ammoTexts[1]);
+            SceneKit.Set(ui, "m_MoreAmmoText", ammoTexts[2]);
+            SceneKit.Set(ui, "m_FireModeText", ammoTexts[3]);
+            SceneKit.Set(ui, "m_Weapon01AmmoText", ammoTexts[4]);
+            SceneKit.Set(ui, "m_Weapon01AmmoSeparator", ammoTexts[5]);
+            SceneKit.Set(ui, "m_Weapon01MoreAmmoText", ammoTexts[6]);
+            SceneKit.Set(ui, "m_Weapon02AmmoText", ammoTexts[7]);
+            SceneKit.Set(ui, "m_Weapon02AmmoSeparator", ammoTexts[8]);
+            SceneKit.Set(ui, "m_Weapon02MoreAmmoText", ammoTexts[9]);
+            SceneKit.Set(ui, "m_PromptText", prompt);
+            SceneKit.Set(ui, "m_LivesLeftText", lives);
+            SceneKit.Set(ui, "m_TeamKillsText", teamKills);
+
+            GameObject progress = SceneKit.UI("ProgressBar", inGame.transform);
+            ProgressBar bar = progress.AddComponent<ProgressBar>();
+            bar.barBackground = SceneKit.Image("ProgressBackground", progress.transform, new Vector2(300f, 20f));
+            bar.bar = SceneKit.Image("ProgressFill", progress.transform, new Vector2(300f, 20f));
+            bar.text = SceneKit.Label("ProgressText", progress.transform, string.Empty);
+
+            GameObject downed = SceneKit.UI("DownedText", inGame.transform);
+            downed.AddComponent<Downedtexttag>();
+            SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+
+            GameObject chat = SceneKit.UI("Chat", inGame.transform);
+            chat.AddComponent<PhysicsScaler>();
+            GameObject chatInput = SceneKit.UI("ChatInput", chat.transform, new Vector2(400f, 40f));
+            chatInput.AddComponent<TABGInputTag>();
+            chatInput.AddComponent<TMP_InputField>();
+
+            GameObject map = SceneKit.Inactive(SceneKit.UI("Map", t));
+            SceneKit.UI("MapImages", map.transform);
+            MapHandler mapHandler = map.AddComponent<MapHandler>();
+            mapHandler.whiteTrans = SceneKit.UI("WhiteCircle", map.transform).transform;
+            mapHandler.blueTrans = SceneKit.UI("BlueCircle", map.transform).transform;
+            mapHandler.whiteImage = SceneKit.Image("WhiteImage", mapHandler.whiteTrans, new Vector2(10f, 10f));
+            mapHandler.blueImage = SceneKit.Image("BlueImage", mapHandler.blueTrans, new Vector2(10f, 10f));
+            mapHandler.playerBalls = new Transform[4];
+            mapHandler.markerBalls = new Transform[4];
+            for (int i = 0; i < 4; i++)
+            {
+                mapHandler.playerBalls[i] = SceneKit.UI("PlayerBall" + i, map.transform).transform;
+                mapHandler.markerBalls[i] = SceneKit.UI("MarkerBall" + i, map.transform).transform;
+            }
+
+            GameObject screen = SceneKit.UI("InventoryScreen", t);
+            GameObject itemList = SceneKit.UI("ItemList", screen.transform);
+            GameObject nearby = SceneKit.UI("NearbyList", screen.transform);
+            GameObject item = SceneKit.Template("UIItem");
+            item.AddComponent<Image>();
+            UIItem uiItem = item.AddComponent<UIItem>();
+            uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
+            uiItem.m_itemCount = SceneKit.Label("ItemCount", item.transform, string.Empty);
+            uiItem.m_image = SceneKit.Image("ItemImage", item.transform, new Vector2(32f, 32f));
+            item.AddComponent<NameFromLabel>().prefix = "Item ";
+            InventoryUI inventory = hud.AddComponent<InventoryUI>();
+            inventory.inventoryScreen = screen;
+            inventory.itemParent = itemList.transform;
+            inventory.nearbyParent = nearby.transform;
+            inventory.itemPrefab = item;
+            inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
+            inventory.lockedOutScreenPrefab = LockedOutTemplate();
+            PrefabKit.Fill(hud);
+            PrefabKit.Fill(item);
+            return hud;
+        }
+
+        private static GameObject LockedOutTemplate()
+        {
+            GameObject screen = SceneKit.Template("LockedOutScreen");
+            screen.AddComponent<Canvas>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject door = SceneKit.UI(i == 0 ? "LeftDoor" : "RightDoor", screen.transform, new Vector2(960f, 1080f));
+                door.AddComponent<Image>();
+                PhysicsLerpToLocalScale lerp = door.AddComponent<PhysicsLerpToLocalScale>();
+                lerp.targetScale = new Vector2(960f, 1080f);
+                lerp.enabled = false;
+            }
+            screen.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
+            PrefabKit.Fill(screen);
+            return screen;
+        }
+    }
+
+    // The brawl map: the match scene plus team/solo walls, the podium, the battle camera and the
+    // team spawn houses. Its name is the first (only) entry of the BrawlSceneDatabase.
+    public static class BrawlScene
+    {
+        public const int Index = 2;
+        public const string Name = "BrawlArena";
+
+        public static void Build()
+        {
+            MatchScene.BuildCommon(true);
+        }
+
+        // Called by MatchScene.BuildCommon after the Network root exists (the podium finds the
+        // server handler in Awake).
+        public static void BuildExtras()
+        {
+            GameObject brawl = SceneKit.Root("Brawl");
+            GameObject walls = SceneKit.Child("BrawlWalls", brawl.transform);
+            TeamSoloSelectorBrawl selector = walls.AddComponent<TeamSoloSelectorBrawl>();
+            SceneKit.Set(selector, "m_TeamWalls", SceneKit.Child("TeamWalls", walls.transform));
+            SceneKit.Set(selector, "m_SoloWalls", SceneKit.Child("SoloWalls", walls.transform));
+
+            GameObject podium = SceneKit.Child("Podium", brawl.transform, new Vector3(0f, 0f, 50f));
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject place = SceneKit.Child("Place" + (i + 1), podium.transform, new Vector3(2f * i - 2f, 1f, 0f));
+                SceneKit.Child("PlaceName", place.transform, new Vector3(0f, 2f, 0f)).AddComponent<TextMeshPro>();
+            }
+            podium.AddComponent<ScorePodiumHandler>();
+
+            GameObject battleCamera = SceneKit.Child("BattleCamera", brawl.transform, new Vector3(0f, 20f, -30f));
+            GameObject cameraObject = SceneKit.Child("BattleCameraView", battleCamera.transform);
+            cameraObject.AddComponent<Camera>();
+            BattleCameraTAG tag = battleCamera.AddComponent<BattleCameraTAG>();
+            SceneKit.Set(tag, "m_PodiumPosition", SceneKit.Child("PodiumView", podium.transform, new Vector3(0f, 2f, -6f)).transform);
+
+            for (int team = 0; team < 4; team++)
+            {
+                GameObject house = SceneKit.Child("SpawnHouse" + team, brawl.transform, new Vector3(40f * (team % 2) - 20f, 0f, 40f * (team / 2) - 20f));
+                SceneKit.Set(house.AddComponent<BrawlSpawnHouseTag>(), "m_TeamID", team);
+                house.AddComponent<CodeAnimationTABG>();
+                house.AddComponent<MapDoorTAG>();
+            }
+            PrefabKit.Fill(brawl);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace TABGInput
+{
+    public enum InputType
+    {
+        Any,
+        Keyboard,
+        KeyboardAndMouse = Keyboard,
+        Controller
+    }
+}

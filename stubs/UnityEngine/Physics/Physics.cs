@@ -1,0 +1,445 @@
+// Stand-in for the Unity engine (UnityEngine): physics queries and the fixed-step simulation (Physics.Simulate).
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction
+    {
+        UseGlobal = 0,
+        Ignore = 1,
+        Collide = 2
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        private const float WakeSpeed = 0.3f;
+        private const int JointIterations = 4;
+
+        private static Dictionary<PairKey, bool> s_Pairs = new Dictionary<PairKey, bool>();
+        private static Dictionary<Rigidbody, List<Rigidbody>> s_ChildBodies;
+
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static bool queriesHitTriggers { get; set; } = true;
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Cast(origin, direction, 0f, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Cast(ray.origin, ray.direction, 0f, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return CastAll(ray.origin, ray.direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Cast(ray.origin, ray.direction, radius, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return CastAll(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            List<Collider> result = new List<Collider>();
+            foreach (Collider c in QueryColliders(layerMask, queryTriggerInteraction))
+            {
+                if ((c.GetShape().ClosestPoint(position) - position).sqrMagnitude <= radius * radius)
+                {
+                    result.Add(c);
+                }
+            }
+            return result.ToArray();
+        }
+
+        private static List<Collider> QueryColliders(int layerMask, QueryTriggerInteraction q)
+        {
+            bool triggers = q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            List<Collider> result = new List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger))
+                {
+                    result.Add(c);
+                }
+            }
+            return result;
+        }
+
+        private static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q)
+        {
+            RaycastHit[] hits = CastAll(origin, direction, radius, maxDistance, layerMask, q);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
+        }
+
+        // Hits sorted by distance; shapes that already contain the start are not reported.
+        private static RaycastHit[] CastAll(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction q)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            if (direction.sqrMagnitude < 1e-12f)
+            {
+                return hits.ToArray();
+            }
+            Vector3 dir = direction.normalized;
+            foreach (Collider c in QueryColliders(layerMask, q))
+            {
+                PhysicsShape s = c.GetShape();
+                float t;
+                Vector3 n;
+                if (PhysicsGeometry.Cast(ref s, origin, dir, radius, maxDistance, out t, out n))
+                {
+                    hits.Add(new RaycastHit(c, origin + dir * t - n * radius, n, t));
+                }
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
+
+        public static void Simulate(float step)
+        {
+            if (step <= 0f)
+            {
+                return;
+            }
+            Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
+            s_ChildBodies = new Dictionary<Rigidbody, List<Rigidbody>>(ReferenceEqualityComparer.Instance);
+            foreach (Rigidbody body in bodies)
+            {
+                if (!body.IsDynamic || body.transform.parent == null)
+                {
+                    continue;
+                }
+                Rigidbody owner = body.transform.parent.GetComponentInParent<Rigidbody>();
+                if (owner != null)
+                {
+                    List<Rigidbody> list;
+                    if (!s_ChildBodies.TryGetValue(owner, out list))
+                    {
+                        s_ChildBodies[owner] = list = new List<Rigidbody>();
+                    }
+                    list.Add(body);
+                }
+            }
+            foreach (Rigidbody body in bodies)
+            {
+                Vector3 p;
+                Quaternion r;
+                if (body.Integrate(step, gravity, out p, out r))
+                {
+                    SetPose(body, p, r);
+                }
+            }
+            HashSet<PairKey> jointed = SolveJoints(step);
+            List<Action> messages = new List<Action>();
+            Contacts(jointed, messages);
+            foreach (Rigidbody body in bodies)
+            {
+                body.UpdateSleep();
+            }
+            foreach (Action send in messages)
+            {
+                send();
+            }
+        }
+
+        // Moves a body without dragging the dynamic bodies nested under it (they simulate on their own).
+        private static void SetPose(Rigidbody body, Vector3 position, Quaternion rotation)
+        {
+            List<Rigidbody> children;
+            if (s_ChildBodies == null || !s_ChildBodies.TryGetValue(body, out children))
+            {
+                children = null;
+            }
+            Vector3[] keepPos = null;
+            Quaternion[] keepRot = null;
+            if (children != null)
+            {
+                keepPos = new Vector3[children.Count];
+                keepRot = new Quaternion[children.Count];
+                for (int i = 0; i < children.Count; i++)
+                {
+                    keepPos[i] = children[i].transform.position;
+                    keepRot[i] = children[i].transform.rotation;
+                }
+            }
+            body.transform.rotation = rotation;
+            body.transform.position = position;
+            if (children != null)
+            {
+                for (int i = 0; i < children.Count; i++)
+                {
+                    children[i].transform.rotation = keepRot[i];
+                    children[i].transform.position = keepPos[i];
+                }
+            }
+        }
+
+        private static void Translate(Rigidbody body, Vector3 delta)
+        {
+            SetPose(body, body.transform.position + delta, body.transform.rotation);
+        }
+
+        private static HashSet<PairKey> SolveJoints(float step)
+        {
+            HashSet<PairKey> jointed = new HashSet<PairKey>();
+            Joint[] joints = Object.FindObjectsOfType<Joint>();
+            foreach (Joint joint in joints)
+            {
+                Rigidbody own = joint.GetComponent<Rigidbody>();
+                if (own != null && joint.connectedBody != null && !joint.enableCollision)
+                {
+                    jointed.Add(new PairKey(own, joint.connectedBody));
+                }
+            }
+            for (int iteration = 0; iteration < JointIterations; iteration++)
+            {
+                foreach (Joint joint in joints)
+                {
+                    Rigidbody a = joint.GetComponent<Rigidbody>();
+                    Rigidbody b = joint.connectedBody;
+                    if (a == null || !joint.LinearLocked)
+                    {
+                        continue;
+                    }
+                    float ia = a.InverseMass, ib = b != null ? b.InverseMass : 0f, sum = ia + ib;
+                    if (sum <= 0f)
+                    {
+                        continue;
+                    }
+                    Vector3 error = joint.WorldConnectedAnchor - joint.WorldAnchor;
+                    Vector3 va = a.velocity, vb = b != null ? b.velocity : Vector3.zero;
+                    Vector3 dv = vb - va;
+                    if (iteration == 0)
+                    {
+                        float force = (dv + error / step).magnitude / sum / step;
+                        if (force > joint.breakForce)
+                        {
+                            joint.gameObject.SendMessage("OnJointBreak", force, SendMessageOptions.DontRequireReceiver);
+                            Object.Destroy(joint);
+                            continue;
+                        }
+                    }
+                    if (ia > 0f)
+                    {
+                        Translate(a, error * (ia / sum));
+                        a.SetVelocityInternal(va + dv * (ia / sum));
+                    }
+                    if (ib > 0f)
+                    {
+                        Translate(b, -error * (ib / sum));
+                        b.SetVelocityInternal(vb - dv * (ib / sum));
+                    }
+                }
+            }
+            return jointed;
+        }
+
+        private struct Entry
+        {
+            public Collider collider;
+            public Rigidbody body;
+            public Vector3 min, max;
+        }
+
+        private static void Contacts(HashSet<PairKey> jointed, List<Action> messages)
+        {
+            List<Entry> entries = new List<Entry>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || !c.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                Entry e = new Entry();
+                e.collider = c;
+                e.body = c.attachedRigidbody;
+                c.GetShape().GetAabb(out e.min, out e.max);
+                entries.Add(e);
+            }
+            entries.Sort((a, b) => a.min.x.CompareTo(b.min.x));
+            Dictionary<PairKey, bool> current = new Dictionary<PairKey, bool>();
+            const float margin = 0.05f;
+            for (int i = 0; i < entries.Count; i++)
+            {
+                Entry a = entries[i];
+                for (int j = i + 1; j < entries.Count && entries[j].min.x <= a.max.x + margin; j++)
+                {
+                    Entry b = entries[j];
+                    if (b.min.y > a.max.y + margin || a.min.y > b.max.y + margin || b.min.z > a.max.z + margin || a.min.z > b.max.z + margin)
+                    {
+                        continue;
+                    }
+                    if ((a.body != null && ReferenceEquals(a.body, b.body)) || (a.body != null && b.body != null && jointed.Contains(new PairKey(a.body, b.body))))
+                    {
+                        continue;
+                    }
+                    bool trigger = a.collider.isTrigger || b.collider.isTrigger;
+                    bool dynA = a.body != null && a.body.IsDynamic, dynB = b.body != null && b.body.IsDynamic;
+                    if (trigger ? (a.body == null && b.body == null) : !(dynA || dynB))
+                    {
+                        continue;
+                    }
+                    PhysicsShape sa = a.collider.GetShape(), sb = b.collider.GetShape();
+                    Vector3 n, point;
+                    float separation;
+                    if (!PhysicsGeometry.Contact(ref sa, ref sb, a.collider.contactOffset + b.collider.contactOffset, out n, out separation, out point))
+                    {
+                        continue;
+                    }
+                    if (trigger && separation > 0f)
+                    {
+                        continue;
+                    }
+                    PairKey key = new PairKey(a.collider, b.collider);
+                    current[key] = trigger;
+                    bool stay = s_Pairs.ContainsKey(key);
+                    if (trigger)
+                    {
+                        string name = stay ? "OnTriggerStay" : "OnTriggerEnter";
+                        Collider ca = a.collider, cb = b.collider;
+                        messages.Add(() => Send(ca, name, cb));
+                        messages.Add(() => Send(cb, name, ca));
+                        continue;
+                    }
+                    Resolve(a, b, dynA, dynB, n, separation, point, stay ? "OnCollisionStay" : "OnCollisionEnter", messages);
+                }
+            }
+            foreach (KeyValuePair<PairKey, bool> old in s_Pairs)
+            {
+                if (current.ContainsKey(old.Key))
+                {
+                    continue;
+                }
+                Collider ca = (Collider)old.Key.a, cb = (Collider)old.Key.b;
+                if (ca == null || cb == null || !ca.enabled || !cb.enabled || !ca.gameObject.activeInHierarchy || !cb.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                if (old.Value)
+                {
+                    messages.Add(() => Send(ca, "OnTriggerExit", cb));
+                    messages.Add(() => Send(cb, "OnTriggerExit", ca));
+                }
+                else
+                {
+                    Rigidbody ba = ca.attachedRigidbody, bb = cb.attachedRigidbody;
+                    Collision forA = new Collision(cb, bb, new ContactPoint[0], Vector3.zero, Vector3.zero);
+                    Collision forB = new Collision(ca, ba, new ContactPoint[0], Vector3.zero, Vector3.zero);
+                    messages.Add(() => Send(ca, "OnCollisionExit", forA));
+                    messages.Add(() => Send(cb, "OnCollisionExit", forB));
+                }
+            }
+            s_Pairs = current;
+        }
+
+        // Stops the approach along the normal (n points from b to a) and pushes the bodies apart.
+        private static void Resolve(Entry a, Entry b, bool dynA, bool dynB, Vector3 n, float separation, Vector3 point, string message, List<Action> messages)
+        {
+            float ia = dynA ? a.body.InverseMass : 0f, ib = dynB ? b.body.InverseMass : 0f, sum = ia + ib;
+            Vector3 va = a.body != null ? a.body.velocity : Vector3.zero, vb = b.body != null ? b.body.velocity : Vector3.zero;
+            float approach = Vector3.Dot(va - vb, n);
+            float j = 0f;
+            if (approach < 0f)
+            {
+                float e = (Bounciness(a.collider) + Bounciness(b.collider)) * 0.5f;
+                j = -(1f + e) * approach / sum;
+                if (dynA)
+                {
+                    a.body.SetVelocityInternal(va + n * (j * ia));
+                }
+                if (dynB)
+                {
+                    b.body.SetVelocityInternal(vb - n * (j * ib));
+                }
+            }
+            if (separation < 0f)
+            {
+                if (dynA)
+                {
+                    Translate(a.body, n * (-separation * ia / sum));
+                }
+                if (dynB)
+                {
+                    Translate(b.body, n * (separation * ib / sum));
+                }
+            }
+            if (dynA && a.body.Sleeping && j * ia > WakeSpeed)
+            {
+                a.body.WakeUp();
+            }
+            if (dynB && b.body.Sleeping && j * ib > WakeSpeed)
+            {
+                b.body.WakeUp();
+            }
+            Collider ca = a.collider, cb = b.collider;
+            Collision forA = new Collision(cb, b.body, new ContactPoint[] { new ContactPoint(point, n, ca, cb, separation) }, vb - va, n * j);
+            Collision forB = new Collision(ca, a.body, new ContactPoint[] { new ContactPoint(point, -n, cb, ca, separation) }, va - vb, -n * j);
+            messages.Add(() => Send(ca, message, forA));
+            messages.Add(() => Send(cb, message, forB));
+        }
+
+        private static float Bounciness(Collider c)
+        {
+            PhysicMaterial m = c.sharedMaterial;
+            return m != null ? Mathf.Clamp01(m.bounciness) : 0f;
+        }
+
+        // To the collider's object, and to its rigidbody's object when that is another one.
+        private static void Send(Collider c, string message, object arg)
+        {
+            if (c == null)
+            {
+                return;
+            }
+            GameObject go = c.gameObject;
+            go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            Rigidbody body = c.attachedRigidbody;
+            if (body != null && !ReferenceEquals(body.gameObject, go))
+            {
+                body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        // Unordered pair of objects compared by reference.
+        private struct PairKey : IEquatable<PairKey>
+        {
+            public readonly object a, b;
+
+            public PairKey(object x, object y)
+            {
+                bool swap = RuntimeHelpers.GetHashCode(x) > RuntimeHelpers.GetHashCode(y);
+                a = swap ? y : x;
+                b = swap ? x : y;
+            }
+
+            public bool Equals(PairKey o)
+            {
+                return (ReferenceEquals(a, o.a) && ReferenceEquals(b, o.b)) || (ReferenceEquals(a, o.b) && ReferenceEquals(b, o.a));
+            }
+
+            public override bool Equals(object o)
+            {
+                return o is PairKey && Equals((PairKey)o);
+            }
+
+            public override int GetHashCode()
+            {
+                return RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b);
+            }
+        }
+    }
+}
