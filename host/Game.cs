@@ -19,6 +19,10 @@ namespace Host
 
         public static void Start()
         {
+            if (Environment.GetEnvironmentVariable("REGION_HOST") == null)
+            {
+                Environment.SetEnvironmentVariable("REGION_HOST", "127.0.0.1");
+            }
             EngineLoop.Reset();
             Assets.Register();
             SceneManager.RegisterScene(MenuScene.Index, MenuScene.Name, MenuScene.Build);

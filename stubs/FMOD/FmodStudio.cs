@@ -181,11 +181,5 @@ namespace FMOD.Studio
             m_State.Attributes = attributes;
             return RESULT.OK;
         }
-
-        public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-        {
-            attributes = isValid() ? m_State.Attributes : new ATTRIBUTES_3D();
-            return isValid() ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
     }
 }

@@ -59,6 +59,7 @@ namespace GameServer
             StandInGameServer server = new StandInGameServer();
             server.Address = StandInNetwork.Normalize(address);
             StandInNetwork.Register(server.Address, server);
+            Ping.RegisterAddress(server.Address.Split(':')[0], 20);
             EngineLoop.BeforeFrame += server.Tick;
             return server;
         }
@@ -66,6 +67,7 @@ namespace GameServer
         public void Stop()
         {
             EngineLoop.BeforeFrame -= Tick;
+            Ping.RegisterAddress(Address.Split(':')[0], -1);
             StandInNetwork.Unregister(Address);
             lock (StandInNetwork.SyncRoot)
             {

@@ -17,11 +17,6 @@ namespace HighlightingSystem
             OnFrame = Time.frameCount;
         }
 
-        public void Off()
-        {
-            IsOn = false;
-        }
-
         private void LateUpdate()
         {
             if (IsOn && OnFrame != Time.frameCount)

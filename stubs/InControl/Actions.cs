@@ -67,26 +67,11 @@ namespace InControl
             get { return !IsPressed && LastState; }
         }
 
-        public bool HasChanged
-        {
-            get { Refresh(); return m_Value != m_LastValue; }
-        }
-
-        public static implicit operator bool(OneAxisInputControl control)
-        {
-            return control.IsPressed;
-        }
-
-        public static implicit operator float(OneAxisInputControl control)
-        {
-            return control.Value;
-        }
     }
 
     public class TwoAxisInputControl
     {
         private Vector2 m_Value;
-        private Vector2 m_LastValue;
 
         protected virtual void Refresh()
         {
@@ -95,7 +80,6 @@ namespace InControl
         // Non-raw input is limited to the unit circle; raw (mouse) input is passed on as is.
         internal void Commit(float x, float y, bool raw)
         {
-            m_LastValue = m_Value;
             float magnitude = (float)Math.Sqrt(x * x + y * y);
             if (!raw && magnitude > 1f)
             {
@@ -120,25 +104,10 @@ namespace InControl
             get { Refresh(); return m_Value; }
         }
 
-        public Vector2 LastValue
-        {
-            get { Refresh(); return m_LastValue; }
-        }
-
-        public bool IsPressed
-        {
-            get { Refresh(); return m_Value.x != 0f || m_Value.y != 0f; }
-        }
-
-        public static implicit operator Vector2(TwoAxisInputControl control)
-        {
-            return control.Value;
-        }
     }
 
     public class PlayerAction : OneAxisInputControl
     {
-        private readonly List<BindingSource> m_DefaultBindings = new List<BindingSource>();
         private readonly List<BindingSource> m_Bindings = new List<BindingSource>();
 
         public string Name { get; private set; }
@@ -180,10 +149,6 @@ namespace InControl
 
         public void AddDefaultBinding(BindingSource binding)
         {
-            if (!m_DefaultBindings.Contains(binding))
-            {
-                m_DefaultBindings.Add(binding);
-            }
             AddBinding(binding);
         }
 
@@ -197,20 +162,9 @@ namespace InControl
             return true;
         }
 
-        public bool RemoveBinding(BindingSource binding)
-        {
-            return m_Bindings.Remove(binding);
-        }
-
         public void ClearBindings()
         {
             m_Bindings.Clear();
-        }
-
-        public void ResetBindings()
-        {
-            m_Bindings.Clear();
-            m_Bindings.AddRange(m_DefaultBindings);
         }
 
         // The strongest binding wins, as in InControl.
@@ -292,12 +246,9 @@ namespace InControl
 
     public class BindingListenOptions
     {
-        public bool IncludeControllers { get; set; } = true;
         public bool IncludeUnknownControllers { get; set; }
-        public bool IncludeNonStandardControls { get; set; } = true;
         public bool IncludeMouseButtons { get; set; }
         public bool IncludeMouseScrollWheel { get; set; }
-        public bool IncludeKeys { get; set; } = true;
         public bool IncludeModifiersAsFirstClassKeys { get; set; }
         public uint MaxAllowedBindings { get; set; }
         public bool UnsetDuplicateBindingsOnSet { get; set; }

@@ -12,11 +12,6 @@ namespace InControl
         public abstract float GetValue();
         internal abstract string Save();
 
-        public virtual string DeviceName
-        {
-            get { return ""; }
-        }
-
         public bool Equals(BindingSource other)
         {
             return other != null && other.BindingSourceType == BindingSourceType && other.Save() == Save();
@@ -240,11 +235,6 @@ namespace InControl
         public override string Name
         {
             get { return Spaced(Control.ToString()); }
-        }
-
-        public override string DeviceName
-        {
-            get { return "No Device"; }
         }
 
         public override BindingSourceType BindingSourceType

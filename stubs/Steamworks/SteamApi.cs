@@ -182,7 +182,7 @@ namespace Steamworks
         public static void LeaveLobby(CSteamID steamIDLobby)
         {
             SteamStandIn.Check();
-            SteamStandIn.Leave(steamIDLobby, SteamStandIn.LocalUser);
+            SteamStandIn.RemoteLeave(steamIDLobby, SteamStandIn.LocalUser);
         }
 
         public static int GetNumLobbyMembers(CSteamID steamIDLobby)

@@ -21,11 +21,6 @@ namespace Steamworks
             return new Callback<T>(func);
         }
 
-        public void Unregister()
-        {
-            SteamDispatcher.Callbacks.Remove(this);
-        }
-
         internal void Dispatch(T param)
         {
             if (m_Func != null)
@@ -61,16 +56,6 @@ namespace Steamworks
                 m_Func = func;
             }
             m_hAPICall = hAPICall;
-        }
-
-        public bool IsActive()
-        {
-            return m_hAPICall.m_SteamAPICall != 0;
-        }
-
-        public void Cancel()
-        {
-            m_hAPICall = SteamAPICall_t.Invalid;
         }
 
         internal bool TryComplete(ulong call, T param)

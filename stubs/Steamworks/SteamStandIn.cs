@@ -154,7 +154,7 @@ namespace Steamworks
             SteamDispatcher.Post(update);
         }
 
-        internal static void Leave(CSteamID lobbyId, CSteamID user)
+        public static void RemoteLeave(CSteamID lobbyId, CSteamID user)
         {
             Lobby lobby;
             if (!Lobbies.TryGetValue(lobbyId.m_SteamID, out lobby) || !lobby.Members.Remove(user))
@@ -198,11 +198,6 @@ namespace Steamworks
             return true;
         }
 
-        public static void RemoteLeave(CSteamID lobbyId, CSteamID user)
-        {
-            Leave(lobbyId, user);
-        }
-
         public static void RemoteSetMemberData(CSteamID lobbyId, CSteamID user, string key, string value)
         {
             Lobby lobby;
@@ -217,15 +212,6 @@ namespace Steamworks
                 lobby.MemberData[user.m_SteamID] = data;
             }
             SetData(lobby, data, user, key, value);
-        }
-
-        public static void RemoteSetLobbyData(CSteamID lobbyId, string key, string value)
-        {
-            Lobby lobby;
-            if (Lobbies.TryGetValue(lobbyId.m_SteamID, out lobby))
-            {
-                SetData(lobby, lobby.Data, lobbyId, key, value);
-            }
         }
 
         // A chat message goes to every member, the sender included.

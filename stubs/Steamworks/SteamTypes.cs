@@ -52,11 +52,6 @@ namespace Steamworks
             return new CSteamID(value);
         }
 
-        public static explicit operator ulong(CSteamID id)
-        {
-            return id.m_SteamID;
-        }
-
         public static bool operator ==(CSteamID a, CSteamID b)
         {
             return a.m_SteamID == b.m_SteamID;
@@ -233,10 +228,6 @@ namespace Steamworks
         k_EResultOK = 1,
         k_EResultFail = 2,
         k_EResultNoConnection = 3,
-        k_EResultInvalidParam = 8,
-        k_EResultAccessDenied = 15,
-        k_EResultTimeout = 16,
-        k_EResultLimitExceeded = 25,
     }
 
     public enum EChatEntryType

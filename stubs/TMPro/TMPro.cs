@@ -101,13 +101,6 @@ namespace TMPro
             isFocused = false;
             onEndEdit.Invoke(m_text);
         }
-
-        // What pressing Enter in the field does.
-        public void Submit()
-        {
-            onSubmit.Invoke(m_text);
-            DeactivateInputField();
-        }
     }
 
     public class TMP_Dropdown : Selectable

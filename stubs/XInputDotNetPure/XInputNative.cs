@@ -34,22 +34,15 @@ namespace XInputDotNetPure
         }
 
         private readonly bool m_IsConnected;
-        private readonly uint m_PacketNumber;
 
         public GamePadState(bool isConnected, RawState rawState)
         {
             m_IsConnected = isConnected;
-            m_PacketNumber = rawState.dwPacketNumber;
         }
 
         public bool IsConnected
         {
             get { return m_IsConnected; }
-        }
-
-        public uint PacketNumber
-        {
-            get { return m_PacketNumber; }
         }
     }
 

@@ -58,10 +58,17 @@ namespace ExitGames.Client.Photon.StandIn
             }
         }
 
-        // Photon's UDP default port is 5055; "localhost" means the loopback address.
+        // Photon's UDP default port is 5055; "localhost" means the loopback address. The REGION_HOST
+        // setting points every address at that host (the client's region table keeps its values).
         public static string Normalize(string address)
         {
             string result = address.Trim();
+            string host = Environment.GetEnvironmentVariable("REGION_HOST");
+            if (!string.IsNullOrEmpty(host))
+            {
+                int colon = result.LastIndexOf(':');
+                result = host + (colon < 0 ? string.Empty : result.Substring(colon));
+            }
             if (result.StartsWith("localhost", StringComparison.OrdinalIgnoreCase))
             {
                 result = "127.0.0.1" + result.Substring(9);

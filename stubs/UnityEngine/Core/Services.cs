@@ -282,8 +282,16 @@ namespace UnityEngine
         public static void LogError(object message) { Write(LogType.Error, Text(message)); }
         public static void LogError(object message, Object context) { Write(LogType.Error, Text(message)); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-        public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString()); }
-        public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception.ToString()); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, Short(exception)); }
+        public static void LogException(Exception exception, Object context) { Write(LogType.Exception, Short(exception)); }
+
+        // The exception and the frame that threw it, on one line, as the engine's console shows it collapsed.
+        private static string Short(Exception exception)
+        {
+            string trace = exception.StackTrace ?? string.Empty;
+            int end = trace.IndexOf('\n');
+            return exception.GetType().Name + ": " + exception.Message + " " + (end < 0 ? trace : trace.Substring(0, end)).Trim();
+        }
 
         public static void Assert(bool condition)
         {
@@ -394,9 +402,11 @@ namespace UnityEngine
         {
             ip = address;
             m_start = Time.realtimeSinceStartup;
+            string host = Environment.GetEnvironmentVariable("REGION_HOST");
+            string target = string.IsNullOrEmpty(host) ? address : host;
             lock (s_addresses)
             {
-                if (address != null && s_addresses.TryGetValue(address, out int ms))
+                if (target != null && s_addresses.TryGetValue(target, out int ms))
                 {
                     m_answerMs = ms;
                 }
