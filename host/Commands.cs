@@ -5,6 +5,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -15,7 +16,7 @@ namespace Host
     {
         public const string Help =
             "key K [N] | down K | up K | mouse DX DY [N] | mousebutton B [N] | click NAME | type NAME TEXT | " +
-            "choose NAME ENTRY | step [N] | wait SECONDS | texts | state | server CMD ... | quit";
+            "choose NAME ENTRY | load SCENE | step [N] | wait SECONDS | texts | state | server CMD ... | quit";
 
         public static IEnumerable<string> Run(string line)
         {
@@ -100,6 +101,10 @@ namespace Host
                 case "choose":
                     Choose(args[0], Rest(line, 2));
                     Game.Frames(1);
+                    break;
+                case "load":
+                    SceneManager.LoadScene(Rest(line, 1));
+                    Game.Frames(2);
                     break;
                 case "step":
                     Game.Frames(Count(args, 0, 1));
@@ -210,21 +215,21 @@ namespace Host
         public static List<string> VisibleTexts()
         {
             List<string> texts = new List<string>();
-            foreach (Text text in Object.FindObjectsOfType<Text>())
+            foreach (Graphic text in Object.FindObjectsOfType<Graphic>())
             {
-                if (text.enabled && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
+                string value = text is Text ? ((Text)text).text : text is TMP_Text ? ((TMP_Text)text).text : null;
+                if (!string.IsNullOrEmpty(value) && text.enabled && text.gameObject.activeInHierarchy && text.color.a > 0f && !Faded(text.transform))
                 {
-                    texts.Add(text.text);
-                }
-            }
-            foreach (TMP_Text text in Object.FindObjectsOfType<TMP_Text>())
-            {
-                if (text.enabled && text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
-                {
-                    texts.Add(text.text);
+                    texts.Add(value);
                 }
             }
             return texts;
+        }
+
+        // A text under a group faded out to nothing is not seen.
+        private static bool Faded(Transform transform)
+        {
+            return transform.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f);
         }
     }
 }

@@ -28,6 +28,10 @@ namespace Host
             SceneManager.RegisterScene(MenuScene.Index, MenuScene.Name, MenuScene.Build);
             SceneManager.RegisterScene(MatchScene.Index, MatchScene.Name, MatchScene.Build);
             SceneManager.RegisterScene(BrawlScene.Index, BrawlScene.Name, BrawlScene.Build);
+            SceneManager.RegisterScene(PlaygroundScene.Index, PlaygroundScene.Name, PlaygroundScene.Build);
+            SceneManager.RegisterScene(WorldScene.Index, WorldScene.Name, WorldScene.Build);
+            SceneManager.RegisterScene(ArmoryScene.Index, ArmoryScene.Name, ArmoryScene.Build);
+            ModuleScenes.Register();
             Server = StandInGameServer.Start();
             SceneManager.LoadScene(MenuScene.Index);
             Frames(1);
@@ -65,7 +69,8 @@ namespace Host
             string player = "none";
             if (Player.localPlayer != null)
             {
-                Vector3 position = Player.localPlayer.transform.position;
+                Hip hip = Player.localPlayer.GetComponentInChildren<Hip>();
+                Vector3 position = (hip != null ? hip.transform : Player.localPlayer.transform).position;
                 PlayerDeath death = Player.localPlayer.GetComponent<PlayerDeath>();
                 Holding holding = Player.localPlayer.GetComponent<Holding>();
                 player = string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}) health {3:F0} holding {4}",

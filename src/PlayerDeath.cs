@@ -300,7 +300,7 @@ public class PlayerDeath : MonoBehaviour
 		if ((UnityEngine.Object)player == (UnityEngine.Object)Player.localPlayer)
 		{
 			InventoryUI.SetState(false);
-			if ((bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 || !PhotonServerConnector.IsNetworkMatch)
+			if (!PhotonServerConnector.IsNetworkMatch || (bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0)
 			{
 				Pickup equipmentInSlot = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
 				if ((bool)equipmentInSlot)

@@ -339,6 +339,6 @@ public class Skydiving : MonoBehaviour
     public void NetworkLaunch(Vector3 dir)
     {
         Launch(dir);
-        m_NetworkPlayer.SendEffect(WeaponEffect.Skydiving);
+        GetComponent<Landfall.Network.NetworkPlayer>().SendEffect(WeaponEffect.Skydiving);
     }
 }

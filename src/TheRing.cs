@@ -58,6 +58,7 @@ public class TheRing : MonoBehaviour
         timeBetweenRings = ringTimes[0];
         Instance = this;
         ringGate = this.GetComponentInChildren<RingEffect>();
+        transformHelper = new GameObject("RingHelper");
     }
 
 

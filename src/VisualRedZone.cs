@@ -25,6 +25,8 @@ public class VisualRedZone : MonoBehaviour
 
 	private void Start()
 	{
+		m_camera = Camera.main;
+		StartCoroutine(SpawnExplosion());
 	}
 
 	private IEnumerator SpawnExplosion()

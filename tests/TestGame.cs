@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -15,7 +16,21 @@ namespace Tests
         protected TestGame()
         {
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+            ForgetLoadedDatabases();
             Game.Start();
+        }
+
+        // The data assets keep their first-loaded instance in a static; each start registers new ones
+        // (the old ones' prefabs went with the last start), so a start begins as a new process would.
+        protected static void ForgetLoadedDatabases()
+        {
+            foreach (Type type in new[] { typeof(LootDatabase), typeof(GearDatabase), typeof(CarDatabase), typeof(BrawlSceneDatabase) })
+            {
+                type.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+            Inventory.database = null;
+            UILockedOutScreen.IS_ACTIVE = false;
+            TABGChat.inChat = false;
         }
 
         public void Dispose()
@@ -27,6 +42,12 @@ namespace Tests
         protected static string[] Run(params string[] lines)
         {
             return lines.SelectMany(Commands.Run).ToArray();
+        }
+
+        // The typed commands that go from the menu to a running battle royale match (scene 1).
+        protected static string[] ToMatch()
+        {
+            return Run("key Escape", "step 120", "click StartButton", "step 2", "click BattleRoyale", "step 300");
         }
 
         protected static bool Shows(string text)

@@ -14,6 +14,8 @@ namespace Host
         {
             GameObject car = SceneKit.Child("Jeep", parent);
             Rigidbody body = PrefabKit.Body(car, 800f, 0.1f, 0.5f);
+            // Drive forces push at the wheels: the mass centre sits at wheel height so they do not pitch the car up.
+            body.centerOfMass = new Vector3(0f, -0.4f, 0f);
             PrefabKit.Box(car, new Vector3(2f, 1f, 4f));
             PrefabKit.Mesh(SceneKit.Child("Model", car.transform), "Jeep");
             GenericInputHandler input = car.AddComponent<GenericInputHandler>();
@@ -27,10 +29,13 @@ namespace Host
             drive.lowSpeedGripCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
             drive.speedTurnCurve = SceneKit.Curve(0f, 1f, 30f, 0.5f);
             drive.useWheelToTurnCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            drive.forwardForceMultiplier = 20f;
+            drive.turnTorque = 3f;
             Damagable damagable = car.AddComponent<Damagable>();
             damagable.health = 500f;
             damagable.outOfLiveEvent = new UnityEvent();
             damagable.damageEvent = new UnityEvent();
+            car.AddComponent<CarPostDeathExplosion>().collisionEvent = new UnityEvent();
 
             Seat driver = MakeSeat(car.transform, "DriverSeat", new Vector3(-0.5f, 0.6f, 0.2f), body);
             driver.inputHandler = input;

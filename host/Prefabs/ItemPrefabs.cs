@@ -119,6 +119,10 @@ namespace Host
             go.AddComponent<Weapon>();
             SceneKit.Child("RightHandPos", go.transform, new Vector3(0f, -0.05f, 0f)).AddComponent<RightHandPos>();
             SceneKit.Child("LeftHandPos", go.transform, new Vector3(0f, -0.05f, 0.25f)).AddComponent<LeftHandPos>();
+            // The inventory screen's weapon view: a camera the slot's copy renders into its texture.
+            GameObject view = SceneKit.Child("EquipableCamera", go.transform, new Vector3(0f, 0f, -1f));
+            view.AddComponent<Camera>().enabled = false;
+            view.AddComponent<EquipableCamera>();
             return go;
         }
 

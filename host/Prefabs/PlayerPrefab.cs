@@ -24,7 +24,7 @@ namespace Host
         {
             GameObject root = new GameObject("Player");
             root.transform.SetParent(SceneKit.Templates, false);
-            int playerLayer = PrefabKit.Layer("Player", 8);
+            int playerLayer = PrefabKit.Layer("Player", 10);
             int mapLayer = PrefabKit.Layer("Map", 9);
             int terrainLayer = PrefabKit.Layer("Terrain", 12);
             LayerMask groundMask = PrefabKit.Mask(0, mapLayer, terrainLayer);
@@ -46,15 +46,19 @@ namespace Host
             PlayerDeath death = root.AddComponent<PlayerDeath>();
             death.downTimeCurve = new TimeHandler.TimeTransition(0.5f, SceneKit.Curve(0f, 1f, 1f, 1f));
             root.AddComponent<DamageEffects>().post = ScriptableObject.CreateInstance<PostProcessingProfile>();
-            root.AddComponent<PlayerSounds>();
+            PlayerSounds sounds = root.AddComponent<PlayerSounds>();
+            sounds.jumpSound = "event:/Player/Jump";
+            sounds.landSound = "event:/Player/Land";
+            sounds.stepGround = "event:/Player/Step Ground";
             InputHandler input = root.AddComponent<InputHandler>();
             root.AddComponent<SetAnimationByInput>();
             MovementHandler movement = root.AddComponent<MovementHandler>();
             movement.animationForceAmounts = new float[] { 0f, 3f, 2f, 0.5f, 1.5f, 0.5f, 1f, 0.3f };
             movement.jumpCurve = SceneKit.Curve(0f, 1f, 0.2f, 0f);
-            movement.jumpForce = 1500f;
+            movement.jumpForce = 4000f;
             Holding holding = root.AddComponent<Holding>();
             holding.grabForce = 1f;
+            holding.soundEvent = "event:/Player/Gangsta Mode";
             WeaponHandler weapons = root.AddComponent<WeaponHandler>();
             weapons.m_fullMask = -1;
             weapons.m_adsMask = -1;
@@ -75,7 +79,7 @@ namespace Host
             gravity.scalingGravity = 20f;
             TABGChat chat = root.AddComponent<TABGChat>();
             chat.m_throwingMask = groundMask;
-            root.AddComponent<MakeSureIDontGoThroughThings>().mask = groundMask;
+            root.AddComponent<UnderMapFix>().mask = PrefabKit.Mask(mapLayer, terrainLayer);
             root.AddComponent<MarkerRaycaster>().mask = groundMask;
             root.AddComponent<Landfall.Network.NetworkPlayer>();
 
@@ -97,6 +101,7 @@ namespace Host
             Rigidbody hip = Part<Hip>("Hip", armature, new Vector3(0f, 1f, 0f), null, 12f, playerLayer);
             PrefabKit.Box(hip.gameObject, new Vector3(0.4f, 0.25f, 0.25f));
             SceneKit.Set(hip.GetComponent<Hip>(), "m_groundMask", groundMask);
+            hip.gameObject.AddComponent<MakeSureIDontGoThroughThings>().mask = groundMask;
             Rigidbody torso = Part<Torso>("Torso", hip.transform, new Vector3(0f, 0.45f, 0f), hip, 12f, playerLayer);
             PrefabKit.Box(torso.gameObject, new Vector3(0.5f, 0.5f, 0.3f));
             Torso torsoMarker = torso.GetComponent<Torso>();
@@ -329,6 +334,8 @@ namespace Host
             // Shakes are leaves, so their springs never turn the view.
             SceneKit.Child("WobbleShake", rig.transform).AddComponent<WobbleShake>();
             SceneKit.Child("PositionShake", rig.transform).AddComponent<PositionShake>();
+            GameObject black = SceneKit.Inactive(SceneKit.Child("BlackScreenImage", rig.transform));
+            SceneKit.Child("BlackScreen", rig.transform).AddComponent<BlackScreen>().blackScreen = black;
             return camera;
         }
 

@@ -49,7 +49,7 @@ namespace Host
         }
 
         // Every serialized field of every component under root that is still null gets the value
-        // the engine's deserializer would give it.
+        // the engine's deserializer would give it; empty FMOD event fields get an event path.
         public static void Fill(GameObject root)
         {
             foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>(true))
@@ -73,6 +73,12 @@ namespace Host
                         continue;
                     }
                     object value = field.GetValue(target);
+                    if (field.FieldType == typeof(string) && string.IsNullOrEmpty((string)value) && field.GetCustomAttribute<FMODUnity.EventRefAttribute>() != null)
+                    {
+                        // The editor picks a Studio event for every [EventRef] field: a plain name is enough here.
+                        value = "event:/" + type.Name + "/" + field.Name;
+                        field.SetValue(target, value);
+                    }
                     if (value == null)
                     {
                         value = DefaultFor(field.FieldType);

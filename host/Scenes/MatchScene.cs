@@ -19,6 +19,9 @@ namespace Host
         public const int Index = 1;
         public const string Name = "BattleRoyale";
 
+        // The downed banner's place below the screen's bottom edge (the HUD is 1080 high).
+        public static readonly Vector3 DownedHidden = new Vector3(0f, -900f, 0f);
+
         public static void Build()
         {
             BuildCommon(false);
@@ -33,6 +36,7 @@ namespace Host
             SceneKit.Root("HaxInput").AddComponent<HaxInput>();
             SceneKit.Root("EventSystem").AddComponent<EventSystem>();
             BuildWorld(brawl);
+            BuildStreaming();
             BuildMarkers();
 
             GameObject player = PlayerPrefab.Build();
@@ -71,6 +75,7 @@ namespace Host
             cycle.sunYCurve = SceneKit.Curve(0f, 0f, 1f, 360f);
             cycle.defaultUI = ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();
             cycle.ignoreRandom = true;
+            cycle.core = world.AddComponent<DeepSky.Haze.DS_HazeCore>();
             world.AddComponent<SkydivingStreamTweaker>();
             PickupManager pickups = world.AddComponent<PickupManager>();
             pickups.m_Pickups = new System.Collections.Generic.List<Pickup>();
@@ -94,7 +99,28 @@ namespace Host
             PrefabKit.Fill(world);
         }
 
-        // Team markers: one per teammate, each a marker object with a renderer.
+        // World Streamer: the world's chunk scenes stream in around the local player, who is held
+        // (Player.LockPlayer: torso kinematic, no gravity) until the loading screen's onDone
+        // (an editor-set listener) calls LoadingScreenDisabler, which lets the body fall again.
+        private static void BuildStreaming()
+        {
+            GameObject root = SceneKit.Root("Streaming");
+            SceneCollection collection = root.AddComponent<SceneCollection>();
+            collection.names = new System.Collections.Generic.List<string> { "Chunk_0_0_0.unity", "Chunk_1_0_0.unity", "Chunk_0_0_1.unity", "Chunk_1_0_1.unity" };
+            Streamer streamer = SceneKit.Child("Streamer", root.transform).AddComponent<Streamer>();
+            streamer.sceneCollection = collection;
+            streamer.sceneLoadWaitFrames = 10;
+            root.AddComponent<AssignAllStreamers>().m_streamers = new System.Collections.Generic.List<Streamer> { streamer };
+            GameObject loading = SceneKit.Child("LoadingScreen", root.transform);
+            UILoadingStreamer screen = loading.AddComponent<UILoadingStreamer>();
+            screen.streamers = new[] { streamer };
+            screen.onDone.AddListener(loading.AddComponent<LoadingScreenDisabler>().DisableLoadingScreen);
+            PrefabKit.Fill(root);
+        }
+
+        // Team markers: one per teammate, each a marker object whose first child is the model (renderer
+        // and MarkerVisuals). They start active, as MarkerHandler.Awake reads their renderers; the
+        // handler's SyncObjects hides the unused ones.
         private static void BuildMarkers()
         {
             GameObject root = SceneKit.Root("Markers");
@@ -102,8 +128,10 @@ namespace Host
             handler.markers = new Marker[4];
             for (int i = 0; i < handler.markers.Length; i++)
             {
-                GameObject marker = SceneKit.Inactive(SceneKit.Child("Marker" + i, root.transform));
-                PrefabKit.Mesh(SceneKit.Child("MarkerModel", marker.transform), "Marker" + i);
+                GameObject marker = SceneKit.Child("Marker" + i, root.transform);
+                GameObject model = SceneKit.Child("MarkerModel", marker.transform);
+                PrefabKit.Mesh(model, "Marker" + i);
+                model.AddComponent<MarkerVisuals>();
                 handler.markers[i] = new Marker();
                 handler.markers[i].markerObject = marker.transform;
             }
@@ -139,7 +167,8 @@ namespace Host
             theRing.blue = blue.transform;
             theRing.ringSizes = new float[0];
             theRing.ringSpeeds = new float[0];
-            theRing.ringTimes = new float[0];
+            // Seconds between rings, per ring (sizes and speeds come from the server's world state).
+            theRing.ringTimes = new float[] { 60f, 45f, 40f, 35f, 30f, 20f };
             theRing.ringCurve = SceneKit.Curve(0f, 0f, 1f, 1f);
             theRing.ringHotSpots = SceneKit.Child("HotSpots", ring.transform).transform;
             PrefabKit.Fill(ring);
@@ -173,7 +202,7 @@ namespace Host
             TextMeshProUGUI alive = SceneKit.Label("PlayersAliveText", inGame.transform, string.Empty);
             TextMeshProUGUI spectator = SceneKit.Label("SpectatorText", inGame.transform, string.Empty);
             TextMeshProUGUI ringText = SceneKit.Label("RingProgressText", inGame.transform, string.Empty);
-            TextMeshProUGUI kills = SceneKit.Label("KillsText", inGame.transform, "0");
+            TextMeshProUGUI kills = SceneKit.Label("KillsText", inGame.transform, "TOTAL KILLS: 0");
             TextMeshProUGUI prompt = SceneKit.Label("PromptText", inGame.transform, string.Empty);
             TextMeshProUGUI lives = SceneKit.Label("LivesLeftText", inGame.transform, string.Empty);
             TextMeshProUGUI teamKills = SceneKit.Label("TeamKillsText", inGame.transform, string.Empty);
@@ -242,9 +271,16 @@ namespace Host
             bar.bar = SceneKit.Image("ProgressFill", progress.transform, new Vector2(300f, 20f));
             bar.text = SceneKit.Label("ProgressText", progress.transform, string.Empty);
 
+            // Slides in from below the screen while the local player is down (SendImpulse), pops on pulses.
             GameObject downed = SceneKit.UI("DownedText", inGame.transform);
             downed.AddComponent<Downedtexttag>();
             SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+            downed.AddComponent<PhysicsScaler>().targetScale = 1f;
+            downed.AddComponent<PhysicsLerpToLocalPosition>().targetPosition = DownedHidden;
+            SendImpulse impulse = downed.AddComponent<SendImpulse>();
+            impulse.m_hidePos = DownedHidden;
+            impulse.m_showPos = new Vector3(0f, -300f, 0f);
+            downed.transform.localPosition = DownedHidden;
 
             GameObject chat = SceneKit.UI("Chat", inGame.transform);
             chat.AddComponent<PhysicsScaler>();
@@ -289,21 +325,43 @@ namespace Host
             return hud;
         }
 
+        // The doors that close over the screen at the end (win, death, locked out, brawl defeat):
+        // two door panels that grow to half the screen each, then the inactive "Texts" child with the
+        // left and right words, shown once the doors are shut. Time slows down first (curve).
         private static GameObject LockedOutTemplate()
         {
             GameObject screen = SceneKit.Template("LockedOutScreen");
             screen.AddComponent<Canvas>();
+            screen.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);
             for (int i = 0; i < 2; i++)
             {
-                GameObject door = SceneKit.UI(i == 0 ? "LeftDoor" : "RightDoor", screen.transform, new Vector2(960f, 1080f));
+                GameObject door = SceneKit.UI(i == 0 ? "LeftDoor" : "RightDoor", screen.transform, new Vector2(0f, 1080f));
                 door.AddComponent<Image>();
                 PhysicsLerpToLocalScale lerp = door.AddComponent<PhysicsLerpToLocalScale>();
-                lerp.targetScale = new Vector2(960f, 1080f);
+                lerp.targetScale = new Vector2(0f, 1080f);
+                lerp.unscaled = true;
                 lerp.enabled = false;
             }
-            screen.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
+            GameObject texts = SceneKit.Inactive(SceneKit.UI("Texts", screen.transform));
+            UILockedOutScreen locked = screen.AddComponent<UILockedOutScreen>();
+            locked.curve = SceneKit.Curve(0f, 1f, 1f, 0.2f);
+            SceneKit.Set(locked, "m_textLeft", SceneKit.Label("TextLeft", texts.transform, string.Empty));
+            SceneKit.Set(locked, "m_textRight", SceneKit.Label("TextRight", texts.transform, string.Empty));
+            SceneKit.Set(locked, "m_winTextColor", new Color(1f, 0.85f, 0.2f, 1f));
+            SceneKit.Set(locked, "m_textsWin", Words("YOU", "WON"));
+            SceneKit.Set(locked, "m_textsDeath", Words("YOU", "DIED"));
+            SceneKit.Set(locked, "m_textsLockedOut", Words("LOCKED", "OUT"));
+            SceneKit.Set(locked, "m_textsBrawlDefeat", Words("TEAM", "DEFEATED"));
             PrefabKit.Fill(screen);
             return screen;
+        }
+
+        private static UILockedOutScreen.TextInfo[] Words(string left, string right)
+        {
+            UILockedOutScreen.TextInfo info = new UILockedOutScreen.TextInfo();
+            info.m_textLeft = left;
+            info.m_textRight = right;
+            return new[] { info };
         }
     }
 

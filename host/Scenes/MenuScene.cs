@@ -19,8 +19,9 @@ namespace Host
         public const int Index = 0;
         public const string Name = "MainMenu";
 
-        // The scene GoToScene's "OfflineButton" loads (goOffline leaves the party first).
-        public static string OfflineSceneName = "Sandbox";
+        // The scene GoToScene's "OfflineButton" loads (goOffline leaves the party first); read at
+        // each click, so a test may point it elsewhere after the start.
+        public static string OfflineSceneName = "Playground";
 
         // Colour buttons in the colour menu; the gear database needs at least this many materials.
         public const int ColorCount = 6;
@@ -258,7 +259,11 @@ namespace Host
             GoToScene offline = main.gameObject.AddComponent<GoToScene>();
             offline.goOffline = true;
             offline.sceneName = OfflineSceneName;
-            SceneKit.Button("OfflineButton", main, "PLAY OFFLINE", offline.GoToSceneByName);
+            SceneKit.Button("OfflineButton", main, "PLAY OFFLINE", () =>
+            {
+                offline.sceneName = OfflineSceneName;
+                offline.GoToSceneByName();
+            });
 
             Button leave = SceneKit.Button("LeaveGroupButton", main, "LEAVE GROUP");
             Button connect = SceneKit.Button("ConnectButton", main, "CONNECT");

@@ -74,7 +74,7 @@ namespace ExitGames.Client.Photon
                     Listener.DebugReturn(DebugLevel.ERROR, "Connect() failed: peer state is " + m_State + ", address '" + serverAddress + "'.");
                     return false;
                 }
-                ServerAddress = StandInNetwork.Normalize(serverAddress);
+                ServerAddress = StandInNetwork.Resolve(serverAddress);
                 m_ApplicationName = applicationName;
                 m_State = PeerStateValue.Connecting;
                 m_Incoming.Clear();

@@ -58,9 +58,9 @@ namespace ExitGames.Client.Photon.StandIn
             }
         }
 
-        // Photon's UDP default port is 5055; "localhost" means the loopback address. The REGION_HOST
-        // setting points every address at that host (the client's region table keeps its values).
-        public static string Normalize(string address)
+        // Where a client's connect goes: the REGION_HOST setting points every address at that host
+        // (the client's region table keeps its values).
+        public static string Resolve(string address)
         {
             string result = address.Trim();
             string host = Environment.GetEnvironmentVariable("REGION_HOST");
@@ -69,6 +69,13 @@ namespace ExitGames.Client.Photon.StandIn
                 int colon = result.LastIndexOf(':');
                 result = host + (colon < 0 ? string.Empty : result.Substring(colon));
             }
+            return Normalize(result);
+        }
+
+        // Photon's UDP default port is 5055; "localhost" means the loopback address.
+        public static string Normalize(string address)
+        {
+            string result = address.Trim();
             if (result.StartsWith("localhost", StringComparison.OrdinalIgnoreCase))
             {
                 result = "127.0.0.1" + result.Substring(9);

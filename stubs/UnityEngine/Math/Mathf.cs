@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Mathf scalar math helpers.
 using System;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -271,24 +270,9 @@ namespace UnityEngine
             return Clamp01(0.5f + n * 0.5f);
         }
 
-        // Time belongs to another part of the stand-in; look it up at run time (Time.deltaTime).
-        private static Func<float> s_DeltaTime;
-
         internal static float DeltaTime
         {
-            get
-            {
-                if (s_DeltaTime == null)
-                {
-                    Type time = typeof(Mathf).Assembly.GetType("UnityEngine.Time");
-                    PropertyInfo prop = time == null ? null : time.GetProperty("deltaTime", BindingFlags.Public | BindingFlags.Static);
-                    FieldInfo fi = time == null ? null : time.GetField("deltaTime", BindingFlags.Public | BindingFlags.Static);
-                    if (prop != null) s_DeltaTime = () => (float)prop.GetValue(null);
-                    else if (fi != null) s_DeltaTime = () => (float)fi.GetValue(null);
-                    else s_DeltaTime = () => 1f / 60f;
-                }
-                return s_DeltaTime();
-            }
+            get { return Time.deltaTime; }
         }
     }
 }

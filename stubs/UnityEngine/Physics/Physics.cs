@@ -143,9 +143,14 @@ namespace UnityEngine
                     SetPose(body, p, r);
                 }
             }
-            HashSet<PairKey> jointed = SolveJoints(step);
+            HashSet<PairKey> jointed = SolveJoints(step, true);
             List<Action> messages = new List<Action>();
             Contacts(jointed, messages);
+            for (int round = 0; round < JointIterations; round++)
+            {
+                SolveJoints(step, false);
+                SupportJointed(jointed);
+            }
             foreach (Rigidbody body in bodies)
             {
                 body.UpdateSleep();
@@ -193,7 +198,56 @@ namespace UnityEngine
             SetPose(body, body.transform.position + delta, body.transform.rotation);
         }
 
-        private static HashSet<PairKey> SolveJoints(float step)
+        // Jointed bodies pushed back out of static colliders after the joints moved them, so a chain
+        // resting on the ground carries its weight (the contacts alone only stop its lowest part).
+        private static void SupportJointed(HashSet<PairKey> jointed)
+        {
+            HashSet<object> chained = new HashSet<object>(ReferenceEqualityComparer.Instance);
+            foreach (PairKey pair in jointed)
+            {
+                chained.Add(pair.a);
+                chained.Add(pair.b);
+            }
+            List<Collider> statics = new List<Collider>(), moving = new List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || c.isTrigger || !c.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                Rigidbody body = c.attachedRigidbody;
+                if (body == null || !body.IsDynamic)
+                {
+                    statics.Add(c);
+                }
+                else if (chained.Contains(body))
+                {
+                    moving.Add(c);
+                }
+            }
+            foreach (Collider m in moving)
+            {
+                foreach (Collider f in statics)
+                {
+                    PhysicsShape sm = m.GetShape(), sf = f.GetShape();
+                    Vector3 n, point;
+                    float separation;
+                    if (!PhysicsGeometry.Contact(ref sm, ref sf, 0f, out n, out separation, out point) || separation >= 0f)
+                    {
+                        continue;
+                    }
+                    Rigidbody body = m.attachedRigidbody;
+                    Translate(body, n * -separation);
+                    float approach = Vector3.Dot(body.velocity, n);
+                    if (approach < 0f)
+                    {
+                        body.SetVelocityInternal(body.velocity - n * approach);
+                    }
+                }
+            }
+        }
+
+        private static HashSet<PairKey> SolveJoints(float step, bool checkBreak)
         {
             HashSet<PairKey> jointed = new HashSet<PairKey>();
             Joint[] joints = Object.FindObjectsOfType<Joint>();
@@ -223,7 +277,7 @@ namespace UnityEngine
                     Vector3 error = joint.WorldConnectedAnchor - joint.WorldAnchor;
                     Vector3 va = a.velocity, vb = b != null ? b.velocity : Vector3.zero;
                     Vector3 dv = vb - va;
-                    if (iteration == 0)
+                    if (iteration == 0 && checkBreak)
                     {
                         float force = (dv + error / step).magnitude / sum / step;
                         if (force > joint.breakForce)

@@ -1,0 +1,134 @@
+// Host offline scene (the main menu's "PLAY OFFLINE"), built in code with the game's own components, wired as the editor wires them.
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using ZenvaTro;
+
+namespace Host
+{
+    // Roots, in activation order: Managed (the managed update handlers), HaxInput, EventSystem,
+    // World (ground with its top at y 110, a pool whose floor is at 106 under the Ocean water line
+    // at 109, a wall 8 units ahead, items on the ground, a particle player), then the Player
+    // (PlayerPrefab, in control as an offline player: Player.Awake initializes it as local and
+    // spawns its HUD "PlaygroundHUD"). The player spawns at (0, 110, 0) facing +z; the pool lies
+    // at x 3..13, z -5..5 (to the right), the wall at z 8 (ahead), the items at x -3 (to the left).
+    public static class PlaygroundScene
+    {
+        public const int Index = 3;
+        public const string Name = "Playground";
+
+        public const float GroundTop = 110f;
+        public const float WaterLevel = 109f;
+        public const float PoolFloor = 106f;
+        public const float WallZ = 8f;
+
+        public static void Build()
+        {
+            SceneKit.Begin();
+            GameObject managed = SceneKit.Root("Managed");
+            managed.AddComponent<ManagedUpdateHandler>();
+            managed.AddComponent<ManagedFixedUpdateHandler>();
+            SceneKit.Root("HaxInput").AddComponent<HaxInput>();
+            SceneKit.Root("EventSystem").AddComponent<EventSystem>();
+            BuildWorld();
+
+            GameObject template = PlayerPrefab.Build();
+            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD());
+            // The scene's own player: a root that comes on last, in control (offline, Player.Awake
+            // initializes it as the local player).
+            template.SetActive(false);
+            GameObject player = Object.Instantiate(template);
+            template.SetActive(true);
+            player.name = "Player";
+            player.transform.position = new Vector3(0f, GroundTop, 0f);
+            player.GetComponent<HasControl>().hasControl = true;
+            SceneKit.ActivateRoots();
+            player.SetActive(true);
+        }
+
+        private static void BuildWorld()
+        {
+            GameObject world = SceneKit.Root("World");
+            int terrain = PrefabKit.Layer("Terrain", 12);
+            int map = PrefabKit.Layer("Map", 9);
+            // Ten-unit-thick ground around the pool (x 3..13, z -5..5): west, east, south and north slabs.
+            Slab(world.transform, "Ground", terrain, new Vector3(-498.5f, GroundTop - 5f, 0f), new Vector3(1003f, 10f, 2000f));
+            Slab(world.transform, "GroundEast", terrain, new Vector3(506.5f, GroundTop - 5f, 0f), new Vector3(987f, 10f, 2000f));
+            Slab(world.transform, "GroundSouth", terrain, new Vector3(8f, GroundTop - 5f, -502.5f), new Vector3(10f, 10f, 995f));
+            Slab(world.transform, "GroundNorth", terrain, new Vector3(8f, GroundTop - 5f, 502.5f), new Vector3(10f, 10f, 995f));
+            Slab(world.transform, "PoolFloor", terrain, new Vector3(8f, PoolFloor - 5f, 0f), new Vector3(10f, 10f, 10f));
+            Slab(world.transform, "Wall", map, new Vector3(0f, GroundTop + 2f, WallZ + 0.25f), new Vector3(6f, 4f, 0.5f));
+
+            GameObject ocean = SceneKit.Child("Ocean", world.transform, new Vector3(8f, WaterLevel, 0f));
+            PrefabKit.Mesh(SceneKit.Child("Water", ocean.transform), "Water");
+            ocean.AddComponent<OceanManager>();
+
+            GameObject sun = SceneKit.Child("Sun", world.transform, new Vector3(0f, 200f, 0f));
+            sun.AddComponent<Light>();
+            PickupManager pickups = world.AddComponent<PickupManager>();
+            pickups.m_Pickups = new System.Collections.Generic.List<Pickup>();
+            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
+            particles.effects = new GameObject[8];
+            for (int i = 0; i < particles.effects.Length; i++)
+            {
+                GameObject effect = SceneKit.Template("Effect" + i);
+                effect.AddComponent<ParticleSystem>();
+                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
+                particles.effects[i] = effect;
+            }
+
+            // Items lie on the ground to the player's left.
+            int[] items = { ItemPrefabs.Pistol, ItemPrefabs.Bat, ItemPrefabs.Bandage, ItemPrefabs.PistolAmmo };
+            for (int i = 0; i < items.Length; i++)
+            {
+                GameObject item = Object.Instantiate(ItemPrefabs.Loot.GetDataEntry(items[i]).prefab, world.transform);
+                item.name = ItemPrefabs.Names[items[i]];
+                item.transform.position = new Vector3(-3f, GroundTop + 0.1f, 1.5f * i - 2f);
+            }
+            PrefabKit.Fill(world);
+        }
+
+        private static void Slab(Transform parent, string name, int layer, Vector3 center, Vector3 size)
+        {
+            GameObject go = SceneKit.Child(name, parent, center);
+            go.layer = layer;
+            PrefabKit.Box(go, size);
+            PrefabKit.Mesh(SceneKit.Child(name + "Model", go.transform), name);
+        }
+
+        // The HUD the offline player spawns (Player.m_inventoryPrefab): the inventory UI, the
+        // downed text and the lock-out screen.
+        private static GameObject BuildHUD()
+        {
+            GameObject hud = SceneKit.Template("PlaygroundHUD");
+            hud.AddComponent<Canvas>();
+            hud.AddComponent<CanvasScaler>();
+            Transform t = hud.transform;
+            GameObject downed = SceneKit.UI("DownedText", t);
+            downed.AddComponent<Downedtexttag>();
+            SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+            GameObject screen = SceneKit.UI("InventoryScreen", t);
+            GameObject item = SceneKit.Template("PlaygroundUIItem");
+            item.AddComponent<Image>();
+            UIItem uiItem = item.AddComponent<UIItem>();
+            uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
+            uiItem.m_itemCount = SceneKit.Label("ItemCount", item.transform, string.Empty);
+            uiItem.m_image = SceneKit.Image("ItemImage", item.transform, new Vector2(32f, 32f));
+            InventoryUI inventory = hud.AddComponent<InventoryUI>();
+            inventory.inventoryScreen = screen;
+            inventory.itemParent = SceneKit.UI("ItemList", screen.transform).transform;
+            inventory.nearbyParent = SceneKit.UI("NearbyList", screen.transform).transform;
+            inventory.itemPrefab = item;
+            inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
+            GameObject lockedOut = SceneKit.Template("PlaygroundLockedOut");
+            lockedOut.AddComponent<Canvas>();
+            lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
+            inventory.lockedOutScreenPrefab = lockedOut;
+            PrefabKit.Fill(hud);
+            PrefabKit.Fill(item);
+            PrefabKit.Fill(lockedOut);
+            return hud;
+        }
+    }
+}
