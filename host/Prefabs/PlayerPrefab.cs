@@ -34,6 +34,8 @@ namespace Host
             hasControl.objectsToRemove = new GameObject[0];
             Player player = root.AddComponent<Player>();
             root.AddComponent<RigidbodyHolder>();
+            // Sets the time scale back to 1 as the player starts (the menu's intro stops it).
+            root.AddComponent<TimeHandler>();
             root.AddComponent<AnimationHandler>();
             root.AddComponent<StandingDataHandler>();
             root.AddComponent<MovementDataHandler>();
@@ -116,6 +118,8 @@ namespace Host
             PrefabKit.Capsule(armLeft.gameObject, 0.08f, 0.4f);
             Rigidbody handLeft = Part<HandLeft>("HandLeft", armLeft.transform, new Vector3(-0.1f, -0.1f, 0.35f), armLeft, 2f, playerLayer);
             Hand(handLeft);
+            // Holding reaches with each hand's first child (its grip point).
+            SceneKit.Child("Grip", handLeft.transform, new Vector3(0f, 0f, 0.1f));
             Rigidbody armRight = Part<ArmRight>("ArmRight", torso.transform, new Vector3(0.4f, 0.1f, 0f), torso, 3f, playerLayer);
             PrefabKit.Capsule(armRight.gameObject, 0.08f, 0.4f);
             Rigidbody handRight = Part<HandRight>("HandRight", armRight.transform, new Vector3(0.1f, -0.1f, 0.35f), armRight, 2f, playerLayer);

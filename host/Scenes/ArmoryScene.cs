@@ -32,17 +32,6 @@ namespace Host
 
             GameObject template = PlayerPrefab.Build();
             SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD());
-            // The player's time handler (it sets the time scale back to 1 as the player starts).
-            if (!template.GetComponent<TimeHandler>())
-            {
-                template.AddComponent<TimeHandler>();
-            }
-            // Holding reaches with each hand's first child (its grip point); the left hand has none.
-            Transform leftHand = template.GetComponentInChildren<HandLeft>(true).transform;
-            if (leftHand.childCount == 0)
-            {
-                SceneKit.Child("Grip", leftHand, new Vector3(0f, 0f, 0.1f));
-            }
             template.SetActive(false);
             GameObject player = Object.Instantiate(template);
             player.name = "Player";
