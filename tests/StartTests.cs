@@ -12,8 +12,9 @@ namespace Tests
         {
             Run("step 30");
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-            Assert.True(Shows("CONNECT"));
             Assert.True(Time.frameCount >= 30);
+            Run("key Escape", "step 120");
+            Assert.True(Shows("CONNECT"));
         }
     }
 }

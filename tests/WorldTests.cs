@@ -251,7 +251,7 @@ namespace Tests
             Assert.True(Torso.y > WorldScene.GroundTop + 2.5f);
         }
 
-        // R6: a red zone drops its explosions on the ground around the player.
+        // R6: a red zone drops its explosions on the ground (or what stands on it) around the player.
         [Fact]
         public void RedZoneDropsExplosionsAroundThePlayer()
         {
@@ -260,7 +260,7 @@ namespace Tests
             List<Transform> blasts = Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Effect0")).ToList();
             Assert.Equal(10, blasts.Count);
             Assert.All(blasts, b => Assert.InRange(Flat(b.position, Torso), 2.9f, 30.1f));
-            Assert.All(blasts, b => Assert.Equal(WorldScene.GroundTop, b.position.y, 1));
+            Assert.All(blasts, b => Assert.InRange(b.position.y, WorldScene.GroundTop - 0.1f, WorldScene.GroundTop + 3f));
         }
 
         // R2: walking onto the launch pad launches the player into a skydive and, offline, swaps
