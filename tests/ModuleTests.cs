@@ -198,13 +198,11 @@ namespace Tests
             Assert.True(Mathf.Abs(Mathf.DeltaAngle(yaw, xrot.eulerAngles.y)) > 1f);
         }
 
-        // T4: a shake sent by AddScreenShake swings the wobble and its spring brings it back (with
-        // the spring's default multiplier of 10 the swing grows without bound; 1 is stable).
+        // T4: a shake sent by AddScreenShake swings the wobble and its spring brings it back.
         [Fact]
         public void ScreenShakeWobblesAndSettles()
         {
             WobbleShake wobble = Find<WobbleShake>();
-            wobble.movementMultiplier = 1f;
             GameObject gun = new GameObject("Shaker");
             gun.transform.position = Camera.main.transform.position;
             AddScreenShake shake = gun.AddComponent<AddScreenShake>();

@@ -336,7 +336,7 @@ namespace Host
             SceneKit.Set(playerCamera, "waterPost", ScriptableObject.CreateInstance<PostProcessingProfile>());
 
             // Shakes are leaves, so their springs never turn the view.
-            SceneKit.Child("WobbleShake", rig.transform).AddComponent<WobbleShake>();
+            SceneKit.Child("WobbleShake", rig.transform).AddComponent<WobbleShake>().movementMultiplier = 1f;
             SceneKit.Child("PositionShake", rig.transform).AddComponent<PositionShake>();
             GameObject black = SceneKit.Inactive(SceneKit.Child("BlackScreenImage", rig.transform));
             SceneKit.Child("BlackScreen", rig.transform).AddComponent<BlackScreen>().blackScreen = black;
