@@ -17,6 +17,8 @@ namespace Tests
         {
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
             ForgetLoadedDatabases();
+            // The same random draws every run, whatever ran before.
+            UnityEngine.Random.InitState(1);
             Game.Start();
         }
 

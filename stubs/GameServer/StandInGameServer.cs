@@ -775,7 +775,9 @@ namespace GameServer
             return k.Weapon == int.MaxValue ? int.MinValue : k.Weapon;
         }
 
-        // A group whose members are all down or dead is out: the downed die, then TEAM_DEAD with its placement.
+        // A group whose members are all down or dead is out: TEAM_DEAD with its placement carries the
+        // kills of the downed, who die with it (the client counts those kills from it; PLAYER_DEAD
+        // already counted the others).
         private void CheckTeam(ServerRoom room, byte group)
         {
             List<ServerPlayer> members = room.Players.Where(o => o.Group == group).ToList();
@@ -783,14 +785,14 @@ namespace GameServer
             {
                 return;
             }
-            foreach (ServerPlayer down in members.Where(o => o.Down).ToList())
+            List<ServerPlayer> downed = members.Where(o => o.Down).ToList();
+            foreach (ServerPlayer down in downed)
             {
                 down.Dead = true;
                 down.Down = false;
-                ToAll(room, Ev.PLAYER_DEAD, Events.PlayerDead(down.Index, down.KilledBy, byte.MaxValue, down.Name, KillWeapon(room, down, down.KilledBy)));
             }
             int groupsLeft = room.Players.Where(o => !o.Dead).Select(o => o.Group).Distinct().Count();
-            ToAll(room, Ev.TEAM_DEAD, Events.TeamDead(group, (byte)(groupsLeft + 1), members));
+            ToAll(room, Ev.TEAM_DEAD, Events.TeamDead(group, (byte)(groupsLeft + 1), downed));
         }
 
         // ---- sending ----
