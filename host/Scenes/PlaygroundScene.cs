@@ -34,7 +34,7 @@ namespace Host
             BuildWorld();
 
             GameObject template = PlayerPrefab.Build();
-            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD());
+            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD("Playground"));
             // The scene's own player: a root that comes on last, in control (offline, Player.Awake
             // initializes it as the local player).
             template.SetActive(false);
@@ -97,11 +97,11 @@ namespace Host
             PrefabKit.Mesh(SceneKit.Child(name + "Model", go.transform), name);
         }
 
-        // The HUD the offline player spawns (Player.m_inventoryPrefab): the inventory UI, the
-        // downed text and the lock-out screen.
-        private static GameObject BuildHUD()
+        // The HUD an offline player spawns (Player.m_inventoryPrefab): the inventory UI, the
+        // downed text and the lock-out screen with its doors. The offline scenes share it.
+        internal static GameObject BuildHUD(string name)
         {
-            GameObject hud = SceneKit.Template("PlaygroundHUD");
+            GameObject hud = SceneKit.Template(name + "HUD");
             hud.AddComponent<Canvas>();
             hud.AddComponent<CanvasScaler>();
             Transform t = hud.transform;
@@ -109,7 +109,7 @@ namespace Host
             downed.AddComponent<Downedtexttag>();
             SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
             GameObject screen = SceneKit.UI("InventoryScreen", t);
-            GameObject item = SceneKit.Template("PlaygroundUIItem");
+            GameObject item = SceneKit.Template(name + "UIItem");
             item.AddComponent<Image>();
             UIItem uiItem = item.AddComponent<UIItem>();
             uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
@@ -121,8 +121,16 @@ namespace Host
             inventory.nearbyParent = SceneKit.UI("NearbyList", screen.transform).transform;
             inventory.itemPrefab = item;
             inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
-            GameObject lockedOut = SceneKit.Template("PlaygroundLockedOut");
+            GameObject lockedOut = SceneKit.Template(name + "LockedOut");
             lockedOut.AddComponent<Canvas>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject door = SceneKit.UI(i == 0 ? "LeftDoor" : "RightDoor", lockedOut.transform, new Vector2(960f, 1080f));
+                door.AddComponent<Image>();
+                PhysicsLerpToLocalScale lerp = door.AddComponent<PhysicsLerpToLocalScale>();
+                lerp.targetScale = new Vector2(960f, 1080f);
+                lerp.enabled = false;
+            }
             lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
             inventory.lockedOutScreenPrefab = lockedOut;
             PrefabKit.Fill(hud);

@@ -41,7 +41,7 @@ namespace Host
             BuildHUD();
 
             GameObject template = PlayerPrefab.Build();
-            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", PlayerHUD());
+            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", PlaygroundScene.BuildHUD("World"));
             template.SetActive(false);
             GameObject player = Object.Instantiate(template);
             template.SetActive(true);
@@ -343,46 +343,6 @@ namespace Host
             hud.AddComponent<Canvas>();
             TextMeshProUGUI text = SceneKit.Label("RingText", hud.transform, string.Empty);
             hud.AddComponent<RingCounter>().text = text;
-        }
-
-        // The HUD the offline player spawns (Player.m_inventoryPrefab).
-        private static GameObject PlayerHUD()
-        {
-            GameObject hud = SceneKit.Template("WorldPlayerHUD");
-            hud.AddComponent<Canvas>();
-            Transform t = hud.transform;
-            GameObject downed = SceneKit.UI("DownedText", t);
-            downed.AddComponent<Downedtexttag>();
-            SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
-            GameObject screen = SceneKit.UI("InventoryScreen", t);
-            GameObject item = SceneKit.Template("WorldUIItem");
-            item.AddComponent<Image>();
-            UIItem uiItem = item.AddComponent<UIItem>();
-            uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
-            uiItem.m_itemCount = SceneKit.Label("ItemCount", item.transform, string.Empty);
-            uiItem.m_image = SceneKit.Image("ItemImage", item.transform, new Vector2(32f, 32f));
-            InventoryUI inventory = hud.AddComponent<InventoryUI>();
-            inventory.inventoryScreen = screen;
-            inventory.itemParent = SceneKit.UI("ItemList", screen.transform).transform;
-            inventory.nearbyParent = SceneKit.UI("NearbyList", screen.transform).transform;
-            inventory.itemPrefab = item;
-            inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
-            GameObject lockedOut = SceneKit.Template("WorldLockedOut");
-            lockedOut.AddComponent<Canvas>();
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject door = SceneKit.UI(i == 0 ? "LeftDoor" : "RightDoor", lockedOut.transform, new Vector2(960f, 1080f));
-                door.AddComponent<Image>();
-                PhysicsLerpToLocalScale lerp = door.AddComponent<PhysicsLerpToLocalScale>();
-                lerp.targetScale = new Vector2(960f, 1080f);
-                lerp.enabled = false;
-            }
-            lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
-            inventory.lockedOutScreenPrefab = lockedOut;
-            PrefabKit.Fill(hud);
-            PrefabKit.Fill(item);
-            PrefabKit.Fill(lockedOut);
-            return hud;
         }
     }
 }
