@@ -23,11 +23,7 @@ namespace Host
         public static void Build()
         {
             SceneKit.Begin();
-            GameObject managed = SceneKit.Root("Managed");
-            managed.AddComponent<ManagedUpdateHandler>();
-            managed.AddComponent<ManagedFixedUpdateHandler>();
-            SceneKit.Root("HaxInput").AddComponent<HaxInput>();
-            SceneKit.Root("EventSystem").AddComponent<EventSystem>();
+            SceneKit.PlayRoots();
             BuildWorld();
 
             GameObject template = PlayerPrefab.Build();

@@ -30,11 +30,7 @@ namespace Host
         public static void BuildCommon(bool brawl)
         {
             SceneKit.Begin();
-            GameObject managed = SceneKit.Root("Managed");
-            managed.AddComponent<ManagedUpdateHandler>();
-            managed.AddComponent<ManagedFixedUpdateHandler>();
-            SceneKit.Root("HaxInput").AddComponent<HaxInput>();
-            SceneKit.Root("EventSystem").AddComponent<EventSystem>();
+            SceneKit.PlayRoots();
             BuildWorld(brawl);
             BuildStreaming();
             BuildMarkers();

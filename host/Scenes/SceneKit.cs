@@ -35,6 +35,16 @@ namespace Host
             return go;
         }
 
+        // The roots every play scene has: the managed update handlers, the input flags, the event system.
+        public static void PlayRoots()
+        {
+            GameObject managed = Root("Managed");
+            managed.AddComponent<ManagedUpdateHandler>();
+            managed.AddComponent<ManagedFixedUpdateHandler>();
+            Root("HaxInput").AddComponent<HaxInput>();
+            Root("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+        }
+
         public static GameObject UIRoot(string name)
         {
             GameObject go = Root(name);

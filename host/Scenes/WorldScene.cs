@@ -29,11 +29,7 @@ namespace Host
         public static void Build()
         {
             SceneKit.Begin();
-            GameObject managed = SceneKit.Root("Managed");
-            managed.AddComponent<ManagedUpdateHandler>();
-            managed.AddComponent<ManagedFixedUpdateHandler>();
-            SceneKit.Root("HaxInput").AddComponent<HaxInput>();
-            SceneKit.Root("EventSystem").AddComponent<EventSystem>();
+            SceneKit.PlayRoots();
             BuildWorld();
             BuildRing();
             BuildStreaming();
