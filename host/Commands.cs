@@ -15,7 +15,7 @@ namespace Host
     public static class Commands
     {
         public const string Help =
-            "key K [N] | down K | up K | mouse DX DY [N] | mousebutton B [N] | click NAME | type NAME TEXT | " +
+            "key K [N] | down K | up K | mouse DX DY [N] | scroll AMOUNT [N] | mousebutton B [N] | click NAME | type NAME TEXT | " +
             "choose NAME ENTRY | load SCENE | step [N] | wait SECONDS | texts | state | server CMD ... | quit";
 
         public static IEnumerable<string> Run(string line)
@@ -82,6 +82,11 @@ namespace Host
                     Game.Frames(frames);
                     Input.SetAxis("Mouse X", 0f);
                     Input.SetAxis("Mouse Y", 0f);
+                    break;
+                case "scroll":
+                    Input.SetAxis("Mouse ScrollWheel", Number(args[0]));
+                    Game.Frames(Count(args, 1, 1));
+                    Input.SetAxis("Mouse ScrollWheel", 0f);
                     break;
                 case "mousebutton":
                     int button = int.Parse(args[0], CultureInfo.InvariantCulture);

@@ -63,9 +63,13 @@ public class Dropper : MonoBehaviour
         transform.position = Vector3.Lerp(m_start, m_end, m_progress);
     }
 
+    // The local player leaves the seat: the body goes to the plane and skydives off along its heading.
     public void ClientDropped()
     {
         hasNotDropped = false;
+        Player local = Player.localPlayer;
+        local.transform.position += PlayerSeat.position - local.GetComponentInChildren<Hip>().transform.position;
+        local.GetComponent<Skydiving>().Launch(transform.forward);
     }
 
     public void RemoteClientDropped(bool ownTeam)

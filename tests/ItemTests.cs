@@ -257,37 +257,276 @@ namespace Tests
             Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Bandage));
         }
 
-        [Fact(Skip = "open: the swing reaches the dummy but no hit damage arrives (MeleeWeapon.OnCollisionEnter path not yet traced)")]
-        public void W5_BatSwingHurtsThePlayerInFront()
+        [Fact]
+        public void I3_ItemsAtThePlayersFeetAreListedNearbyAndPickedUpFromTheList()
         {
-            Player mate = StandTeammate(1.2f);
+            Object.FindObjectsOfType<Pickup>().First(p => p.name == "Bandage").transform.position = new Vector3(0.8f, 0.1f, 0.5f);
+            Run("key Tab", "step 2");
+            Transform nearby = Find("NearbyList").transform;
+            Assert.Equal(1, nearby.childCount);
+            Assert.Equal("Item BANDAGE", nearby.GetChild(0).name);
+            RightClick("Item BANDAGE");
+            Run("step 2");
+            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Bandage));
+            Assert.Equal(0, nearby.childCount);
+        }
+
+        [Fact]
+        public void I7_DraggingAWeaponSlotOntoAnotherSwapsTheGunsWithTheirMagazines()
+        {
+            ArmPistol();
+            PickUp("AssaultRifle");
+            Run("key Tab");
+            Drag("Weapon01Slot", "Weapon02Slot");
+            Assert.Equal(ItemPrefabs.AssaultRifle, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01).m_itemIndex);
+            Assert.Equal(ItemPrefabs.Pistol, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02).m_itemIndex);
+            Assert.Equal(0, Bag.weapon01Ammo);
+            Assert.Equal(12, Bag.weapon02Ammo);
+        }
+
+        [Fact]
+        public void I7_AWeaponIsNotSwappedIntoASlotItCannotTake()
+        {
+            PickUp("Pistol");
             PickUp("Bat");
-            Run("mousebutton 0", "step 40");
-            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
+            Run("key Tab");
+            Drag("Weapon03Slot", "Weapon01Slot");
+            Drag("Weapon01Slot", "Weapon03Slot");
+            Assert.Equal(ItemPrefabs.Pistol, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01).m_itemIndex);
+            Assert.Equal(ItemPrefabs.Bat, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03).m_itemIndex);
         }
 
-        [Fact(Skip = "open: as W5, the punch lands no damage")]
-        public void W6_PunchHurtsThePlayerInFront()
+        [Fact]
+        public void I8_RightClickAttachesTheRedDotToTheHeldGunAndTheScopeSlotTakesItOff()
         {
-            Player mate = StandTeammate(1f);
-            Run("mousebutton 0", "step 30", "mousebutton 0", "step 30");
-            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
+            PickUp("AssaultRifle");
+            PickUp("RedDot");
+            Run("key Tab");
+            RightClick("Item REDDOT");
+            Assert.Equal(ItemPrefabs.RedDot, Bag.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot01, Pickup.AttatchSlot.Scope).m_itemIndex);
+            Run("step 2");
+            Gun gun = Me.m_weaponHandler.rightWeapon.gun;
+            Assert.NotNull(gun.GetComponentInChildren<RedDot>());
+            Assert.Equal(0.5f, gun.GetComponent<Recoil>().multiplier);
+            RightClick("ScopeSlot");
+            Assert.Null(Bag.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot01, Pickup.AttatchSlot.Scope));
+            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.RedDot));
+            Run("step 2");
+            Assert.Null(Me.m_weaponHandler.rightWeapon.GetComponentInChildren<WeaponAttatchment>());
         }
 
-        [Fact(Skip = "open: the throw and the fuse work; the explosion's damage does not reach the dummy 2.5 m away")]
-        public void W7_W8_ThrownGrenadeExplodesAndHurtsNearbyPlayers()
+        [Fact]
+        public void I8_AnAttachmentGoesOnlyOnAWeaponWithItsMount()
         {
-            PickUp("Grenade");
-            Run("key 4");
-            Assert.Equal(Pickup.EquipSlots.ThrowableSlot, Me.m_weaponHandler.CurrentWeapon);
-            Run("mousebutton 0", "step 30");
-            Assert.Equal(0, Bag.GetCountOfItemInInventory(ItemPrefabs.Grenade));
-            Grenade thrown = Object.FindObjectsOfType<Grenade>().Single();
+            PickUp("Pistol");
+            PickUp("AssaultRifle");
+            PickUp("Laser");
+            Run("key 1", "key Tab");
+            RightClick("Item LASER");
+            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Laser));
+            Run("key Tab", "key 2", "key Tab");
+            RightClick("Item LASER");
+            Assert.Equal(ItemPrefabs.Laser, Bag.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot02, Pickup.AttatchSlot.SideBarrel).m_itemIndex);
+        }
+
+        [Fact]
+        public void I9_TwoSidearmsAreWieldedTogether()
+        {
+            PickUp("Revolver");
+            PickUp("Revolver");
+            Assert.Equal(ItemPrefabs.Revolver, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03).m_itemIndex);
+            Assert.Equal(ItemPrefabs.Revolver, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02).m_itemIndex);
+            Run("key 0");
+            Assert.True(Me.m_weaponHandler.isDualWeilding);
+            Assert.NotNull(Me.m_weaponHandler.leftWeapon);
+            Assert.NotNull(Me.m_holding.heldObjectOffHand);
+        }
+
+        [Fact]
+        public void I9_DualWieldNeedsASidearmInBothSlots()
+        {
+            PickUp("Revolver");
+            PickUp("Pistol");
+            PickUp("AssaultRifle");
+            Run("key 3", "key 0");
+            Assert.False(Bag.dualWielding);
+            Assert.Null(Me.m_weaponHandler.leftWeapon);
+        }
+
+        [Fact]
+        public void I10_LootFartherThanTenMetresIsHiddenAndShownAgainWhenNear()
+        {
+            Pickup bat = Lay("Bat");
+            bat.transform.position = new Vector3(0f, 0.1f, 30f);
+            Run("wait 0.5");
+            Assert.False(bat.gameObject.activeSelf);
+            bat.transform.position = new Vector3(1f, 0.1f, 1f);
+            Run("wait 0.5");
+            Assert.True(bat.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void I12_UsingTheOrbTranscends()
+        {
+            PickUp("Orb");
+            Run("key Tab");
+            RightClick("Item ORB");
+            Assert.True(Me.m_interactionHandler.hasTranscended);
+            Assert.Equal(0, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Orb));
+            Assert.True(Me.GetComponentInChildren<TranscentionEye>().gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void I13_DebugGearHandsARifleAndFillsTheAmmo()
+        {
+            Me.GetComponent<WeaponDebugger>().enabled = true;
+            Me.GetComponent<ForceItemPickUp>().enabled = true;
+            Run("step 2");
+            Assert.Equal(999, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.PistolAmmo));
+            Assert.Equal(999, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.RifleAmmo));
+            Assert.Contains("holding AssaultRifle", Game.StateLine());
+        }
+
+        [Fact]
+        public void W4_AimingDownSightsTakesTheRedDotsViewAndLens()
+        {
+            PickUp("AssaultRifle");
+            PickUp("RedDot");
+            Run("key Tab");
+            RightClick("Item REDDOT");
+            Run("key Tab");
+            Camera camera = Me.m_playerCamera.GetComponent<Camera>();
+            RedDot sight = Me.m_weaponHandler.rightWeapon.GetComponentInChildren<RedDot>();
+            Input.SetMouseButton(1, true);
+            Run("step 30");
+            Assert.Equal(40f, camera.fieldOfView, 0);
+            Assert.True(sight.lens.activeSelf);
+            Assert.True(Vector3.Distance(camera.transform.position, Me.m_weaponHandler.gunADS.position) < 0.05f);
+            Input.SetMouseButton(1, false);
+            Run("step 30");
+            Assert.False(sight.lens.activeSelf);
+            Assert.Equal(80f, camera.fieldOfView, 0);
+        }
+
+        [Fact]
+        public void W4_TheLaserBeamEndsOnThePlayerItPointsAt()
+        {
+            StandTeammate(5f);
+            PickUp("AssaultRifle");
+            PickUp("Laser");
+            Run("key Tab");
+            RightClick("Item LASER");
+            Run("key Tab", "step 30");
+            LaserPointer laser = Me.m_weaponHandler.rightWeapon.GetComponentInChildren<LaserPointer>();
+            Assert.True(laser.light.enabled);
+            Assert.InRange(laser.pivot.localScale.z, 3f, 6f);
+        }
+
+        [Fact]
+        public void W13_TheFiftyFirstLiftWithTheDumbbellGetsThePlayerRipped()
+        {
+            PickUp("Dumbbell");
+            Run("step 5");
+            Gains gains = Me.GetComponent<Gains>();
+            for (int i = 0; i < 50; i++)
+            {
+                Run("mousebutton 0", "step 2");
+            }
+            Assert.False(gains.hasGains);
+            Run("mousebutton 0");
+            Assert.True(gains.hasGains);
+            Assert.True(gains.newBody.activeSelf);
+            Assert.False(gains.defaultBody.activeSelf);
+            Assert.Equal(150f, Me.m_rightHand.GetComponent<MeleeWeapon>().damageOnHit);
+        }
+
+        [Fact]
+        public void W14_AHitReddensTheViewShutsTheEyesAndSoundsTheHurt()
+        {
+            FMODUnity.RuntimeManager.OneShots.Clear();
+            Me.bodyDamagable.TakeDamage(Vector3.forward * 30f, Me.bodyDamagable.transform.position);
+            Assert.Contains(FMODUnity.RuntimeManager.OneShots, s => s.Key.Contains("takeDamage"));
+            EyeObjects eyes = Me.GetComponentInChildren<EyeObjects>();
+            Assert.True(eyes.blinkObjects[0].activeSelf);
+            Run("step 3");
+            UnityEngine.PostProcessing.PostProcessingProfile post = Me.GetComponent<DamageEffects>().post;
+            Assert.True(post.vignette.settings.color.g < 0.8f, post.vignette.settings.color.ToString());
+            Assert.True(post.chromaticAberration.settings.intensity > 0f);
+            Run("step 20");
+            Assert.True(eyes.disableOnDeath[0].activeSelf);
+        }
+
+        [Fact]
+        public void H2_InteractingWithADownedTeammateHelpsHimUp()
+        {
+            Player mate = StandTeammate(2f);
+            mate.m_playerDeath.GetDowned();
+            mate.m_playerDeath.health = 90f;
+            Run("key F", "step 10");
+            Assert.True(Me.m_resurection.isRessing);
+            Assert.True(Shows("HELPING FRIEND UP"));
+            Run("wait 2");
+            Assert.False(mate.m_playerDeath.isDown);
+            Assert.Equal(15f, mate.m_playerDeath.health);
+        }
+
+        [Fact]
+        public void H2_TheReviveStopsWhenTheTeammateIsOutOfReach()
+        {
+            Player mate = StandTeammate(2f);
+            mate.m_playerDeath.GetDowned();
+            mate.m_playerDeath.health = 50f;
+            Run("key F", "step 10");
+            mate.transform.position = new Vector3(0f, 0f, 8f);
             Run("wait 1");
-            Player mate = Teammate;
-            mate.transform.position = thrown.transform.position + Vector3.right;
-            Run("wait 3");
-            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
+            Assert.False(Me.m_resurection.isRessing);
+            Assert.False(mate.m_playerDeath.isBeingHelpedUp);
+            Assert.True(mate.m_playerDeath.isDown);
+        }
+
+        [Fact]
+        public void H3_DowningTheTargetDummyCountsAKillAndBringsANewOne()
+        {
+            Run("step 2");
+            Player dummy = Object.FindObjectsOfType<Player>().Single(p => p.name.StartsWith("TargetDummy"));
+            dummy.bodyDamagable.TakeDamage(Vector3.forward * 200f, dummy.bodyDamagable.transform.position);
+            Run("step 1");
+            Assert.Equal(1, PlayerDummySpawner.CurrentKills);
+            Assert.True(Shows("YOU KILLED A TARGET DUMMY"));
+            Run("wait 3.5");
+            Assert.True(dummy == null);
+            Assert.False(Object.FindObjectsOfType<Player>().Single(p => p.name.StartsWith("TargetDummy")).m_playerDeath.isDown);
+        }
+
+        [Fact]
+        public void H3_TheTimeTrialStopsWhenEveryTargetIsOutAndKeepsTheBestTime()
+        {
+            Run("wait 1");
+            foreach (Damagable target in Find("Targets").GetComponentsInChildren<Damagable>())
+            {
+                target.TakeDamage(Vector3.forward * 40f, target.transform.position);
+            }
+            Assert.Equal(3, ShowKill.TotalKills);
+            Run("wait 1");
+            float best = PlayerPrefs.GetFloat("Best", 999f);
+            Assert.InRange(best, 1f, 2f);
+            Assert.Equal(best.ToString("f2"), Find("TrailTime").GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(Shows("BEST: " + best));
+            Run("key P");
+            Assert.True(Shows("BEST: 999"));
+        }
+
+        [Fact]
+        public void H4_TheTestEnemyRunsAtThePlayerAndHurtsHim()
+        {
+            GameObject enemy = GameObject.Find("Enemy");
+            enemy.transform.position = new Vector3(0f, 0f, 4f);
+            enemy.GetComponent<EnemyAI>().enabled = true;
+            Run("wait 2");
+            float lost = 100f - Me.m_playerDeath.health;
+            Assert.True(lost > 0f && lost < 100f, "health " + Me.m_playerDeath.health);
+            Assert.Equal(0f, lost % 12.75f, 2);
+            Assert.True(Vector3.Distance(enemy.GetComponentInChildren<Hip>().transform.position, Me.m_hip.transform.position) < 1f);
         }
     }
 }

@@ -485,6 +485,44 @@ namespace Tests
             Assert.True(Vector3.Distance(car.mainRig.position, target) < 5f);
         }
 
+        // A remote driver's updates bring the car to 20 units east of the player, facing him, then
+        // drive it at him with the given throttle until it is past where he stood.
+        private static void RemoteCarDrivesAtThePlayer(float throttle)
+        {
+            Car car = Find<Car>();
+            Vector3 start = new Vector3(20f, WorldScene.GroundTop + 1f, 0f);
+            for (int i = 0; i < 90; i++)
+            {
+                car.NetworkUpdate(start, Quaternion.Euler(0f, -90f, 0f), Vector3.zero, CarDrivingState.None);
+                Run("step 1");
+            }
+            for (int i = 0; i < 600 && car.mainRig.position.x > -2f; i++)
+            {
+                car.NetworkUpdate(car.mainRig.position, car.mainRig.rotation, Vector3.forward * throttle, CarDrivingState.None);
+                Run("step 1");
+            }
+        }
+
+        // V4: a car driven into the player at speed hurts him and knocks him down.
+        [Fact]
+        public void SpeedingCarRunsThePlayerOver()
+        {
+            RemoteCarDrivesAtThePlayer(1f);
+            Log();
+            Assert.True(Health < 100f);
+            Assert.True(Me.GetComponent<RagdollHandler>().isRagdoll);
+        }
+
+        // V4 rule: a car slower than 8 m/s only pushes the player aside.
+        [Fact]
+        public void SlowCarOnlyPushesThePlayer()
+        {
+            RemoteCarDrivesAtThePlayer(0.3f);
+            Assert.True(Torso.x < -1f);
+            Assert.Equal(100f, Health);
+            Assert.False(Me.GetComponent<RagdollHandler>().isRagdoll);
+        }
+
         // R1: the plane flies its line; jumping sends the drop request, the player skydives and
         // lands on the ground.
         [Fact]

@@ -1,5 +1,6 @@
 // Host item prefabs and data assets: the loot, car, gear and brawl-scene databases the game loads from Resources.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -7,13 +8,15 @@ namespace Host
 {
     // Loot Database keys (contiguous): 0 AssaultRifle (full auto), 1 Pistol (semi), 2 Bat (melee),
     // 3 Grenade (throwable), 4 Bandage (healing), 5 Vest (armour), 6 Helmet, 7 RifleAmmo,
-    // 8 PistolAmmo, 9 RedDot (scope). CarDatabase key 0: Jeep (driver and passenger seats, four
+    // 8 PistolAmmo, 9 RedDot (scope), 10 Revolver (sidearm: third slot, dual wields), 11 Laser (side
+    // barrel; the rifle has its mount), 12 Orb (transcends), 13 Dumbbell (weights: swings count as lifts),
+    // 14 StunGrenade (flash), 15 VolleyGrenade (arrow rain), 16 Taser, 17 StickyGun (darts stick), 18 NetGun. CarDatabase key 0: Jeep (driver and passenger seats, four
     // wheels). Gear Database: 0-3 head/torso/legs/feet outfits, 4 armour, 5 helmet; 6 colours.
     // BrawlSceneDatabase: BrawlScene.Name.
     public static class ItemPrefabs
     {
-        public const int AssaultRifle = 0, Pistol = 1, Bat = 2, Grenade = 3, Bandage = 4, Vest = 5, Helmet = 6, RifleAmmo = 7, PistolAmmo = 8, RedDot = 9;
-        public static readonly string[] Names = { "AssaultRifle", "Pistol", "Bat", "Grenade", "Bandage", "Vest", "Helmet", "RifleAmmo", "PistolAmmo", "RedDot" };
+        public const int AssaultRifle = 0, Pistol = 1, Bat = 2, Grenade = 3, Bandage = 4, Vest = 5, Helmet = 6, RifleAmmo = 7, PistolAmmo = 8, RedDot = 9, Revolver = 10, Laser = 11, Orb = 12, Dumbbell = 13, StunGrenade = 14, VolleyGrenade = 15, Taser = 16, StickyGun = 17, NetGun = 18;
+        public static readonly string[] Names = { "AssaultRifle", "Pistol", "Bat", "Grenade", "Bandage", "Vest", "Helmet", "RifleAmmo", "PistolAmmo", "RedDot", "Revolver", "Laser", "Orb", "Dumbbell", "StunGrenade", "VolleyGrenade", "Taser", "StickyGun", "NetGun" };
         public const int ColorCount = 6;
 
         public static LootDatabase Loot { get; private set; }
@@ -56,7 +59,7 @@ namespace Host
             prefabs[AssaultRifle] = GunPrefab(assets, AssaultRifle, rifleAmmo, projectile, true, 30, 0.1f);
             prefabs[Pistol] = GunPrefab(assets, Pistol, pistolAmmo, projectile, false, 12, 0.2f);
             prefabs[Bat] = BatPrefab(assets);
-            prefabs[Grenade] = GrenadePrefab(assets);
+            prefabs[Grenade] = GrenadePrefab(assets, Grenade, 6f, 80f, 60f);
             prefabs[Bandage] = Item(assets, Bandage, Pickup.WeaponType.Health, Pickup.EquipSlots.None, 1);
             HealingItem healing = prefabs[Bandage].AddComponent<HealingItem>();
             healing.healingAmount = 25f;
@@ -68,7 +71,29 @@ namespace Host
             prefabs[RedDot] = Item(assets, RedDot, Pickup.WeaponType.WeaponAttatchment, Pickup.EquipSlots.None, 1);
             prefabs[RedDot].GetComponent<Pickup>().attatchSlot = Pickup.AttatchSlot.Scope;
             prefabs[RedDot].AddComponent<WeaponAttatchment>().m_attatchSlot = TABGWeapon.AttatchSlot.RedDotScope;
-            prefabs[RedDot].AddComponent<AttachmentStats>();
+            prefabs[RedDot].AddComponent<AttachmentStats>().recoilMultiplier = 0.5f;
+            RedDotSight(prefabs[RedDot]);
+            prefabs[Revolver] = GunPrefab(assets, Revolver, pistolAmmo, projectile, false, 6, 0.3f);
+            prefabs[Revolver].GetComponent<Pickup>().equipSlots = Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03;
+            prefabs[Revolver].GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
+            prefabs[Laser] = LaserPrefab(assets);
+            Mount(prefabs[AssaultRifle], TABGWeapon.AttatchSlot.LaserSight, "LaserMount", new Vector3(0.05f, 0f, 0.3f));
+            prefabs[Orb] = Item(assets, Orb, Pickup.WeaponType.OtherConsumable, Pickup.EquipSlots.None, 1);
+            prefabs[Orb].AddComponent<TranscentionOrb>();
+            prefabs[Dumbbell] = DumbbellPrefab(assets);
+            prefabs[StunGrenade] = GrenadePrefab(assets, StunGrenade, 20f, 0f, 0f);
+            prefabs[StunGrenade].GetComponent<Explosion>().knockDownMultiplier = 0f;
+            prefabs[StunGrenade].AddComponent<StunGrenade>();
+            prefabs[VolleyGrenade] = Throwable(assets, VolleyGrenade);
+            SpawnObject spawn = prefabs[VolleyGrenade].AddComponent<SpawnObject>();
+            spawn.objectToSpawn = VolleyRain(assets);
+            spawn.destroyThisObject = true;
+            OnFuse(prefabs[VolleyGrenade], spawn, "Spawn");
+            prefabs[Taser] = GunPrefab(assets, Taser, pistolAmmo, Dart(assets, "TaserDart", 5f), false, 1, 0.5f);
+            prefabs[Taser].GetComponent<Gun>().projectile.AddComponent<Taser>();
+            prefabs[StickyGun] = GunPrefab(assets, StickyGun, pistolAmmo, Dart(assets, "StickyDart", 10f), false, 6, 0.3f);
+            prefabs[StickyGun].GetComponent<Gun>().projectile.AddComponent<ProjectileHitSticky>();
+            prefabs[NetGun] = GunPrefab(assets, NetGun, pistolAmmo, NetShot(assets), false, 1, 0.5f);
 
             LootDatabase loot = ScriptableObject.CreateInstance<LootDatabase>();
             loot.name = "Loot Database";
@@ -151,8 +176,42 @@ namespace Host
             Transform barrel = SceneKit.Child("ShootPosition", go.transform, new Vector3(0f, 0.05f, 0.5f)).transform;
             barrel.gameObject.AddComponent<ShootPosition>();
             SceneKit.Child("Muzzle", barrel).AddComponent<ParticleSystem>();
-            SceneKit.Child("ScopeMount", go.transform, new Vector3(0f, 0.12f, 0.1f));
-            gun.attatchments = new[] { new WeaponAttatchmentData(TABGWeapon.AttatchSlot.RedDotScope, new[] { go.transform.Find("ScopeMount") }) };
+            Mount(go, TABGWeapon.AttatchSlot.RedDotScope, "ScopeMount", new Vector3(0f, 0.12f, 0.1f));
+            // The iron sight the camera moves to while aiming down sights; each shot kicks it back.
+            ADS sight = SceneKit.Child("IronSight", go.transform, new Vector3(0f, 0.1f, -0.1f)).AddComponent<ADS>();
+            sight.recoilMovement = new Vector3(0f, 0f, -20f);
+            sight.curve = SceneKit.Curve(0f, 0f, 0.05f, 1f, 0.3f, 0f);
+            return go;
+        }
+
+        // A mount on a weapon for one kind of attachment.
+        private static void Mount(GameObject weapon, TABGWeapon.AttatchSlot slot, string name, Vector3 position)
+        {
+            TABGWeapon tabgWeapon = weapon.GetComponent<TABGWeapon>();
+            Transform mount = SceneKit.Child(name, weapon.transform, position).transform;
+            tabgWeapon.attatchments = tabgWeapon.attatchments.Concat(new[] { new WeaponAttatchmentData(slot, new[] { mount }) }).ToArray();
+        }
+
+        // The red dot's lens (shown while aiming), the dot on it, and the sight point the aiming camera takes.
+        private static void RedDotSight(GameObject go)
+        {
+            RedDot redDot = go.AddComponent<RedDot>();
+            redDot.lens = SceneKit.Child("Lens", go.transform, new Vector3(0f, 0.05f, 0f));
+            redDot.dotTransform = SceneKit.Child("Dot", redDot.lens.transform).transform;
+            redDot.maxPos = new Vector2(0.05f, 0.05f);
+            redDot.minPos = new Vector2(-0.05f, -0.05f);
+            redDot.FOV = 40f;
+            SceneKit.Child("SightPoint", go.transform, new Vector3(0f, 0.05f, -0.1f)).AddComponent<ScopeADS>();
+        }
+
+        private static GameObject LaserPrefab(Transform assets)
+        {
+            GameObject go = Item(assets, Laser, Pickup.WeaponType.WeaponAttatchment, Pickup.EquipSlots.None, 1);
+            go.GetComponent<Pickup>().attatchSlot = Pickup.AttatchSlot.SideBarrel;
+            go.AddComponent<WeaponAttatchment>().m_attatchSlot = TABGWeapon.AttatchSlot.LaserSight;
+            LaserPointer laser = go.AddComponent<LaserPointer>();
+            laser.pivot = SceneKit.Child("Beam", go.transform).transform;
+            laser.light = SceneKit.Child("Spot", go.transform).AddComponent<Light>();
             return go;
         }
 
@@ -188,9 +247,27 @@ namespace Host
             return go;
         }
 
-        private static GameObject GrenadePrefab(Transform assets)
+        // Weights: a light melee item whose every swing counts as a lift.
+        private static GameObject DumbbellPrefab(Transform assets)
         {
-            GameObject go = Item(assets, Grenade, Pickup.WeaponType.Grenade, Pickup.EquipSlots.ThrowableSlot, 1);
+            GameObject go = Holdable(Item(assets, Dumbbell, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.3f, -0.2f, 0.4f));
+            go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
+            go.GetComponent<Pickup>().stackable = false;
+            go.AddComponent<MeleeSFX>();
+            MeleeWeapon melee = go.AddComponent<MeleeWeapon>();
+            melee.animationCurve = SceneKit.Curve(0f, 1f, 0.3f, 0f);
+            melee.force = 20f;
+            melee.damageOnHit = 5f;
+            melee.cd = 0.05f;
+            melee.swingEvent = new UnityEvent();
+            melee.gainsBro = true;
+            return go;
+        }
+
+        // A throwable: it flies a precomputed path (TrejectoryCalculator) and its fuse (CountEvent) starts as it leaves the hand.
+        private static GameObject Throwable(Transform assets, int index)
+        {
+            GameObject go = Item(assets, index, Pickup.WeaponType.Grenade, Pickup.EquipSlots.ThrowableSlot, 1);
             go.AddComponent<Grenade>();
             TrejectoryCalculator trajectory = go.AddComponent<TrejectoryCalculator>();
             trajectory.forwardForce = 17f;
@@ -198,20 +275,106 @@ namespace Host
             trajectory.mask = -1;
             trajectory.firstCollisionEvent = new UnityEvent();
             trajectory.enabled = false;
-            Explosion explosion = go.AddComponent<Explosion>();
-            explosion.radius = 6f;
-            explosion.damage = 80f;
-            explosion.force = 20f;
             CountEvent fuse = go.AddComponent<CountEvent>();
             fuse.secondsToCount = 3f;
             fuse.countEvent = new UnityEvent();
             fuse.enabled = false;
-            // The editor's persistent listener: the fuse's event runs the explosion.
+            return go;
+        }
+
+        private static GameObject GrenadePrefab(Transform assets, int index, float radius, float damage, float force)
+        {
+            GameObject go = Throwable(assets, index);
+            Explosion explosion = go.AddComponent<Explosion>();
+            explosion.radius = radius;
+            explosion.damage = damage;
+            explosion.force = force;
+            OnFuse(go, explosion, "Explode");
+            return go;
+        }
+
+        // The editor's persistent listener: the fuse's event calls target.method.
+        private static void OnFuse(GameObject go, Component target, string method)
+        {
             EventLink link = go.AddComponent<EventLink>();
-            link.source = fuse;
+            link.source = go.GetComponent<CountEvent>();
             link.eventField = "countEvent";
-            link.target = explosion;
-            link.method = "Explode";
+            link.target = target;
+            link.method = method;
+        }
+
+        // The volley grenade's arrow rain: Move rises and turns its forward up, ArrowHolder's nine
+        // arrows (facing down, 1 m apart) spread out as the scaler grows and are shot down one by one.
+        private static GameObject VolleyRain(Transform assets)
+        {
+            GameObject go = SceneKit.Child("VolleyRain", assets);
+            go.AddComponent<RemoveAfterSeconds>().seconds = 8f;
+            VolleyGrenade volley = go.AddComponent<VolleyGrenade>();
+            volley.move = SceneKit.Child("Move", go.transform).transform;
+            volley.moveUpSpring = 100f;
+            volley.mask = -1;
+            volley.arrowMoveCurve = SceneKit.Curve(0f, 0f, 0.3f, 1f);
+            volley.scaler1 = SceneKit.Child("Scaler", volley.move).AddComponent<PhysicsScaler>();
+            volley.scaler1.transform.localScale = Vector3.one * 26f;
+            volley.scaler1.targetScale = 26f;
+            volley.arrowHolder = SceneKit.Child("ArrowHolder", volley.move).transform;
+            for (int i = 0; i < 9; i++)
+            {
+                GameObject arrow = Dart(assets, "Arrow", 20f);
+                arrow.transform.SetParent(volley.arrowHolder, false);
+                arrow.transform.localPosition = new Vector3(i % 3 - 1f, i / 3 - 1f, 0f);
+                arrow.transform.localRotation = Quaternion.Euler(180f, 0f, 0f);
+                arrow.GetComponent<MoveTransform>().startForce = new Vector3(0f, 0f, 40f);
+                arrow.GetComponent<MoveTransform>().enabled = false;
+                arrow.GetComponent<RaycastTrail>().enabled = false;
+                // Each client's arrows hurt its own player and the dummies.
+                arrow.GetComponent<ProjectileHit>().damageSelfOnly = true;
+                Object.DestroyImmediate(arrow.GetComponent<RemoveAfterSeconds>());
+            }
+            PrefabKit.Fill(go);
+            return go;
+        }
+
+        private static GameObject Dart(Transform assets, string name, float damage)
+        {
+            GameObject go = Projectile(assets);
+            go.name = name;
+            go.GetComponent<MoveTransform>().startForce = new Vector3(0f, 0f, 100f);
+            go.GetComponent<ProjectileHit>().damage = damage;
+            return go;
+        }
+
+        // The net gun's shot: a net of four jointed weights (BulletNet) that lets go of the shot where
+        // it hits (UnparentOnHit); each weight sticks to the first thing it touches that is not a player.
+        private static GameObject NetShot(Transform assets)
+        {
+            GameObject go = Dart(assets, "NetShot", 5f);
+            GameObject net = SceneKit.Child("Net", go.transform);
+            net.AddComponent<UnparentOnHit>();
+            net.AddComponent<RemoveAfterSeconds>().seconds = 10f;
+            BulletNet bulletNet = net.AddComponent<BulletNet>();
+            bulletNet.mLinearLimitSpringSpring = 50;
+            bulletNet.mLinearLimitSpringDamper = 5;
+            bulletNet.mBreakForce = 200;
+            bulletNet.mBreakTorque = 200;
+            Rigidbody last = null;
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject weight = SceneKit.Child("Weight" + i, net.transform, new Vector3(i % 2 * 0.6f - 0.3f, 0f, i / 2 * 0.6f - 0.3f));
+                Rigidbody body = PrefabKit.Body(weight, 0.5f, 0.1f, 0.1f);
+                PrefabKit.Sphere(weight, 0.05f);
+                weight.AddComponent<StickOnCollision>().mStickyMul = 1.5f;
+                if (last != null)
+                {
+                    ConfigurableJoint joint = weight.AddComponent<ConfigurableJoint>();
+                    joint.connectedBody = last;
+                    joint.xMotion = ConfigurableJointMotion.Limited;
+                    joint.yMotion = ConfigurableJointMotion.Limited;
+                    joint.zMotion = ConfigurableJointMotion.Limited;
+                }
+                last = body;
+            }
+            PrefabKit.Fill(go);
             return go;
         }
 

@@ -82,7 +82,6 @@ namespace Host
             TABGChat chat = root.AddComponent<TABGChat>();
             chat.m_throwingMask = groundMask;
             root.AddComponent<UnderMapFix>().mask = PrefabKit.Mask(mapLayer, terrainLayer);
-            root.AddComponent<MarkerRaycaster>().mask = groundMask;
             root.AddComponent<Landfall.Network.NetworkPlayer>();
 
             // Body renderers (the model the local player hides from its own camera).
@@ -285,6 +284,8 @@ namespace Host
             objects.disableOnDeath = new[] { open };
             objects.blinkObjects = new[] { blink };
             objects.enableOnDeath = new[] { dead };
+            // The third eye the orb opens.
+            SceneKit.Inactive(SceneKit.Child("TranscentionEye", head, new Vector3(0f, 0.15f, 0.18f))).AddComponent<TranscentionEye>();
         }
 
         // CameraRig follows the head; Xrot turns with the mouse's x about world up; "Yaw" keeps
@@ -340,6 +341,13 @@ namespace Host
             SceneKit.Child("PositionShake", rig.transform).AddComponent<PositionShake>();
             GameObject black = SceneKit.Inactive(SceneKit.Child("BlackScreenImage", rig.transform));
             SceneKit.Child("BlackScreen", rig.transform).AddComponent<BlackScreen>().blackScreen = black;
+            // The screen flash a stun grenade leaves (VisualEffects effect 1).
+            GameObject effects = SceneKit.Child("VisualEffects", rig.transform);
+            StunEffect stun = effects.AddComponent<StunEffect>();
+            stun.stunImage = SceneKit.Image("StunFlash", effects.transform, new Vector2(1920f, 1080f));
+            stun.stunImage.enabled = false;
+            stun.stunCurve = SceneKit.Curve(0f, 0f, 1f, 1f);
+            effects.AddComponent<VisualEffects>();
             return camera;
         }
 

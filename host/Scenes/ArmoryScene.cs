@@ -1,6 +1,7 @@
 // Host offline item scene ("Armory"), built in code with the game's own components, wired as the editor wires them.
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -11,7 +12,11 @@ namespace Host
     // eight at x -3, -4..., z -3.5..3.5, within the pickup manager's 10 m; a particle player), then
     // the Player (PlayerPrefab in control, offline: Player.Awake makes it local and spawns its HUD
     // "ArmoryHUD") at the origin facing +z, and "Teammate" (the same prefab, not in control) at x 2
-    // as a target. The HUD's inventory screen holds, by name: Weapon01Slot, Weapon02Slot,
+    // as a target; "Enemy" (the same, not in control, its EnemyAI switched off until a test sets it
+    // on) at (-8, 0, 8). The player carries the debug gear switched off (WeaponDebugger,
+    // ForceItemPickUp). A second Revolver lies at x -2, z -3.5. The range: DummySpawner (a target
+    // dummy at (6, 0, 8): isDummy, no network player) and TimeTrail (its clock, three Damagable targets at x 6, z -2..2). The HUD
+    // holds KillBanner (KillFeedback). The HUD's inventory screen holds, by name: Weapon01Slot, Weapon02Slot,
     // Weapon03Slot, ScopeSlot (weapon 1's scope), ThrowSlot, HelmetSlot, ArmorSlot, DualWield,
     // InventoryArea > ItemList and NearbyList (clones "Item NAME"); beside it ProgressBar, DownedText.
     public static class ArmoryScene
@@ -32,14 +37,75 @@ namespace Host
             GameObject player = Object.Instantiate(template);
             player.name = "Player";
             player.GetComponent<HasControl>().hasControl = true;
+            AddDebugGear(player);
             GameObject teammate = Object.Instantiate(template);
             teammate.name = "Teammate";
             teammate.GetComponent<HasControl>().hasControl = false;
             teammate.transform.position = new Vector3(2f, 0f, 0f);
+            GameObject enemy = Object.Instantiate(template);
+            enemy.name = "Enemy";
+            enemy.GetComponent<HasControl>().hasControl = false;
+            enemy.transform.position = new Vector3(-8f, 0f, 8f);
+            EnemyAI ai = enemy.AddComponent<EnemyAI>();
+            ai.target = player.GetComponentInChildren<Hip>(true).transform;
+            ai.rotationTarget = enemy.GetComponentInChildren<TABG.RotateByMouseInput>(true).transform;
+            ai.enabled = false;
+            GameObject dummy = Object.Instantiate(template, SceneKit.Templates);
+            dummy.name = "TargetDummy";
+            dummy.GetComponent<HasControl>().hasControl = false;
+            // A target dummy takes the damage and effects this client deals (no network player to send them through).
+            dummy.GetComponent<HasControl>().isDummy = true;
+            Object.DestroyImmediate(dummy.GetComponent<Landfall.Network.NetworkPlayer>());
+            BuildRange(dummy);
             template.SetActive(true);
+            dummy.SetActive(true);
             SceneKit.ActivateRoots();
             player.SetActive(true);
             teammate.SetActive(true);
+            enemy.SetActive(true);
+        }
+
+        // Switched off, as the developers leave it: WeaponDebugger fills the ammo, ForceItemPickUp hands a rifle.
+        private static void AddDebugGear(GameObject player)
+        {
+            WeaponDebugger debugger = player.AddComponent<WeaponDebugger>();
+            debugger.ammo = new[] { ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.RifleAmmo).prefab, ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.PistolAmmo).prefab };
+            debugger.enabled = false;
+            ForceItemPickUp force = player.AddComponent<ForceItemPickUp>();
+            force.weapon1 = ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.AssaultRifle).prefab;
+            force.enabled = false;
+        }
+
+        private static void BuildRange(GameObject dummy)
+        {
+            GameObject spawner = SceneKit.Root("DummySpawner");
+            spawner.transform.position = new Vector3(6f, 0f, 8f);
+            PlayerDummySpawner dummies = spawner.AddComponent<PlayerDummySpawner>();
+            dummies.player = dummy;
+            dummies.insideSpawn = true;
+            GameObject trail = SceneKit.Root("TimeTrail");
+            trail.transform.position = new Vector3(6f, 0f, 0f);
+            SceneKit.Label("TrailTime", trail.transform, string.Empty);
+            TimeTrail timeTrail = trail.AddComponent<TimeTrail>();
+            timeTrail.best = SceneKit.Label("TrailBest", trail.transform, string.Empty);
+            timeTrail.populateArrayFromTransform = SceneKit.Child("Targets", trail.transform).transform;
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject target = SceneKit.Child("Target" + i, timeTrail.populateArrayFromTransform, new Vector3(0f, 1f, i * 2f - 2f));
+                PrefabKit.Box(target, new Vector3(0.5f, 0.5f, 0.1f));
+                Damagable damagable = target.AddComponent<Damagable>();
+                damagable.health = 30f;
+                damagable.outOfLiveEvent = new UnityEvent();
+                damagable.damageEvent = new UnityEvent();
+                // The editor's persistent listener: a target out of life counts a kill.
+                EventLink link = target.AddComponent<EventLink>();
+                link.source = damagable;
+                link.eventField = "outOfLiveEvent";
+                link.target = target.AddComponent<ShowKill>();
+                link.method = "GetKill";
+            }
+            PrefabKit.Fill(spawner);
+            PrefabKit.Fill(trail);
         }
 
         private static void BuildWorld()
@@ -67,6 +133,9 @@ namespace Host
                 item.name = ItemPrefabs.Loot.GetDataEntry(i).prefab.name;
                 item.transform.position = new Vector3(ItemRowX - i / 8, 0.1f, i % 8 - 3.5f);
             }
+            GameObject sidearm = Object.Instantiate(ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.Revolver).prefab, world.transform);
+            sidearm.name = ItemPrefabs.Names[ItemPrefabs.Revolver];
+            sidearm.transform.position = new Vector3(ItemRowX + 1f, 0.1f, -3.5f);
             PrefabKit.Fill(world);
         }
 
@@ -82,6 +151,14 @@ namespace Host
             GameObject downed = SceneKit.UI("DownedText", t);
             downed.AddComponent<Downedtexttag>();
             SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+            GameObject killBanner = SceneKit.UI("KillBanner", t);
+            KillFeedback killFeedback = killBanner.AddComponent<KillFeedback>();
+            killFeedback.youKilledText = SceneKit.Label("KillText", killBanner.transform, string.Empty);
+            killFeedback.totalKillText = SceneKit.Label("TotalKills", killBanner.transform, string.Empty);
+            killFeedback.killTextCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            killFeedback.totalKillsCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
+            killFeedback.alphaCurve = SceneKit.Curve(0f, 1f, 3f, 1f, 4f, 0f);
+            killBanner.AddComponent<OneShotSFX>();
             GameObject progress = SceneKit.UI("ProgressBar", t);
             ProgressBar bar = progress.AddComponent<ProgressBar>();
             bar.barBackground = SceneKit.Image("ProgressBackground", progress.transform, new Vector2(300f, 20f));
@@ -151,7 +228,7 @@ namespace Host
             SceneKit.Set(weaponSlot, "extraCount", SceneKit.Label("ExtraCount", filled.transform, string.Empty));
             foreach (string part in new[] { "scopeSlot", "barrelSlot", "sideBarrelSlot" })
             {
-                Image image = SceneKit.Image(part, filled.transform, new Vector2(32f, 32f));
+                Image image = SceneKit.Image(part + "Icon", filled.transform, new Vector2(32f, 32f));
                 SceneKit.Image("Icon", image.transform, new Vector2(32f, 32f));
                 SceneKit.Set(weaponSlot, part, image);
             }

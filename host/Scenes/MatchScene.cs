@@ -8,12 +8,13 @@ using UnityEngine.UI;
 namespace Host
 {
     // Roots, in activation order: Managed (the managed update handlers), HaxInput, EventSystem,
-    // World (ground, light, day cycle, stream tweaker, particle player, pickup manager, loot spawn
-    // markers), Markers (MarkerHandler), Network (PhotonServerHandler). Templates: "Player" (whose
+    // World (ground, a hill at x 100 above the sea line, light, day cycle, stream tweaker, particle
+    // player, pickup manager, loot spawn markers), Markers (MarkerHandler), Network (PhotonServerHandler). Templates: "Player" (whose
     // m_inventoryPrefab is "MatchHUD", the in-match UI the local player spawns), "TheRing", "Plane".
     // HUD object names the host's commands can use: MatchHUD, InventoryScreen, ItemList,
     // NearbyList, CountdownText, PlayersAliveText, SpectatorText, KillFeedText, KillBanner,
-    // EndGame/PlacementText, ChatInput, ProgressBar, DownedText, Map, ConnectionProblem, AmmoText.
+    // EndGame/PlacementText, ChatInput, ProgressBar, DownedText, Map, ConnectionProblem, AmmoText,
+    // KeyPromptText, Compass, Scoreboard.
     public static class MatchScene
     {
         public const int Index = 1;
@@ -57,6 +58,10 @@ namespace Host
             ground.layer = PrefabKit.Layer("Terrain", 12);
             PrefabKit.Box(ground, new Vector3(4000f, 1f, 4000f));
             PrefabKit.Mesh(SceneKit.Child("GroundModel", ground.transform), "Ground");
+            // A hill at x 100 whose top (y 110) is above the sea line (y 109): seats eject their occupants below it.
+            GameObject hill = SceneKit.Child("Hill", world.transform, new Vector3(100f, 55f, 0f));
+            hill.layer = ground.layer;
+            PrefabKit.Box(hill, new Vector3(40f, 110f, 40f));
 
             GameObject sun = SceneKit.Child("Sun", world.transform, new Vector3(0f, 100f, 0f));
             Light light = sun.AddComponent<Light>();
@@ -114,13 +119,14 @@ namespace Host
             PrefabKit.Fill(root);
         }
 
-        // Team markers: one per teammate, each a marker object whose first child is the model (renderer
-        // and MarkerVisuals). They start active, as MarkerHandler.Awake reads their renderers; the
+        // Team markers (E places one where the camera looks, MarkerRaycaster): one per teammate, each a
+        // marker object whose first child is the model (renderer and MarkerVisuals). They start active, as MarkerHandler.Awake reads their renderers; the
         // handler's SyncObjects hides the unused ones.
         private static void BuildMarkers()
         {
             GameObject root = SceneKit.Root("Markers");
             MarkerHandler handler = root.AddComponent<MarkerHandler>();
+            root.AddComponent<MarkerRaycaster>().mask = PrefabKit.Mask(0, PrefabKit.Layer("Map", 9), PrefabKit.Layer("Terrain", 12));
             handler.markers = new Marker[4];
             for (int i = 0; i < handler.markers.Length; i++)
             {
@@ -261,6 +267,9 @@ namespace Host
             SceneKit.Set(ui, "m_LivesLeftText", lives);
             SceneKit.Set(ui, "m_TeamKillsText", teamKills);
 
+            // The interaction prompt ("PRESS [ F ] TO ...") under the crosshair.
+            inGame.AddComponent<KeyPrompts>().text = SceneKit.Label("KeyPromptText", inGame.transform, string.Empty);
+
             GameObject progress = SceneKit.UI("ProgressBar", inGame.transform);
             ProgressBar bar = progress.AddComponent<ProgressBar>();
             bar.barBackground = SceneKit.Image("ProgressBackground", progress.transform, new Vector2(300f, 20f));
@@ -284,20 +293,54 @@ namespace Host
             chatInput.AddComponent<TABGInputTag>();
             chatInput.AddComponent<TMP_InputField>();
 
-            GameObject map = SceneKit.Inactive(SceneKit.UI("Map", t));
-            SceneKit.UI("MapImages", map.transform);
+            // The map (M key): MapHandler shows or hides its first child "MapImages", which MapControl
+            // zooms (scroll wheel) while panning its first child "MapMove" (left-button drag); MapMove
+            // holds the picture, the ring circles and the team's player and marker dots (world x, z
+            // times mapScale).
+            GameObject map = SceneKit.UI("Map", t);
+            GameObject mapImages = SceneKit.Inactive(SceneKit.UI("MapImages", map.transform));
+            Transform mapMove = SceneKit.UI("MapMove", mapImages.transform).transform;
+            SceneKit.Image("MapPicture", mapMove, new Vector2(1000f, 1000f));
             MapHandler mapHandler = map.AddComponent<MapHandler>();
-            mapHandler.whiteTrans = SceneKit.UI("WhiteCircle", map.transform).transform;
-            mapHandler.blueTrans = SceneKit.UI("BlueCircle", map.transform).transform;
-            mapHandler.whiteImage = SceneKit.Image("WhiteImage", mapHandler.whiteTrans, new Vector2(10f, 10f));
-            mapHandler.blueImage = SceneKit.Image("BlueImage", mapHandler.blueTrans, new Vector2(10f, 10f));
+            mapHandler.mapScale = 0.25f;
+            mapHandler.whiteTrans = SceneKit.UI("WhiteCircle", mapMove).transform;
+            mapHandler.blueTrans = SceneKit.UI("BlueCircle", mapMove).transform;
+            mapHandler.whiteImage = SceneKit.Image("WhiteImage", mapHandler.whiteTrans, new Vector2(0.25f, 0.25f));
+            mapHandler.blueImage = SceneKit.Image("BlueImage", mapHandler.blueTrans, new Vector2(0.25f, 0.25f));
+            FollowScale outline = SceneKit.UI("WhiteOutline", mapHandler.whiteTrans).AddComponent<FollowScale>();
+            outline.target = mapHandler.whiteTrans;
+            mapHandler.followScale = outline;
             mapHandler.playerBalls = new Transform[4];
             mapHandler.markerBalls = new Transform[4];
             for (int i = 0; i < 4; i++)
             {
-                mapHandler.playerBalls[i] = SceneKit.UI("PlayerBall" + i, map.transform).transform;
-                mapHandler.markerBalls[i] = SceneKit.UI("MarkerBall" + i, map.transform).transform;
+                mapHandler.playerBalls[i] = SceneKit.Image("PlayerBall" + i, mapMove, new Vector2(8f, 8f)).transform;
+                mapHandler.markerBalls[i] = SceneKit.Inactive(SceneKit.Image("MarkerBall" + i, mapMove, new Vector2(8f, 8f)).gameObject).transform;
             }
+            MapControl mapControl = map.AddComponent<MapControl>();
+            mapControl.xScale = 100f;
+            mapControl.yScale = 100f;
+
+            // The compass: the heading bar slides 800 units a turn with the camera's heading; of its
+            // ticks (one every quarter turn) the one nearest the heading text grows. One pip per
+            // teammate's marker.
+            GameObject compass = SceneKit.UI("Compass", inGame.transform);
+            AngleBarHandler angleBar = compass.AddComponent<AngleBarHandler>();
+            angleBar.angleObject = SceneKit.UI("CompassBar", compass.transform).transform;
+            for (int i = 0; i < 5; i++)
+            {
+                SceneKit.UI("Tick" + i, angleBar.angleObject, new Vector2(4f, 16f)).AddComponent<PhysicsScaler>().targetScale = 1f;
+                angleBar.angleObject.GetChild(i).localPosition = new Vector3(-200f * i, 0f, 0f);
+            }
+            angleBar.angleText = SceneKit.Label("HeadingText", compass.transform, string.Empty);
+            angleBar.markers = new Marker[0];
+            angleBar.markerObjects = new Transform[4];
+            for (int i = 0; i < 4; i++)
+            {
+                angleBar.markerObjects[i] = SceneKit.Inactive(SceneKit.Image("MarkerPip" + i, compass.transform, new Vector2(8f, 8f)).gameObject).transform;
+            }
+
+            BuildScoreboard(t);
 
             GameObject screen = SceneKit.UI("InventoryScreen", t);
             GameObject itemList = SceneKit.UI("ItemList", screen.transform);
@@ -319,6 +362,40 @@ namespace Host
             PrefabKit.Fill(hud);
             PrefabKit.Fill(item);
             return hud;
+        }
+
+        // The scoreboard (held Q, or shown at a brawl's end; outside the in-game HUD, which the end
+        // hides): the goal text and a vertical grid of team cells, each listing its player cells.
+        private static void BuildScoreboard(Transform hud)
+        {
+            GameObject root = SceneKit.UI("Scoreboard", hud);
+            GameObject board = SceneKit.UI("ScoreboardPanel", root.transform);
+            TextMeshProUGUI goal = SceneKit.Label("GoalText", board.transform, string.Empty);
+            GameObject grid = SceneKit.UI("TeamGrid", board.transform);
+            grid.AddComponent<VerticalLayoutGroup>();
+
+            GameObject playerCell = SceneKit.Template("PlayerCell");
+            playerCell.AddComponent<Image>();
+            PlayerStandingScoreboardHandler playerStanding = playerCell.AddComponent<PlayerStandingScoreboardHandler>();
+            SceneKit.Set(playerStanding, "m_PlayerNameText", SceneKit.Label("PlayerName", playerCell.transform, string.Empty));
+            SceneKit.Set(playerStanding, "m_PlayerStatsText", SceneKit.Label("PlayerStats", playerCell.transform, string.Empty));
+
+            GameObject teamCell = SceneKit.Template("TeamCell");
+            teamCell.AddComponent<Image>();
+            TeamStandingScoreboardUIHandler teamStanding = teamCell.AddComponent<TeamStandingScoreboardUIHandler>();
+            SceneKit.Set(teamStanding, "m_TeamNameText", SceneKit.Label("TeamName", teamCell.transform, string.Empty));
+            SceneKit.Set(teamStanding, "m_KillsPerTeamText", SceneKit.Label("TeamKills", teamCell.transform, string.Empty));
+            SceneKit.Set(teamStanding, "m_PlayerCell", playerCell);
+
+            ScoreboardUIHandler scoreboard = root.AddComponent<ScoreboardUIHandler>();
+            SceneKit.Set(scoreboard, "m_ScoreBoardObject", board);
+            SceneKit.Set(scoreboard, "m_TeamBoxCell", teamCell);
+            SceneKit.Set(scoreboard, "m_BoxGridObject", grid.transform);
+            SceneKit.Set(scoreboard, "m_GoalText", goal);
+            SceneKit.Set(scoreboard, "m_EnemyColor", new Color(0.6f, 0.1f, 0.1f, 0.8f));
+            SceneKit.Set(scoreboard, "m_FriendlyColor", new Color(0.1f, 0.5f, 0.1f, 0.8f));
+            PrefabKit.Fill(playerCell);
+            PrefabKit.Fill(teamCell);
         }
 
         // The doors that close over the screen at the end (win, death, locked out, brawl defeat):
@@ -395,7 +472,7 @@ namespace Host
             GameObject cameraObject = SceneKit.Child("BattleCameraView", battleCamera.transform);
             cameraObject.AddComponent<Camera>();
             BattleCameraTAG tag = battleCamera.AddComponent<BattleCameraTAG>();
-            SceneKit.Set(tag, "m_PodiumPosition", SceneKit.Child("PodiumView", podium.transform, new Vector3(0f, 2f, -6f)).transform);
+            SceneKit.Set(tag, "m_PodiumPosition", SceneKit.Child("PodiumView", brawl.transform, new Vector3(0f, 2f, 44f)).transform);
 
             for (int team = 0; team < 4; team++)
             {

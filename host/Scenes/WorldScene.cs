@@ -13,11 +13,11 @@ namespace Host
     // y 150, sun and DayAndNightCycle, particle player, pickup manager, skydiving stream tweaker),
     // TheRing (stage 0: white/blue circles of 4000, RingEffect pillars, hot spots, LaserRing,
     // PillarSounds), Streaming (AssignAllStreamers, a Streamer, UILoadingStreamer whose onDone
-    // calls LoadingScreenDisabler), Things ("Jeep" at (0.2, 151, 3) side-on with its driver door
-    // toward the player, "LaunchPad" behind the player at z -6, "Lava" at (300, 150, 300) rising
-    // 0.05/s, inactive "RedZone", "LootLayouts" (Team/Solo x High/Med/Low/Attach LootTAGs and a
-    // BrawlLootSelector), "VehicleSpawn", "Radio", "Turbines", "Snake" at (-30, 151, 0), "Doggo",
-    // "ChickenMan", "BirdCage", "Plane" (Dropper), "BattleCamera"), HUD ("RingText", a
+    // calls LoadingScreenDisabler), Vehicles ("Jeep" at (0.2, 151, 3) side-on with its driver door
+    // toward the player), Things ("LaunchPad" behind the player at z -6, "Lava" at (300, 150, 300)
+    // rising 0.05/s, inactive "RedZone", "LootLayouts" (Team/Solo x High/Med/Low/Attach LootTAGs and
+    // a BrawlLootSelector), "VehicleSpawn", "Radio", "Turbines", "Snake" at (-30, 151, 0),
+    // "ChickenMan", "BirdCage", "Plane" (Dropper), "BattleCamera"), Doggo, HUD ("RingText", a
     // RingCounter), then the Player (PlayerPrefab, offline, in control, plus StayInRing and
     // TimeHandler) at (0, 150, 0) facing +z.
     public static class WorldScene
@@ -168,10 +168,15 @@ namespace Host
 
         private static void BuildThings()
         {
-            GameObject things = SceneKit.Root("Things");
-            GameObject car = CarPrefab.Build(things.transform);
+            // The car and the dog each under a root of their own, as spawned ones are: their scripts
+            // take every body under their root (DoggoMovement drags them all, CollisionChecker skips them).
+            GameObject vehicles = SceneKit.Root("Vehicles");
+            GameObject car = CarPrefab.Build(vehicles.transform);
             car.transform.position = new Vector3(0.2f, GroundTop + 1f, 3f);
             car.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
+            PrefabKit.Fill(vehicles);
+
+            GameObject things = SceneKit.Root("Things");
 
             GameObject pad = SceneKit.Child("LaunchPad", things.transform, new Vector3(0f, GroundTop + 0.05f, -6f));
             pad.layer = PrefabKit.Layer("Map", 9);
@@ -313,12 +318,14 @@ namespace Host
 
         private static void BuildCreatures(Transform parent)
         {
-            GameObject dog = SceneKit.Child("Doggo", parent, new Vector3(30f, GroundTop + 0.5f, -30f));
+            GameObject dog = SceneKit.Root("Doggo");
+            dog.transform.position = new Vector3(30f, GroundTop + 0.5f, -30f);
             GameObject dogBody = SceneKit.Child("DogBody", dog.transform);
             PrefabKit.Body(dogBody, 10f, 0f, 0f);
             PrefabKit.Box(dogBody, new Vector3(0.4f, 0.4f, 1f));
             dogBody.AddComponent<CollisionChecker>();
             dogBody.AddComponent<DoggoMovement>().drag = 0.1f;
+            PrefabKit.Fill(dog);
 
             GameObject chicken = SceneKit.Child("ChickenMan", parent, new Vector3(-30.373f, GroundTop + 0.5f, -29.717f));
             for (int i = 0; i < 2; i++)

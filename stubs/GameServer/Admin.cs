@@ -12,10 +12,13 @@ namespace GameServer
 {
     public partial class StandInGameServer
     {
-        public const string Help = "state waiting|countdown SECS|flying|started|ended [GROUP]|opendoors; plane PROGRESS; dropend; "
-            + "ring time SECS|set STATE X Y Z SIZE|move; kill VICTIM [KILLER]; damage VICTIM AMOUNT; respawn IDX; spectate IDX; "
+        public const string Help = "state waiting|countdown SECS|flying [HEIGHT]|started|ended [GROUP]|opendoors; plane PROGRESS; drop IDX; dropend; land IDX X Y Z; "
+            + "input IDX FLAGS(fwd,back,strafe,sprint,crouch,prone,gangsta,jump|none) [DX DY DZ]; seat IDX CAR SLOT; drive IDX X Y Z [YAW]; "
+            + "ring time SECS|set STATE X Y Z SIZE|move; kill VICTIM [KILLER]; damage VICTIM AMOUNT [INFLICTER]; "
+            + "effect VICTIM tase|skydiving [MULT]; reg IDX; revive REVIVER FRIEND start|stop|finished; gear IDX G C ...; respawn IDX; spectate IDX; "
             + "kick IDX REASON; message [IDX] TEXT; ping; anticheat; chunk enter|leave IDX; loot ITEM QTY X Y Z; deathloot X Y Z; "
-            + "car TYPE SEATS X Y Z; restart; shutdown; refuse error|squad; addplayer NAME [GROUP]; move IDX X Y Z; leave IDX; players; help";
+            + "car TYPE SEATS X Y Z [YAW [PART...]]; spawn X Y Z; marker IDX X Y Z|remove; keepalive SECS; restart; shutdown; refuse error|squad; addplayer NAME [GROUP]; move IDX X Y Z; leave IDX; players; help; "
+            + "pickup IDX NETID [SLOT]; weapon IDX SLOTS W1 W2 W3 [ATT...]; fire IDX semi|burst|fullautostart|fullautostop [X Y Z DX DY DZ]; weapons; weaponspawn ITEM X Y Z";
 
         private int m_NextPingId;
         private int m_NextFake;
@@ -53,12 +56,24 @@ namespace GameServer
             }
             if (verb == "car")
             {
-                StartCars.Add(new ServerCar { CarType = Int(a[1]), SeatNetIndices = new int[Int(a[2])], Position = V3(a, 3) });
+                Quaternion rot = Quaternion.Euler(0f, a.Length > 6 ? Float(a[6]) : 0f, 0f);
+                string[] parts = a.Skip(7).ToArray();
+                StartCars.Add(new ServerCar { CarType = Int(a[1]), SeatNetIndices = new int[Int(a[2])], Position = V3(a, 3), Rotation = rot, PartNames = parts });
                 if (ActiveRoom != null)
                 {
-                    ActiveRoom.Cars.Add(NewCar(ActiveRoom, Int(a[1]), Int(a[2]), V3(a, 3)));
+                    ActiveRoom.Cars.Add(NewCar(ActiveRoom, Int(a[1]), Int(a[2]), V3(a, 3), rot, parts));
                 }
                 return "car added (seen by players who join from now on)";
+            }
+            if (verb == "keepalive")
+            {
+                KeepAliveInterval = Float(a[1]);
+                return "keep-alive every " + KeepAliveInterval.ToString(CultureInfo.InvariantCulture) + " s";
+            }
+            if (verb == "spawn")
+            {
+                SpawnPosition = V3(a, 1);
+                return "players who join from now on spawn at " + SpawnPosition;
             }
             ServerRoom room = ActiveRoom;
             if (room == null)
@@ -73,6 +88,36 @@ namespace GameServer
                     room.PlaneProgress = Mathf.Clamp01(Float(a[1]));
                     ToAll(room, Ev.PLANE_UPDATE, Events.Float(room.PlaneProgress));
                     return "plane at " + room.PlaneProgress.ToString(CultureInfo.InvariantCulture);
+                case "drop":
+                    return Drop(room, Player(room, a[1]), PlaneEnd - PlaneStart);
+                case "land":
+                    return Land(room, Player(room, a[1]), V3(a, 2));
+                case "seat":
+                {
+                    ServerPlayer o = Player(room, a[1]);
+                    Seat(room, o, Int(a[2]), Int(a[2]) * 10 + Int(a[3]), SeatAction.GetIn);
+                    return o + (o.CarIndex < 0 ? " found no free seat" : " sits in car " + o.CarIndex);
+                }
+                case "drive":
+                {
+                    // A fake driver's car update as its client would send it (CarUpdate), relayed at the next tick.
+                    ServerPlayer o = Player(room, a[1]);
+                    Quaternion rot = Quaternion.Euler(0f, a.Length > 5 ? Float(a[5]) : 0f, 0f);
+                    o.Position = V3(a, 2);
+                    MoveCar(room, o.CarIndex, o.Position, rot);
+                    o.PendingUpdate = Events.CarEntry(o, o.Position, rot, Vector3.zero, 0);
+                    return o + " drives car " + o.CarIndex;
+                }
+                case "input":
+                {
+                    // A fake player's input as its client would send it, relayed at the next tick; a jump goes out once.
+                    ServerPlayer o = Player(room, a[1]);
+                    o.MoveFlags = MoveFlags(a[2]);
+                    o.MoveDir = a.Length > 5 ? V3(a, 3) : o.MoveDir;
+                    o.PendingUpdate = Events.OnFootEntry(o);
+                    o.MoveFlags &= 0x7f;
+                    return o + " flags " + Convert.ToString(o.PendingUpdate[o.PendingUpdate.Length - 1], 2);
+                }
                 case "dropend":
                 {
                     Vector3 start = PlanePosition(room);
@@ -111,9 +156,39 @@ namespace GameServer
                 }
                 case "damage":
                 {
+                    // With an inflicter the hit comes from its position: an impulse of 10 × AMOUNT on the victim's first body part.
                     ServerPlayer v = Player(room, a[1]);
-                    ApplyDamage(room, v.Index, byte.MaxValue, v.Health - Float(a[2]), Vector3.zero, Vector3.zero, byte.MaxValue, 0, null);
+                    ServerPlayer by = a.Length > 3 ? Player(room, a[3]) : null;
+                    Vector3 dir = by != null ? (v.Position - by.Position).normalized : Vector3.zero;
+                    ApplyDamage(room, v.Index, by != null ? by.Index : byte.MaxValue, v.Health - Float(a[2]), dir, dir * 10f * Float(a[2]),
+                        by != null ? (byte)0 : byte.MaxValue, (byte)ForceMode.Impulse, null);
                     return v.ToString();
+                }
+                case "effect":
+                {
+                    WeaponEffect effect = (WeaponEffect)Enum.Parse(typeof(WeaponEffect), a[2], true);
+                    ToAll(room, Ev.PLAYER_EFFECT, Events.PlayerEffect(Player(room, a[1]).Index, (byte)effect, a.Length > 3 ? Float(a[3]) : 1f));
+                    return "effect " + effect + " on " + a[1];
+                }
+                case "reg":
+                {
+                    ServerPlayer o = Player(room, a[1]);
+                    o.Health = 100f;
+                    ToAll(room, Ev.PLAYER_REG, new[] { o.Index });
+                    return o.Index + " regenerates";
+                }
+                case "revive":
+                {
+                    ReviveState state = (ReviveState)Enum.Parse(typeof(ReviveState), a[3], true);
+                    Revive(room, state, Player(room, a[1]).Index, Player(room, a[2]).Index);
+                    return "revive " + state + " of " + a[2] + " by " + a[1];
+                }
+                case "gear":
+                {
+                    ServerPlayer o = Player(room, a[1]);
+                    o.Gear = a.Skip(2).Select(Int).ToArray();
+                    ToAll(room, Ev.PLAYER_GEAR_CHANGE, Events.GearChange(o));
+                    return o.Index + " wears " + string.Join(",", o.Gear);
                 }
                 case "respawn":
                 {
@@ -174,6 +249,13 @@ namespace GameServer
                     ToAll(room, Ev.PLAYER_INDIVIDUAL_LOOT, Events.IndividualLoot(pos, items));
                     return "death loot " + string.Join(",", items.Select(l => l.NetId));
                 }
+                case "marker":
+                {
+                    ServerPlayer sender = Player(room, a[1]);
+                    bool add = a[2] != "remove";
+                    SendMarker(room, sender, add ? MarkerActionType.Add : MarkerActionType.Remove, add ? V3(a, 2) : Vector3.zero, Vector3.up);
+                    return "marker " + (add ? "placed" : "removed") + " by " + sender.Index;
+                }
                 case "restart":
                     foreach (ServerPlayer o in room.Players)
                     {
@@ -225,6 +307,41 @@ namespace GameServer
                     ListChanged(room, false);
                     return "left " + o.Index;
                 }
+                case "pickup":
+                {
+                    ServerPlayer o = Player(room, a[1]);
+                    return PickUpLoot(room, o, Int(a[2]), a.Length > 3 ? Byte(a[3]) : (byte)0) ? o.Index + " picked up " + a[2] : "no loot " + a[2];
+                }
+                case "weapon":
+                {
+                    ServerPlayer o = Player(room, a[1]);
+                    ChangeWeapon(room, o, Byte(a[2]), Int(a[3]), Int(a[4]), Int(a[5]), a.Skip(6).Select(Int).ToArray());
+                    return o.Index + " holds " + (o.Weapon == int.MaxValue ? "nothing" : o.Weapon.ToString());
+                }
+                case "fire":
+                {
+                    ServerPlayer o = Player(room, a[1]);
+                    FiringMode mode;
+                    if (!Enum.TryParse(a[2], true, out mode))
+                    {
+                        return "fire IDX semi|burst|fullautostart|fullautostop [X Y Z DX DY DZ]";
+                    }
+                    Vector3 pos = a.Length > 8 ? V3(a, 3) : Vector3.zero;
+                    Quaternion dir = a.Length > 8 ? Quaternion.LookRotation(V3(a, 6)) : Quaternion.identity;
+                    mode = a.Length > 8 ? mode | FiringMode.HasShootData : mode;
+                    ToAll(room, Ev.FIRE_USE, Events.FireUse(o.Index, (byte)mode, pos, dir), o);
+                    return o.Index + " fires " + mode;
+                }
+                case "weapons":
+                    ToAll(room, Ev.GET_WEAPONS, Events.AllWeapons(room.Loot));
+                    return "weapons " + room.Loot.Count;
+                case "weaponspawn":
+                {
+                    ServerLoot loot = new ServerLoot { NetId = room.NextNetId++, Type = Int(a[1]), Quantity = 1, Position = V3(a, 2) };
+                    room.Loot.Add(loot);
+                    ToAll(room, Ev.WEAPON_SPAWN, Events.WeaponSpawn(loot));
+                    return "weapon spawn " + loot.NetId;
+                }
                 case "players":
                     return "room " + room.Name + " state " + room.State + "\n" + string.Join("\n", room.Players.Select(o => o.ToString()));
             }
@@ -247,6 +364,10 @@ namespace GameServer
                 case "flying":
                     room.State = GameState.Flying;
                     room.PlaneProgress = 0f;
+                    if (a.Length > 2)
+                    {
+                        PlaneStart.y = PlaneEnd.y = Float(a[2]);
+                    }
                     break;
                 case "started":
                     room.State = GameState.Started;
@@ -259,7 +380,7 @@ namespace GameServer
                     room.State = GameState.OpenDoors;
                     break;
                 default:
-                    return "state waiting|countdown SECS|flying|started|ended [GROUP]|opendoors";
+                    return "state waiting|countdown SECS|flying [HEIGHT]|started|ended [GROUP]|opendoors";
             }
             ToAll(room, Ev.GAME_STATE_CHANGED, Events.GameStateChanged(room.State, secs, PlaneStart, PlaneEnd, room.TimeOfDay, room.Winner));
             return "state " + room.State;
@@ -306,6 +427,50 @@ namespace GameServer
                 Send(who, Ev.CHUNK_DOOR_EXIT, Events.ChunkDoorExit(who.Index, others, room.Loot, room.Cars));
             }
             return "chunk " + (enter ? "enter " : "leave ") + who.Index + ": " + others.Count + " players, " + room.Loot.Count + " loot";
+        }
+
+        // A player takes a loot item: everyone sees who took it (PICKUP_WEAPON), the others take it off their map (SERVER_LOOT_REMOVE).
+        private bool PickUpLoot(ServerRoom room, ServerPlayer p, int netId, byte slot)
+        {
+            ServerLoot loot = room.Loot.Find(l => l.NetId == netId);
+            if (loot == null)
+            {
+                return false;
+            }
+            room.Loot.Remove(loot);
+            ToAll(room, Ev.PICKUP_WEAPON, Events.PickupWeapon(p.Index, loot, slot));
+            ToAll(room, Ev.SERVER_LOOT_REMOVE, Events.LootRemove(netId), p);
+            return true;
+        }
+
+        // A player's three weapons, the held slot flags (1, 2, 4; 8 the throwable) and attachments (barrel, other per weapon): the others see CHANGE_WEAPON.
+        private void ChangeWeapon(ServerRoom room, ServerPlayer p, byte slots, int w1, int w2, int w3, int[] attachments)
+        {
+            p.Equip = new[] { w1, w2, w3, slots };
+            p.Attachments = attachments;
+            p.Weapon = slots == 1 ? w1 : slots == 2 ? w2 : slots == 4 ? w3 : int.MaxValue;
+            ToAll(room, Ev.CHANGE_WEAPON, Events.ChangeWeapon(p), p);
+        }
+
+        // Movement flag bits (PROTOCOL PlayerUpdate): a number or names joined by commas.
+        private static byte MoveFlags(string flags)
+        {
+            byte value;
+            if (byte.TryParse(flags, out value))
+            {
+                return value;
+            }
+            string[] names = { "fwd", "back", "strafe", "sprint", "crouch", "prone", "gangsta", "jump" };
+            foreach (string name in flags.ToLowerInvariant().Split(','))
+            {
+                int bit = Array.IndexOf(names, name);
+                if (bit < 0 && name != "none")
+                {
+                    throw new FormatException("unknown flag " + name);
+                }
+                value |= (byte)(bit < 0 ? 0 : 1 << bit);
+            }
+            return value;
         }
 
         private static ServerPlayer Player(ServerRoom room, string index)

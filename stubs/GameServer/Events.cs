@@ -39,7 +39,7 @@ namespace GameServer
                 p.I(c.CarType).I(c.CarIndex).Ints(c.SeatNetIndices).B((byte)c.Parts.Count);
                 foreach (KeyValuePair<byte, float> part in c.Parts)
                 {
-                    p.B(part.Key).F(part.Value).S("Part" + part.Key);
+                    p.B(part.Key).F(part.Value).S(part.Key < c.PartNames.Length ? c.PartNames[part.Key] : "Part" + part.Key);
                 }
             }
             p.F(room.TimeOfDay).F(room.TimeBeforeFirstRing).F(room.RingBaseTime).B((byte)room.RingSizes.Length);
@@ -120,6 +120,15 @@ namespace GameServer
         }
 
         public static byte[] LootRemove(int netId) => new Packet().I(netId).ToArray();
+
+        public static byte[] AllWeapons(List<ServerLoot> loot)
+        {
+            Packet p = new Packet().I(loot.Count);
+            loot.ForEach(l => p.I(l.NetId).I(l.Type).V3(l.Position));
+            return p.ToArray();
+        }
+
+        public static byte[] WeaponSpawn(ServerLoot loot) => new Packet().I(loot.NetId).I(loot.Type).V3(loot.Position).ToArray();
 
         public static byte[] ChangeWeapon(ServerPlayer o) =>
             new Packet().B(o.Index).B((byte)o.Equip[3]).I(o.Equip[0]).I(o.Equip[1]).I(o.Equip[2]).Ints(o.Attachments).ToArray();

@@ -38,6 +38,7 @@ namespace GameServer
         public int Weapon = int.MaxValue;
         public int[] Equip = { -1, -1, -1, 0 };
         public int[] Attachments = new int[0];
+        public readonly List<FiringMode> Fired = new List<FiringMode>();  // the modes of its PlayerFire requests
         public byte State;
         public bool Dropped, Skydiving;
         public int CarIndex = -1;
@@ -70,6 +71,7 @@ namespace GameServer
         public Vector3 Position;
         public Quaternion Rotation = Quaternion.identity;
         public Dictionary<byte, float> Parts = new Dictionary<byte, float>();
+        public string[] PartNames = new string[0];  // the car's damage parts by index (the names of its Damagables)
     }
 
     public class ServerRoom

@@ -250,7 +250,7 @@ namespace GameServer
             }
             foreach (ServerCar template in StartCars)
             {
-                room.Cars.Add(NewCar(room, template.CarType, template.SeatNetIndices.Length, template.Position));
+                room.Cars.Add(NewCar(room, template.CarType, template.SeatNetIndices.Length, template.Position, template.Rotation, template.PartNames));
             }
             m_Rooms.Add(room);
             ActiveRoom = ActiveRoom ?? room;
@@ -258,10 +258,17 @@ namespace GameServer
             return room;
         }
 
-        private static ServerCar NewCar(ServerRoom room, int carType, int seats, Vector3 pos)
+        private static ServerCar NewCar(ServerRoom room, int carType, int seats, Vector3 pos, Quaternion rot, string[] parts)
         {
             int index = room.Cars.Count;
-            ServerCar car = new ServerCar { CarType = carType, CarIndex = index, Position = pos, SeatNetIndices = new int[seats], Occupants = new byte[seats] };
+            ServerCar car = new ServerCar
+            {
+                CarType = carType, CarIndex = index, Position = pos, Rotation = rot, SeatNetIndices = new int[seats], Occupants = new byte[seats], PartNames = parts
+            };
+            for (int i = 0; i < parts.Length; i++)
+            {
+                car.Parts[(byte)i] = 100f;
+            }
             for (int i = 0; i < seats; i++)
             {
                 car.SeatNetIndices[i] = index * 10 + i;
@@ -520,6 +527,7 @@ namespace GameServer
                     bool hasData = (mode & (byte)FiringMode.HasShootData) != 0;
                     Vector3 pos = hasData ? r.ReadV3() : Vector3.zero;
                     Quaternion dir = hasData ? r.ReadQ() : Quaternion.identity;
+                    p.Fired.Add((FiringMode)mode);
                     ToAll(room, Ev.FIRE_USE, Events.FireUse(p.Index, mode, pos, dir), p);
                     break;
                 }
@@ -535,13 +543,7 @@ namespace GameServer
                 }
                 case EventNetworkCode.WeaponChanged:
                     r.ReadByte();
-                    p.Equip[3] = r.ReadByte();
-                    p.Equip[0] = r.ReadInt32();
-                    p.Equip[1] = r.ReadInt32();
-                    p.Equip[2] = r.ReadInt32();
-                    p.Attachments = r.ReadInts();
-                    p.Weapon = p.Equip[3] == 1 ? p.Equip[0] : p.Equip[3] == 2 ? p.Equip[1] : p.Equip[3] == 4 ? p.Equip[2] : int.MaxValue;
-                    ToAll(room, Ev.CHANGE_WEAPON, Events.ChangeWeapon(p), p);
+                    ChangeWeapon(room, p, r.ReadByte(), r.ReadInt32(), r.ReadInt32(), r.ReadInt32(), r.ReadInts());
                     break;
                 case EventNetworkCode.RequestPlayerGearChange:
                     r.ReadByte();
@@ -552,14 +554,7 @@ namespace GameServer
                 {
                     r.ReadByte();
                     int netId = r.ReadInt32();
-                    byte slot = r.ReadByte();
-                    ServerLoot loot = room.Loot.Find(l => l.NetId == netId);
-                    if (loot != null)
-                    {
-                        room.Loot.Remove(loot);
-                        ToAll(room, Ev.PICKUP_WEAPON, Events.PickupWeapon(p.Index, loot, slot));
-                        ToAll(room, Ev.SERVER_LOOT_REMOVE, Events.LootRemove(netId), p);
-                    }
+                    PickUpLoot(room, p, netId, r.ReadByte());
                     break;
                 }
                 case EventNetworkCode.ItemCommand:
@@ -585,23 +580,12 @@ namespace GameServer
                     ToAll(room, Ev.CONSUME_ITEM, Events.ConsumeItem(p.Index, p.Health));
                     break;
                 case EventNetworkCode.RequestPlayerAirplaneDrop:
-                {
                     r.ReadByte();
-                    Vector3 forward = r.ReadV3();
-                    if (!p.Dropped)
-                    {
-                        p.Dropped = true;
-                        p.Skydiving = true;
-                        p.Position = PlanePosition(room);
-                        ToAll(room, Ev.PLAYER_AIR_DROP_START, Events.AirDropStart(p.Index, p.Position, forward.normalized * DropSpeed));
-                    }
+                    Drop(room, p, r.ReadV3());
                     break;
-                }
                 case EventNetworkCode.PlayerSkydivingLand:
                     r.ReadByte();
-                    p.Position = r.ReadV3();
-                    p.Skydiving = false;
-                    ToAll(room, Ev.PLAYER_LAND, Events.PlayerLand(p.Index, p.Position), p);
+                    Land(room, p, r.ReadV3());
                     break;
                 case EventNetworkCode.RequestSeat:
                     r.ReadByte();
@@ -626,17 +610,7 @@ namespace GameServer
                     ReviveState state = (ReviveState)r.ReadByte();
                     byte reviver = r.ReadByte();
                     r.ReadByte();
-                    ServerPlayer friend = room.Find(r.ReadByte());
-                    if (friend == null || friend.Dead)
-                    {
-                        break;
-                    }
-                    if (state == ReviveState.Finished)
-                    {
-                        friend.Down = false;
-                        friend.Health = 15f;
-                    }
-                    ToAll(room, Ev.REQUEST_PLAYER_REVIVE, Events.Revive(state, friend.Index, reviver, (byte)Mathf.Clamp(friend.Health, 0f, 255f)));
+                    Revive(room, state, reviver, r.ReadByte());
                     break;
                 }
                 case EventNetworkCode.AddMarker:
@@ -645,11 +619,7 @@ namespace GameServer
                     MarkerActionType type = (MarkerActionType)r.ReadByte();
                     Vector3 pos = type == MarkerActionType.Add ? r.ReadV3() : Vector3.zero;
                     Vector3 normal = type == MarkerActionType.Add ? r.ReadV3() : Vector3.zero;
-                    byte[] marker = Events.Marker(p.Index, type, pos, normal);
-                    foreach (ServerPlayer mate in room.Players.Where(o => o.Group == p.Group && o != p).ToList())
-                    {
-                        Send(mate, Ev.ADD_MARKER, marker);
-                    }
+                    SendMarker(room, p, type, pos, normal);
                     break;
                 }
                 case EventNetworkCode.RequestWeaponEffect:
@@ -679,6 +649,38 @@ namespace GameServer
                 case EventNetworkCode.PingMessage:
                     SendRaw(s, (byte)Ev.PING_OBJECT, new Dictionary<byte, object> { { DataKey, BitConverter.GetBytes(r.ReadInt32()) } });
                     break;
+            }
+        }
+
+        // A jump from the plane: once per player, from where the plane is now, along the asked heading.
+        private string Drop(ServerRoom room, ServerPlayer p, Vector3 forward)
+        {
+            if (p.Dropped)
+            {
+                return p.Index + " has dropped already";
+            }
+            p.Dropped = true;
+            p.Skydiving = true;
+            p.Position = PlanePosition(room);
+            ToAll(room, Ev.PLAYER_AIR_DROP_START, Events.AirDropStart(p.Index, p.Position, forward.normalized * DropSpeed));
+            return p.Index + " dropped at " + p.Position;
+        }
+
+        private string Land(ServerRoom room, ServerPlayer p, Vector3 pos)
+        {
+            p.Position = pos;
+            p.Skydiving = false;
+            ToAll(room, Ev.PLAYER_LAND, Events.PlayerLand(p.Index, p.Position), p);
+            return p.Index + " landed at " + pos;
+        }
+
+        // A marker goes to the sender's teammates only.
+        private void SendMarker(ServerRoom room, ServerPlayer sender, MarkerActionType type, Vector3 pos, Vector3 normal)
+        {
+            byte[] marker = Events.Marker(sender.Index, type, pos, normal);
+            foreach (ServerPlayer mate in room.Players.Where(o => o.Group == sender.Group && o != sender).ToList())
+            {
+                Send(mate, Ev.ADD_MARKER, marker);
             }
         }
 
@@ -717,6 +719,23 @@ namespace GameServer
                 p.CarIndex = -1;
             }
             ToAll(room, Ev.SEAT_PLAYER, Events.SeatPlayer(p.Index, carIndex, seatNetIndex, action, car.Position, car.Rotation));
+        }
+
+        // One revive step of REVIVER on FRIEND: a start sends the progress to begin from (0: the reviver's
+        // client raises it to 100), the finish stands the friend up with 15 health.
+        private void Revive(ServerRoom room, ReviveState state, byte reviver, byte friendIndex)
+        {
+            ServerPlayer friend = room.Find(friendIndex);
+            if (friend == null || friend.Dead)
+            {
+                return;
+            }
+            if (state == ReviveState.Finished)
+            {
+                friend.Down = false;
+                friend.Health = 15f;
+            }
+            ToAll(room, Ev.REQUEST_PLAYER_REVIVE, Events.Revive(state, friend.Index, reviver, 0));
         }
 
         // Health is what the client computed; at ≤ 0 a player with a standing teammate goes down, else dies.

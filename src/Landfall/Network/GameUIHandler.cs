@@ -89,6 +89,8 @@ namespace Landfall.Network
             {
                 m_Dot.SetActive(false);
             }
+
+            UpdateWeaponUI();
         }
 
         private void InitReferences()

@@ -112,7 +112,7 @@ namespace Landfall.Network
             markers[m_LocalPlayerIndex].active = true;
             markers[m_LocalPlayerIndex].position = position;
             markers[m_LocalPlayerIndex].normal = normal;
-            markers[m_LocalPlayerIndex].markerObject.GetComponentInChildren<MarkerVisuals>().PlaceMarker();
+            markers[m_LocalPlayerIndex].markerObject.GetComponentInChildren<MarkerVisuals>(true).PlaceMarker();
             markers[m_LocalPlayerIndex].sinceChange = 0;
             SyncObjects();
 
@@ -151,7 +151,7 @@ namespace Landfall.Network
             markers[index].active = true;
             markers[index].position = pos;
             markers[index].normal = normal;
-            markers[index].markerObject.GetComponentInChildren<MarkerVisuals>().PlaceMarker();
+            markers[index].markerObject.GetComponentInChildren<MarkerVisuals>(true).PlaceMarker();
             SyncObjects();
         }
 

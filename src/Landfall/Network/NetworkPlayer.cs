@@ -424,6 +424,7 @@ namespace Landfall.Network
                 Vector2 rot = new Vector2(m_Yrot.rotation.eulerAngles.x, m_Xrot.rotation.eulerAngles.y);
                 m_NetworkManager.SendPassangerUpdate(rot);
                 HandleShooting();
+                ResetCounter();
                 return;
             }
             bool adsState = m_InputHandler.IsADS;

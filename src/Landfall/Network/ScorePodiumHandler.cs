@@ -36,7 +36,7 @@ namespace Landfall.Network
 
                 // Get the name and show the podium.
                 TABGPlayerClient playerInfo = players[i];
-                podium.GetComponentInChildren<TextMeshPro>().text = playerInfo.PlayerName.ToUpper();
+                podium.GetComponentInChildren<TextMeshPro>(true).text = playerInfo.PlayerName.ToUpper();
                 podium.SetActive(true);
 
                 // Spawn a new player on top of the podium.

@@ -370,13 +370,23 @@ namespace UnityEngine
 
         private static void CollectChildren<T>(GameObject go, List<T> results, Type type, bool includeInactive)
         {
-            if (includeInactive || go.activeInHierarchy)
+            CollectChildren(go, results, type, includeInactive, !go.m_destroyed && go.m_activeSelf && !go.activeInHierarchy);
+        }
+
+        // A template (a prefab kept under an inactive holder) answers as a prefab asset does: its parts count by their own flags.
+        private static void CollectChildren<T>(GameObject go, List<T> results, Type type, bool includeInactive, bool template)
+        {
+            if (template && !includeInactive && !go.m_activeSelf)
+            {
+                return;
+            }
+            if (includeInactive || template || go.activeInHierarchy)
             {
                 Collect(go, results, type);
             }
             foreach (Transform child in go.m_transform.m_children)
             {
-                CollectChildren(child.m_gameObject, results, type, includeInactive);
+                CollectChildren(child.m_gameObject, results, type, includeInactive, template);
             }
         }
 

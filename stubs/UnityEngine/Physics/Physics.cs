@@ -23,6 +23,7 @@ namespace UnityEngine
 
         private static Dictionary<PairKey, bool> s_Pairs = new Dictionary<PairKey, bool>();
         private static Dictionary<Rigidbody, List<Rigidbody>> s_ChildBodies;
+        private static Dictionary<Rigidbody, List<Rigidbody>> s_Groups;
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
@@ -47,9 +48,29 @@ namespace UnityEngine
             return Cast(ray.origin, ray.direction, radius, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
 
+        // As the engine's: colliders the sphere already overlaps at the start come first (distance 0, point zero, normal
+        // against the sweep), here those the sweep heads into (not a shape holding the start, see CastAll).
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return CastAll(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction);
+            Vector3 dir = ray.direction.normalized;
+            List<RaycastHit> hits = new List<RaycastHit>();
+            List<Collider> touching = new List<Collider>();
+            foreach (Collider c in OverlapSphere(ray.origin, radius, layerMask, queryTriggerInteraction))
+            {
+                if (Vector3.Dot(c.GetShape().ClosestPoint(ray.origin) - ray.origin, dir) > 0f)
+                {
+                    touching.Add(c);
+                    hits.Add(new RaycastHit(c, Vector3.zero, -dir, 0f));
+                }
+            }
+            foreach (RaycastHit hit in CastAll(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction))
+            {
+                if (!touching.Contains(hit.collider))
+                {
+                    hits.Add(hit);
+                }
+            }
+            return hits.ToArray();
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -145,6 +166,7 @@ namespace UnityEngine
             }
             HashSet<PairKey> jointed = SolveJoints(step, true);
             List<Action> messages = new List<Action>();
+            GroupJointed();
             Contacts(jointed, messages);
             for (int round = 0; round < JointIterations; round++)
             {
@@ -400,10 +422,66 @@ namespace UnityEngine
             s_Pairs = current;
         }
 
+        // Bodies held together by joints with locked linear motion (a ragdoll, a car and its wheels); in a
+        // contact between two such groups each group takes the impulse whole, as the engine's solver passes
+        // it on through the joints.
+        private static void GroupJointed()
+        {
+            s_Groups = new Dictionary<Rigidbody, List<Rigidbody>>(ReferenceEqualityComparer.Instance);
+            foreach (Joint joint in Object.FindObjectsOfType<Joint>())
+            {
+                Rigidbody a = joint.GetComponent<Rigidbody>(), b = joint.connectedBody;
+                if (a == null || b == null || !joint.LinearLocked)
+                {
+                    continue;
+                }
+                List<Rigidbody> ga = GroupOf(a), gb = GroupOf(b);
+                if (!ReferenceEquals(ga, gb))
+                {
+                    ga.AddRange(gb);
+                    foreach (Rigidbody r in gb)
+                    {
+                        s_Groups[r] = ga;
+                    }
+                }
+            }
+        }
+
+        private static List<Rigidbody> GroupOf(Rigidbody body)
+        {
+            List<Rigidbody> group;
+            if (!s_Groups.TryGetValue(body, out group))
+            {
+                s_Groups[body] = group = new List<Rigidbody> { body };
+            }
+            return group;
+        }
+
+        // The bodies a contact between two moving bodies moves on body's side: its group when the other
+        // body is in another group and no member of body's group is kinematic; else body alone.
+        private static List<Rigidbody> Moved(Rigidbody body, Rigidbody other, bool bothMove, out float inverseMass)
+        {
+            List<Rigidbody> group, otherGroup;
+            if (bothMove && s_Groups.TryGetValue(body, out group) && s_Groups.TryGetValue(other, out otherGroup) && !ReferenceEquals(group, otherGroup) && group.TrueForAll(r => r.IsDynamic))
+            {
+                float mass = 0f;
+                foreach (Rigidbody r in group)
+                {
+                    mass += r.mass;
+                }
+                inverseMass = 1f / mass;
+                return group;
+            }
+            inverseMass = body.InverseMass;
+            return new List<Rigidbody> { body };
+        }
+
         // Stops the approach along the normal (n points from b to a) and pushes the bodies apart.
         private static void Resolve(Entry a, Entry b, bool dynA, bool dynB, Vector3 n, float separation, Vector3 point, string message, List<Action> messages)
         {
-            float ia = dynA ? a.body.InverseMass : 0f, ib = dynB ? b.body.InverseMass : 0f, sum = ia + ib;
+            float ia = 0f, ib = 0f;
+            List<Rigidbody> movedA = dynA ? Moved(a.body, b.body, dynB, out ia) : null, movedB = dynB ? Moved(b.body, a.body, dynA, out ib) : null;
+            float sum = ia + ib;
             Vector3 va = a.body != null ? a.body.velocity : Vector3.zero, vb = b.body != null ? b.body.velocity : Vector3.zero;
             float approach = Vector3.Dot(va - vb, n);
             float j = 0f;
@@ -411,13 +489,13 @@ namespace UnityEngine
             {
                 float e = (Bounciness(a.collider) + Bounciness(b.collider)) * 0.5f;
                 j = -(1f + e) * approach / sum;
-                if (dynA)
+                for (int i = 0; dynA && i < movedA.Count; i++)
                 {
-                    a.body.SetVelocityInternal(va + n * (j * ia));
+                    movedA[i].SetVelocityInternal(movedA[i].velocity + n * (j * ia));
                 }
-                if (dynB)
+                for (int i = 0; dynB && i < movedB.Count; i++)
                 {
-                    b.body.SetVelocityInternal(vb - n * (j * ib));
+                    movedB[i].SetVelocityInternal(movedB[i].velocity - n * (j * ib));
                 }
             }
             if (separation < 0f)

@@ -1,0 +1,181 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    // Melee, throwables and explosions in the offline Armory scene, entered from the menu's PLAY OFFLINE.
+    public class WeaponTests : TestGame
+    {
+        public WeaponTests()
+        {
+            MenuScene.OfflineSceneName = ArmoryScene.Name;
+            SceneManager.LoadScene(MenuScene.Index);
+            Run("step 1", "click OfflineButton", "step 30");
+        }
+
+        private static Player Me
+        {
+            get { return Player.localPlayer; }
+        }
+
+        private static Inventory Bag
+        {
+            get { return Player.localPlayer.m_inventory; }
+        }
+
+        // Lays the named ground item 2 m ahead of the camera and picks it up.
+        private static void PickUp(string name)
+        {
+            Pickup pickup = Object.FindObjectsOfType<Pickup>().First(p => p.name == name && p.canInteract);
+            Transform cam = Me.m_playerCamera.transform;
+            pickup.transform.position = cam.position + cam.forward * 2f;
+            pickup.GetComponent<Rigidbody>().velocity = Vector3.zero;
+            Run("key F");
+        }
+
+        private static Player Teammate
+        {
+            get { return GameObject.Find("Teammate").GetComponent<Player>(); }
+        }
+
+        // The range's target dummy (PlayerDummySpawner keeps one), stood with its torso over a spot.
+        private static Player Dummy(Vector3 at)
+        {
+            Player dummy = Object.FindObjectsOfType<HasControl>().Single(h => h.isDummy).GetComponent<Player>();
+            Vector3 shift = at - dummy.GetComponentInChildren<Torso>().transform.position;
+            dummy.transform.position += new Vector3(shift.x, 0f, shift.z);
+            Run("step 2");
+            return dummy;
+        }
+
+        // The thrown item: it flies (and then lies) on its precomputed path.
+        private static Transform Thrown()
+        {
+            return Object.FindObjectsOfType<TrejectoryCalculator>().Single(t => t.enabled).transform;
+        }
+
+        // Picks up the named gun and the pistol ammo it takes, and loads it.
+        private static void Arm(string gun)
+        {
+            PickUp(gun);
+            PickUp("PistolAmmo");
+            Run("key R", "step 60");
+        }
+
+        // Stands the teammate at a spot in front of the player.
+        private static Player StandTeammate(float z)
+        {
+            Player mate = Teammate;
+            mate.transform.position = new Vector3(0f, 0f, z);
+            Run("step 2");
+            return mate;
+        }
+
+        [Fact(Skip = "open: the physics stand-in's locked joints only translate (no lever arm), so a swing's push spreads over the whole ragdoll and never reaches the 5 m/s hit speed; the bat is also re-placed every frame (HoldweaponStill) because the left hand never reaches its LeftHandPos")]
+        public void W5_BatSwingHurtsThePlayerInFront()
+        {
+            Player mate = StandTeammate(1.2f);
+            PickUp("Bat");
+            Run("mousebutton 0", "step 40");
+            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
+        }
+
+        [Fact(Skip = "open: as W5, the punching hand's push spreads over the whole ragdoll through the translation-only joints (peak hand speed 0.1 m/s, 2.2 m/s with lever-arm joints, 5 m/s needed)")]
+        public void W6_PunchHurtsThePlayerInFront()
+        {
+            Player mate = StandTeammate(1f);
+            Run("mousebutton 0", "step 30", "mousebutton 0", "step 30");
+            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
+        }
+
+        [Fact]
+        public void W7_W8_ThrownGrenadeExplodesAndHurtsPushesAndDownsTheDummy()
+        {
+            PickUp("Grenade");
+            Run("key 4");
+            Assert.Equal(Pickup.EquipSlots.ThrowableSlot, Me.m_weaponHandler.CurrentWeapon);
+            Run("mousebutton 0", "step 30");
+            Assert.Equal(0, Bag.GetCountOfItemInInventory(ItemPrefabs.Grenade));
+            Transform thrown = Thrown();
+            Run("wait 1");
+            Player dummy = Dummy(thrown.position + Vector3.right * 1.5f);
+            // A player this client does not control takes its blast damage on its own client: here only the fall.
+            Player mate = Teammate;
+            mate.transform.position += Vector3.Scale(thrown.position + Vector3.left * 1.5f - mate.GetComponentInChildren<Torso>().transform.position, new Vector3(1f, 0f, 1f));
+            Transform torso = dummy.GetComponentInChildren<Torso>().transform;
+            float before = Vector3.Distance(torso.position, thrown.position);
+            Run("wait 2");
+            Assert.True(dummy.m_playerDeath.health < 100f, "health " + dummy.m_playerDeath.health);
+            Assert.True(dummy.GetComponent<RagdollHandler>().isRagdoll);
+            Assert.True(Vector3.Distance(torso.position, thrown.position) > before + 0.5f, before + " -> " + Vector3.Distance(torso.position, thrown.position));
+            Assert.Equal(100f, Me.m_playerDeath.health);
+            Assert.Equal(100f, mate.m_playerDeath.health);
+            Assert.True(mate.GetComponent<RagdollHandler>().isRagdoll);
+        }
+
+        [Fact]
+        public void W9_StunGrenadeFlashesThePlayerLookingAtIt()
+        {
+            PickUp("StunGrenade");
+            Run("key 4", "mousebutton 0", "wait 4");
+            StunEffect stun = Me.GetComponentInChildren<StunEffect>();
+            Assert.True(stun.stunImage.enabled);
+            Assert.True(stun.stunImage.color.a > 0.5f, "alpha " + stun.stunImage.color.a);
+            Assert.Equal(100f, Me.m_playerDeath.health);
+        }
+
+        [Fact]
+        public void W10_TaserDartRagdollsTheDummyItHits()
+        {
+            Player dummy = Dummy(new Vector3(0f, 0f, 6f));
+            Arm("Taser");
+            Run("mousebutton 0", "step 20");
+            Assert.True(dummy.GetComponent<PhysicsEffects>().taserEffect > 0f);
+            Assert.True(dummy.GetComponent<RagdollHandler>().isRagdoll);
+        }
+
+        [Fact]
+        public void W11_VolleyGrenadeRainsArrowsOnTheDummyBelow()
+        {
+            PickUp("VolleyGrenade");
+            Run("key 4", "mousebutton 0", "step 30");
+            Transform thrown = Thrown();
+            Run("wait 1");
+            Player dummy = Dummy(thrown.position);
+            Run("wait 6");
+            Assert.True(dummy.m_playerDeath.health < 100f, "health " + dummy.m_playerDeath.health);
+            // Every arrow was shot and hit something.
+            Assert.Empty(Object.FindObjectsOfType<ProjectileHit>());
+        }
+
+        [Fact]
+        public void W12_StickyDartStaysInWhatItHits()
+        {
+            Player dummy = Dummy(new Vector3(0f, 0f, 6f));
+            Arm("StickyGun");
+            Run("mousebutton 0", "step 20");
+            ProjectileHitSticky dart = Object.FindObjectsOfType<ProjectileHitSticky>().Single();
+            Assert.Equal(dummy.transform, dart.stuckTransform.root);
+            dummy.transform.position += Vector3.right * 3f;
+            Run("step 2");
+            Assert.True(Vector3.Distance(dart.transform.position, dart.stuckTransform.position) < 0.5f);
+        }
+
+        [Fact]
+        public void W12_NetWeightsStickToTheGroundAroundTheDummy()
+        {
+            Dummy(new Vector3(0f, 0f, 6f));
+            Arm("NetGun");
+            Run("mousebutton 0", "wait 2");
+            StickOnCollision[] weights = Object.FindObjectsOfType<StickOnCollision>();
+            Assert.Equal(4, weights.Length);
+            Assert.All(weights, w => Assert.Equal("Ground", w.mStuckTo.name));
+            // The net's break force (BulletNet, 200) times the weight's stickiness (1.5).
+            Assert.All(weights, w => Assert.Equal(300f, w.GetComponents<ConfigurableJoint>().Last().breakForce));
+        }
+    }
+}
