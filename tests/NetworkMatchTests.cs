@@ -236,7 +236,9 @@ namespace Tests
             Assert.Equal(BrawlScene.Index, SceneManager.GetActiveScene().buildIndex);
             Assert.True(Commands.FindActive("SoloWalls") != null);
             Assert.True(Shows("Lives Left: 3"));
-            Do("server addplayer Bob", "step 5", "server kill 1 0", "step 5", "server state ended 0", "step 5");
+            Do("server addplayer Bob", "step 5", "server kill 0 1", "step 5");
+            Assert.True(Shows("Lives Left: 2"));
+            Do("server respawn 0", "server kill 1 0", "step 5", "server state ended 0", "step 5");
             Do("wait 11");
             Assert.True(Shows("GET 20 KILLS"));
             Assert.True(Commands.FindActive("BattleCameraView") != null);

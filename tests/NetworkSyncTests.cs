@@ -186,6 +186,19 @@ namespace Tests
             Assert.True(HipOf(Bob).y > 8f);
         }
 
+        // Joining a match already in flight: the plane from the world state and one ring, and the join goes on to its end.
+        [Fact]
+        public void G7_JoiningAMatchInFlightKeepsOneRing()
+        {
+            ToMatch();
+            Do("server addplayer Bob", "server state flying 12", "step 10", "server leave 0", "step 300", "key Escape", "step 120");
+            Debug.Lines.Clear();
+            Do("click StartButton", "step 2", "click BattleRoyale", "step 300");
+            Assert.Equal(2, Game.Server.ActiveRoom.Players.Count);
+            Assert.DoesNotContain(Debug.Lines, l => l.Contains("Exception"));
+            Assert.Single(Object.FindObjectsOfType<TheRing>());
+        }
+
         [Fact]
         public void G7_TheRingFollowsTheServer()
         {

@@ -264,6 +264,7 @@ namespace GameServer
                         o.Health = 100f;
                         o.Dropped = false;
                     }
+                    room.Deaths.Clear();
                     room.State = GameState.WaitingForPlayers;
                     ToAll(room, Ev.SERVER_RESTART, new[] { (byte)room.State });
                     return "restarted";

@@ -99,6 +99,7 @@ namespace GameServer
         public float[] RingSizes = { 800f, 300f };
         public float[] RingSpeeds = { 10f, 6f };
         public int Lives = 1;
+        public readonly Dictionary<byte, int> Deaths = new Dictionary<byte, int>();
         public ushort KillsToWin = 10;
 
         public ServerPlayer Find(int index) => Players.Find(p => p.Index == index);

@@ -780,6 +780,13 @@ namespace GameServer
             ServerPlayer mate = room.Players.FirstOrDefault(o => o.Group == v.Group && !o.Dead);
             byte spectate = mate != null ? mate.Index : byte.MaxValue;
             ToAll(room, Ev.PLAYER_DEAD, Events.PlayerDead(v.Index, killer, spectate, v.Name, KillWeapon(room, v, killer)));
+            // Each death costs the team a life (brawl: 3); the team is out only with its last one.
+            int deaths;
+            room.Deaths[v.Group] = deaths = (room.Deaths.TryGetValue(v.Group, out deaths) ? deaths : 0) + 1;
+            if (deaths < room.Lives)
+            {
+                return;
+            }
             CheckTeam(room, v.Group);
         }
 

@@ -377,6 +377,7 @@ namespace Landfall.Network
 
         public void SpawnRingIn(RingSettings settings)
         {
+            m_RingSettings = settings;
             float waitTime = settings.SpawnWaitTime;
 
             float[] sizes = settings.Sizes;
