@@ -23,7 +23,8 @@ namespace Tests
         }
 
         // The data assets keep their first-loaded instance in a static; each start registers new ones
-        // (the old ones' prefabs went with the last start), so a start begins as a new process would.
+        // (the old ones' prefabs went with the last start), so a start begins as a new process would;
+        // so do the static flags a test may leave set (chat, open map, menu state).
         protected static void ForgetLoadedDatabases()
         {
             foreach (Type type in new[] { typeof(LootDatabase), typeof(GearDatabase), typeof(CarDatabase), typeof(BrawlSceneDatabase) })
@@ -33,6 +34,8 @@ namespace Tests
             Inventory.database = null;
             UILockedOutScreen.IS_ACTIVE = false;
             TABGChat.inChat = false;
+            Landfall.Network.MapHandler.isMiniMap = false;
+            MenuState.CurrentMenuState = MenuState.TABGMenuState.Main;
         }
 
         public void Dispose()
