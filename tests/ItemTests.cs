@@ -4,7 +4,6 @@ using System.Reflection;
 using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Xunit.Abstractions;
 using Object = UnityEngine.Object;
@@ -12,42 +11,13 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     // Items, weapons and health in the offline Armory scene, entered from the menu's PLAY OFFLINE.
-    public class ItemTests : TestGame
+    public class ItemTests : ArmoryGame
     {
         private readonly ITestOutputHelper m_out;
 
         public ItemTests(ITestOutputHelper output)
         {
             m_out = output;
-            MenuScene.OfflineSceneName = ArmoryScene.Name;
-            SceneManager.LoadScene(MenuScene.Index);
-            Run("step 1", "click OfflineButton", "step 30");
-        }
-
-        private static Player Me
-        {
-            get { return Player.localPlayer; }
-        }
-
-        private static Inventory Bag
-        {
-            get { return Player.localPlayer.m_inventory; }
-        }
-
-        // Lays the named ground item where the player's interaction probe looks (2 m ahead of the camera).
-        private static Pickup Lay(string name)
-        {
-            Pickup pickup = Object.FindObjectsOfType<Pickup>().First(p => p.name == name && p.canInteract);
-            Transform cam = Me.m_playerCamera.transform;
-            pickup.transform.position = cam.position + cam.forward * 2f;
-            pickup.GetComponent<Rigidbody>().velocity = Vector3.zero;
-            return pickup;
-        }
-
-        private static void PickUp(string name)
-        {
-            Lay(name);
-            Run("key F");
         }
 
         private static GameObject Find(string name)

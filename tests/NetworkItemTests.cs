@@ -13,16 +13,6 @@ namespace Tests
     // stand-in server's admin commands; results from the inventory, the world's pickups, the server's state and the log.
     public class NetworkItemTests : TestGame
     {
-        private static void Do(params string[] lines)
-        {
-            Assert.DoesNotContain(Run(lines), l => l.StartsWith("error:") || l.StartsWith("server: bad") || l.StartsWith("server: unknown"));
-        }
-
-        private static Inventory Bag
-        {
-            get { return Player.localPlayer.m_inventory; }
-        }
-
         // The local player as the server holds it.
         private static ServerPlayer Served
         {

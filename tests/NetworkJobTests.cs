@@ -15,16 +15,6 @@ namespace Tests
     // the stand-in server's admin commands and read from the visible texts, the log and the game's classes.
     public class NetworkJobTests : TestGame
     {
-        private static void Do(params string[] lines)
-        {
-            Assert.DoesNotContain(Run(lines), l => l.StartsWith("error:"));
-        }
-
-        private static bool Logged(string text)
-        {
-            return Debug.Lines.Any(l => l.Contains(text));
-        }
-
         private static PhotonServerHandler Handler
         {
             get { return Object.FindObjectOfType<PhotonServerHandler>(); }
@@ -117,11 +107,6 @@ namespace Tests
             Assert.True(Shows("1 ALIVE"));
             Do("server respawn 1", "step 5");
             Assert.True(Shows("2 ALIVE"));
-        }
-
-        private static Player Me
-        {
-            get { return Player.localPlayer; }
         }
 
         private static Player Body(string name)

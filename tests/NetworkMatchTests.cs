@@ -15,11 +15,6 @@ namespace Tests
     // texts, the HUD objects, the server's state and the game's classes.
     public class NetworkMatchTests : TestGame
     {
-        private static void Do(params string[] lines)
-        {
-            Assert.DoesNotContain(Run(lines), l => l.StartsWith("error:"));
-        }
-
         private static void ToMatchWithBob(string group = "")
         {
             ToMatch();

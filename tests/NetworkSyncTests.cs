@@ -12,11 +12,6 @@ namespace Tests
     // as the stand-in server records them, and the remote player "Bob" driven by the server's admin commands.
     public class NetworkSyncTests : TestGame
     {
-        private static void Do(params string[] lines)
-        {
-            Assert.DoesNotContain(Run(lines), l => l.StartsWith("error:") || l.StartsWith("server: bad") || l.StartsWith("server: unknown"));
-        }
-
         private static ServerPlayer OnServer(int index)
         {
             return Game.Server.ActiveRoom.Find(index);

@@ -20,16 +20,6 @@ namespace Tests
         }
 
         // Runs typed commands and fails on any command the program could not carry out.
-        private static void Do(params string[] lines)
-        {
-            Assert.DoesNotContain(Run(lines), l => l.StartsWith("error:"));
-        }
-
-        private static bool Logged(string text)
-        {
-            return Debug.Lines.Any(l => l.Contains(text));
-        }
-
         [Fact]
         public void M8_ReloadLoadsSceneZeroAgainWithTheMenuReset()
         {

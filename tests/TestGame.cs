@@ -24,7 +24,8 @@ namespace Tests
 
         // The data assets keep their first-loaded instance in a static; each start registers new ones
         // (the old ones' prefabs went with the last start), so a start begins as a new process would;
-        // so do the static flags a test may leave set (chat, open map, menu state).
+        // so do the static flags and lists a test may leave set (chat, open map, menu state, the rooms a
+        // retry black-listed).
         protected static void ForgetLoadedDatabases()
         {
             foreach (Type type in new[] { typeof(LootDatabase), typeof(GearDatabase), typeof(CarDatabase), typeof(BrawlSceneDatabase) })
@@ -36,6 +37,7 @@ namespace Tests
             TABGChat.inChat = false;
             Landfall.Network.MapHandler.isMiniMap = false;
             MenuState.CurrentMenuState = MenuState.TABGMenuState.Main;
+            ((System.Collections.Generic.List<string>)typeof(Landfall.Network.PhotonServerConnector).GetField("m_MapBlackList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         public void Dispose()
@@ -53,6 +55,27 @@ namespace Tests
         protected static string[] ToMatch()
         {
             return Run("key Escape", "step 120", "click StartButton", "step 2", "click BattleRoyale", "step 300");
+        }
+
+        // Runs typed commands that must all be understood, by the host and by the stand-in server.
+        protected static void Do(params string[] lines)
+        {
+            Assert.DoesNotContain(Run(lines), l => l.StartsWith("error:") || l.StartsWith("server: bad") || l.StartsWith("server: unknown"));
+        }
+
+        protected static bool Logged(string text)
+        {
+            return Debug.Lines.Any(l => l.Contains(text));
+        }
+
+        protected static Player Me
+        {
+            get { return Player.localPlayer; }
+        }
+
+        protected static Inventory Bag
+        {
+            get { return Player.localPlayer.m_inventory; }
         }
 
         protected static bool Shows(string text)

@@ -1,42 +1,14 @@
 using System.Linq;
 using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
 namespace Tests
 {
     // Melee, throwables and explosions in the offline Armory scene, entered from the menu's PLAY OFFLINE.
-    public class WeaponTests : TestGame
+    public class WeaponTests : ArmoryGame
     {
-        public WeaponTests()
-        {
-            MenuScene.OfflineSceneName = ArmoryScene.Name;
-            SceneManager.LoadScene(MenuScene.Index);
-            Run("step 1", "click OfflineButton", "step 30");
-        }
-
-        private static Player Me
-        {
-            get { return Player.localPlayer; }
-        }
-
-        private static Inventory Bag
-        {
-            get { return Player.localPlayer.m_inventory; }
-        }
-
-        // Lays the named ground item 2 m ahead of the camera and picks it up.
-        private static void PickUp(string name)
-        {
-            Pickup pickup = Object.FindObjectsOfType<Pickup>().First(p => p.name == name && p.canInteract);
-            Transform cam = Me.m_playerCamera.transform;
-            pickup.transform.position = cam.position + cam.forward * 2f;
-            pickup.GetComponent<Rigidbody>().velocity = Vector3.zero;
-            Run("key F");
-        }
-
         private static Player Teammate
         {
             get { return GameObject.Find("Teammate").GetComponent<Player>(); }

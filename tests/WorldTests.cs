@@ -39,11 +39,6 @@ namespace Tests
             return Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
         }
 
-        private static Player Me
-        {
-            get { return Player.localPlayer; }
-        }
-
         private static Vector3 Torso
         {
             get { return Me.m_torso.transform.position; }

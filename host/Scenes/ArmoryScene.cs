@@ -116,17 +116,7 @@ namespace Host
             PrefabKit.Box(ground, new Vector3(1000f, 1f, 1000f));
             PrefabKit.Mesh(SceneKit.Child("GroundModel", ground.transform), "Ground");
             SceneKit.Child("Sun", world.transform, new Vector3(0f, 200f, 0f)).AddComponent<Light>();
-            PickupManager pickups = world.AddComponent<PickupManager>();
-            pickups.m_Pickups = new System.Collections.Generic.List<Pickup>();
-            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
-            particles.effects = new GameObject[8];
-            for (int i = 0; i < particles.effects.Length; i++)
-            {
-                GameObject effect = SceneKit.Template("Effect" + i);
-                effect.AddComponent<ParticleSystem>();
-                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
-                particles.effects[i] = effect;
-            }
+            SceneKit.PickupsAndEffects(world);
             for (int i = 0; i < ItemPrefabs.Loot.ItemCount; i++)
             {
                 GameObject item = Object.Instantiate(ItemPrefabs.Loot.GetDataEntry(i).prefab, world.transform);
@@ -148,22 +138,9 @@ namespace Host
             hud.AddComponent<CanvasScaler>();
             hud.AddComponent<InterfaceSoundHandler>();
             Transform t = hud.transform;
-            GameObject downed = SceneKit.UI("DownedText", t);
-            downed.AddComponent<Downedtexttag>();
-            SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
-            GameObject killBanner = SceneKit.UI("KillBanner", t);
-            KillFeedback killFeedback = killBanner.AddComponent<KillFeedback>();
-            killFeedback.youKilledText = SceneKit.Label("KillText", killBanner.transform, string.Empty);
-            killFeedback.totalKillText = SceneKit.Label("TotalKills", killBanner.transform, string.Empty);
-            killFeedback.killTextCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
-            killFeedback.totalKillsCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
-            killFeedback.alphaCurve = SceneKit.Curve(0f, 1f, 3f, 1f, 4f, 0f);
-            killBanner.AddComponent<OneShotSFX>();
-            GameObject progress = SceneKit.UI("ProgressBar", t);
-            ProgressBar bar = progress.AddComponent<ProgressBar>();
-            bar.barBackground = SceneKit.Image("ProgressBackground", progress.transform, new Vector2(300f, 20f));
-            bar.bar = SceneKit.Image("ProgressFill", progress.transform, new Vector2(300f, 20f));
-            bar.text = SceneKit.Label("ProgressText", progress.transform, string.Empty);
+            HudKit.DownedText(t);
+            HudKit.KillBanner(t);
+            HudKit.ProgressBar(t);
 
             GameObject screen = SceneKit.UI("InventoryScreen", t);
             WeaponSlot weapon01 = WeaponSlot("Weapon01Slot", screen.transform, InventoryUI.DragDropSlot.Weapon01);
@@ -190,26 +167,12 @@ namespace Host
             UIItemSlot inventorySlot = inventoryArea.AddComponent<UIItemSlot>();
             inventorySlot.slot = InventoryUI.DragDropSlot.Inventory;
             inventorySlot.isSlot = false;
-
-            GameObject item = SceneKit.Template("ArmoryUIItem");
-            item.AddComponent<Image>();
-            UIItem uiItem = item.AddComponent<UIItem>();
-            uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
-            uiItem.m_itemCount = SceneKit.Label("ItemCount", item.transform, string.Empty);
-            uiItem.m_image = SceneKit.Image("ItemImage", item.transform, new Vector2(32f, 32f));
-            item.AddComponent<NameFromLabel>().prefix = "Item ";
-            InventoryUI inventory = hud.AddComponent<InventoryUI>();
-            inventory.inventoryScreen = screen;
-            inventory.itemParent = SceneKit.UI("ItemList", inventoryArea.transform).transform;
-            inventory.nearbyParent = SceneKit.UI("NearbyList", screen.transform).transform;
-            inventory.itemPrefab = item;
-            inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
+            InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", inventoryArea.transform).transform, "ArmoryUIItem");
             GameObject lockedOut = SceneKit.Template("ArmoryLockedOut");
             lockedOut.AddComponent<Canvas>();
             lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
             inventory.lockedOutScreenPrefab = lockedOut;
             PrefabKit.Fill(hud);
-            PrefabKit.Fill(item);
             PrefabKit.Fill(lockedOut);
             return hud;
         }

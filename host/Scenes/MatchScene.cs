@@ -78,19 +78,7 @@ namespace Host
             cycle.ignoreRandom = true;
             cycle.core = world.AddComponent<DeepSky.Haze.DS_HazeCore>();
             world.AddComponent<SkydivingStreamTweaker>();
-            PickupManager pickups = world.AddComponent<PickupManager>();
-            pickups.m_Pickups = new System.Collections.Generic.List<Pickup>();
-
-            // Effects by id: 0 explosion, 6 landing dust; the rest are plain puffs.
-            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
-            particles.effects = new GameObject[8];
-            for (int i = 0; i < particles.effects.Length; i++)
-            {
-                GameObject effect = SceneKit.Template("Effect" + i);
-                effect.AddComponent<ParticleSystem>();
-                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
-                particles.effects[i] = effect;
-            }
+            SceneKit.PickupsAndEffects(world);
 
             GameObject loot = SceneKit.Child("LootSpawns", world.transform);
             for (int i = 0; i < 4; i++)
@@ -214,14 +202,7 @@ namespace Host
             TextMeshProUGUI feed = SceneKit.Label("KillFeedText", inGame.transform, string.Empty);
             feed.gameObject.AddComponent<KillFeedUI>();
 
-            GameObject killBanner = SceneKit.UI("KillBanner", inGame.transform);
-            KillFeedback killFeedback = killBanner.AddComponent<KillFeedback>();
-            killFeedback.youKilledText = SceneKit.Label("PlayerName", killBanner.transform, string.Empty);
-            killFeedback.totalKillText = SceneKit.Label("TotalKills", killBanner.transform, string.Empty);
-            killFeedback.killTextCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
-            killFeedback.totalKillsCurve = SceneKit.Curve(0f, 1f, 1f, 1f);
-            killFeedback.alphaCurve = SceneKit.Curve(0f, 1f, 3f, 1f, 4f, 0f);
-            killBanner.AddComponent<OneShotSFX>();
+            GameObject killBanner = HudKit.KillBanner(inGame.transform);
 
             GameObject endGame = SceneKit.Inactive(SceneKit.UI("EndGame", inGame.transform));
             SceneKit.Label("PlacementText", endGame.transform, string.Empty);
@@ -270,16 +251,10 @@ namespace Host
             // The interaction prompt ("PRESS [ F ] TO ...") under the crosshair.
             inGame.AddComponent<KeyPrompts>().text = SceneKit.Label("KeyPromptText", inGame.transform, string.Empty);
 
-            GameObject progress = SceneKit.UI("ProgressBar", inGame.transform);
-            ProgressBar bar = progress.AddComponent<ProgressBar>();
-            bar.barBackground = SceneKit.Image("ProgressBackground", progress.transform, new Vector2(300f, 20f));
-            bar.bar = SceneKit.Image("ProgressFill", progress.transform, new Vector2(300f, 20f));
-            bar.text = SceneKit.Label("ProgressText", progress.transform, string.Empty);
+            HudKit.ProgressBar(inGame.transform);
 
             // Slides in from below the screen while the local player is down (SendImpulse), pops on pulses.
-            GameObject downed = SceneKit.UI("DownedText", inGame.transform);
-            downed.AddComponent<Downedtexttag>();
-            SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+            GameObject downed = HudKit.DownedText(inGame.transform);
             downed.AddComponent<PhysicsScaler>().targetScale = 1f;
             downed.AddComponent<PhysicsLerpToLocalPosition>().targetPosition = DownedHidden;
             SendImpulse impulse = downed.AddComponent<SendImpulse>();
@@ -343,24 +318,9 @@ namespace Host
             BuildScoreboard(t);
 
             GameObject screen = SceneKit.UI("InventoryScreen", t);
-            GameObject itemList = SceneKit.UI("ItemList", screen.transform);
-            GameObject nearby = SceneKit.UI("NearbyList", screen.transform);
-            GameObject item = SceneKit.Template("UIItem");
-            item.AddComponent<Image>();
-            UIItem uiItem = item.AddComponent<UIItem>();
-            uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
-            uiItem.m_itemCount = SceneKit.Label("ItemCount", item.transform, string.Empty);
-            uiItem.m_image = SceneKit.Image("ItemImage", item.transform, new Vector2(32f, 32f));
-            item.AddComponent<NameFromLabel>().prefix = "Item ";
-            InventoryUI inventory = hud.AddComponent<InventoryUI>();
-            inventory.inventoryScreen = screen;
-            inventory.itemParent = itemList.transform;
-            inventory.nearbyParent = nearby.transform;
-            inventory.itemPrefab = item;
-            inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
+            InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", screen.transform).transform, "UIItem");
             inventory.lockedOutScreenPrefab = LockedOutTemplate();
             PrefabKit.Fill(hud);
-            PrefabKit.Fill(item);
             return hud;
         }
 

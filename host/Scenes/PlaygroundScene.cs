@@ -62,17 +62,7 @@ namespace Host
 
             GameObject sun = SceneKit.Child("Sun", world.transform, new Vector3(0f, 200f, 0f));
             sun.AddComponent<Light>();
-            PickupManager pickups = world.AddComponent<PickupManager>();
-            pickups.m_Pickups = new System.Collections.Generic.List<Pickup>();
-            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
-            particles.effects = new GameObject[8];
-            for (int i = 0; i < particles.effects.Length; i++)
-            {
-                GameObject effect = SceneKit.Template("Effect" + i);
-                effect.AddComponent<ParticleSystem>();
-                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
-                particles.effects[i] = effect;
-            }
+            SceneKit.PickupsAndEffects(world);
 
             // Items lie on the ground to the player's left.
             int[] items = { ItemPrefabs.Pistol, ItemPrefabs.Bat, ItemPrefabs.Bandage, ItemPrefabs.PistolAmmo };
@@ -101,22 +91,9 @@ namespace Host
             hud.AddComponent<Canvas>();
             hud.AddComponent<CanvasScaler>();
             Transform t = hud.transform;
-            GameObject downed = SceneKit.UI("DownedText", t);
-            downed.AddComponent<Downedtexttag>();
-            SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+            HudKit.DownedText(t);
             GameObject screen = SceneKit.UI("InventoryScreen", t);
-            GameObject item = SceneKit.Template(name + "UIItem");
-            item.AddComponent<Image>();
-            UIItem uiItem = item.AddComponent<UIItem>();
-            uiItem.m_itemName = SceneKit.Label("ItemName", item.transform, string.Empty);
-            uiItem.m_itemCount = SceneKit.Label("ItemCount", item.transform, string.Empty);
-            uiItem.m_image = SceneKit.Image("ItemImage", item.transform, new Vector2(32f, 32f));
-            InventoryUI inventory = hud.AddComponent<InventoryUI>();
-            inventory.inventoryScreen = screen;
-            inventory.itemParent = SceneKit.UI("ItemList", screen.transform).transform;
-            inventory.nearbyParent = SceneKit.UI("NearbyList", screen.transform).transform;
-            inventory.itemPrefab = item;
-            inventory.dragIcon = SceneKit.Image("DragIcon", t, new Vector2(32f, 32f));
+            InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", screen.transform).transform, name + "UIItem");
             GameObject lockedOut = SceneKit.Template(name + "LockedOut");
             lockedOut.AddComponent<Canvas>();
             for (int i = 0; i < 2; i++)
@@ -130,7 +107,6 @@ namespace Host
             lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
             inventory.lockedOutScreenPrefab = lockedOut;
             PrefabKit.Fill(hud);
-            PrefabKit.Fill(item);
             PrefabKit.Fill(lockedOut);
             return hud;
         }

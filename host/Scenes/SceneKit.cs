@@ -45,6 +45,21 @@ namespace Host
             Root("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
         }
 
+        // The world's pickup manager and its particle effects by id (0 explosion, 6 landing dust; the rest plain puffs).
+        public static void PickupsAndEffects(GameObject world)
+        {
+            world.AddComponent<PickupManager>().m_Pickups = new List<Pickup>();
+            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
+            particles.effects = new GameObject[8];
+            for (int i = 0; i < particles.effects.Length; i++)
+            {
+                GameObject effect = Template("Effect" + i);
+                effect.AddComponent<ParticleSystem>();
+                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
+                particles.effects[i] = effect;
+            }
+        }
+
         public static GameObject UIRoot(string name)
         {
             GameObject go = Root(name);

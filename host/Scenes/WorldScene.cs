@@ -74,17 +74,7 @@ namespace Host
             cycle.defaultUI = ScriptableObject.CreateInstance<UnityEngine.PostProcessing.PostProcessingProfile>();
             cycle.core = world.AddComponent<DS_HazeCore>();
             world.AddComponent<SkydivingStreamTweaker>();
-            PickupManager pickups = world.AddComponent<PickupManager>();
-            pickups.m_Pickups = new List<Pickup>();
-            ParticlePlayer particles = world.AddComponent<ParticlePlayer>();
-            particles.effects = new GameObject[8];
-            for (int i = 0; i < particles.effects.Length; i++)
-            {
-                GameObject effect = SceneKit.Template("Effect" + i);
-                effect.AddComponent<ParticleSystem>();
-                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
-                particles.effects[i] = effect;
-            }
+            SceneKit.PickupsAndEffects(world);
             PrefabKit.Fill(world);
         }
 
