@@ -387,7 +387,7 @@ namespace Tests
             spawner.SetActive(true);
             torso.GetComponent<Rigidbody>().velocity = new Vector3(10f, 0f, 0f);
             Run("mousebutton 0", "mousebutton 1");
-            Assert.Empty(Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.EndsWith("(Clone)")));
+            Assert.DoesNotContain(Object.FindObjectsOfType<Rigidbody>(), r => r.name.EndsWith("(Clone)"));
             spawn.SpawnPlayer(true);
             spawn.SpawnPlayer(false);
             Rigidbody[] clones = Object.FindObjectsOfType<Rigidbody>().Where(r => r.name.EndsWith("(Clone)")).ToArray();
