@@ -47,7 +47,7 @@ namespace Tests
             return mate;
         }
 
-        [Fact(Skip = "open: the physics stand-in's locked joints only translate (no lever arm), so a swing's push spreads over the whole ragdoll and never reaches the 5 m/s hit speed; the bat is also re-placed every frame (HoldweaponStill) because the left hand never reaches its LeftHandPos")]
+        [Fact(Skip = "open: the hands never finish the grab (the host's Holding.grabForce 1 barely pulls them, and the left hand stays 0.9 m from LeftHandPos with 0.37 m of arm), so the bat is re-placed every frame and its PID never runs; with lever-arm joints and the grab done the PID still holds the swing near 2 m/s (5 m/s needed)")]
         public void W5_BatSwingHurtsThePlayerInFront()
         {
             Player mate = StandTeammate(1.2f);
@@ -56,7 +56,7 @@ namespace Tests
             Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
         }
 
-        [Fact(Skip = "open: as W5, the punching hand's push spreads over the whole ragdoll through the translation-only joints (peak hand speed 0.1 m/s, 2.2 m/s with lever-arm joints, 5 m/s needed)")]
+        [Fact(Skip = "open: the physics stand-in's locked joints only translate, so the punching hand moves with the whole 63 kg ragdoll (no measurable punch); with lever-arm joints it peaks at 2.1 m/s (5 m/s needed) and the elbowless 0.37 m arm never reaches a body 1 m ahead")]
         public void W6_PunchHurtsThePlayerInFront()
         {
             Player mate = StandTeammate(1f);
