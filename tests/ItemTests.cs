@@ -49,15 +49,6 @@ namespace Tests
             Run("mousebutton 0");
         }
 
-        private static void RightClick(string name)
-        {
-            foreach (IPointerClickHandler h in Find(name).GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
-            {
-                h.OnPointerClick(Pointer(PointerEventData.InputButton.Right));
-            }
-            Run("step 1");
-        }
-
         private static Player Teammate
         {
             get { return GameObject.Find("Teammate").GetComponent<Player>(); }

@@ -19,11 +19,6 @@ namespace Tests
             get { return Game.Server.ActiveRoom.Players[0]; }
         }
 
-        private static PhotonServerHandler Handler
-        {
-            get { return Object.FindObjectOfType<PhotonServerHandler>(); }
-        }
-
         private static Pickup Ground(int netId)
         {
             return Object.FindObjectsOfType<Pickup>().FirstOrDefault(p => p.NetworkIndex == netId && p.canInteract);

@@ -3,7 +3,6 @@ using System.Linq;
 using Host;
 using Landfall.Network;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -15,11 +14,6 @@ namespace Tests
     // the stand-in server's admin commands and read from the visible texts, the log and the game's classes.
     public class NetworkJobTests : TestGame
     {
-        private static PhotonServerHandler Handler
-        {
-            get { return Object.FindObjectOfType<PhotonServerHandler>(); }
-        }
-
         private static void ToMatchWithBob()
         {
             ToMatch();
@@ -176,10 +170,7 @@ namespace Tests
             ToMatch();
             PickUpFromServer(ItemPrefabs.Bandage);
             Do("server damage 0 60", "step 2", "key Tab", "step 2");
-            foreach (IPointerClickHandler h in Commands.FindActive("Item BANDAGE").GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
-            {
-                h.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
-            }
+            RightClick("Item BANDAGE");
             Do("wait 3.5");
             Assert.True(Logged("Requesting healing..."));
             Assert.Contains("health 90", Run("state").Single());

@@ -3,7 +3,6 @@ using GameServer;
 using Host;
 using Landfall.Network;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -209,10 +208,7 @@ namespace Tests
         {
             ToMatch();
             Do("server loot 4 1 0 0.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "server damage 0 60", "step 2", "key Tab", "step 2");
-            foreach (IPointerClickHandler h in Commands.FindActive("Item BANDAGE").GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
-            {
-                h.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
-            }
+            RightClick("Item BANDAGE");
             Do("step 10");
             Assert.True(Shows("HEALING"));
         }

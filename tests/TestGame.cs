@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -68,6 +69,11 @@ namespace Tests
             return Debug.Lines.Any(l => l.Contains(text));
         }
 
+        protected static Landfall.Network.PhotonServerHandler Handler
+        {
+            get { return UnityEngine.Object.FindObjectOfType<Landfall.Network.PhotonServerHandler>(); }
+        }
+
         protected static Player Me
         {
             get { return Player.localPlayer; }
@@ -76,6 +82,16 @@ namespace Tests
         protected static Inventory Bag
         {
             get { return Player.localPlayer.m_inventory; }
+        }
+
+        // A right click on a screen element, through its pointer handlers (the host's click command is a left click).
+        protected static void RightClick(string name)
+        {
+            foreach (IPointerClickHandler h in Commands.FindActive(name).GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
+            {
+                h.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
+            }
+            Run("step 1");
         }
 
         protected static bool Shows(string text)
