@@ -234,34 +234,31 @@ namespace Host
 
         private static GameObject BatPrefab(Transform assets)
         {
-            GameObject go = Holdable(Item(assets, Bat, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.3f, -0.2f, 0.4f));
-            go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
-            go.GetComponent<Pickup>().stackable = false;
-            go.AddComponent<MeleeSFX>();
-            MeleeWeapon melee = go.AddComponent<MeleeWeapon>();
-            melee.animationCurve = SceneKit.Curve(0f, 1f, 0.5f, 0f);
-            melee.force = 100f;
-            melee.damageOnHit = 35f;
-            melee.cd = 0.8f;
-            melee.swingEvent = new UnityEvent();
-            return go;
+            return Melee(assets, Bat, 0.5f, 100f, 35f, 0.8f).gameObject;
         }
 
         // Weights: a light melee item whose every swing counts as a lift.
         private static GameObject DumbbellPrefab(Transform assets)
         {
-            GameObject go = Holdable(Item(assets, Dumbbell, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.3f, -0.2f, 0.4f));
+            MeleeWeapon melee = Melee(assets, Dumbbell, 0.3f, 20f, 5f, 0.05f);
+            melee.gainsBro = true;
+            return melee.gameObject;
+        }
+
+        // A one-item melee weapon for any weapon slot (preferring the third), swung forward over swingEnd of its curve.
+        private static MeleeWeapon Melee(Transform assets, int index, float swingEnd, float force, float damage, float cd)
+        {
+            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.3f, -0.2f, 0.4f));
             go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
             go.GetComponent<Pickup>().stackable = false;
             go.AddComponent<MeleeSFX>();
             MeleeWeapon melee = go.AddComponent<MeleeWeapon>();
-            melee.animationCurve = SceneKit.Curve(0f, 1f, 0.3f, 0f);
-            melee.force = 20f;
-            melee.damageOnHit = 5f;
-            melee.cd = 0.05f;
+            melee.animationCurve = SceneKit.Curve(0f, 1f, swingEnd, 0f);
+            melee.force = force;
+            melee.damageOnHit = damage;
+            melee.cd = cd;
             melee.swingEvent = new UnityEvent();
-            melee.gainsBro = true;
-            return go;
+            return melee;
         }
 
         // A throwable: it flies a precomputed path (TrejectoryCalculator) and its fuse (CountEvent) starts as it leaves the hand.
