@@ -80,7 +80,8 @@ namespace Tests
             Assert.True(Vector3.Distance(car.Position, Object.FindObjectOfType<Car>().mainRig.position) < 1f);
             Do("mouse 3 0 30", "step 5");
             Transform look = Player.localPlayer.GetComponentInChildren<TABG.RotateByMouseInput>().transform;
-            Assert.Equal(look.rotation.eulerAngles.y, OnServer(0).RotY, 1);
+            // The coasting car may turn a little after the last update went out.
+            Assert.InRange(OnServer(0).RotY, look.rotation.eulerAngles.y - 0.5f, look.rotation.eulerAngles.y + 0.5f);
         }
 
         [Fact]

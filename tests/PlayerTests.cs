@@ -90,6 +90,9 @@ namespace Tests
             Assert.True(walked > 1.5f, "walked " + walked);
             Run("down D", "step 60", "up D", "step 30");
             Assert.True(Hip.x - start.x > 0.5f);
+            // Back to the start line, so the sprint has room before the wall.
+            Move(new Vector3(0f, 0f, start.z - Hip.z));
+            Run("step 2");
             Vector3 before = Hip;
             Run("down LeftShift", "down W", "step 90", "up W", "up LeftShift", "step 30");
             Assert.True(Hip.z - before.z > walked * 1.2f, "sprinted " + (Hip.z - before.z));

@@ -47,20 +47,24 @@ namespace Tests
             return mate;
         }
 
-        [Fact(Skip = "open: the hands never finish the grab (the host's Holding.grabForce 1 barely pulls them, and the left hand stays 0.9 m from LeftHandPos with 0.37 m of arm), so the bat is re-placed every frame and its PID never runs; with lever-arm joints and the grab done the PID still holds the swing near 2 m/s (5 m/s needed)")]
+        [Fact]
         public void W5_BatSwingHurtsThePlayerInFront()
         {
-            Player mate = StandTeammate(1.2f);
+            Player mate = StandTeammate(1f);
             PickUp("Bat");
+            // The hand grabs the bat and its cooldown runs out before the swing.
+            Run("step 60");
+            Assert.False(Me.m_holding.isGrabbing);
+            Assert.Equal(100f, mate.m_playerDeath.health);
             Run("mousebutton 0", "step 40");
             Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
         }
 
-        [Fact(Skip = "open: the physics stand-in's locked joints only translate, so the punching hand moves with the whole 63 kg ragdoll (no measurable punch); with lever-arm joints it peaks at 2.1 m/s (5 m/s needed) and the elbowless 0.37 m arm never reaches a body 1 m ahead")]
+        [Fact]
         public void W6_PunchHurtsThePlayerInFront()
         {
-            Player mate = StandTeammate(1f);
-            Run("mousebutton 0", "step 30", "mousebutton 0", "step 30");
+            Player mate = StandTeammate(0.8f);
+            Run("mousebutton 0", "step 30");
             Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
         }
 

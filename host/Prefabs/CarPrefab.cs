@@ -60,7 +60,9 @@ namespace Host
                 GameObject wheel = SceneKit.Child("Wheel" + i, wheels.transform, new Vector3(xs[i], -0.4f, zs[i]));
                 PrefabKit.Body(wheel, 20f, 0.1f, 0.1f);
                 PrefabKit.Sphere(wheel, 0.4f);
-                PrefabKit.Joint(wheel, body, 30f);
+                // A wheel rolls freely on its joint.
+                ConfigurableJoint axle = PrefabKit.Joint(wheel, body, 30f);
+                axle.angularXMotion = axle.angularYMotion = axle.angularZMotion = ConfigurableJointMotion.Free;
                 wheel.AddComponent<CollisionChecker>();
                 SceneKit.Child("Tire", wheel.transform);
                 Wheel w = wheel.AddComponent<Wheel>();

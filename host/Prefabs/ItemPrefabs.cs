@@ -133,6 +133,9 @@ namespace Host
             holdable.holdingPosition = holdingPosition;
             holdable.holdingRotation = Vector3.forward;
             holdable.holdingUpRotation = Vector3.up;
+            // The hands' grip turns with the wrist, so the item keeps its own aim in the hand.
+            holdable.swingAngles = new Vector2(60f, 60f);
+            holdable.twistAngles = new Vector2(-60f, 60f);
             PID pid = go.AddComponent<PID>();
             pid.maxForce = 100f;
             pid.proportionalGain = 20f;
@@ -142,8 +145,8 @@ namespace Host
             pid.differentialGainTorque = 0.5f;
             go.AddComponent<DragHandler>();
             go.AddComponent<Weapon>();
+            // Held in the right hand alone (the arms have no elbow to share a grip), within its reach.
             SceneKit.Child("RightHandPos", go.transform, new Vector3(0f, -0.05f, 0f)).AddComponent<RightHandPos>();
-            SceneKit.Child("LeftHandPos", go.transform, new Vector3(0f, -0.05f, 0.25f)).AddComponent<LeftHandPos>();
             // The inventory screen's weapon view: a camera the slot's copy renders into its texture.
             GameObject view = SceneKit.Child("EquipableCamera", go.transform, new Vector3(0f, 0f, -1f));
             view.AddComponent<Camera>().enabled = false;
@@ -154,7 +157,7 @@ namespace Host
         private static GameObject GunPrefab(Transform assets, int index, GameObject ammo, GameObject projectile, bool fullAuto, int magazine, float rate)
         {
             Pickup.EquipSlots slot = Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02;
-            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, slot, 1), new Vector3(0.2f, -0.2f, 0.5f));
+            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, slot, 1), new Vector3(-0.1f, -0.39f, -0.06f));
             go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot01;
             go.GetComponent<Pickup>().stackable = false;
             go.AddComponent<GunSFX>();
@@ -234,7 +237,7 @@ namespace Host
 
         private static GameObject BatPrefab(Transform assets)
         {
-            return Melee(assets, Bat, 0.5f, 100f, 35f, 0.8f).gameObject;
+            return Melee(assets, Bat, 0.5f, 1000f, 35f, 0.8f).gameObject;
         }
 
         // Weights: a light melee item whose every swing counts as a lift.
@@ -248,7 +251,7 @@ namespace Host
         // A one-item melee weapon for any weapon slot (preferring the third), swung forward over swingEnd of its curve.
         private static MeleeWeapon Melee(Transform assets, int index, float swingEnd, float force, float damage, float cd)
         {
-            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.3f, -0.2f, 0.4f));
+            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.1f, -0.46f, 0f));
             go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
             go.GetComponent<Pickup>().stackable = false;
             go.AddComponent<MeleeSFX>();
@@ -258,6 +261,7 @@ namespace Host
             melee.damageOnHit = damage;
             melee.cd = cd;
             melee.swingEvent = new UnityEvent();
+            melee.playerHitEffect = SceneKit.Effect("HitEffect", assets);
             return melee;
         }
 
@@ -420,6 +424,9 @@ namespace Host
         public string eventField;
         public Component target;
         public string method;
+        // The listener's static bool argument, for a method that takes one.
+        public bool withArgument;
+        public bool argument;
 
         private void Awake()
         {
@@ -431,7 +438,11 @@ namespace Host
 
         private void Call()
         {
-            if (target != null)
+            if (target != null && withArgument)
+            {
+                SceneKit.Invoke(target, method, argument);
+            }
+            else if (target != null)
             {
                 SceneKit.Invoke(target, method);
             }

@@ -59,7 +59,7 @@ namespace Host
             movement.jumpCurve = SceneKit.Curve(0f, 1f, 0.2f, 0f);
             movement.jumpForce = 4000f;
             Holding holding = root.AddComponent<Holding>();
-            holding.grabForce = 1f;
+            holding.grabForce = 1000f;
             holding.soundEvent = "event:/Player/Gangsta Mode";
             WeaponHandler weapons = root.AddComponent<WeaponHandler>();
             weapons.m_fullMask = -1;
@@ -113,15 +113,13 @@ namespace Host
             Rigidbody head = Part<Head>("Head", torso.transform, new Vector3(0f, 0.55f, 0f), torso, 5f, playerLayer);
             PrefabKit.Sphere(head.gameObject, 0.2f);
             BuildEyes(head.transform);
-            Rigidbody armLeft = Part<ArmLeft>("ArmLeft", torso.transform, new Vector3(-0.4f, 0.1f, 0f), torso, 3f, playerLayer);
-            PrefabKit.Capsule(armLeft.gameObject, 0.08f, 0.4f);
-            Rigidbody handLeft = Part<HandLeft>("HandLeft", armLeft.transform, new Vector3(-0.1f, -0.1f, 0.35f), armLeft, 2f, playerLayer);
+            Rigidbody armLeft = Arm<ArmLeft>("ArmLeft", -0.35f, torso, playerLayer);
+            Rigidbody handLeft = Part<HandLeft>("HandLeft", armLeft.transform, new Vector3(0f, -0.325f, 0f), armLeft, 2f, playerLayer);
             Hand(handLeft);
             // Holding reaches with each hand's first child (its grip point).
             SceneKit.Child("Grip", handLeft.transform, new Vector3(0f, 0f, 0.1f));
-            Rigidbody armRight = Part<ArmRight>("ArmRight", torso.transform, new Vector3(0.4f, 0.1f, 0f), torso, 3f, playerLayer);
-            PrefabKit.Capsule(armRight.gameObject, 0.08f, 0.4f);
-            Rigidbody handRight = Part<HandRight>("HandRight", armRight.transform, new Vector3(0.1f, -0.1f, 0.35f), armRight, 2f, playerLayer);
+            Rigidbody armRight = Arm<ArmRight>("ArmRight", 0.35f, torso, playerLayer);
+            Rigidbody handRight = Part<HandRight>("HandRight", armRight.transform, new Vector3(0f, -0.325f, 0f), armRight, 2f, playerLayer);
             Hand(handRight);
             SceneKit.Child("ForcePosition", handRight.transform, new Vector3(0f, 0f, 0.1f)).AddComponent<ForcePosition>();
             Rigidbody[] legs = Leg<LegLeft, KneeLeft, FootLeft>("Left", -0.15f, hip, playerLayer, false);
@@ -231,22 +229,52 @@ namespace Host
             return body;
         }
 
+        // An arm turns about its shoulder (the joint's anchor at its top end); it points forward and down,
+        // half way between hanging and reaching forward.
+        private static Rigidbody Arm<T>(string name, float x, Rigidbody torso, int layer) where T : Component
+        {
+            Quaternion pose = Quaternion.Euler(-45f, 0f, 0f);
+            Rigidbody arm = Part<T>(name, torso.transform, new Vector3(x, 0.2f, 0f) + pose * Vector3.down * 0.275f, torso, 3f, layer);
+            arm.transform.localRotation = pose;
+            arm.GetComponent<ConfigurableJoint>().anchor = new Vector3(0f, 0.275f, 0f);
+            arm.maxAngularVelocity = 20f;
+            PrefabKit.Capsule(arm.gameObject, 0.07f, 0.55f);
+            return arm;
+        }
+
         private static Rigidbody[] Leg<TLeg, TKnee, TFoot>(string side, float x, Rigidbody hip, int layer, bool right) where TLeg : Component where TKnee : Component where TFoot : Component
         {
             Rigidbody leg = Part<TLeg>("Leg" + side, hip.transform, new Vector3(x, -0.3f, 0f), hip, 5f, layer);
             PrefabKit.Capsule(leg.gameObject, 0.1f, 0.45f);
             Rigidbody knee = Part<TKnee>("Knee" + side, leg.transform, new Vector3(0f, -0.35f, 0f), leg, 4f, layer);
             PrefabKit.Capsule(knee.gameObject, 0.09f, 0.4f);
-            knee.GetComponent<AnimationObject>().isLeft = !right;
             knee.gameObject.AddComponent<FootHandler>();
             Rigidbody foot = Part<TFoot>("Foot" + side, knee.transform, new Vector3(0f, -0.3f, 0.05f), knee, 2f, layer);
             PrefabKit.Box(foot.gameObject, new Vector3(0.12f, 0.08f, 0.25f));
+            foreach (Rigidbody part in new[] { knee, foot })
+            {
+                AnimationObject animation = part.GetComponent<AnimationObject>();
+                animation.isLeft = !right;
+                // The editor's persistent listeners: the ground check is off while the leg swings forward, and on
+                // again (with a new footstep) once it plants.
+                foreach (bool planted in new[] { false, true })
+                {
+                    EventLink link = part.gameObject.AddComponent<EventLink>();
+                    link.source = animation;
+                    link.eventField = planted ? "switchToBackwardsEvent" : "switchToForwardEvent";
+                    link.target = part.GetComponent<CollisionChecker>();
+                    link.method = "SwitchActive";
+                    link.withArgument = true;
+                    link.argument = planted;
+                }
+            }
             return new[] { leg, knee, foot };
         }
 
         private static void Hand(Rigidbody hand)
         {
             PrefabKit.Sphere(hand.gameObject, 0.07f);
+            hand.drag = hand.angularDrag = 1f;
             PID pid = hand.gameObject.AddComponent<PID>();
             pid.maxForce = 50f;
             pid.proportionalGain = 10f;
@@ -257,10 +285,11 @@ namespace Host
             hand.gameObject.AddComponent<MeleeSFX>();
             MeleeWeapon punch = hand.gameObject.AddComponent<MeleeWeapon>();
             punch.animationCurve = SceneKit.Curve(0f, 1f, 0.5f, 0f);
-            punch.force = 50f;
+            punch.force = 120f;
             punch.damageOnHit = 10f;
             punch.cd = 0.5f;
             punch.swingEvent = new UnityEvent();
+            punch.playerHitEffect = SceneKit.Effect("HitEffect", SceneKit.Templates);
         }
 
         private static Damagable Damage(Rigidbody part, float multiplier, bool main)
@@ -317,7 +346,7 @@ namespace Host
             recoil.xRotation = xrot.transform;
             recoil.yRotation = yrot.transform;
             SceneKit.Child("HoldingBase", yrot.transform, new Vector3(0.2f, -0.3f, 0.5f)).AddComponent<HoldingBaseTransform>();
-            SceneKit.Child("GrabbingBase", yrot.transform, new Vector3(0f, -0.3f, 0.5f)).AddComponent<GrabbingBaseTransform>();
+            SceneKit.Child("GrabbingBase", yrot.transform, new Vector3(0.2f, -0.3f, 0.5f)).AddComponent<GrabbingBaseTransform>();
             GameObject pivot = SceneKit.Child("Pivot", yrot.transform);
             movement.pivot = pivot.transform;
 

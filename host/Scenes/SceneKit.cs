@@ -53,11 +53,17 @@ namespace Host
             particles.effects = new GameObject[8];
             for (int i = 0; i < particles.effects.Length; i++)
             {
-                GameObject effect = Template("Effect" + i);
-                effect.AddComponent<ParticleSystem>();
-                effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
-                particles.effects[i] = effect;
+                particles.effects[i] = Effect("Effect" + i, Templates);
             }
+        }
+
+        // A blank particle effect template (under an inactive holder) that removes its copies after two seconds.
+        public static GameObject Effect(string name, Transform holder)
+        {
+            GameObject effect = UI(name, holder);
+            effect.AddComponent<ParticleSystem>();
+            effect.AddComponent<RemoveAfterSeconds>().seconds = 2f;
+            return effect;
         }
 
         public static GameObject UIRoot(string name)

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): joints; they hold their settings, and a joint with its
-// linear motion locked keeps its anchor on the connected body (a positional projection, no solver).
+// linear motion locked keeps its anchor on the connected body (a positional projection). With its rotation
+// locked too the bodies share their velocity; else the anchor is a pivot both bodies turn about, within the
+// joint's angular limits.
 using System;
 
 namespace UnityEngine
@@ -34,6 +36,7 @@ namespace UnityEngine
         private Rigidbody m_ConnectedBody;
         private Vector3 m_Anchor;
         private Vector3 m_ConnectedAnchor;
+        private Quaternion m_RestRotation = Quaternion.identity;
 
         public float breakForce { get; set; } = float.PositiveInfinity;
         public float breakTorque { get; set; } = float.PositiveInfinity;
@@ -64,6 +67,24 @@ namespace UnityEngine
             get { return false; }
         }
 
+        internal virtual bool AngularLocked
+        {
+            get { return true; }
+        }
+
+        // Rotation relative to the connected body (or the world) when the joint was set up.
+        internal Quaternion RestRotation
+        {
+            get { return m_RestRotation; }
+        }
+
+        // Degrees the rotation may leave its rest rotation by, when the joint limits it.
+        internal virtual bool AngularLimit(out float limit)
+        {
+            limit = 0f;
+            return false;
+        }
+
         internal Vector3 WorldAnchor
         {
             get { return transform.TransformPoint(m_Anchor); }
@@ -81,6 +102,7 @@ namespace UnityEngine
             {
                 Vector3 world = WorldAnchor;
                 m_ConnectedAnchor = m_ConnectedBody != null ? m_ConnectedBody.transform.InverseTransformPoint(world) : world;
+                m_RestRotation = m_ConnectedBody != null ? PhysicsGeometry.Multiply(PhysicsGeometry.Conjugate(m_ConnectedBody.transform.rotation), transform.rotation) : transform.rotation;
             }
         }
     }
@@ -105,6 +127,18 @@ namespace UnityEngine
         internal override bool LinearLocked
         {
             get { return xMotion == ConfigurableJointMotion.Locked && yMotion == ConfigurableJointMotion.Locked && zMotion == ConfigurableJointMotion.Locked; }
+        }
+
+        // Limited motion on every axis: the largest of the limits, as one cone (free on any axis: no limit).
+        internal override bool AngularLimit(out float limit)
+        {
+            limit = Math.Max(Math.Max(Math.Abs(lowAngularXLimit.limit), Math.Abs(highAngularXLimit.limit)), Math.Max(Math.Abs(angularYLimit.limit), Math.Abs(angularZLimit.limit)));
+            return angularXMotion != ConfigurableJointMotion.Free && angularYMotion != ConfigurableJointMotion.Free && angularZMotion != ConfigurableJointMotion.Free;
+        }
+
+        internal override bool AngularLocked
+        {
+            get { return angularXMotion == ConfigurableJointMotion.Locked && angularYMotion == ConfigurableJointMotion.Locked && angularZMotion == ConfigurableJointMotion.Locked; }
         }
     }
 }

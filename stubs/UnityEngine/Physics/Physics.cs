@@ -130,12 +130,16 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
+        // Physics steps taken so far.
+        internal static int StepCount { get; private set; }
+
         public static void Simulate(float step)
         {
             if (step <= 0f)
             {
                 return;
             }
+            StepCount++;
             Rigidbody[] bodies = Object.FindObjectsOfType<Rigidbody>();
             s_ChildBodies = new Dictionary<Rigidbody, List<Rigidbody>>(ReferenceEqualityComparer.Instance);
             foreach (Rigidbody body in bodies)
@@ -312,16 +316,145 @@ namespace UnityEngine
                     if (ia > 0f)
                     {
                         Translate(a, error * (ia / sum));
-                        a.SetVelocityInternal(va + dv * (ia / sum));
                     }
                     if (ib > 0f)
                     {
                         Translate(b, -error * (ib / sum));
-                        b.SetVelocityInternal(vb - dv * (ib / sum));
+                    }
+                    if (joint.AngularLocked)
+                    {
+                        if (ia > 0f)
+                        {
+                            a.SetVelocityInternal(va + dv * (ia / sum));
+                        }
+                        if (ib > 0f)
+                        {
+                            b.SetVelocityInternal(vb - dv * (ib / sum));
+                        }
+                    }
+                    else
+                    {
+                        PointImpulse(a, b, joint.WorldAnchor);
+                        float limit;
+                        if (joint.AngularLimit(out limit))
+                        {
+                            LimitTurn(a, b, joint.RestRotation, limit);
+                        }
                     }
                 }
             }
             return jointed;
+        }
+
+        // A joint whose rotation is not locked holds its anchor point only: the impulse that makes both bodies'
+        // velocities at the anchor equal, with the turn it gives each body about its center of mass.
+        private static void PointImpulse(Rigidbody a, Rigidbody b, Vector3 anchor)
+        {
+            Vector3 ra = anchor - a.worldCenterOfMass, rb = b != null ? anchor - b.worldCenterOfMass : Vector3.zero;
+            Vector3 rel = PointVelocity(a, ra) - (b != null ? PointVelocity(b, rb) : Vector3.zero);
+            Vector3[] k = new Vector3[3];
+            for (int i = 0; i < 3; i++)
+            {
+                Vector3 e = Vector3.zero;
+                e[i] = 1f;
+                k[i] = PointResponse(a, ra, e) + (b != null ? PointResponse(b, rb, e) : Vector3.zero);
+            }
+            // Solve k * p = -rel (columns k[0..2]) by Cramer's rule.
+            float det = Vector3.Dot(k[0], Vector3.Cross(k[1], k[2]));
+            if (Mathf.Abs(det) < 1e-12f)
+            {
+                return;
+            }
+            Vector3 r = -rel;
+            Vector3 p = new Vector3(Vector3.Dot(r, Vector3.Cross(k[1], k[2])), Vector3.Dot(k[0], Vector3.Cross(r, k[2])), Vector3.Dot(k[0], Vector3.Cross(k[1], r))) / det;
+            ApplyImpulse(a, ra, p);
+            if (b != null)
+            {
+                ApplyImpulse(b, rb, -p);
+            }
+        }
+
+        // Limited rotation: a may turn from its rest rotation relative to b by at most limit degrees; past it both
+        // are turned back to the limit and their relative spin away from rest is stopped.
+        private static void LimitTurn(Rigidbody a, Rigidbody b, Quaternion rest, float limit)
+        {
+            Quaternion qb = b != null ? b.transform.rotation : Quaternion.identity;
+            Quaternion d = PhysicsGeometry.Multiply(a.transform.rotation, PhysicsGeometry.Conjugate(PhysicsGeometry.Multiply(qb, rest)));
+            if (d.w < 0f)
+            {
+                d = new Quaternion(-d.x, -d.y, -d.z, -d.w);
+            }
+            float angle = 2f * Mathf.Acos(Mathf.Min(d.w, 1f)) * Mathf.Rad2Deg;
+            Vector3 axis = new Vector3(d.x, d.y, d.z);
+            if (angle <= limit || axis.sqrMagnitude < 1e-12f)
+            {
+                return;
+            }
+            axis = axis.normalized;
+            float ka = a.IsDynamic ? Vector3.Dot(axis, a.ApplyInverseInertia(axis)) : 0f;
+            float kb = b != null && b.IsDynamic ? Vector3.Dot(axis, b.ApplyInverseInertia(axis)) : 0f;
+            if (ka + kb <= 0f)
+            {
+                return;
+            }
+            float excess = (angle - limit) * Mathf.Deg2Rad;
+            Turn(a, axis, -excess * ka / (ka + kb));
+            float spin = Vector3.Dot(a.angularVelocity - (b != null ? b.angularVelocity : Vector3.zero), axis);
+            if (spin > 0f)
+            {
+                float l = spin / (ka + kb);
+                if (ka > 0f)
+                {
+                    a.SetAngularVelocityInternal(a.angularVelocity - a.ApplyInverseInertia(axis * l));
+                }
+                if (kb > 0f)
+                {
+                    b.SetAngularVelocityInternal(b.angularVelocity + b.ApplyInverseInertia(axis * l));
+                }
+            }
+            if (kb > 0f)
+            {
+                Turn(b, axis, excess * kb / (ka + kb));
+            }
+        }
+
+        // Turns a body about its center of mass by angle radians about the world axis.
+        private static void Turn(Rigidbody body, Vector3 axis, float angle)
+        {
+            if (Mathf.Abs(angle) < 1e-7f)
+            {
+                return;
+            }
+            Vector3 com = body.worldCenterOfMass;
+            Vector3 v = axis * Mathf.Sin(angle * 0.5f);
+            Quaternion q = new Quaternion(v.x, v.y, v.z, Mathf.Cos(angle * 0.5f));
+            Quaternion r = PhysicsGeometry.Normalize(PhysicsGeometry.Multiply(q, body.transform.rotation));
+            SetPose(body, com + PhysicsGeometry.Rotate(q, body.transform.position - com), r);
+        }
+
+        private static Vector3 PointVelocity(Rigidbody body, Vector3 r)
+        {
+            return body.velocity + Vector3.Cross(body.angularVelocity, r);
+        }
+
+        // Change of the point's velocity per unit impulse along e.
+        private static Vector3 PointResponse(Rigidbody body, Vector3 r, Vector3 e)
+        {
+            if (!body.IsDynamic)
+            {
+                return Vector3.zero;
+            }
+            return e * body.InverseMass + Vector3.Cross(body.ApplyInverseInertia(Vector3.Cross(r, e)), r);
+        }
+
+        private static void ApplyImpulse(Rigidbody body, Vector3 r, Vector3 p)
+        {
+            if (!body.IsDynamic)
+            {
+                return;
+            }
+            body.SetVelocityInternal(body.velocity + p * body.InverseMass);
+            body.SetAngularVelocityInternal(body.angularVelocity + body.ApplyInverseInertia(Vector3.Cross(r, p)));
         }
 
         private struct Entry

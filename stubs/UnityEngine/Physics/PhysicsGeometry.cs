@@ -246,21 +246,23 @@ namespace UnityEngine
             foreach (Vector3 sample in samples)
             {
                 Vector3 l = box.ToLocal(sample);
+                float nearest = float.MaxValue;
+                Vector3 nearestNormal = Vector3.up;
                 for (int i = 0; i < 3; i++)
                 {
                     float li = i == 0 ? l.x : (i == 1 ? l.y : l.z);
                     float depth = box.Half(i) - Math.Abs(li);
-                    if (depth < 0f)
+                    if (depth < nearest)
                     {
-                        continue;
+                        nearest = depth;
+                        nearestNormal = box.Axis(i) * (li >= 0f ? 1f : -1f);
                     }
-                    Vector3 n = box.Axis(i) * (li >= 0f ? 1f : -1f);
-                    if (depth > best)
-                    {
-                        best = depth;
-                        normal = n;
-                        point = sample + n * depth;
-                    }
+                }
+                if (nearest >= 0f && nearest > best)
+                {
+                    best = nearest;
+                    normal = nearestNormal;
+                    point = sample + nearestNormal * nearest;
                 }
             }
             separation = -Math.Max(best, 0f) - c.radius;

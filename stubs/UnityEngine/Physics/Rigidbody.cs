@@ -41,6 +41,10 @@ namespace UnityEngine
         private Vector3 m_MoveTarget;
         private int m_StillSteps;
         private bool m_Sleeping;
+        // The collider's center of mass and inertia, taken once a physics step (the joint solver asks for them
+        // many times a step, and a collider keeps its shape within one).
+        private int m_MassStep = -1;
+        private Vector3 m_StepCenter, m_StepInertia;
 
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -107,7 +111,7 @@ namespace UnityEngine
 
         public Vector3 centerOfMass
         {
-            get { return m_CustomCenterOfMass ? m_CenterOfMass : ComputeCenterOfMass(); }
+            get { return m_CustomCenterOfMass ? m_CenterOfMass : StepMass(true); }
             set
             {
                 m_CenterOfMass = value;
@@ -122,7 +126,7 @@ namespace UnityEngine
 
         public Vector3 inertiaTensor
         {
-            get { return m_CustomInertiaTensor ? m_InertiaTensor : ComputeInertiaTensor(); }
+            get { return m_CustomInertiaTensor ? m_InertiaTensor : StepMass(false); }
             set
             {
                 m_InertiaTensor = value;
@@ -314,9 +318,25 @@ namespace UnityEngine
             m_Velocity = v;
         }
 
+        internal void SetAngularVelocityInternal(Vector3 w)
+        {
+            m_AngularVelocity = w;
+        }
+
         private void ClearForces()
         {
             m_Accel = m_DeltaV = m_AngAccel = m_AngDeltaV = Vector3.zero;
+        }
+
+        private Vector3 StepMass(bool center)
+        {
+            if (m_MassStep != Physics.StepCount)
+            {
+                m_StepCenter = ComputeCenterOfMass();
+                m_StepInertia = ComputeInertiaTensor();
+                m_MassStep = Physics.StepCount;
+            }
+            return center ? m_StepCenter : m_StepInertia;
         }
 
         private Vector3 ComputeCenterOfMass()
