@@ -136,17 +136,19 @@ namespace Host
             // The hands' grip turns with the wrist, so the item keeps its own aim in the hand.
             holdable.swingAngles = new Vector2(60f, 60f);
             holdable.twistAngles = new Vector2(-60f, 60f);
+            // PID gains that settle within a physics step's reach (it applies them as velocity changes each step;
+            // larger damping flips the item's velocity every step and the aim shakes by degrees).
             PID pid = go.AddComponent<PID>();
             pid.maxForce = 100f;
             pid.proportionalGain = 20f;
-            pid.differentialGain = 1f;
+            pid.differentialGain = 0.5f;
             pid.maxTorque = 50f;
-            pid.proportionalGainTorque = 10f;
-            pid.differentialGainTorque = 0.5f;
+            pid.proportionalGainTorque = 2f;
+            pid.differentialGainTorque = 0.1f;
             go.AddComponent<DragHandler>();
             go.AddComponent<Weapon>();
             // Held in the right hand alone (the arms have no elbow to share a grip), within its reach.
-            SceneKit.Child("RightHandPos", go.transform, new Vector3(0f, -0.05f, 0f)).AddComponent<RightHandPos>();
+            SceneKit.Child("RightHandPos", go.transform).AddComponent<RightHandPos>();
             // The inventory screen's weapon view: a camera the slot's copy renders into its texture.
             GameObject view = SceneKit.Child("EquipableCamera", go.transform, new Vector3(0f, 0f, -1f));
             view.AddComponent<Camera>().enabled = false;
@@ -157,7 +159,7 @@ namespace Host
         private static GameObject GunPrefab(Transform assets, int index, GameObject ammo, GameObject projectile, bool fullAuto, int magazine, float rate)
         {
             Pickup.EquipSlots slot = Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02;
-            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, slot, 1), new Vector3(-0.1f, -0.39f, -0.06f));
+            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, slot, 1), new Vector3(-0.1f, -0.44f, -0.06f));
             go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot01;
             go.GetComponent<Pickup>().stackable = false;
             go.AddComponent<GunSFX>();
@@ -251,7 +253,7 @@ namespace Host
         // A one-item melee weapon for any weapon slot (preferring the third), swung forward over swingEnd of its curve.
         private static MeleeWeapon Melee(Transform assets, int index, float swingEnd, float force, float damage, float cd)
         {
-            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.1f, -0.46f, 0f));
+            GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.1f, -0.51f, 0f));
             go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
             go.GetComponent<Pickup>().stackable = false;
             go.AddComponent<MeleeSFX>();
