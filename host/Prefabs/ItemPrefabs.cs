@@ -55,10 +55,11 @@ namespace Host
             GameObject rifleAmmo = Item(assets, RifleAmmo, Pickup.WeaponType.Ammo, Pickup.EquipSlots.None, 30);
             GameObject pistolAmmo = Item(assets, PistolAmmo, Pickup.WeaponType.Ammo, Pickup.EquipSlots.None, 15);
             GameObject projectile = Projectile(assets);
+            GameObject hitEffect = SceneKit.Effect("HitEffect", assets);
             GameObject[] prefabs = new GameObject[Names.Length];
             prefabs[AssaultRifle] = GunPrefab(assets, AssaultRifle, rifleAmmo, projectile, true, 30, 0.1f);
             prefabs[Pistol] = GunPrefab(assets, Pistol, pistolAmmo, projectile, false, 12, 0.2f);
-            prefabs[Bat] = BatPrefab(assets);
+            prefabs[Bat] = BatPrefab(assets, hitEffect);
             prefabs[Grenade] = GrenadePrefab(assets, Grenade, 6f, 80f, 60f);
             prefabs[Bandage] = Item(assets, Bandage, Pickup.WeaponType.Health, Pickup.EquipSlots.None, 1);
             HealingItem healing = prefabs[Bandage].AddComponent<HealingItem>();
@@ -80,7 +81,7 @@ namespace Host
             Mount(prefabs[AssaultRifle], TABGWeapon.AttatchSlot.LaserSight, "LaserMount", new Vector3(0.05f, 0f, 0.3f));
             prefabs[Orb] = Item(assets, Orb, Pickup.WeaponType.OtherConsumable, Pickup.EquipSlots.None, 1);
             prefabs[Orb].AddComponent<TranscentionOrb>();
-            prefabs[Dumbbell] = DumbbellPrefab(assets);
+            prefabs[Dumbbell] = DumbbellPrefab(assets, hitEffect);
             prefabs[StunGrenade] = GrenadePrefab(assets, StunGrenade, 20f, 0f, 0f);
             prefabs[StunGrenade].GetComponent<Explosion>().knockDownMultiplier = 0f;
             prefabs[StunGrenade].AddComponent<StunGrenade>();
@@ -237,21 +238,21 @@ namespace Host
             return go;
         }
 
-        private static GameObject BatPrefab(Transform assets)
+        private static GameObject BatPrefab(Transform assets, GameObject hitEffect)
         {
-            return Melee(assets, Bat, 0.5f, 1000f, 35f, 0.8f).gameObject;
+            return Melee(assets, Bat, 0.5f, 1000f, 35f, 0.8f, hitEffect).gameObject;
         }
 
         // Weights: a light melee item whose every swing counts as a lift.
-        private static GameObject DumbbellPrefab(Transform assets)
+        private static GameObject DumbbellPrefab(Transform assets, GameObject hitEffect)
         {
-            MeleeWeapon melee = Melee(assets, Dumbbell, 0.3f, 20f, 5f, 0.05f);
+            MeleeWeapon melee = Melee(assets, Dumbbell, 0.3f, 20f, 5f, 0.05f, hitEffect);
             melee.gainsBro = true;
             return melee.gameObject;
         }
 
         // A one-item melee weapon for any weapon slot (preferring the third), swung forward over swingEnd of its curve.
-        private static MeleeWeapon Melee(Transform assets, int index, float swingEnd, float force, float damage, float cd)
+        private static MeleeWeapon Melee(Transform assets, int index, float swingEnd, float force, float damage, float cd, GameObject hitEffect)
         {
             GameObject go = Holdable(Item(assets, index, Pickup.WeaponType.Weapon, Pickup.EquipSlots.WeaponSlot01 | Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03, 1), new Vector3(0.1f, -0.51f, 0f));
             go.GetComponent<Pickup>().prefredSlot = Pickup.EquipSlots.WeaponSlot03;
@@ -263,7 +264,7 @@ namespace Host
             melee.damageOnHit = damage;
             melee.cd = cd;
             melee.swingEvent = new UnityEvent();
-            melee.playerHitEffect = SceneKit.Effect("HitEffect", assets);
+            melee.playerHitEffect = hitEffect;
             return melee;
         }
 

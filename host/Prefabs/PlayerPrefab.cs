@@ -113,14 +113,15 @@ namespace Host
             Rigidbody head = Part<Head>("Head", torso.transform, new Vector3(0f, 0.55f, 0f), torso, 5f, playerLayer);
             PrefabKit.Sphere(head.gameObject, 0.2f);
             BuildEyes(head.transform);
+            GameObject hitEffect = SceneKit.Effect("HitEffect", SceneKit.Templates);
             Rigidbody armLeft = Arm<ArmLeft>("ArmLeft", -0.35f, torso, playerLayer);
             Rigidbody handLeft = Part<HandLeft>("HandLeft", armLeft.transform, new Vector3(0f, -0.325f, 0f), armLeft, 2f, playerLayer);
-            Hand(handLeft);
+            Hand(handLeft, hitEffect);
             // Holding reaches with each hand's first child (its grip point).
             SceneKit.Child("Grip", handLeft.transform, new Vector3(0f, 0f, 0.1f));
             Rigidbody armRight = Arm<ArmRight>("ArmRight", 0.35f, torso, playerLayer);
             Rigidbody handRight = Part<HandRight>("HandRight", armRight.transform, new Vector3(0f, -0.325f, 0f), armRight, 2f, playerLayer);
-            Hand(handRight);
+            Hand(handRight, hitEffect);
             SceneKit.Child("ForcePosition", handRight.transform, new Vector3(0f, 0f, 0.1f)).AddComponent<ForcePosition>();
             Rigidbody[] legs = Leg<LegLeft, KneeLeft, FootLeft>("Left", -0.15f, hip, playerLayer, false);
             Rigidbody[] legsRight = Leg<LegRight, KneeRight, FootRight>("Right", 0.15f, hip, playerLayer, true);
@@ -271,7 +272,7 @@ namespace Host
             return new[] { leg, knee, foot };
         }
 
-        private static void Hand(Rigidbody hand)
+        private static void Hand(Rigidbody hand, GameObject hitEffect)
         {
             PrefabKit.Sphere(hand.gameObject, 0.07f);
             hand.drag = hand.angularDrag = 1f;
@@ -289,7 +290,7 @@ namespace Host
             punch.damageOnHit = 10f;
             punch.cd = 0.5f;
             punch.swingEvent = new UnityEvent();
-            punch.playerHitEffect = SceneKit.Effect("HitEffect", SceneKit.Templates);
+            punch.playerHitEffect = hitEffect;
         }
 
         private static Damagable Damage(Rigidbody part, float multiplier, bool main)
@@ -345,8 +346,10 @@ namespace Host
             CameraRecoil recoil = xrot.AddComponent<CameraRecoil>();
             recoil.xRotation = xrot.transform;
             recoil.yRotation = yrot.transform;
-            SceneKit.Child("HoldingBase", yrot.transform, new Vector3(0.2f, -0.3f, 0.5f)).AddComponent<HoldingBaseTransform>();
-            SceneKit.Child("GrabbingBase", yrot.transform, new Vector3(0.2f, -0.3f, 0.5f)).AddComponent<GrabbingBaseTransform>();
+            // One base for both: the grab places an item where it is then held.
+            GameObject holdingBase = SceneKit.Child("HoldingBase", yrot.transform, new Vector3(0.2f, -0.3f, 0.5f));
+            holdingBase.AddComponent<HoldingBaseTransform>();
+            holdingBase.AddComponent<GrabbingBaseTransform>();
             GameObject pivot = SceneKit.Child("Pivot", yrot.transform);
             movement.pivot = pivot.transform;
 

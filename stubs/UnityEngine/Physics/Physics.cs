@@ -352,21 +352,15 @@ namespace UnityEngine
         {
             Vector3 ra = anchor - a.worldCenterOfMass, rb = b != null ? anchor - b.worldCenterOfMass : Vector3.zero;
             Vector3 rel = PointVelocity(a, ra) - (b != null ? PointVelocity(b, rb) : Vector3.zero);
-            Vector3[] k = new Vector3[3];
-            for (int i = 0; i < 3; i++)
-            {
-                Vector3 e = Vector3.zero;
-                e[i] = 1f;
-                k[i] = PointResponse(a, ra, e) + (b != null ? PointResponse(b, rb, e) : Vector3.zero);
-            }
-            // Solve k * p = -rel (columns k[0..2]) by Cramer's rule.
-            float det = Vector3.Dot(k[0], Vector3.Cross(k[1], k[2]));
+            Vector3 kx = PointResponse(a, ra, b, rb, Vector3.right), ky = PointResponse(a, ra, b, rb, Vector3.up), kz = PointResponse(a, ra, b, rb, Vector3.forward);
+            // Solve k * p = -rel (columns kx, ky, kz) by Cramer's rule.
+            float det = Vector3.Dot(kx, Vector3.Cross(ky, kz));
             if (Mathf.Abs(det) < 1e-12f)
             {
                 return;
             }
             Vector3 r = -rel;
-            Vector3 p = new Vector3(Vector3.Dot(r, Vector3.Cross(k[1], k[2])), Vector3.Dot(k[0], Vector3.Cross(r, k[2])), Vector3.Dot(k[0], Vector3.Cross(k[1], r))) / det;
+            Vector3 p = new Vector3(Vector3.Dot(r, Vector3.Cross(ky, kz)), Vector3.Dot(kx, Vector3.Cross(r, kz)), Vector3.Dot(kx, Vector3.Cross(ky, r))) / det;
             ApplyImpulse(a, ra, p);
             if (b != null)
             {
@@ -435,6 +429,12 @@ namespace UnityEngine
         private static Vector3 PointVelocity(Rigidbody body, Vector3 r)
         {
             return body.velocity + Vector3.Cross(body.angularVelocity, r);
+        }
+
+        // Change of the anchor's relative velocity per unit impulse along e (a pushed one way, b the other).
+        private static Vector3 PointResponse(Rigidbody a, Vector3 ra, Rigidbody b, Vector3 rb, Vector3 e)
+        {
+            return PointResponse(a, ra, e) + (b != null ? PointResponse(b, rb, e) : Vector3.zero);
         }
 
         // Change of the point's velocity per unit impulse along e.
