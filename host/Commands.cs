@@ -15,8 +15,9 @@ namespace Host
     public static class Commands
     {
         public const string Help =
-            "key K [N] | down K | up K | mouse DX DY [N] | scroll AMOUNT [N] | mousebutton B [N] | click NAME | type NAME TEXT | " +
-            "choose NAME ENTRY | load SCENE | step [N] | wait SECONDS | texts | state | server CMD ... | quit";
+            "key K [N] | down K | up K | mouse DX DY [N] | scroll AMOUNT [N] | mousebutton B [N] | click NAME | rightclick NAME | " +
+            "drag FROM TO | type NAME TEXT | choose NAME ENTRY | load SCENE | step [N] | wait SECONDS | texts | state | look NAME | " +
+            "server CMD ... | quit";
 
         public static IEnumerable<string> Run(string line)
         {
@@ -99,6 +100,13 @@ namespace Host
                     Click(Rest(line, 1));
                     Game.Frames(1);
                     break;
+                case "rightclick":
+                    Click(FindActive(Rest(line, 1)), PointerEventData.InputButton.Right);
+                    Game.Frames(1);
+                    break;
+                case "drag":
+                    Drag(FindActive(args[0]), FindActive(args[1]));
+                    break;
                 case "type":
                     TypeInto(args[0], Rest(line, 2));
                     Game.Frames(1);
@@ -108,7 +116,13 @@ namespace Host
                     Game.Frames(1);
                     break;
                 case "load":
-                    SceneManager.LoadScene(Rest(line, 1));
+                    string scene = Rest(line, 1);
+                    if (!new[] { MenuScene.Name, MatchScene.Name, BrawlScene.Name }.Contains(scene))
+                    {
+                        // As PLAY OFFLINE does (GoToScene with goOffline).
+                        Landfall.Network.PhotonServerConnector.GoOffline();
+                    }
+                    SceneManager.LoadScene(scene);
                     Game.Frames(2);
                     break;
                 case "step":
@@ -120,7 +134,9 @@ namespace Host
                 case "texts":
                     return VisibleTexts().Select(t => "text: " + t).ToList();
                 case "state":
-                    return new[] { Game.StateLine() };
+                    return Game.StateLines();
+                case "look":
+                    return new[] { Game.LookLine(FindActive(Rest(line, 1))) };
                 case "server":
                     return new[] { "server: " + Game.Server.Admin(Rest(line, 1)) };
                 case "quit":
@@ -157,8 +173,14 @@ namespace Host
 
         public static void Click(string name)
         {
-            GameObject target = FindActive(name);
-            Button button = target.GetComponent<Button>();
+            Click(FindActive(name), PointerEventData.InputButton.Left);
+        }
+
+        // A click with the given button: a button, toggle or pointer handler on the target, as the mouse gives it.
+        public static void Click(GameObject target, PointerEventData.InputButton which)
+        {
+            string name = target.name;
+            Button button = which == PointerEventData.InputButton.Left ? target.GetComponent<Button>() : null;
             if (button != null)
             {
                 if (!button.interactable)
@@ -167,20 +189,51 @@ namespace Host
                 }
                 button.onClick.Invoke();
             }
-            Toggle toggle = target.GetComponent<Toggle>();
+            Toggle toggle = which == PointerEventData.InputButton.Left ? target.GetComponent<Toggle>() : null;
             if (toggle != null)
             {
                 toggle.isOn = !toggle.isOn;
             }
-            PointerEventData data = new PointerEventData(EventSystem.current);
-            foreach (IPointerClickHandler handler in target.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
+            PointerEventData data = new PointerEventData(EventSystem.current) { button = which, position = target.transform.position };
+            foreach (IPointerClickHandler handler in Handlers<IPointerClickHandler>(target))
             {
                 handler.OnPointerClick(data);
             }
-            foreach (IPointerDownHandler handler in target.GetComponents<MonoBehaviour>().OfType<IPointerDownHandler>())
+            foreach (IPointerDownHandler handler in Handlers<IPointerDownHandler>(target))
             {
                 handler.OnPointerDown(data);
             }
+        }
+
+        // Press on FROM, move over TO (its pointer-enter runs), release there: the drag and drop of the inventory screen.
+        public static void Drag(GameObject from, GameObject to)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = from.transform.position };
+            Input.SetMousePosition(from.transform.position);
+            Input.SetMouseButton(0, true);
+            foreach (IPointerDownHandler handler in Handlers<IPointerDownHandler>(from))
+            {
+                handler.OnPointerDown(data);
+            }
+            Game.Frames(1);
+            foreach (IPointerExitHandler handler in Handlers<IPointerExitHandler>(from))
+            {
+                handler.OnPointerExit(data);
+            }
+            Input.SetMousePosition(to.transform.position);
+            data.position = to.transform.position;
+            foreach (IPointerEnterHandler handler in Handlers<IPointerEnterHandler>(to))
+            {
+                handler.OnPointerEnter(data);
+            }
+            Game.Frames(1);
+            Input.SetMouseButton(0, false);
+            Game.Frames(2);
+        }
+
+        private static IEnumerable<T> Handlers<T>(GameObject target)
+        {
+            return target.GetComponents<MonoBehaviour>().OfType<T>().ToList();
         }
 
         public static void TypeInto(string name, string text)
@@ -223,12 +276,38 @@ namespace Host
             foreach (Graphic text in Object.FindObjectsOfType<Graphic>())
             {
                 string value = text is Text ? ((Text)text).text : text is TMP_Text ? ((TMP_Text)text).text : null;
-                if (!string.IsNullOrEmpty(value) && text.enabled && text.gameObject.activeInHierarchy && text.color.a > 0f && !Faded(text.transform))
+                if (!string.IsNullOrEmpty(value) && text.enabled && text.gameObject.activeInHierarchy && text.color.a > 0f && !Faded(text.transform) && OnScreen(text))
                 {
                     texts.Add(value);
                 }
             }
             return texts;
+        }
+
+        // A text on a canvas is placed in screen pixels from the top canvas's origin, the screen's centre; one in the
+        // world is seen where the main camera shows it.
+        private static bool OnScreen(Graphic text)
+        {
+            Vector3 point = text.transform.position;
+            Canvas canvas = text.GetComponentsInParent<Canvas>(true).LastOrDefault();
+            if (canvas != null)
+            {
+                point += new Vector3(Screen.width / 2f, Screen.height / 2f, 0f) - canvas.transform.position;
+            }
+            else
+            {
+                Camera camera = Camera.main;
+                if (camera == null)
+                {
+                    return true;
+                }
+                point = camera.WorldToScreenPoint(point);
+                if (point.z <= 0f)
+                {
+                    return false;
+                }
+            }
+            return point.x >= 0f && point.x <= Screen.width && point.y >= 0f && point.y <= Screen.height;
         }
 
         // A text under a group faded out to nothing is not seen.

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using GameServer;
 using Landfall.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -77,7 +79,53 @@ namespace Host
                     position.x, position.y, position.z, death != null ? death.health : 0f,
                     holding != null && holding.heldObject != null ? holding.heldObject.name : "nothing");
             }
-            return "state: scene " + SceneManager.GetActiveScene().name + " | connection " + connection + " | player " + player;
+            Camera camera = Camera.main;
+            return "state: scene " + SceneManager.GetActiveScene().name + " | connection " + connection + " | player " + player +
+                (camera != null ? " | fov " + camera.fieldOfView.ToString("F0", CultureInfo.InvariantCulture) : string.Empty) +
+                " | cursor " + (Cursor.visible ? "shown" : "hidden");
+        }
+
+        // The state line, then one line a player other than the local one.
+        public static List<string> StateLines()
+        {
+            List<string> lines = new List<string> { StateLine() };
+            foreach (Player other in Object.FindObjectsOfType<Player>())
+            {
+                if (other == Player.localPlayer || !other.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                Hip hip = other.GetComponentInChildren<Hip>();
+                PlayerDeath death = other.GetComponent<PlayerDeath>();
+                lines.Add("other: " + other.name + " " + Vector((hip != null ? hip.transform : other.transform).position) +
+                    " health " + (death != null ? death.health : 0f).ToString("F0", CultureInfo.InvariantCulture) +
+                    (death != null && death.dead ? " dead" : death != null && death.isDown ? " down" : string.Empty));
+            }
+            return lines;
+        }
+
+        // What a look at one object shows: active flag, place, turn and size, and a graphic's alpha or a camera's field of view.
+        public static string LookLine(GameObject target)
+        {
+            Transform t = target.transform;
+            string line = "look: " + target.name + " " + (target.activeSelf ? "active" : "inactive") + " position " + Vector(t.position) +
+                " rotation " + Vector(t.eulerAngles) + " scale " + Vector(t.localScale);
+            UnityEngine.UI.Graphic graphic = target.GetComponent<UnityEngine.UI.Graphic>();
+            if (graphic != null)
+            {
+                line += " alpha " + graphic.color.a.ToString("F2", CultureInfo.InvariantCulture);
+            }
+            Camera camera = target.GetComponent<Camera>();
+            if (camera != null)
+            {
+                line += " fov " + camera.fieldOfView.ToString("F0", CultureInfo.InvariantCulture);
+            }
+            return line;
+        }
+
+        private static string Vector(Vector3 v)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", v.x, v.y, v.z);
         }
     }
 }

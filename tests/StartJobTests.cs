@@ -166,7 +166,7 @@ namespace Tests
             Assert.Equal(local, handler.LocalPlayer.PlayerObject.GetComponent<Player>());
             Assert.Contains(handler.Players, p => p.PlayerName == "Bob");
             Assert.Equal(Game.Server.ActiveRoom.Loot.Count, Object.FindObjectsOfType<Pickup>().Length);
-            Assert.Equal(MatchScene.DownedHidden, Commands.FindActive("DownedText").transform.localPosition);
+            Assert.Equal(HudKit.DownedHidden, Commands.FindActive("DownedText").transform.localPosition);
         }
 
         [Fact]

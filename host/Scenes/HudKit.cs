@@ -6,6 +6,9 @@ namespace Host
 {
     public static class HudKit
     {
+        // Below the screen's bottom edge (a canvas's origin is the screen's centre).
+        public static readonly Vector3 DownedHidden = new Vector3(0f, -900f, 0f);
+
         // InventoryUI on the HUD, listing into itemParent and a NearbyList on the screen; a listed item is
         // named "Item " and its label, which the click command finds.
         public static InventoryUI Inventory(GameObject hud, GameObject screen, Transform itemParent, string itemTemplate)
@@ -32,6 +35,13 @@ namespace Host
             GameObject downed = SceneKit.UI("DownedText", parent);
             downed.AddComponent<Downedtexttag>();
             SceneKit.Label("DownedLabel", downed.transform, "YOU ARE DOWNED");
+            // Slides in from below the screen while the local player is down (SendImpulse), pops on pulses.
+            downed.AddComponent<PhysicsScaler>().targetScale = 1f;
+            downed.AddComponent<PhysicsLerpToLocalPosition>().targetPosition = DownedHidden;
+            SendImpulse impulse = downed.AddComponent<SendImpulse>();
+            impulse.m_hidePos = DownedHidden;
+            impulse.m_showPos = new Vector3(0f, -300f, 0f);
+            downed.transform.localPosition = DownedHidden;
             return downed;
         }
 

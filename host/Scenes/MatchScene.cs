@@ -21,7 +21,6 @@ namespace Host
         public const string Name = "BattleRoyale";
 
         // The downed banner's place below the screen's bottom edge (the HUD is 1080 high).
-        public static readonly Vector3 DownedHidden = new Vector3(0f, -900f, 0f);
 
         public static void Build()
         {
@@ -253,14 +252,7 @@ namespace Host
 
             HudKit.ProgressBar(inGame.transform);
 
-            // Slides in from below the screen while the local player is down (SendImpulse), pops on pulses.
-            GameObject downed = HudKit.DownedText(inGame.transform);
-            downed.AddComponent<PhysicsScaler>().targetScale = 1f;
-            downed.AddComponent<PhysicsLerpToLocalPosition>().targetPosition = DownedHidden;
-            SendImpulse impulse = downed.AddComponent<SendImpulse>();
-            impulse.m_hidePos = DownedHidden;
-            impulse.m_showPos = new Vector3(0f, -300f, 0f);
-            downed.transform.localPosition = DownedHidden;
+            HudKit.DownedText(inGame.transform);
 
             GameObject chat = SceneKit.UI("Chat", inGame.transform);
             chat.AddComponent<PhysicsScaler>();
