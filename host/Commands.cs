@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Steamworks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,7 +18,7 @@ namespace Host
         public const string Help =
             "key K [N] | down K | up K | mouse DX DY [N] | scroll AMOUNT [N] | mousebutton B [N] | click NAME | rightclick NAME | " +
             "drag FROM TO | type NAME TEXT | choose NAME ENTRY | load SCENE | step [N] | wait SECONDS | texts | state | look NAME | " +
-            "server CMD ... | quit";
+            "server CMD ... | steam join|invite NAME | quit";
 
         public static IEnumerable<string> Run(string line)
         {
@@ -139,6 +140,8 @@ namespace Host
                     return new[] { Game.LookLine(FindActive(Rest(line, 1))) };
                 case "server":
                     return new[] { "server: " + Game.Server.Admin(Rest(line, 1)) };
+                case "steam":
+                    return new[] { "steam: " + Steam(args[0].ToLowerInvariant(), Rest(line, 2)) };
                 case "quit":
                     Application.Quit();
                     break;
@@ -148,6 +151,31 @@ namespace Host
                     return new[] { "unknown command: " + verb + " (" + Help + ")" };
             }
             return Array.Empty<string>();
+        }
+
+        // Steam's part when a friend (STEAM_FRIENDS) joins the local user's party lobby, or invites the local user to a
+        // lobby of the friend's own (made by the friend's game, with the region the local user plays in).
+        private static string Steam(string verb, string name)
+        {
+            SteamStandIn.Friend friend = SteamStandIn.Friends.Find(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+            SteamStandIn.Lobby party = SteamStandIn.Lobbies.Values.FirstOrDefault(l => l.Members.Contains(SteamStandIn.LocalUser));
+            if (friend == null || party == null)
+            {
+                return friend == null ? "no friend named " + name : "the player is in no lobby";
+            }
+            if (verb == "join")
+            {
+                return SteamStandIn.RemoteJoin(party.Id, friend.Id) ? friend.Name + " joined the party" : friend.Name + " cannot join";
+            }
+            if (verb != "invite")
+            {
+                return "steam join|invite NAME";
+            }
+            CSteamID lobby = SteamStandIn.RemoteCreateLobby(friend.Id);
+            string region;
+            SteamStandIn.Lobbies[lobby.m_SteamID].Data["RegionKey"] = party.Data.TryGetValue("RegionKey", out region) ? region : string.Empty;
+            SteamStandIn.RemoteInvite(friend.Id, lobby, friend.AppId);
+            return friend.Name + " invites the player";
         }
 
         public static KeyCode ParseKey(string name)

@@ -41,6 +41,20 @@ namespace Tests
             typeof(GearDatabase).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
+        // A start with friends in STEAM_FRIENDS, as `STEAM_FRIENDS=... dotnet run --project host` gives.
+        protected static void StartWithFriends(string friends)
+        {
+            Environment.SetEnvironmentVariable("STEAM_FRIENDS", friends);
+            try
+            {
+                Restart();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("STEAM_FRIENDS", null);
+            }
+        }
+
         protected static GameObject Find(string name)
         {
             return Commands.FindActive(name);
@@ -144,17 +158,11 @@ namespace Tests
         }
 
         [Fact]
-        public void M3_CursorHiddenInPlayUnlessInUI()
+        public void M3_CursorShownInTheMenuHiddenInPlayAndShownWithTheInventoryOpen()
         {
-            SceneManager.RegisterScene(PlaygroundScene.Index, PlaygroundScene.Name, PlaygroundScene.Build);
-            MenuScene.OfflineSceneName = PlaygroundScene.Name;
-            Run("key Escape", "click OfflineButton", "step 3");
-            Assert.NotNull(Player.localPlayer);
-            Assert.False(Cursor.visible);
-            Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-            Player.localPlayer.m_inUI = true;
-            Run("step 2");
-            Assert.True(Cursor.visible);
+            Assert.EndsWith("cursor shown", Run("key Escape", "step 2", "state").Single());
+            Assert.EndsWith("cursor hidden", Run("click OfflineButton", "step 3", "state").Single());
+            Assert.EndsWith("cursor shown", Run("key Tab", "step 2", "state").Single());
         }
 
         [Fact]
@@ -340,15 +348,29 @@ namespace Tests
         }
 
         [Fact]
-        public void N3_SoloIsDroppedOnceThePartyHasTwoMembers()
+        public void N4_AFriendJoinsThePartyTheListShowsBothAndSoloIsDropped()
         {
-            Run("key Escape", "choose MatchModeDropdown SOLO");
-            CSteamID friend = SteamStandIn.AddFriend("Soloist", 823130);
-            SteamStandIn.RemoteJoin(Party.CurrentLobby, friend);
+            StartWithFriends("Frank:823130");
+            Run("key Escape", "step 2", "choose MatchModeDropdown SOLO");
+            Assert.Equal("steam: Frank joined the party", Run("steam join Frank").Single());
             Run("step 2");
-            TMP_Dropdown modes = Find("MatchModeDropdown").GetComponent<TMP_Dropdown>();
-            Assert.Equal(new[] { "SQUAD" }, modes.options.Select(o => o.text).ToArray());
-            Assert.Equal("SQUAD", PlayerPrefs.GetString(TABGKeys.MATCHMODE_KEY));
+            Assert.Contains(Run("texts"), t => t.StartsWith("text: Member: 0 : Player Key:") && t.Contains("\nMember: 1 : Frank Key:"));
+            Assert.True(Logged("Previuous matchmode is no longer active: Switching to: SQUAD"));
+        }
+
+        [Fact]
+        public void M11_AFriendsInviteAsksYesNoAndYesJoinsTheFriendsParty()
+        {
+            StartWithFriends("Erin:823130");
+            Run("key Escape", "step 2", "steam invite Erin", "step 2");
+            string[] texts = Run("texts");
+            Assert.Contains("text: Invite from: Erin", texts);
+            Assert.Contains("text: YES", texts);
+            Assert.Contains("text: NO", texts);
+            Run("click Accept", "step 3");
+            Assert.DoesNotContain("text: Invite from: Erin", Run("texts"));
+            Assert.Contains(Run("texts"), t => t.StartsWith("text: Member: 0 : Erin Key: "));
+            Run("click LeaveGroupButton", "step 3");
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace Tests
         }
 
         [Fact]
-        public void M11_MessagesShowOneAtATimeOkRunsTheCallbackAndNotificationsAskYesNo()
+        public void M11_MessagesShowOneAtATimeAndOkRunsTheCallback()
         {
             Do("key Escape", "step 120");
             int oks = 0;
@@ -63,14 +63,6 @@ namespace Tests
                 Do("click MessageOKButton");
             }
             Assert.Equal(19, shown);
-
-            bool accepted = false;
-            NotificationHandler.Instance.AddNotification("JOIN BOB?", NotificationHandler.NotificationType.YesNo, () => accepted = true);
-            Do("step 1");
-            Assert.True(Shows("JOIN BOB?"));
-            Do("click Accept", "step 1");
-            Assert.True(accepted);
-            Assert.False(Shows("JOIN BOB?"));
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace Steamworks
             string name = Environment.GetEnvironmentVariable("STEAM_USER_NAME");
             PersonaName = string.IsNullOrEmpty(name) ? "Player" : name;
             string friends = Environment.GetEnvironmentVariable("STEAM_FRIENDS");
-            if (Friends.Count > 0 || string.IsNullOrEmpty(friends))
+            if (string.IsNullOrEmpty(friends))
             {
                 return;
             }
@@ -67,7 +67,7 @@ namespace Steamworks
             {
                 string[] parts = entry.Trim().Split(':');
                 uint appId = 0;
-                if (parts[0].Length > 0 && (parts.Length < 2 || uint.TryParse(parts[1], out appId)))
+                if (parts[0].Length > 0 && !Friends.Exists(f => f.Name == parts[0]) && (parts.Length < 2 || uint.TryParse(parts[1], out appId)))
                 {
                     AddFriend(parts[0], appId);
                 }
