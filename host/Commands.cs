@@ -154,7 +154,8 @@ namespace Host
         }
 
         // Steam's part when a friend (STEAM_FRIENDS) joins the local user's party lobby, or invites the local user to a
-        // lobby of the friend's own (made by the friend's game, with the region the local user plays in).
+        // lobby of the friend's own (made by the friend's game, with the region the local user plays in); the member and
+        // lobby data are what the friend's game sets.
         private static string Steam(string verb, string name)
         {
             SteamStandIn.Friend friend = SteamStandIn.Friends.Find(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
@@ -163,9 +164,12 @@ namespace Host
             {
                 return friend == null ? "no friend named " + name : "the player is in no lobby";
             }
+            // The friend's game puts its user id in its member data at once.
             if (verb == "join")
             {
-                return SteamStandIn.RemoteJoin(party.Id, friend.Id) ? friend.Name + " joined the party" : friend.Name + " cannot join";
+                bool joined = SteamStandIn.RemoteJoin(party.Id, friend.Id);
+                SteamStandIn.RemoteSetMemberData(party.Id, friend.Id, "PhotonKey", "friend-" + friend.Id);
+                return joined ? friend.Name + " joined the party" : friend.Name + " cannot join";
             }
             if (verb != "invite")
             {
@@ -174,6 +178,7 @@ namespace Host
             CSteamID lobby = SteamStandIn.RemoteCreateLobby(friend.Id);
             string region;
             SteamStandIn.Lobbies[lobby.m_SteamID].Data["RegionKey"] = party.Data.TryGetValue("RegionKey", out region) ? region : string.Empty;
+            SteamStandIn.RemoteSetMemberData(lobby, friend.Id, "PhotonKey", "friend-" + friend.Id);
             SteamStandIn.RemoteInvite(friend.Id, lobby, friend.AppId);
             return friend.Name + " invites the player";
         }
@@ -304,7 +309,7 @@ namespace Host
             foreach (Graphic text in Object.FindObjectsOfType<Graphic>())
             {
                 string value = text is Text ? ((Text)text).text : text is TMP_Text ? ((TMP_Text)text).text : null;
-                if (!string.IsNullOrEmpty(value) && text.enabled && text.gameObject.activeInHierarchy && text.color.a > 0f && !Faded(text.transform) && OnScreen(text))
+                if (!string.IsNullOrEmpty(value) && text.enabled && text.gameObject.activeInHierarchy && Seen(text.color.a) && !Faded(text.transform) && OnScreen(text))
                 {
                     texts.Add(value);
                 }
@@ -341,7 +346,13 @@ namespace Host
         // A text under a group faded out to nothing is not seen.
         private static bool Faded(Transform transform)
         {
-            return transform.GetComponentsInParent<CanvasGroup>().Any(g => g.alpha <= 0f);
+            return transform.GetComponentsInParent<CanvasGroup>().Any(g => !Seen(g.alpha));
+        }
+
+        // An alpha that an 8-bit screen rounds to nothing (a fade that lerps toward 0 never reaches it).
+        private static bool Seen(float alpha)
+        {
+            return alpha >= 0.5f / 255f;
         }
     }
 }

@@ -353,8 +353,9 @@ namespace Tests
             StartWithFriends("Frank:823130");
             Run("key Escape", "step 2", "choose MatchModeDropdown SOLO");
             Assert.Equal("steam: Frank joined the party", Run("steam join Frank").Single());
-            Run("step 2");
-            Assert.Contains(Run("texts"), t => t.StartsWith("text: Member: 0 : Player Key:") && t.Contains("\nMember: 1 : Frank Key:"));
+            string[] texts = Run("step 2", "texts");
+            Assert.Contains(texts, t => t.StartsWith("text: Member: 0 : Player Key: user-") && t.Contains("\nMember: 1 : Frank Key: friend-"));
+            Assert.Contains("text: Frank", texts);
             Assert.True(Logged("Previuous matchmode is no longer active: Switching to: SQUAD"));
         }
 

@@ -57,8 +57,11 @@ namespace Tests
             Do("mouse 0 -5 12", "step 30", "server loot 4 1 0 0.5 0.9", "step 10", "key F", "step 10", "mouse 0 5 12", "step 30");
             Do("server damage 0 60", "step 2", "key Tab", "step 2");
             Assert.Contains("text: BANDAGE", Run("texts"));
-            Do("rightclick Item Bandage", "wait 3.5");
+            Do("rightclick Item Bandage", "wait 1");
+            Assert.Contains("text: HEALING", Run("texts"));
+            Do("wait 2.5");
             Assert.Contains("health 90", Run("state").First());
+            Assert.DoesNotContain("text: HEALING", Run("texts"));
             Assert.Contains(Run("server players").Single().Split('\n'), l => l.StartsWith("0 'Player'") && l.EndsWith("health 90"));
         }
 
