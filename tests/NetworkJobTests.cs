@@ -72,7 +72,8 @@ namespace Tests
         public void G27_AChatMessageShowsOverTheSender()
         {
             ToMatchWithBob();
-            Do("server chunk enter 1", "step 5", "server message 1 hello there", "step 5");
+            // Bob steps in front of the camera, so the bubble over his head is on the screen.
+            Do("server move 1 0 1 5", "step 10", "server chunk enter 1", "step 5", "server message 1 hello there", "step 5");
             Assert.True(Shows("hello there"));
         }
 

@@ -15,7 +15,7 @@ namespace Host
     // as a target; "Enemy" (the same, not in control, its EnemyAI switched off until a test sets it
     // on) at (-8, 0, 8). The player carries the debug gear switched off (WeaponDebugger,
     // ForceItemPickUp). A second Revolver lies at x -2, z -3.5. The range: DummySpawner (a target
-    // dummy at (6, 0, 8): isDummy, no network player) and TimeTrail (its clock, three Damagable targets at x 6, z -2..2). The HUD
+    // dummy at (6, 0, 8): isDummy, no network player) and TimeTrail (its clock, on a board in view of the spawn, three Damagable targets at x 6, z -2..2). The HUD
     // holds KillBanner (KillFeedback). The HUD's inventory screen holds, by name: Weapon01Slot, Weapon02Slot,
     // Weapon03Slot, ScopeSlot (weapon 1's scope), ThrowSlot, HelmetSlot, ArmorSlot, DualWield,
     // InventoryArea > ItemList and NearbyList (clones "Item NAME"); beside it ProgressBar, DownedText.
@@ -85,9 +85,11 @@ namespace Host
             dummies.insideSpawn = true;
             GameObject trail = SceneKit.Root("TimeTrail");
             trail.transform.position = new Vector3(6f, 0f, 0f);
-            SceneKit.Label("TrailTime", trail.transform, string.Empty);
+            // The clock's board stands where the player sees it from the spawn.
+            SceneKit.Label("TrailTime", trail.transform, string.Empty).transform.localPosition = new Vector3(-3f, 2.5f, 6f);
             TimeTrail timeTrail = trail.AddComponent<TimeTrail>();
             timeTrail.best = SceneKit.Label("TrailBest", trail.transform, string.Empty);
+            timeTrail.best.transform.localPosition = new Vector3(-3f, 2f, 6f);
             timeTrail.populateArrayFromTransform = SceneKit.Child("Targets", trail.transform).transform;
             for (int i = 0; i < 3; i++)
             {
