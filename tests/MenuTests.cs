@@ -377,12 +377,13 @@ namespace Tests
         [Fact]
         public void N4_APartyMemberIsListedAndShownInTheirGear()
         {
+            Run("key Escape", "step 2");
             CSteamID alice = SteamStandIn.AddFriend("Alice", 823130);
             CSteamID lobby = Party.CurrentLobby;
             SteamStandIn.RemoteJoin(lobby, alice);
             SteamStandIn.RemoteSetMemberData(lobby, alice, "PhotonKey", "alice-key");
             SteamStandIn.RemoteSetMemberData(lobby, alice, "GearKey", "-1,-1,1,0,-1,-1,-1,-1,-1,-1,-1,-1");
-            Run("key Escape", "step 2");
+            Run("step 2");
             Assert.Contains("Alice Key: alice-key", Find("LobbyMembersText").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("Alice", Find("MemberName1").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal(1, Find("PartyMember1").GetComponent<CharacterGearHandler>().GetGearIndex(Gear.GearType.TORSO));

@@ -26,7 +26,7 @@ namespace Tests
         // The data assets keep their first-loaded instance in a static; each start registers new ones
         // (the old ones' prefabs went with the last start), so a start begins as a new process would;
         // so do the static flags and lists a test may leave set (chat, open map, menu state, the rooms a
-        // retry black-listed).
+        // retry black-listed, Steam's state and the party).
         protected static void ForgetLoadedDatabases()
         {
             foreach (Type type in new[] { typeof(LootDatabase), typeof(GearDatabase), typeof(CarDatabase), typeof(BrawlSceneDatabase) })
@@ -39,6 +39,9 @@ namespace Tests
             Landfall.Network.MapHandler.isMiniMap = false;
             MenuState.CurrentMenuState = MenuState.TABGMenuState.Main;
             ((System.Collections.Generic.List<string>)typeof(Landfall.Network.PhotonServerConnector).GetField("m_MapBlackList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            // Steam as a new process finds it: no callbacks of earlier starts' party objects, no party object.
+            Steamworks.SteamStandIn.Reset();
+            typeof(Landfall.Network.PhotonServerConnector).GetField("m_SteamLobby", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         public void Dispose()
