@@ -8,11 +8,11 @@ public class SquaredDrag : MonoBehaviour {
     Rigidbody rig;
 
 	void Start () {
-		
+		rig = GetComponent<Rigidbody>();
 	}
 	
 	void FixedUpdate () {
-        rig.velocity += Mathf.Pow(rig.velocity.magnitude, exponent) * rig.velocity.normalized;
-        rig.velocity += Mathf.Pow(rig.velocity.magnitude, exponent) * rig.velocity.normalized;
+        rig.velocity -= drag * Mathf.Pow(rig.velocity.magnitude, exponent) * rig.velocity.normalized;
+        rig.angularVelocity -= angularDrag * Mathf.Pow(rig.angularVelocity.magnitude, exponent) * rig.angularVelocity.normalized;
 	}
 }

@@ -187,7 +187,18 @@ namespace Host
             ADS sight = SceneKit.Child("IronSight", go.transform, new Vector3(0f, 0.1f, -0.1f)).AddComponent<ADS>();
             sight.recoilMovement = new Vector3(0f, 0f, -20f);
             sight.curve = SceneKit.Curve(0f, 0f, 0.05f, 1f, 0.3f, 0f);
+            Shake(go);
             return go;
+        }
+
+        // Each shot kicks the view up (Gun calls its AddScreenShake); SetWobblerIfHeld points the kick at the
+        // holder's camera wobble while the gun is held.
+        private static void Shake(GameObject gun)
+        {
+            AddScreenShake shake = gun.AddComponent<AddScreenShake>();
+            shake.shake = new Vector3(0f, 3f, 0f);
+            shake.additionalRandom = new Vector3(1f, 1f, 0f);
+            gun.AddComponent<SetWobblerIfHeld>();
         }
 
         // A mount on a weapon for one kind of attachment.
@@ -294,7 +305,18 @@ namespace Host
             explosion.damage = damage;
             explosion.force = force;
             OnFuse(go, explosion, "Explode");
+            QuakeOnFuse(go);
             return go;
+        }
+
+        // The blast shakes the local player's view for half a second, less with distance.
+        private static void QuakeOnFuse(GameObject grenade)
+        {
+            ShakeOverTime quake = grenade.AddComponent<ShakeOverTime>();
+            quake.curve = SceneKit.Curve(0f, 1f, 0.5f, 0f);
+            quake.shake = new Vector3(2f, 2f, 0f);
+            quake.additionalRandom = new Vector3(1f, 1f, 0f);
+            OnFuse(grenade, quake, "Play");
         }
 
         // The editor's persistent listener: the fuse's event calls target.method.

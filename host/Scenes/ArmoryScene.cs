@@ -57,6 +57,7 @@ namespace Host
             dummy.GetComponent<HasControl>().isDummy = true;
             Object.DestroyImmediate(dummy.GetComponent<Landfall.Network.NetworkPlayer>());
             BuildRange(dummy);
+            AddDebugTools(player, dummy);
             template.SetActive(true);
             dummy.SetActive(true);
             SceneKit.ActivateRoots();
@@ -74,6 +75,24 @@ namespace Host
             ForceItemPickUp force = player.AddComponent<ForceItemPickUp>();
             force.weapon1 = ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.AssaultRifle).prefab;
             force.enabled = false;
+        }
+
+        // The range's debug tools: the scroll wheel slows time; the arrows move the held gun's shoot point (DEBUGDUDE
+        // sits on it); a god camera rig flies with WASD, E and Q along the player's view; the ragdoll spawner
+        // spawns dummies only in the editor.
+        private static void AddDebugTools(GameObject player, GameObject dummy)
+        {
+            SceneKit.Root("SlowMotion").AddComponent<SlowMotion>();
+            SceneKit.Root("DEBUGDUDE").AddComponent<DEBUGDUDE>();
+            GameObject god = SceneKit.Root("GodCamRig");
+            god.transform.position = new Vector3(0f, 3f, -5f);
+            god.AddComponent<HasControl>().objectsToRemove = new GameObject[0];
+            god.AddComponent<GodCam>();
+            SceneKit.Child("GodCamera", god.transform).AddComponent<Camera>();
+            SpawnRagdolls ragdolls = player.AddComponent<SpawnRagdolls>();
+            ragdolls.enemy = dummy;
+            ragdolls.friend = dummy;
+            ragdolls.spawnPos = SceneKit.Child("RagdollSpawn", player.transform, new Vector3(0f, 1f, 3f)).transform;
         }
 
         private static void BuildRange(GameObject dummy)

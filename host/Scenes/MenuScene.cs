@@ -359,6 +359,7 @@ namespace Host
             rows.Add(OptionRow(options, OptionsHolder.RENDER_DISTANCE_KEY, "RENDER DISTANCE", OptionsButton.OptionsInputType.Slider, 300f, 3000f, 1000, null));
             rows.Add(OptionRow(options, OptionsHolder.SENSITIVITY_X_KEY, "MOUSE SENSITIVITY X", OptionsButton.OptionsInputType.Slider, 1f, 50f, 10, null));
             rows.Add(OptionRow(options, OptionsHolder.SENSITIVITY_Y_KEY, "MOUSE SENSITIVITY Y", OptionsButton.OptionsInputType.Slider, 1f, 50f, 10, null));
+            AddSandboxRows(options, rows);
 
             OptionsApplyScreen apply = options.gameObject.AddComponent<OptionsApplyScreen>();
             SceneKit.Set(apply, "m_resolution", optionsResolution);
@@ -367,6 +368,20 @@ namespace Host
             SceneKit.Button("ApplyButton", options, "APPLY", apply.ApplySettings);
             SceneKit.Button("OptionsBackButton", options, "BACK", transitions.GoToMain);
             return rows;
+        }
+
+        // The physics dressing sandbox's rows (PDSOptions reads them, scene 10 uses them): spray force, eraser size
+        // and strength, prop scale range, prop drag, when the drag starts, and whether the left button sprays.
+        private static void AddSandboxRows(Transform options, List<OptionsButton> rows)
+        {
+            rows.Add(OptionRow(options, "SprayForce", "SPRAY FORCE", OptionsButton.OptionsInputType.Slider, 1f, 50f, 10, null));
+            rows.Add(OptionRow(options, "EraserSize", "ERASER SIZE", OptionsButton.OptionsInputType.Slider, 1f, 100f, 20, null));
+            rows.Add(OptionRow(options, "EraserStrength", "ERASER STRENGTH", OptionsButton.OptionsInputType.Slider, 1f, 100f, 50, null));
+            rows.Add(OptionRow(options, "MinScale", "MIN SCALE", OptionsButton.OptionsInputType.Slider, 1f, 100f, 50, null));
+            rows.Add(OptionRow(options, "MaxScale", "MAX SCALE", OptionsButton.OptionsInputType.Slider, 1f, 200f, 100, null));
+            rows.Add(OptionRow(options, "ObjectDrag", "OBJECT DRAG", OptionsButton.OptionsInputType.Slider, 1f, 20f, 1, null));
+            rows.Add(OptionRow(options, "DragWhen", "DRAG WHEN", OptionsButton.OptionsInputType.Arrows, 0f, 0f, 0, new[] { "ALWAYS", "ON IMPACT" }));
+            rows.Add(OptionRow(options, "SpawnType", "SPAWN TYPE", OptionsButton.OptionsInputType.Arrows, 0f, 0f, 0, new[] { "SPRAY", "NONE" }));
         }
 
         // One options row: its GameObject name is the PlayerPrefs key; "Value" shows the value.

@@ -41,6 +41,7 @@ namespace Host
             cam.transform.position = new Vector3(0f, 1f, -10f);
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
+            BenchHelpers.Build(cam);
             SceneKit.ActivateRoots();
         }
 
@@ -81,7 +82,18 @@ namespace Host
             cam.AddComponent<PDSRemove>().strengthCurve = SceneKit.Curve(0f, 0f, 100f, 100f);
             cam.AddComponent<PDSWind>();
             cam.AddComponent<RemoveAllPhysics>();
+            SandboxButtons(cam.GetComponent<RemoveAllPhysics>());
             SceneKit.ActivateRoots();
+        }
+
+        // The sandbox's screen: a button that strips every prop of its physics (the spray and eraser values are
+        // rows of the main menu's options).
+        private static void SandboxButtons(RemoveAllPhysics remover)
+        {
+            SceneKit.Root("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            GameObject canvas = SceneKit.UIRoot("SandboxCanvas");
+            canvas.AddComponent<Canvas>();
+            SceneKit.OnClick(SceneKit.Button("RemoveAllPhysicsButton", canvas.transform, "REMOVE ALL PHYSICS"), remover, "RemovePhysics");
         }
 
         private static GameObject Prop(string name)
@@ -120,6 +132,8 @@ namespace Host
             GameObject probe = SceneKit.Root("HeightProbe");
             probe.transform.position = new Vector3(-2f, 5f, 1f);
             probe.AddComponent<TestWaterHeight>();
+            // The test's time override: the waves swing back and forth with sin(time).
+            SceneKit.Root("OceanTimeOverride").AddComponent<TestOverrideOceanTimeFunction>();
             SceneKit.ActivateRoots();
         }
 
@@ -150,7 +164,29 @@ namespace Host
         {
             Begin();
             SceneKit.Root("NetworkTest").AddComponent<NetworkTest>();
+            GameObject player = SimulatedPlayer();
             SceneKit.ActivateRoots();
+            player.SetActive(true);
+        }
+
+        // The network test's player on a ground box: SimulateMovementController (on the root, beside the input)
+        // sends its movement 20 times a second as a simulated client would, and logs each movement kind.
+        private static GameObject SimulatedPlayer()
+        {
+            SceneKit.PlayRoots();
+            GameObject ground = SceneKit.Root("Ground");
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            ground.layer = PrefabKit.Layer("Terrain", 12);
+            PrefabKit.Box(ground, new Vector3(200f, 1f, 200f));
+            GameObject template = PlayerPrefab.Build();
+            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", PlaygroundScene.BuildHUD("DevNetworkTest"));
+            template.SetActive(false);
+            GameObject player = Object.Instantiate(template);
+            template.SetActive(true);
+            player.name = "Player";
+            player.GetComponent<HasControl>().hasControl = true;
+            player.AddComponent<SimulateMovementController>();
+            return player;
         }
 
         public static void BuildNetworkServer()

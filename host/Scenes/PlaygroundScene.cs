@@ -39,6 +39,7 @@ namespace Host
             player.name = "Player";
             player.transform.position = new Vector3(0f, GroundTop, 0f);
             player.GetComponent<HasControl>().hasControl = true;
+            AddPhotoMode();
             SceneKit.ActivateRoots();
             player.SetActive(true);
         }
@@ -73,6 +74,20 @@ namespace Host
                 item.transform.position = new Vector3(-3f, GroundTop + 0.1f, 1.5f * i - 2f);
             }
             PrefabKit.Fill(world);
+        }
+
+        // Photo mode: B pauses and shows "FreeCamera" 5 units behind the player's view with the HUD hidden, the
+        // arrows cycle "FreeCamera" and "SecondCamera". A sign ahead always faces the player's camera.
+        private static void AddPhotoMode()
+        {
+            GameObject tool = SceneKit.Root("ScreenShotTool");
+            SceneKit.Child("FreeCamera", tool.transform).AddComponent<Camera>();
+            SceneKit.Child("SecondCamera", tool.transform, new Vector3(0f, GroundTop + 20f, 0f)).AddComponent<Camera>();
+            tool.AddComponent<ScreenShotTool>();
+            GameObject sign = SceneKit.Root("Sign");
+            sign.transform.position = new Vector3(-2f, GroundTop + 2f, 5f);
+            SceneKit.Label("SignText", sign.transform, "PLAYGROUND");
+            sign.AddComponent<Billboard>();
         }
 
         private static void Slab(Transform parent, string name, int layer, Vector3 center, Vector3 size)

@@ -5,7 +5,7 @@ using TABG;
 
 namespace Landfall.Network {
 	public class SimulateMovementController : MonoBehaviour {
-		readonly int MSG_PER_SECOND;
+		readonly int MSG_PER_SECOND = 20;
 		float m_SendRate;
 		float m_Counter;
 		Transform m_Hip;
