@@ -104,7 +104,7 @@ namespace Host
 
             GameObject robot = Root("Robot", new Vector3(15f, 1f, 0f));
             Child("RobotHead", robot, Vector3.zero).AddComponent<Head>();
-            Child("LookBack", robot, Vector3.up).transform.localRotation = Quaternion.Euler(0f, 150f, 0f);
+            Child("LookBack", robot, Vector3.up).transform.localRotation = Quaternion.Euler(0f, 95f, 0f);
             robot.transform.Find("LookBack").gameObject.AddComponent<ReturnCameraIfTooFarOut>();
         }
 
