@@ -187,6 +187,7 @@ namespace Host
 
             chat.m_preChatPopup = ChatPopupTemplate();
             chat.m_rock = TalkingRockTemplate();
+            AddHitSprays(torso.transform);
 
             PrefabKit.Fill(root);
             return root;
@@ -381,6 +382,21 @@ namespace Host
             stun.stunCurve = SceneKit.Curve(0f, 0f, 1f, 1f);
             effects.AddComponent<VisualEffects>();
             return camera;
+        }
+
+        // The sprays DamageEffects plays on a hit from their side, sized by the damage: one on each side of the torso.
+        private static void AddHitSprays(Transform torso)
+        {
+            GameObject spray = SceneKit.Template("HitSpray");
+            spray.AddComponent<ParticleSystem>();
+            string[] sides = { "Front", "Back", "Left", "Right" };
+            Vector3[] offsets = { Vector3.forward, Vector3.back, Vector3.left, Vector3.right };
+            for (int i = 0; i < sides.Length; i++)
+            {
+                GameObject side = SceneKit.Child("HitSpray" + sides[i], torso, offsets[i] * 0.2f);
+                side.transform.localRotation = Quaternion.LookRotation(offsets[i]);
+                side.AddComponent<ParticleParent>().particleObject = spray;
+            }
         }
 
         private static GameObject ChatPopupTemplate()
