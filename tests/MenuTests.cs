@@ -178,8 +178,7 @@ namespace Tests
         [Fact]
         public void M4_ArrowRowsWrapAndEverySaveRereadsPDSOptions()
         {
-            PlayerPrefs.SetInt("SprayForce", 33);
-            Run("key Escape", "click OptionsButton", "click FullscreenRight", "step 2");
+            Run("key Escape", "click OptionsButton", "type SprayForceSlider 33", "click FullscreenRight", "step 2");
             Assert.Equal(0, PlayerPrefs.GetInt("Fullscreen"));
             Assert.True(Shows("WINDOWED"));
             Assert.Equal(33f, PDSOptions.sprayForce);
