@@ -21,15 +21,14 @@ namespace Tests
             Assert.True(Shows("2 ALIVE"));
         }
 
+        // O sends a ping message to the game server (its PING_OBJECT answer logs the time); P logs Photon's round trip.
         [Fact]
-        public void G35_APingObjectLogsThePingInMilliseconds()
+        public void G35_OPingsTheGameServerAndPLogsTheRoundTrip()
         {
             ToMatch();
-            string sent = Run("server ping").Single();
-            Assert.StartsWith("server: ping ", sent);
-            PingHandler.AddPingMessage(int.Parse(sent.Substring("server: ping ".Length)));
-            Do("wait 0.1");
-            Assert.Contains(Debug.Lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"Ping: \d+(\.\d+)? ms"));
+            Do("key O", "step 5", "key P");
+            Assert.Contains(Debug.Lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^Ping: \d+(\.\d+)? ms$"));
+            Assert.Contains(Debug.Lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^Ping: \d+$"));
         }
 
         [Fact]

@@ -74,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void N1_TheRegionConnectsAndIsSavedAndAnUnreachableOneNeverConnects()
+        public void N1_TheRegionConnectsAndIsSavedAndAnUnreachableOneShowsTheCannotConnectBox()
         {
             Do("key Escape", "step 120");
             Assert.True(Shows("CONNECTED TO REGION"));
@@ -91,9 +91,9 @@ namespace Tests
             {
                 Environment.SetEnvironmentVariable("REGION_HOST", "127.0.0.1");
             }
-            Assert.True(Shows("CONNECTING TO REGION"));
+            Assert.True(Shows("CONNECTING TO REGION") && Shows("Cannot Connect To"));
             Assert.Equal(ExitGames.Client.Photon.LoadBalancing.ClientState.Disconnected, PhotonServerConnector.Client.State);
-            Do("click StartButton");
+            Do("click MessageOKButton", "click StartButton");
             Assert.True(Shows(ErrorMessages.STILL_CONNECTING_TO_MASTER));
         }
 

@@ -603,6 +603,13 @@ namespace Landfall.Network
                 case StatusCode.Connect:
                     break;
 
+                case StatusCode.ExceptionOnConnect:
+                    if (this.Server == ServerConnection.MasterServer)
+                    {
+                        this.m_OnConnectionToLobbyFailedAction(ConnectionError.Master);
+                    }
+                    break;
+
                 case StatusCode.Disconnect:
                 case StatusCode.TimeoutDisconnect:
                 case StatusCode.DisconnectByServer:

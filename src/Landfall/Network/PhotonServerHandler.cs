@@ -172,6 +172,7 @@ namespace Landfall.Network
             m_Client.Run();
             m_GameHandler.Run();
             m_UpdateHandlerQueue.Run();
+            ListenForKeys();
             
             foreach(KeyValuePair<int,WeaponStub> entry in m_weaponsToSpawn)
             {

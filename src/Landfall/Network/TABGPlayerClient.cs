@@ -154,10 +154,10 @@ namespace Landfall.Network {
             PlayerHip = PlayerObject.GetComponentInChildren<Hip>().transform;
         }
         public void ShowDebug() {
-            m_DebugObject.SetActive(true);
+            if (m_DebugObject != null) m_DebugObject.SetActive(true);
         }
         public void HideDebug() {
-            m_DebugObject.SetActive(false);
+            if (m_DebugObject != null) m_DebugObject.SetActive(false);
         }
         public float TimeSinceLastPackage () {
             return (Time.time - TimeOfLastPackage);
