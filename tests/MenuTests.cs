@@ -299,35 +299,24 @@ namespace Tests
             Assert.NotNull(loaded);
         }
     
+        // A new user's first start with each region answering the ping in its own time (REGION_PING_MS).
         [Fact]
         public void N2_FirstRunPicksTheRegionWithTheLowestPing()
         {
-            string host = Environment.GetEnvironmentVariable("REGION_HOST");
-            int[] ms = { 80, 60, 20, 90, 70 };
+            Environment.SetEnvironmentVariable("REGION_PING_MS", "203.0.113.1=80,203.0.113.2=60,203.0.113.3=20,203.0.113.4=90,203.0.113.5=70");
             try
             {
-                Environment.SetEnvironmentVariable("REGION_HOST", null);
-                for (int i = 0; i < ms.Length; i++)
-                {
-                    UnityEngine.Ping.RegisterAddress("203.0.113." + (i + 1), ms[i]);
-                }
-                Run("key Escape", "click EscapeMenuButton");
-                PlayerPrefs.DeleteKey(TABGKeys.AUTO_REGION_KEY);
-                PlayerPrefs.DeleteKey(TABGKeys.REGION_KEY);
-                Run("click ReloadButton", "step 2");
-                Environment.SetEnvironmentVariable("REGION_HOST", host);
-                Assert.Equal(1, PlayerPrefs.GetInt(TABGKeys.AUTO_REGION_KEY));
-                Run("wait 0.5");
-                Assert.Equal((int)Region.ASIA, Find("RegionDropdown").GetComponent<TMP_Dropdown>().value);
+                PlayerPrefs.DeleteAll();
+                Restart();
+                Run("key Escape", "step 120");
             }
             finally
             {
-                Environment.SetEnvironmentVariable("REGION_HOST", host);
-                for (int i = 0; i < ms.Length; i++)
-                {
-                    UnityEngine.Ping.RegisterAddress("203.0.113." + (i + 1), -1);
-                }
+                Environment.SetEnvironmentVariable("REGION_PING_MS", null);
             }
+            Assert.True(Logged("Joined Master Server: 203.0.113.3:5055"));
+            Assert.Equal(1, PlayerPrefs.GetInt(TABGKeys.AUTO_REGION_KEY));
+            Assert.Equal(Region.ASIA.ToString(), PlayerPrefs.GetString(TABGKeys.REGION_KEY));
         }
 
         [Fact]

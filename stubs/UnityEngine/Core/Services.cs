@@ -408,9 +408,23 @@ namespace UnityEngine
             {
                 if (target != null && s_addresses.TryGetValue(target, out int ms))
                 {
-                    m_answerMs = ms;
+                    m_answerMs = SetTime(address) ?? ms;
                 }
             }
+        }
+
+        // The REGION_PING_MS setting ("ADDRESS=MS,..."): the answer time of each listed address that answers.
+        private static int? SetTime(string address)
+        {
+            foreach (string entry in (Environment.GetEnvironmentVariable("REGION_PING_MS") ?? string.Empty).Split(','))
+            {
+                string[] pair = entry.Split('=');
+                if (pair.Length == 2 && pair[0].Trim() == address && int.TryParse(pair[1], out int ms))
+                {
+                    return ms;
+                }
+            }
+            return null;
         }
 
         public static void RegisterAddress(string ip, int ms)
