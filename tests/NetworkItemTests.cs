@@ -213,9 +213,25 @@ namespace Tests
             PickUp(ItemPrefabs.AssaultRifle);
             PickUp(ItemPrefabs.RifleAmmo, 30);
             Do("key R", "step 90", "mousebutton 0", "step 5");
-            Assert.Equal(FiringMode.Semi, Served.Fired.Single());
+            Assert.Matches("(?m)^0 .* fired Semi$", Run("server players").Single());
             Do("key V", "mousebutton 0 20", "step 5");
-            Assert.Equal(new[] { FiringMode.FullAutoStart, FiringMode.FullAutoStop }, Served.Fired.Skip(1));
+            Assert.Matches("(?m)^0 .* fired Semi,FullAutoStart,FullAutoStop$", Run("server players").Single());
+        }
+
+        // V5: a car laid without part names gets its parts from its type on the server, so a shot at it
+        // goes to the server as DamageCar and comes back as CAR_DAMAGE on its body.
+        [Fact]
+        public void V5_AShotCarLosesHealthThroughThePartsItsTypeNames()
+        {
+            Do("server car 0 2 0 1 8 90");
+            ToMatch();
+            Do("server state started", "server chunk enter 0", "step 30");
+            PickUp(ItemPrefabs.AssaultRifle);
+            PickUp(ItemPrefabs.RifleAmmo, 30);
+            Assert.EndsWith("parts 0 'Jeep(Clone)' 500", Run("server cars").Single());
+            Do("key R", "step 90", "mousebutton 0", "step 10");
+            Assert.Matches(@"parts 0 'Jeep\(Clone\)' 4\d\d$", Run("server cars").Single());
+            Assert.False(Logged("NullReferenceException"));
         }
     }
 }

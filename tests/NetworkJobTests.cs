@@ -245,8 +245,9 @@ namespace Tests
         {
             ToMatchWithBob();
             PickUpFromServer(ItemPrefabs.Vest);
-            Assert.Equal(Me.m_characterGearHandler.GetAllGearIndices(), ServerSide(0).Gear);
-            Assert.Equal(4, ServerSide(0).Gear[2 * (int)Gear.GearType.ARMOR]);
+            int[] gear = Me.m_characterGearHandler.GetAllGearIndices();
+            Assert.Equal(4, gear[2 * (int)Gear.GearType.ARMOR]);
+            Assert.Matches("(?m)^0 .* gear " + string.Join(",", gear) + " ", Run("server players").Single());
             Do("server move 1 0 1 3", "step 5", "server gear 1 0 2 1 3 -1 -1 -1 -1 -1 -1 -1 -1", "step 2");
             Assert.Equal(new[] { 0, 2, 1, 3, -1, -1, -1, -1, -1, -1, -1, -1 }, Body("Bob").m_characterGearHandler.GetAllGearIndices());
         }

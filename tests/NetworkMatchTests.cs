@@ -1,5 +1,6 @@
+using System.Globalization;
 using System.Linq;
-using GameServer;
+using System.Text.RegularExpressions;
 using Host;
 using Landfall.Network;
 using UnityEngine;
@@ -58,34 +59,45 @@ namespace Tests
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         }
 
-        // G24 (on the hill above the sea line): the seat request comes back as SEAT_PLAYER; the driver's
-        // CarUpdates move the server's car and, once out, CarTempUpdates keep it in step; damage to a part
-        // (the car body's Damagable, named as the spawned car) comes back as CAR_DAMAGE, which wrecks it.
+        // G24 (on the hill above the sea line), read from `server cars`: the seat request comes back as SEAT_PLAYER;
+        // the driver's CarUpdates move the server's car and, once out, CarTempUpdates keep it in step; damage to a
+        // part (the car body's Damagable, named as the spawned car) comes back as CAR_DAMAGE, which wrecks it.
         [Fact]
         public void G24_ACarIsEnteredDrivenLeftAndDamagedThroughTheServer()
         {
             Do("server spawn 100 112 0", "server car 0 2 100.2 111 3 -90 Jeep(Clone)");
             ToMatch();
             Do("server chunk enter 0", "step 30", "mouse 0 -2 5", "key F", "step 5");
-            ServerCar car = Game.Server.ActiveRoom.Cars[0];
             Car client = Object.FindObjectOfType<Car>();
             Assert.True(Player.localPlayer.m_sitting.isSeated);
-            Assert.Equal(0, car.Occupants[0]);
+            Assert.Contains(" seats 0,- ", ServerCar);
             Do("key W 60");
-            Assert.True(car.Position.x < 97f);
+            Assert.True(ServerVector("at").x < 97f);
             Do("key F", "step 5");
             Assert.False(Player.localPlayer.m_sitting.isSeated);
-            Assert.Equal(byte.MaxValue, car.Occupants[0]);
-            Vector3 left = car.Position;
+            Assert.Contains(" seats -,- ", ServerCar);
+            Vector3 left = ServerVector("at");
             Do("step 60");
-            Assert.True(Vector3.Distance(car.Position, left) > 1f);
-            Assert.True(Vector3.Distance(car.Position, client.mainRig.position) < 1f);
+            Assert.True(Vector3.Distance(ServerVector("at"), left) > 1f && ServerVector("velocity").magnitude > 1f);
+            Assert.True(Vector3.Distance(ServerVector("at"), client.mainRig.position) < 1f);
             Damagable body = client.GetComponent<Damagable>();
             body.TakeDamage(Vector3.forward * 600f, body.transform.position);
             Do("step 3");
-            Assert.True(car.Parts[0] < 0f);
-            Assert.Equal(car.Parts[0], body.CurrentHealth);
-            Assert.True(body.dead);
+            Assert.True(body.dead && body.CurrentHealth < 0f);
+            Assert.EndsWith("parts 0 'Jeep(Clone)' " + body.CurrentHealth.ToString("F0", CultureInfo.InvariantCulture), ServerCar);
+        }
+
+        // The server's car 0 as `server cars` prints it, and one of its vectors there ("at", "velocity").
+        private static string ServerCar
+        {
+            get { return Run("server cars").Single().Split('\n')[1]; }
+        }
+
+        private static Vector3 ServerVector(string label)
+        {
+            GroupCollection v = Regex.Match(ServerCar, label + @" \(([-\d.]+), ([-\d.]+), ([-\d.]+)\)").Groups;
+            return new Vector3(float.Parse(v[1].Value, CultureInfo.InvariantCulture), float.Parse(v[2].Value, CultureInfo.InvariantCulture),
+                float.Parse(v[3].Value, CultureInfo.InvariantCulture));
         }
 
         // G25: E places the own marker where the camera looks (marker, map dot, compass pip); a

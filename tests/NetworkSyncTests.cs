@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-    // Movement, plane and ring sync in a running match (G3, G4, P2, G6, G7): the local player's updates
+    // Movement, plane and ring sync in a running match (G3, G4, V4, P2, G6, G7): the local player's updates
     // as the stand-in server records them, and the remote player "Bob" driven by the server's admin commands.
     public class NetworkSyncTests : TestGame
     {
@@ -81,7 +81,8 @@ namespace Tests
             Do("mouse 3 0 30", "step 5");
             Transform look = Player.localPlayer.GetComponentInChildren<TABG.RotateByMouseInput>().transform;
             // The coasting car may turn a little after the last update went out.
-            Assert.InRange(OnServer(0).RotY, look.rotation.eulerAngles.y - 0.5f, look.rotation.eulerAngles.y + 0.5f);
+            string sent = System.Text.RegularExpressions.Regex.Match(Run("server players").Single(), @"(?m)^0 .* look \([-\d.]+, ([-\d.]+)\)").Groups[1].Value;
+            Assert.InRange(float.Parse(sent, System.Globalization.CultureInfo.InvariantCulture), look.rotation.eulerAngles.y - 0.5f, look.rotation.eulerAngles.y + 0.5f);
         }
 
         [Fact]
@@ -103,6 +104,18 @@ namespace Tests
             Car car = Object.FindObjectOfType<Car>();
             Assert.True(Vector3.Distance(car.mainRig.position, new Vector3(104f, 111f, 11f)) < 1f);
             Assert.InRange(car.mainRig.rotation.eulerAngles.y, 25f, 31f);
+        }
+
+        // V4: Bob drives from the hill's far end at the local player standing on it, full throttle; hit faster
+        // than 8 m/s, the player is hurt (the driver named as the damage's owner).
+        [Fact]
+        public void V4_ACarDrivenAtThePlayerRunsHimOver()
+        {
+            Do("server spawn 100 112 0", "server car 0 2 100 111 -18");
+            ToMatchWithBob();
+            Do("server chunk enter 0", "server seat 1 0 0", "server state started", "step 5", "server drive 1 100 111 -18 0 1", "step 120");
+            Assert.Contains(Debug.Lines, l => l.StartsWith("Damaging PLayer Index: 0") && l.EndsWith("Specific Owner: 1"));
+            Assert.Matches(@"health [1-9]\d?\b", Run("state").Single());
         }
 
         // Five updates waiting at once are thrown away (ClientUpdateQueueHandler's threshold).

@@ -13,12 +13,18 @@ namespace GameServer
     public partial class StandInGameServer
     {
         public const string Help = "state waiting|countdown SECS|flying [HEIGHT]|started|ended [GROUP]|opendoors; plane PROGRESS; drop IDX; dropend; land IDX X Y Z; "
-            + "input IDX FLAGS(fwd,back,strafe,sprint,crouch,prone,gangsta,jump|none) [DX DY DZ]; seat IDX CAR SLOT; drive IDX X Y Z [YAW]; "
+            + "input IDX FLAGS(fwd,back,strafe,sprint,crouch,prone,gangsta,jump|none) [DX DY DZ]; seat IDX CAR SLOT; drive IDX X Y Z [YAW [THROTTLE [STEER]]]; "
             + "ring time SECS|set STATE X Y Z SIZE|move; kill VICTIM [KILLER]; damage VICTIM AMOUNT [INFLICTER]; "
             + "effect VICTIM tase|skydiving [MULT]; reg IDX; revive REVIVER FRIEND start|stop|finished; gear IDX G C ...; respawn IDX; spectate IDX; "
             + "kick IDX REASON; message [IDX] TEXT; ping; anticheat; chunk enter|leave IDX; loot ITEM QTY X Y Z; deathloot X Y Z; "
-            + "car TYPE SEATS X Y Z [YAW [PART...]]; spawn X Y Z; marker IDX X Y Z|remove; keepalive SECS; restart; shutdown; refuse error|squad; addplayer NAME [GROUP]; move IDX X Y Z; leave IDX; players; help; "
+            + "car TYPE SEATS X Y Z [YAW [PART...]]; spawn X Y Z; marker IDX X Y Z|remove; keepalive SECS; restart; shutdown; refuse error|squad; addplayer NAME [GROUP]; move IDX X Y Z; leave IDX; players; cars; help; "
             + "pickup IDX NETID [SLOT]; weapon IDX SLOTS W1 W2 W3 [ATT...]; fire IDX semi|burst|fullautostart|fullautostop [X Y Z DX DY DZ]; weapons; weaponspawn ITEM X Y Z";
+
+        // A fake driver's car: its speed at full throttle (m/s, about the host car's), how fast it gets there (m/s²)
+        // and its turn at full steering (degrees a second).
+        public float MaxCarSpeed = 14f;
+        public float CarAcceleration = 15f;
+        public float CarTurnRate = 60f;
 
         private int m_NextPingId;
         private int m_NextFake;
@@ -100,13 +106,16 @@ namespace GameServer
                 }
                 case "drive":
                 {
-                    // A fake driver's car update as its client would send it (CarUpdate), relayed at the next tick.
+                    // A fake driver's car update as its client would send it (CarUpdate: the car's place and the driver's
+                    // input, x steering and z throttle), relayed at the next tick.
                     ServerPlayer o = Player(room, a[1]);
                     Quaternion rot = Quaternion.Euler(0f, a.Length > 5 ? Float(a[5]) : 0f, 0f);
+                    o.CarInput = new Vector3(a.Length > 7 ? Float(a[7]) : 0f, 0f, a.Length > 6 ? Float(a[6]) : 0f);
                     o.Position = V3(a, 2);
                     MoveCar(room, o.CarIndex, o.Position, rot);
-                    o.PendingUpdate = Events.CarEntry(o, o.Position, rot, Vector3.zero, 0);
-                    return o + " drives car " + o.CarIndex;
+                    o.PendingUpdate = Events.CarEntry(o, o.Position, rot, o.CarInput, 0);
+                    return o + " drives car " + o.CarIndex + " throttle " + o.CarInput.z.ToString(CultureInfo.InvariantCulture)
+                        + " steering " + o.CarInput.x.ToString(CultureInfo.InvariantCulture);
                 }
                 case "input":
                 {
@@ -344,9 +353,50 @@ namespace GameServer
                     return "weapon spawn " + loot.NetId;
                 }
                 case "players":
-                    return "room " + room.Name + " state " + room.State + "\n" + string.Join("\n", room.Players.Select(o => o.ToString()));
+                    return "room " + room.Name + " state " + room.State + "\n" + string.Join("\n", room.Players.Select(Describe));
+                case "cars":
+                    return "cars " + room.Cars.Count + "\n" + string.Join("\n", room.Cars.Select(Describe));
             }
             return "unknown command: " + verb + " (" + Help + ")";
+        }
+
+        // Fake drivers drive on between drive commands, as their clients would: each tick the car moves along its
+        // heading at a speed the throttle raises (MaxCarSpeed at full), turns with the steering, and the update goes out.
+        private void DriveFakes(ServerRoom room, float dt)
+        {
+            foreach (ServerPlayer o in room.Players.Where(o => o.IsFake && (o.CarInput != Vector3.zero || o.CarSpeed != 0f)))
+            {
+                ServerCar car = CarOf(room, o);
+                if (car == null)
+                {
+                    o.CarInput = Vector3.zero;
+                    o.CarSpeed = 0f;
+                    continue;
+                }
+                o.CarSpeed = Mathf.MoveTowards(o.CarSpeed, o.CarInput.z * MaxCarSpeed, CarAcceleration * dt);
+                Quaternion rot = Quaternion.Euler(0f, car.Rotation.eulerAngles.y + o.CarInput.x * CarTurnRate * dt, 0f);
+                o.Position = car.Position + rot * Vector3.forward * (o.CarSpeed * dt);
+                MoveCar(room, o.CarIndex, o.Position, rot);
+                o.PendingUpdate = Events.CarEntry(o, o.Position, rot, o.CarInput, 0);
+            }
+        }
+
+        // A player as the server holds him: his look (RotX, RotY), worn gear, weapons (the three slots, the held one)
+        // and the firing modes of the PlayerFire requests he sent.
+        private static string Describe(ServerPlayer o)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0} look ({1:F1}, {2:F1}) gear {3} weapons {4} holding {5} fired {6}",
+                o, o.RotX, o.RotY, o.Gear.Length == 0 ? "none" : string.Join(",", o.Gear), string.Join(",", o.Equip.Take(3)), o.Weapon == int.MaxValue ? "nothing" : o.Weapon.ToString(),
+                o.Fired.Count == 0 ? "nothing" : string.Join(",", o.Fired));
+        }
+
+        private static string Describe(ServerCar c)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "car {0} type {1} at ({2:F1}, {3:F1}, {4:F1}) velocity ({5:F1}, {6:F1}, {7:F1}) seats {8} parts {9}",
+                c.CarIndex, c.CarType, c.Position.x, c.Position.y, c.Position.z, c.Velocity.x, c.Velocity.y, c.Velocity.z,
+                string.Join(",", c.Occupants.Select(i => i == byte.MaxValue ? "-" : i.ToString())),
+                c.Parts.Count == 0 ? "none" : string.Join(", ", c.Parts.Select(p => string.Format(CultureInfo.InvariantCulture, "{0} '{1}' {2:F0}",
+                    p.Key, p.Key < c.PartNames.Length ? c.PartNames[p.Key] : "Part" + p.Key, p.Value))));
         }
 
         private string SetState(ServerRoom room, string[] a)

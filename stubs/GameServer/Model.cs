@@ -42,6 +42,8 @@ namespace GameServer
         public byte State;
         public bool Dropped, Skydiving;
         public int CarIndex = -1;
+        public Vector3 CarInput;           // a fake driver's steering (x) and throttle (z)
+        public float CarSpeed;             // a fake driver's speed along its car's heading
         public bool Inited;                // sent RequestInit and got its world state
         public ulong CacheState;
         public byte[] PendingUpdate;       // this tick's PLAYER_UPDATE entry
@@ -70,6 +72,8 @@ namespace GameServer
         public float Health = 100f;
         public Vector3 Position;
         public Quaternion Rotation = Quaternion.identity;
+        public Vector3 Velocity;           // from its last two places
+        public float MovedAt;
         public Dictionary<byte, float> Parts = new Dictionary<byte, float>();
         public string[] PartNames = new string[0];  // the car's damage parts by index (the names of its Damagables)
     }

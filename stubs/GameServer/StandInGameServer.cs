@@ -90,7 +90,9 @@ namespace GameServer
                 }
                 if (now - m_LastFlush >= TickInterval)
                 {
+                    float dt = now - m_LastFlush;
                     m_LastFlush = now;
+                    m_Rooms.ForEach(r => DriveFakes(r, dt));
                     m_Rooms.ForEach(Flush);
                 }
                 foreach (Session s in m_Sessions.ToList())
@@ -258,16 +260,27 @@ namespace GameServer
             return room;
         }
 
-        private static ServerCar NewCar(ServerRoom room, int carType, int seats, Vector3 pos, Quaternion rot, string[] parts)
+        // The damage parts of each car type, as a real server knows them: the names of the spawned car's Damagables
+        // and their health (host/Prefabs/CarPrefab.cs).
+        public static readonly Dictionary<int, Dictionary<string, float>> CarParts = new Dictionary<int, Dictionary<string, float>>
+        {
+            { 0, new Dictionary<string, float> { { "Jeep(Clone)", 500f } } }
+        };
+
+        // Parts named in the admin's car command stand instead of the type's (100 health where the type has no such part).
+        private ServerCar NewCar(ServerRoom room, int carType, int seats, Vector3 pos, Quaternion rot, string[] parts)
         {
             int index = room.Cars.Count;
+            Dictionary<string, float> known = CarParts.ContainsKey(carType) ? CarParts[carType] : new Dictionary<string, float>();
+            parts = parts.Length > 0 ? parts : known.Keys.ToArray();
             ServerCar car = new ServerCar
             {
-                CarType = carType, CarIndex = index, Position = pos, Rotation = rot, SeatNetIndices = new int[seats], Occupants = new byte[seats], PartNames = parts
+                CarType = carType, CarIndex = index, Position = pos, Rotation = rot, SeatNetIndices = new int[seats], Occupants = new byte[seats], PartNames = parts,
+                MovedAt = Clock()
             };
             for (int i = 0; i < parts.Length; i++)
             {
-                car.Parts[(byte)i] = 100f;
+                car.Parts[(byte)i] = known.ContainsKey(parts[i]) ? known[parts[i]] : 100f;
             }
             for (int i = 0; i < seats; i++)
             {
@@ -684,11 +697,14 @@ namespace GameServer
             }
         }
 
-        private static void MoveCar(ServerRoom room, int carIndex, Vector3 pos, Quaternion rot)
+        private void MoveCar(ServerRoom room, int carIndex, Vector3 pos, Quaternion rot)
         {
             ServerCar car = room.Cars.Find(c => c.CarIndex == carIndex);
             if (car != null)
             {
+                float now = Clock();
+                car.Velocity = now > car.MovedAt ? (pos - car.Position) / (now - car.MovedAt) : car.Velocity;
+                car.MovedAt = now;
                 car.Position = pos;
                 car.Rotation = rot;
             }
