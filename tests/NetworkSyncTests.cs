@@ -115,7 +115,7 @@ namespace Tests
             ToMatchWithBob();
             Do("server chunk enter 0", "server seat 1 0 0", "server state started", "step 5", "server drive 1 100 111 -18 0 1", "step 120");
             Assert.Contains(Debug.Lines, l => l.StartsWith("Damaging PLayer Index: 0") && l.EndsWith("Specific Owner: 1"));
-            Assert.Matches(@"health [1-9]\d?\b", Run("state").Single());
+            Assert.Matches(@"^state: .* health [1-9]\d?\b", Run("state").First());
         }
 
         // Five updates waiting at once are thrown away (ClientUpdateQueueHandler's threshold).
