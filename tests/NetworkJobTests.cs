@@ -21,15 +21,14 @@ namespace Tests
             Assert.True(Shows("2 ALIVE"));
         }
 
+        // O sends a ping message to the game server (its PING_OBJECT answer logs the time); P logs Photon's round trip.
         [Fact]
-        public void G35_APingObjectLogsThePingInMilliseconds()
+        public void G35_OPingsTheGameServerAndPLogsTheRoundTrip()
         {
             ToMatch();
-            string sent = Run("server ping").Single();
-            Assert.StartsWith("server: ping ", sent);
-            PingHandler.AddPingMessage(int.Parse(sent.Substring("server: ping ".Length)));
-            Do("wait 0.1");
-            Assert.Contains(Debug.Lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"Ping: \d+(\.\d+)? ms"));
+            Do("key O", "step 5", "key P");
+            Assert.Contains(Debug.Lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^Ping: \d+(\.\d+)? ms$"));
+            Assert.Contains(Debug.Lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^Ping: \d+$"));
         }
 
         [Fact]
@@ -247,8 +246,9 @@ namespace Tests
         {
             ToMatchWithBob();
             PickUpFromServer(ItemPrefabs.Vest);
-            Assert.Equal(Me.m_characterGearHandler.GetAllGearIndices(), ServerSide(0).Gear);
-            Assert.Equal(4, ServerSide(0).Gear[2 * (int)Gear.GearType.ARMOR]);
+            int[] gear = Me.m_characterGearHandler.GetAllGearIndices();
+            Assert.Equal(4, gear[2 * (int)Gear.GearType.ARMOR]);
+            Assert.Matches("(?m)^0 .* gear " + string.Join(",", gear) + " ", Run("server players").Single());
             Do("server move 1 0 1 3", "step 5", "server gear 1 0 2 1 3 -1 -1 -1 -1 -1 -1 -1 -1", "step 2");
             Assert.Equal(new[] { 0, 2, 1, 3, -1, -1, -1, -1, -1, -1, -1, -1 }, Body("Bob").m_characterGearHandler.GetAllGearIndices());
         }
