@@ -3,10 +3,22 @@ using System;
 
 namespace UnityEngine
 {
+    // Of two colliders' combine modes the one later in Average, Minimum, Multiply, Maximum is used.
+    public enum PhysicMaterialCombine
+    {
+        Average = 0,
+        Multiply = 1,
+        Minimum = 2,
+        Maximum = 3
+    }
+
+    // A collider without one acts as with a new one: 0.6 dynamic and static friction, combined by their average.
     public class PhysicMaterial : Object
     {
         public float dynamicFriction = 0.6f;
+        public float staticFriction = 0.6f;
         public float bounciness;
+        public PhysicMaterialCombine frictionCombine;
     }
 
     public abstract class Collider : Component
@@ -52,6 +64,8 @@ namespace UnityEngine
                     {
                         copy.name = m_SharedMaterial.name + " (Instance)";
                         copy.dynamicFriction = m_SharedMaterial.dynamicFriction;
+                        copy.staticFriction = m_SharedMaterial.staticFriction;
+                        copy.frictionCombine = m_SharedMaterial.frictionCombine;
                         copy.bounciness = m_SharedMaterial.bounciness;
                     }
                     m_SharedMaterial = copy;

@@ -622,13 +622,14 @@ namespace UnityEngine
             {
                 float e = (Bounciness(a.collider) + Bounciness(b.collider)) * 0.5f;
                 j = -(1f + e) * approach / sum;
+                Vector3 p = n * j + Friction(a.collider, b.collider, va - vb - n * approach, j, sum);
                 for (int i = 0; dynA && i < movedA.Count; i++)
                 {
-                    movedA[i].SetVelocityInternal(movedA[i].velocity + n * (j * ia));
+                    movedA[i].SetVelocityInternal(movedA[i].velocity + p * ia);
                 }
                 for (int i = 0; dynB && i < movedB.Count; i++)
                 {
-                    movedB[i].SetVelocityInternal(movedB[i].velocity - n * (j * ib));
+                    movedB[i].SetVelocityInternal(movedB[i].velocity - p * ib);
                 }
             }
             if (separation < 0f)
@@ -655,6 +656,45 @@ namespace UnityEngine
             Collision forB = new Collision(ca, a.body, new ContactPoint[] { new ContactPoint(point, -n, cb, ca, separation) }, va - vb, -n * j);
             messages.Add(() => Send(ca, message, forA));
             messages.Add(() => Send(cb, message, forB));
+        }
+
+        // Coulomb friction on a's side against the slip (a's velocity off the normal relative to b's): the slip
+        // stops when that takes at most the static friction times the normal impulse, else the dynamic friction
+        // times it slows it down.
+        private static Vector3 Friction(Collider a, Collider b, Vector3 slip, float normalImpulse, float inverseMass)
+        {
+            float speed = slip.magnitude;
+            if (speed < 1e-6f)
+            {
+                return Vector3.zero;
+            }
+            PhysicMaterial ma = a.sharedMaterial != null ? a.sharedMaterial : s_DefaultMaterial;
+            PhysicMaterial mb = b.sharedMaterial != null ? b.sharedMaterial : s_DefaultMaterial;
+            PhysicMaterialCombine mode = CombineRank(ma.frictionCombine) >= CombineRank(mb.frictionCombine) ? ma.frictionCombine : mb.frictionCombine;
+            float stop = speed / inverseMass;
+            if (stop <= Combine(mode, ma.staticFriction, mb.staticFriction) * normalImpulse)
+            {
+                return slip * (-stop / speed);
+            }
+            return slip * (-Combine(mode, ma.dynamicFriction, mb.dynamicFriction) * normalImpulse / speed);
+        }
+
+        private static readonly PhysicMaterial s_DefaultMaterial = new PhysicMaterial();
+
+        private static int CombineRank(PhysicMaterialCombine mode)
+        {
+            return mode == PhysicMaterialCombine.Average ? 0 : mode == PhysicMaterialCombine.Minimum ? 1 : mode == PhysicMaterialCombine.Multiply ? 2 : 3;
+        }
+
+        private static float Combine(PhysicMaterialCombine mode, float x, float y)
+        {
+            switch (mode)
+            {
+                case PhysicMaterialCombine.Minimum: return Mathf.Min(x, y);
+                case PhysicMaterialCombine.Multiply: return x * y;
+                case PhysicMaterialCombine.Maximum: return Mathf.Max(x, y);
+                default: return (x + y) * 0.5f;
+            }
         }
 
         private static float Bounciness(Collider c)
