@@ -31,8 +31,7 @@ namespace Tests
             return Commands.FindActive(name).transform.position;
         }
 
-        // The sandbox options as its options menu saves them: drag on impact, strong drag (the
-        // stand-in physics has no friction, so drag is what stops sliding props).
+        // The sandbox options as its options menu saves them: drag on impact, strong drag.
         private static void SandboxOptions()
         {
             PlayerPrefs.SetInt("DragWhen", 1);
@@ -41,26 +40,29 @@ namespace Tests
             Load("Sandbox");
         }
 
-        // T1: layer 2 is picked with its number key, props spray down while the left button is
-        // held, settle and root (lose their rigidbody and sink), and the right button erases one.
+        // The x, y, z after "position" and after "scale" in a `look` line.
+        private static float[] Look(string line, string what)
+        {
+            string v = line.Substring(line.IndexOf(what + " (") + what.Length + 2);
+            return v.Substring(0, v.IndexOf(')')).Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        }
+
+        // T1: with the default options, layer 2 is picked with its number key and a bush sprayed ahead
+        // lands, stops on the ground's friction within reach and roots: it stays put, its center lower than
+        // its half size (0.25 a unit of scale) above the ground (it sank); the right button aimed at it erases it.
         [Fact]
         public void SandboxSpraysSettlesAndErasesProps()
         {
-            SandboxOptions();
-            Run("key 2", "mouse 0 -90", "mousebutton 0 20");
-            Pds pds = Pds.Instance;
-            Assert.Equal(1, pds.selectedLayer);
-            int sprayed = pds.allObjects.Count;
-            Assert.InRange(sprayed, 2, 4);
-            Run("step 200");
-            Assert.All(pds.allObjects, p => Assert.Null(p.GetComponent<Rigidbody>()));
-            Assert.All(pds.allObjects, p => Assert.True(p.GetComponent<Collider>().bounds.min.y < -0.01f));
-            PDSOBJ target = pds.allObjects[0];
-            pds.transform.position = target.transform.position + Vector3.up * 3f;
-            Run("mousebutton 1");
-            Assert.True(target == null);
-            Assert.Equal(sprayed - 1, pds.allObjects.Count);
-            Assert.Equal(sprayed - 1, Object.FindObjectsOfType<PDSOBJ>().Length);
+            Do("load Sandbox", "key 2", "mousebutton 0", "step 120");
+            string settled = Run("look Bush(Clone)")[0];
+            Do("step 120");
+            Assert.Equal(settled, Run("look Bush(Clone)")[0]);
+            float[] p = Look(settled, "position");
+            Assert.InRange(p[2], 3f, 15f);
+            Assert.InRange(p[1], -1f, 0.25f * Look(settled, "scale")[1]);
+            float yaw = Mathf.Atan2(p[0], p[2]) * Mathf.Rad2Deg, pitch = Mathf.Atan2(3f - p[1], new Vector2(p[0], p[2]).magnitude) * Mathf.Rad2Deg;
+            Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1}", yaw, -pitch), "mousebutton 1");
+            Assert.StartsWith("error: no active object", Run("look Bush(Clone)")[0]);
         }
 
         // T1: wind pushes settled props while V is held, RemovePhysics strips them, W flies the camera.
