@@ -105,7 +105,9 @@ namespace Host
                     Game.Frames(1);
                     break;
                 case "drag":
-                    Drag(FindActive(args[0]), FindActive(args[1]));
+                    // Names may hold spaces ("Item VEST"): the first split where both halves name an active object.
+                    int split = Enumerable.Range(1, args.Length - 1).FirstOrDefault(i => Named(string.Join(" ", args.Take(i))) != null && Named(string.Join(" ", args.Skip(i))) != null);
+                    Drag(FindActive(string.Join(" ", args.Take(Math.Max(split, 1)))), FindActive(string.Join(" ", args.Skip(Math.Max(split, 1)))));
                     break;
                 case "type":
                     TypeInto(args[0], Rest(line, 2));
@@ -159,11 +161,16 @@ namespace Host
             return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
         }
 
-        public static GameObject FindActive(string name)
+        private static GameObject Named(string name)
         {
-            GameObject found = Object.FindObjectsOfType<Transform>()
+            return Object.FindObjectsOfType<Transform>()
                 .Select(t => t.gameObject)
                 .FirstOrDefault(g => g.activeInHierarchy && string.Equals(g.name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public static GameObject FindActive(string name)
+        {
+            GameObject found = Named(name);
             if (found == null)
             {
                 throw new InvalidOperationException("no active object named '" + name + "'");
@@ -222,9 +229,13 @@ namespace Host
             }
             Input.SetMousePosition(to.transform.position);
             data.position = to.transform.position;
-            foreach (IPointerEnterHandler handler in Handlers<IPointerEnterHandler>(to))
+            // As the event system does, the enter goes to TO and each parent up to one that FROM shares.
+            for (Transform over = to.transform; over != null && !from.transform.IsChildOf(over); over = over.parent)
             {
-                handler.OnPointerEnter(data);
+                foreach (IPointerEnterHandler handler in Handlers<IPointerEnterHandler>(over.gameObject))
+                {
+                    handler.OnPointerEnter(data);
+                }
             }
             Game.Frames(1);
             Input.SetMouseButton(0, false);

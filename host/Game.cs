@@ -78,6 +78,13 @@ namespace Host
                 player = string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}) health {3:F0} holding {4}",
                     position.x, position.y, position.z, death != null ? death.health : 0f,
                     holding != null && holding.heldObject != null ? holding.heldObject.name : "nothing");
+                // The worn gear's damage factors (EquipableGear, 1 with none).
+                Player me = Player.localPlayer;
+                if (me.bodyDamagable != null && me.headDamagable != null)
+                {
+                    player += string.Format(CultureInfo.InvariantCulture, " armour {0:F2} helmet {1:F2}", me.bodyDamagable.armorFactor, me.headDamagable.armorFactor);
+                }
+                player += death != null && death.dead ? " dead" : death != null && death.isDown ? " down" : string.Empty;
             }
             Camera camera = Camera.main;
             return "state: scene " + SceneManager.GetActiveScene().name + " | connection " + connection + " | player " + player +

@@ -31,5 +31,47 @@ namespace Tests
             Lay(name);
             Run("key F");
         }
+
+        // Strafes left from the spawn to the first row of items (to x -2.4): the bat, grenade, bandage, vest, laser,
+        // orb and a revolver lie within the inventory screen's nearby reach.
+        protected static void ToFirstRow()
+        {
+            Do("down A", "step 70", "up A", "step 20");
+        }
+
+        // Then back to the guns' corner (z -2.5): the rifle, the pistol and its ammo, the red dot and both revolvers.
+        protected static void ToGuns()
+        {
+            ToFirstRow();
+            Do("down S", "step 65", "up S", "step 20");
+        }
+
+        // Opens the inventory screen, takes each named item from the nearby list with a right click, closes it.
+        protected static void Take(params string[] items)
+        {
+            Do("key Tab", "step 5");
+            foreach (string item in items)
+            {
+                Do("rightclick Item " + item, "step 5");
+            }
+            Do("key Tab");
+        }
+
+        protected static string State()
+        {
+            return Run("state")[0];
+        }
+
+        // The `other:` line of the named player.
+        protected static string Other(string name)
+        {
+            return Run("state").Single(l => l.StartsWith("other: " + name + " "));
+        }
+
+        protected static float Health(string line)
+        {
+            string rest = line.Substring(line.IndexOf(" health ") + 8);
+            return float.Parse(rest.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }

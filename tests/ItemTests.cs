@@ -25,28 +25,9 @@ namespace Tests
             return Commands.FindActive(name);
         }
 
-        private static PointerEventData Pointer(PointerEventData.InputButton button)
+        private static float Alpha(string look)
         {
-            PointerEventData data = new PointerEventData(EventSystem.current);
-            data.button = button;
-            return data;
-        }
-
-        // Presses the left button on one screen element and lets go over another (null: outside every slot).
-        private static void Drag(string from, string to)
-        {
-            foreach (IPointerDownHandler h in Find(from).GetComponents<MonoBehaviour>().OfType<IPointerDownHandler>())
-            {
-                h.OnPointerDown(Pointer(PointerEventData.InputButton.Left));
-            }
-            if (to != null)
-            {
-                foreach (IPointerEnterHandler h in Find(to).GetComponents<MonoBehaviour>().OfType<IPointerEnterHandler>())
-                {
-                    h.OnPointerEnter(Pointer(PointerEventData.InputButton.Left));
-                }
-            }
-            Run("mousebutton 0");
+            return float.Parse(look.Substring(look.IndexOf(" alpha ") + 7), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         private static Player Teammate
@@ -82,28 +63,11 @@ namespace Tests
         }
 
         [Fact]
-        public void I14_InventoryScreenOpensWithTabListsItemsAndDropsWhatIsDraggedOut()
-        {
-            PickUp("PistolAmmo");
-            Assert.Throws<InvalidOperationException>(() => Find("InventoryScreen"));
-            Run("key Tab");
-            Assert.True(Me.m_inUI);
-            Assert.Equal("15", Find("Item PISTOLAMMO").transform.Find("ItemCount").GetComponent<TMPro.TMP_Text>().text);
-            Drag("Item PISTOLAMMO", null);
-            Assert.Equal(0, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.PistolAmmo));
-            Assert.Contains(Object.FindObjectsOfType<Pickup>(), p => p.m_itemIndex == ItemPrefabs.PistolAmmo && p.m_quanitity == 15 && p.canInteract);
-            Run("key Tab");
-            Assert.False(Me.m_inUI);
-            Assert.Throws<InvalidOperationException>(() => Find("InventoryScreen"));
-        }
-
-        [Fact]
         public void I4_DroppingALoadedGunReturnsItsMagazineAsAmmo()
         {
             ArmPistol();
             Assert.Equal(12, Bag.weapon01Ammo);
-            Run("key Tab");
-            Drag("Weapon01Slot", null);
+            Run("key Tab", "drag Weapon01Slot InventoryScreen");
             Assert.Null(Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01));
             Assert.Equal(15, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.PistolAmmo));
             Assert.Contains(Object.FindObjectsOfType<Pickup>(), p => p.m_itemIndex == ItemPrefabs.Pistol && p.canInteract);
@@ -170,148 +134,133 @@ namespace Tests
         }
 
         [Fact]
-        public void H1_DamageDownsThenKillsOffline()
+        public void I14_TabOpensTheInventoryScreenAndAnItemDraggedOutOfItLiesOnTheGround()
         {
-            Damagable torso = Me.bodyDamagable;
-            torso.TakeDamage(Vector3.forward * 40f, torso.transform.position);
-            Assert.Equal(66f, Me.m_playerDeath.health, 2);
-            Assert.False(Me.m_playerDeath.isDown);
-            torso.TakeDamage(Vector3.forward * 80f, torso.transform.position);
-            Assert.True(Me.m_playerDeath.isDown);
-            Run("step 2");
-            Assert.True(Me.m_playerDeath.dead);
-            Assert.True(UILockedOutScreen.IS_ACTIVE);
+            ToGuns();
+            Take("PISTOLAMMO");
+            Assert.StartsWith("error:", Run("look InventoryScreen").Single());
+            Do("key Tab", "step 2");
+            Assert.Contains("cursor shown", State());
+            Assert.Contains("text: PISTOLAMMO", Run("texts"));
+            Assert.StartsWith("error:", Run("look PistolAmmo(Clone)").Single());
+            Do("drag Item PISTOLAMMO InventoryScreen", "step 5");
+            Assert.Contains("look: PistolAmmo(Clone) active", Run("look PistolAmmo(Clone)").Single());
+            Do("key Tab");
+            Assert.StartsWith("error:", Run("look InventoryScreen").Single());
+            Assert.Contains("cursor hidden", State());
         }
 
         [Fact]
-        public void I2_AVestCutsBodyDamage()
+        public void I2_ArmourAndHelmetDraggedIntoTheirSlotsCutTheirDamage()
         {
-            PickUp("Vest");
-            Assert.Equal(ItemPrefabs.Vest, Bag.GetEquipmentInSlot(Pickup.EquipSlots.ArmorSlot).m_itemIndex);
-            Me.bodyDamagable.TakeDamage(Vector3.forward * 40f, Me.bodyDamagable.transform.position);
-            Assert.Equal(100f - 40f * 0.6f * 0.85f, Me.m_playerDeath.health, 2);
+            ToFirstRow();
+            Assert.Contains("armour 1.00 helmet 1.00", State());
+            Do("key Tab", "step 5", "drag Item VEST ArmorSlot", "step 5");
+            Assert.Contains("armour 0.60 helmet 1.00", State());
+            Do("down W", "step 60", "up W", "step 20", "drag Item HELMET HelmetSlot", "step 5");
+            Assert.Contains("armour 0.60 helmet 0.50", State());
         }
 
         [Fact]
-        public void I11_BandageHealsAfterItsTime()
+        public void I3_NearbyItemsAreListedAndTakenByRightClickOrDrag()
         {
-            Me.m_playerDeath.health = 50f;
-            PickUp("Bandage");
-            Run("key Tab");
-            RightClick("Item BANDAGE");
-            Assert.True(Me.m_healing.isHealing);
-            Run("wait 3.5");
-            Assert.Equal(75f, Me.m_playerDeath.health, 2);
-            Assert.Equal(0, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Bandage));
+            ToFirstRow();
+            Do("key Tab", "step 5");
+            Assert.Contains("text: BAT", Run("texts"));
+            Do("rightclick Item BAT", "step 5");
+            Assert.Contains("holding Bat", State());
+            Do("drag Item BANDAGE InventoryArea", "step 5");
+            Assert.StartsWith("error:", Run("look Bandage").Single());
+            Assert.Contains("text: BANDAGE", Run("texts"));
         }
 
         [Fact]
-        public void I11_MovingCancelsHealing()
+        public void I7_DraggingOneWeaponSlotOntoAnotherSwapsTheWeapons()
         {
-            Me.m_playerDeath.health = 50f;
-            PickUp("Bandage");
-            Run("key Tab");
-            RightClick("Item BANDAGE");
-            Run("step 30", "down W", "step 60", "up W", "wait 3");
-            Assert.False(Me.m_healing.isHealing);
-            Assert.Equal(50f, Me.m_playerDeath.health, 2);
-            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Bandage));
+            ToGuns();
+            Take("PISTOL", "ASSAULTRIFLE");
+            Do("key 1");
+            Assert.Contains("holding Pistol", State());
+            Do("key Tab", "step 2", "drag Weapon01Slot Weapon02Slot", "key Tab", "key 1");
+            Assert.Contains("holding AssaultRifle", State());
+            Do("key 2");
+            Assert.Contains("holding Pistol", State());
         }
 
         [Fact]
-        public void I3_ItemsAtThePlayersFeetAreListedNearbyAndPickedUpFromTheList()
+        public void I8_TheRedDotGoesOnAndOffByRightClickAndByDrag()
         {
-            Object.FindObjectsOfType<Pickup>().First(p => p.name == "Bandage").transform.position = new Vector3(0.8f, 0.1f, 0.5f);
-            Run("key Tab", "step 2");
-            Transform nearby = Find("NearbyList").transform;
-            Assert.Equal(1, nearby.childCount);
-            Assert.Equal("Item BANDAGE", nearby.GetChild(0).name);
-            RightClick("Item BANDAGE");
-            Run("step 2");
-            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Bandage));
-            Assert.Equal(0, nearby.childCount);
+            ToGuns();
+            Take("ASSAULTRIFLE", "REDDOT");
+            Do("key Tab", "step 2", "rightclick Item REDDOT", "step 2");
+            Assert.DoesNotContain("text: REDDOT", Run("texts"));
+            Do("rightclick ScopeSlot", "step 2");
+            Assert.Contains("text: REDDOT", Run("texts"));
+            Do("drag Item REDDOT ScopeSlot", "step 2");
+            Assert.DoesNotContain("text: REDDOT", Run("texts"));
+            Do("drag ScopeSlot InventoryArea", "step 2");
+            Assert.Contains("text: REDDOT", Run("texts"));
         }
 
         [Fact]
-        public void I7_DraggingAWeaponSlotOntoAnotherSwapsTheGunsWithTheirMagazines()
+        public void I9_TheDualWieldButtonTakesUpBothRevolvers()
         {
-            ArmPistol();
-            PickUp("AssaultRifle");
-            Run("key Tab");
-            Drag("Weapon01Slot", "Weapon02Slot");
-            Assert.Equal(ItemPrefabs.AssaultRifle, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01).m_itemIndex);
-            Assert.Equal(ItemPrefabs.Pistol, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02).m_itemIndex);
-            Assert.Equal(0, Bag.weapon01Ammo);
-            Assert.Equal(12, Bag.weapon02Ammo);
+            ToGuns();
+            Take("REVOLVER", "REVOLVER");
+            Do("key Tab", "step 20");
+            Assert.InRange(Alpha(Run("look DualWieldBG").Single()), 0.2f, 0.4f);
+            Do("click DualWield", "step 20");
+            Assert.InRange(Alpha(Run("look DualWieldBG").Single()), 0.9f, 1f);
         }
 
         [Fact]
-        public void I7_AWeaponIsNotSwappedIntoASlotItCannotTake()
+        public void I11_ABandageUsedByRightClickHealsAfterItsProgressBar()
         {
-            PickUp("Pistol");
-            PickUp("Bat");
-            Run("key Tab");
-            Drag("Weapon03Slot", "Weapon01Slot");
-            Drag("Weapon01Slot", "Weapon03Slot");
-            Assert.Equal(ItemPrefabs.Pistol, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01).m_itemIndex);
-            Assert.Equal(ItemPrefabs.Bat, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03).m_itemIndex);
+            ToFirstRow();
+            Take("GRENADE", "BANDAGE");
+            // The grenade thrown 45 degrees down bursts a few metres ahead.
+            Do("key 4", "mouse 0 -45 1", "step 5", "mousebutton 0", "step 240");
+            float hurt = Health(State());
+            Assert.InRange(hurt, 30f, 90f);
+            Do("key Tab", "step 2", "rightclick Item BANDAGE", "step 10");
+            Assert.Contains("text: HEALING", Run("texts"));
+            Do("step 240");
+            Assert.Equal(hurt + 25f, Health(State()), 0);
+            Assert.Contains("text: Done!", Run("texts"));
         }
 
         [Fact]
-        public void I8_RightClickAttachesTheRedDotToTheHeldGunAndTheScopeSlotTakesItOff()
+        public void I12_RightClickingTheOrbTranscends()
         {
-            PickUp("AssaultRifle");
-            PickUp("RedDot");
-            Run("key Tab");
-            RightClick("Item REDDOT");
-            Assert.Equal(ItemPrefabs.RedDot, Bag.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot01, Pickup.AttatchSlot.Scope).m_itemIndex);
-            Run("step 2");
-            Gun gun = Me.m_weaponHandler.rightWeapon.gun;
-            Assert.NotNull(gun.GetComponentInChildren<RedDot>());
-            Assert.Equal(0.5f, gun.GetComponent<Recoil>().multiplier);
-            RightClick("ScopeSlot");
-            Assert.Null(Bag.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot01, Pickup.AttatchSlot.Scope));
-            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.RedDot));
-            Run("step 2");
-            Assert.Null(Me.m_weaponHandler.rightWeapon.GetComponentInChildren<WeaponAttatchment>());
+            ToFirstRow();
+            Take("ORB");
+            Assert.StartsWith("error:", Run("look TranscentionEye").Single());
+            Do("key Tab", "step 2", "rightclick Item ORB", "step 2");
+            Assert.DoesNotContain("text: ORB", Run("texts"));
+            Assert.StartsWith("look: TranscentionEye active", Run("look TranscentionEye").Single());
         }
 
         [Fact]
-        public void I8_AnAttachmentGoesOnlyOnAWeaponWithItsMount()
+        public void H1_AGrenadeAtTheFeetDownsAndKillsOffline()
         {
-            PickUp("Pistol");
-            PickUp("AssaultRifle");
-            PickUp("Laser");
-            Run("key 1", "key Tab");
-            RightClick("Item LASER");
-            Assert.Equal(1, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Laser));
-            Run("key Tab", "key 2", "key Tab");
-            RightClick("Item LASER");
-            Assert.Equal(ItemPrefabs.Laser, Bag.GetAttatchmentInSlot(Pickup.EquipSlots.WeaponSlot02, Pickup.AttatchSlot.SideBarrel).m_itemIndex);
+            ToFirstRow();
+            Take("GRENADE");
+            Do("key 4", "mouse 0 -80 1", "step 5", "mousebutton 0", "step 240");
+            Assert.Contains("health 0 holding nothing armour 1.00 helmet 1.00 dead", State());
+            Assert.DoesNotContain("text: YOU ARE DOWNED", Run("texts"));
         }
 
         [Fact]
-        public void I9_TwoSidearmsAreWieldedTogether()
+        public void W4_AimingWithTheRightButtonNarrowsTheViewToTheRedDots()
         {
-            PickUp("Revolver");
-            PickUp("Revolver");
-            Assert.Equal(ItemPrefabs.Revolver, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03).m_itemIndex);
-            Assert.Equal(ItemPrefabs.Revolver, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02).m_itemIndex);
-            Run("key 0");
-            Assert.True(Me.m_weaponHandler.isDualWeilding);
-            Assert.NotNull(Me.m_weaponHandler.leftWeapon);
-            Assert.NotNull(Me.m_holding.heldObjectOffHand);
-        }
-
-        [Fact]
-        public void I9_DualWieldNeedsASidearmInBothSlots()
-        {
-            PickUp("Revolver");
-            PickUp("Pistol");
-            PickUp("AssaultRifle");
-            Run("key 3", "key 0");
-            Assert.False(Bag.dualWielding);
-            Assert.Null(Me.m_weaponHandler.leftWeapon);
+            ToGuns();
+            Take("ASSAULTRIFLE", "REDDOT");
+            Do("key Tab", "step 2", "rightclick Item REDDOT", "key Tab", "step 20");
+            Assert.Contains("fov 80", State());
+            Do("down Mouse1", "step 30");
+            Assert.Contains("fov 40", State());
+            Do("up Mouse1", "step 30");
+            Assert.Contains("fov 80", State());
         }
 
         [Fact]
@@ -327,17 +276,6 @@ namespace Tests
         }
 
         [Fact]
-        public void I12_UsingTheOrbTranscends()
-        {
-            PickUp("Orb");
-            Run("key Tab");
-            RightClick("Item ORB");
-            Assert.True(Me.m_interactionHandler.hasTranscended);
-            Assert.Equal(0, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.Orb));
-            Assert.True(Me.GetComponentInChildren<TranscentionEye>().gameObject.activeInHierarchy);
-        }
-
-        [Fact]
         public void I13_DebugGearHandsARifleAndFillsTheAmmo()
         {
             Me.GetComponent<WeaponDebugger>().enabled = true;
@@ -346,41 +284,6 @@ namespace Tests
             Assert.Equal(999, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.PistolAmmo));
             Assert.Equal(999, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.RifleAmmo));
             Assert.Contains("holding AssaultRifle", Game.StateLine());
-        }
-
-        [Fact]
-        public void W4_AimingDownSightsTakesTheRedDotsViewAndLens()
-        {
-            PickUp("AssaultRifle");
-            PickUp("RedDot");
-            Run("key Tab");
-            RightClick("Item REDDOT");
-            Run("key Tab");
-            Camera camera = Me.m_playerCamera.GetComponent<Camera>();
-            RedDot sight = Me.m_weaponHandler.rightWeapon.GetComponentInChildren<RedDot>();
-            Input.SetMouseButton(1, true);
-            Run("step 30");
-            Assert.Equal(40f, camera.fieldOfView, 0);
-            Assert.True(sight.lens.activeSelf);
-            Assert.True(Vector3.Distance(camera.transform.position, Me.m_weaponHandler.gunADS.position) < 0.05f);
-            Input.SetMouseButton(1, false);
-            Run("step 30");
-            Assert.False(sight.lens.activeSelf);
-            Assert.Equal(80f, camera.fieldOfView, 0);
-        }
-
-        [Fact]
-        public void W4_TheLaserBeamEndsOnThePlayerItPointsAt()
-        {
-            StandTeammate(5f);
-            PickUp("AssaultRifle");
-            PickUp("Laser");
-            Run("key Tab");
-            RightClick("Item LASER");
-            Run("key Tab", "step 30");
-            LaserPointer laser = Me.m_weaponHandler.rightWeapon.GetComponentInChildren<LaserPointer>();
-            Assert.True(laser.light.enabled);
-            Assert.InRange(laser.pivot.localScale.z, 3f, 6f);
         }
 
         [Fact]

@@ -38,34 +38,25 @@ namespace Tests
             Run("key R", "step 60");
         }
 
-        // Stands the teammate at a spot in front of the player.
-        private static Player StandTeammate(float z)
+        [Fact]
+        public void W5_ABatSwingHurtsTheTeammateInFront()
         {
-            Player mate = Teammate;
-            mate.transform.position = new Vector3(0f, 0f, z);
-            Run("step 2");
-            return mate;
+            // Turns right to face the teammate (2 m to the right), backs to the items' row, takes the bat and walks up to him.
+            Do("mouse 29.3 0 1", "down S", "step 70", "up S", "step 20");
+            Take("BAT");
+            Do("down W", "step 75", "up W", "step 40");
+            Assert.Contains("health 100", Other("Teammate"));
+            Do("mousebutton 0", "step 40");
+            Assert.InRange(Health(Other("Teammate")), 1f, 99f);
         }
 
         [Fact]
-        public void W5_BatSwingHurtsThePlayerInFront()
+        public void W6_PunchesHurtTheTeammateInFront()
         {
-            Player mate = StandTeammate(1f);
-            PickUp("Bat");
-            // The hand grabs the bat and its cooldown runs out before the swing.
-            Run("step 60");
-            Assert.False(Me.m_holding.isGrabbing);
-            Assert.Equal(100f, mate.m_playerDeath.health);
-            Run("mousebutton 0", "step 40");
-            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
-        }
-
-        [Fact]
-        public void W6_PunchHurtsThePlayerInFront()
-        {
-            Player mate = StandTeammate(0.8f);
-            Run("mousebutton 0", "step 30");
-            Assert.True(mate.m_playerDeath.health < 100f, "health " + mate.m_playerDeath.health);
+            // A step ahead, so that the right fist lines up with him once turned to him (2 m to the right); then up to him.
+            Do("down W", "step 9", "up W", "step 20", "mouse 29.3 0 1", "step 10", "down W", "step 20", "up W", "step 30");
+            Do("mousebutton 0", "step 30", "mousebutton 0", "step 30");
+            Assert.InRange(Health(Other("Teammate")), 1f, 99f);
         }
 
         [Fact]

@@ -67,7 +67,6 @@ namespace Host
             InteractionHandler interaction = root.AddComponent<InteractionHandler>();
             interaction.groundLayerMask = groundMask;
             interaction.m_throwingMask = groundMask;
-            root.AddComponent<GroundPickup>().layerMask = -1;
             root.AddComponent<Healing>();
             root.AddComponent<ReachOutBehaviour>();
             root.AddComponent<Resurection>();
@@ -103,6 +102,8 @@ namespace Host
             PrefabKit.Box(hip.gameObject, new Vector3(0.4f, 0.25f, 0.25f));
             SceneKit.Set(hip.GetComponent<Hip>(), "m_groundMask", groundMask);
             hip.gameObject.AddComponent<MakeSureIDontGoThroughThings>().mask = groundMask;
+            // Looks for items around the feet (1 m below the hip), where the player walks.
+            hip.gameObject.AddComponent<GroundPickup>().layerMask = -1;
             Rigidbody torso = Part<Torso>("Torso", hip.transform, new Vector3(0f, 0.45f, 0f), hip, 12f, playerLayer);
             PrefabKit.Box(torso.gameObject, new Vector3(0.5f, 0.5f, 0.3f));
             Torso torsoMarker = torso.GetComponent<Torso>();

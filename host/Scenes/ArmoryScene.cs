@@ -165,6 +165,8 @@ namespace Host
             UIDualWieldButton dualButton = dual.AddComponent<UIDualWieldButton>();
             dualButton.m_backgroundImages = new[] { SceneKit.Image("DualWieldBG", dual.transform, new Vector2(32f, 32f)) };
             dualButton.m_lines = new RawImage[0];
+            dualButton.m_offColor = new Color(1f, 1f, 1f, 0.3f);
+            dualButton.m_onColor = Color.white;
             GameObject inventoryArea = SceneKit.UI("InventoryArea", screen.transform);
             UIItemSlot inventorySlot = inventoryArea.AddComponent<UIItemSlot>();
             inventorySlot.slot = InventoryUI.DragDropSlot.Inventory;
