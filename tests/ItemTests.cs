@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using Host;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using Xunit.Abstractions;
 using Object = UnityEngine.Object;
