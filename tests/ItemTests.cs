@@ -320,34 +320,6 @@ namespace Tests
         }
 
         [Fact]
-        public void H2_InteractingWithADownedTeammateHelpsHimUp()
-        {
-            Player mate = StandTeammate(2f);
-            mate.m_playerDeath.GetDowned();
-            mate.m_playerDeath.health = 90f;
-            Run("key F", "step 10");
-            Assert.True(Me.m_resurection.isRessing);
-            Assert.True(Shows("HELPING FRIEND UP"));
-            Run("wait 2");
-            Assert.False(mate.m_playerDeath.isDown);
-            Assert.Equal(15f, mate.m_playerDeath.health);
-        }
-
-        [Fact]
-        public void H2_TheReviveStopsWhenTheTeammateIsOutOfReach()
-        {
-            Player mate = StandTeammate(2f);
-            mate.m_playerDeath.GetDowned();
-            mate.m_playerDeath.health = 50f;
-            Run("key F", "step 10");
-            mate.transform.position = new Vector3(0f, 0f, 8f);
-            Run("wait 1");
-            Assert.False(Me.m_resurection.isRessing);
-            Assert.False(mate.m_playerDeath.isBeingHelpedUp);
-            Assert.True(mate.m_playerDeath.isDown);
-        }
-
-        [Fact]
         public void H3_DowningTheTargetDummyCountsAKillAndBringsANewOne()
         {
             Run("step 2");

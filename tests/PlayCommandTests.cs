@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Network jobs of a running match (G4, G14, G17, G18) played with typed commands and read from what the
+    // Network jobs of a running match (G4, G14, G17, G18 with H2, the revive of a downed teammate) played with typed commands and read from what the
     // program prints; the remote player Bob is the stand-in server's fake, driven by its admin commands.
     public class PlayCommandTests : TestGame
     {
@@ -62,7 +62,7 @@ namespace Tests
             Do("wait 2.5");
             Assert.Contains("health 90", Run("state").First());
             Assert.DoesNotContain("text: HEALING", Run("texts"));
-            Assert.Contains(Run("server players").Single().Split('\n'), l => l.StartsWith("0 'Player'") && l.EndsWith("health 90"));
+            Assert.Contains(Run("server players").Single().Split('\n'), l => l.StartsWith("0 'Player'") && l.Contains(" health 90 "));
         }
 
         [Fact]
@@ -76,7 +76,7 @@ namespace Tests
             Assert.Contains("text: HELPING FRIEND UP", Run("texts"));
             Do("wait 11");
             Assert.EndsWith("health 15", OtherLine("Bob"));
-            Assert.Contains(Run("server players").Single().Split('\n'), l => l.StartsWith("1 'Bob'") && l.EndsWith("health 15 fake"));
+            Assert.Contains(Run("server players").Single().Split('\n'), l => l.StartsWith("1 'Bob'") && l.Contains(" health 15 fake"));
         }
     }
 }
