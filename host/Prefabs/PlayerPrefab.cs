@@ -67,7 +67,6 @@ namespace Host
             InteractionHandler interaction = root.AddComponent<InteractionHandler>();
             interaction.groundLayerMask = groundMask;
             interaction.m_throwingMask = groundMask;
-            root.AddComponent<GroundPickup>().layerMask = -1;
             root.AddComponent<Healing>();
             root.AddComponent<ReachOutBehaviour>();
             root.AddComponent<Resurection>();
@@ -103,6 +102,8 @@ namespace Host
             PrefabKit.Box(hip.gameObject, new Vector3(0.4f, 0.25f, 0.25f));
             SceneKit.Set(hip.GetComponent<Hip>(), "m_groundMask", groundMask);
             hip.gameObject.AddComponent<MakeSureIDontGoThroughThings>().mask = groundMask;
+            // Gathers what lies around the body, so it sits on a part that moves with it.
+            hip.gameObject.AddComponent<GroundPickup>().layerMask = -1;
             Rigidbody torso = Part<Torso>("Torso", hip.transform, new Vector3(0f, 0.45f, 0f), hip, 12f, playerLayer);
             PrefabKit.Box(torso.gameObject, new Vector3(0.5f, 0.5f, 0.3f));
             Torso torsoMarker = torso.GetComponent<Torso>();
@@ -132,6 +133,12 @@ namespace Host
             {
                 Damage(part, 0.6f, false);
             }
+
+            // Each state's animation pulls the torso and head up and the feet down (world space), so the body straightens.
+            Upright(torso, 20f);
+            Upright(head, 20f);
+            Upright(legs[2], -80f);
+            Upright(legsRight[2], -80f);
 
             Standing standing = root.AddComponent<Standing>();
             standing.rigsToLift = new[] { PrefabKit.Move(hip, 30f), PrefabKit.Move(torso, 40f), PrefabKit.Move(head, 30f) };
@@ -190,6 +197,14 @@ namespace Host
 
             PrefabKit.Fill(root);
             return root;
+        }
+
+        private static void Upright(Rigidbody part, float force)
+        {
+            foreach (PhysicsAnimation animation in part.GetComponent<AnimationObject>().animations)
+            {
+                animation.forwardForce = animation.backwardsForce = new Vector3(0f, force, 0f);
+            }
         }
 
         private static float[] Fill(int count, float value)
@@ -329,7 +344,12 @@ namespace Host
             movement.bobberTarget = target;
             movement.m_truckMask = -1;
 
-            GameObject xrot = SceneKit.Child("Xrot", rig.transform);
+            // The shakes carry the view: the wobble springs back to the rig's (level) axes, the position shake to its parent.
+            GameObject wobble = SceneKit.Child("WobbleShake", rig.transform);
+            wobble.AddComponent<WobbleShake>().movementMultiplier = 1f;
+            GameObject positionShake = SceneKit.Child("PositionShake", wobble.transform);
+            positionShake.AddComponent<PositionShake>();
+            GameObject xrot = SceneKit.Child("Xrot", positionShake.transform);
             RotateByMouseInput rotateX = xrot.AddComponent<RotateByMouseInput>();
             rotateX.useX = true;
             rotateX.xSpace = RotateByMouseInput.XSpace.world;
@@ -368,9 +388,6 @@ namespace Host
             SceneKit.Set(playerCamera, "uiPost", ScriptableObject.CreateInstance<PostProcessingProfile>());
             SceneKit.Set(playerCamera, "waterPost", ScriptableObject.CreateInstance<PostProcessingProfile>());
 
-            // Shakes are leaves, so their springs never turn the view.
-            SceneKit.Child("WobbleShake", rig.transform).AddComponent<WobbleShake>().movementMultiplier = 1f;
-            SceneKit.Child("PositionShake", rig.transform).AddComponent<PositionShake>();
             GameObject black = SceneKit.Inactive(SceneKit.Child("BlackScreenImage", rig.transform));
             SceneKit.Child("BlackScreen", rig.transform).AddComponent<BlackScreen>().blackScreen = black;
             // The screen flash a stun grenade leaves (VisualEffects effect 1).
