@@ -33,8 +33,10 @@ namespace Host
             SceneManager.RegisterScene(PlaygroundScene.Index, PlaygroundScene.Name, PlaygroundScene.Build);
             SceneManager.RegisterScene(WorldScene.Index, WorldScene.Name, WorldScene.Build);
             SceneManager.RegisterScene(ArmoryScene.Index, ArmoryScene.Name, ArmoryScene.Build);
+            SceneManager.RegisterScene(ArmoryScene.DebugIndex, ArmoryScene.DebugName, ArmoryScene.BuildDebug);
             ModuleScenes.Register();
             Server = StandInGameServer.Start();
+            Server.SpawnPosition = MatchScene.SpawnPoint;
             SceneManager.LoadScene(MenuScene.Index);
             Frames(1);
         }

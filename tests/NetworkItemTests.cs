@@ -32,7 +32,7 @@ namespace Tests
         // The server lays the item 1 m before the player (it falls to the ground); returns its network index.
         private static int Loot(int item, int quantity)
         {
-            string line = Run("server loot " + item + " " + quantity + " 0 0.5 1").Single();
+            string line = Run("server loot " + item + " " + quantity + " 0 110.5 1").Single();
             return int.Parse(line.Substring("server: loot ".Length));
         }
 
@@ -106,12 +106,12 @@ namespace Tests
         public void G12_DeathLootLiesOnTheGroundAtTheSpot()
         {
             ToMatch();
-            string ids = Run("server deathloot 3 0.5 3").Single().Substring("server: death loot ".Length);
+            string ids = Run("server deathloot 3 110.5 3").Single().Substring("server: death loot ".Length);
             Do("step 60");
             Pickup[] loot = ids.Split(',').Select(id => Ground(int.Parse(id))).ToArray();
             Assert.Equal(new[] { ItemPrefabs.AssaultRifle, ItemPrefabs.Pistol, ItemPrefabs.Bat }, loot.Select(p => p.m_itemIndex));
-            Assert.All(loot, p => Assert.InRange(p.transform.position.y, 0f, 0.5f));
-            Assert.All(loot, p => Assert.True(Vector3.Distance(p.transform.position, new Vector3(3f, 0f, 3f)) < 1.5f));
+            Assert.All(loot, p => Assert.InRange(p.transform.position.y, 110f, 110.5f));
+            Assert.All(loot, p => Assert.True(Vector3.Distance(p.transform.position, new Vector3(3f, 110f, 3f)) < 1.5f));
         }
 
         [Fact]
@@ -188,9 +188,9 @@ namespace Tests
         public void G14_ARemoteShotIsReplayedFromTheSentPositionAndDirection()
         {
             TABGPlayerClient bob = ToMatchWithBobInChunk();
-            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 2 1.5 0 0 0 1", "step 1");
+            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 2 111.5 0 0 0 1", "step 1");
             NetworkOwner shot = Object.FindObjectsOfType<NetworkOwner>().Single(o => o.OwnerID == 1);
-            Assert.True(Vector3.Distance(shot.transform.position, new Vector3(2f, 1.5f, 0f)) < 1f, shot.transform.position.ToString());
+            Assert.True(Vector3.Distance(shot.transform.position, new Vector3(2f, 111.5f, 0f)) < 1f, shot.transform.position.ToString());
         }
 
         [Fact]

@@ -120,7 +120,7 @@ namespace Tests
             Do("mouse 0 -5 12", "step 30");
             foreach (int item in items)
             {
-                Do("server loot " + item + " 1 0 0.5 0.9", "step 10", "key F", "step 10");
+                Do("server loot " + item + " 1 0 110.5 0.9", "step 10", "key F", "step 10");
             }
             Do("mouse 0 5 12", "step 30");
         }
@@ -143,7 +143,7 @@ namespace Tests
         {
             ToMatchWithBob();
             PickUpFromServer(ItemPrefabs.Pistol, ItemPrefabs.PistolAmmo);
-            Do("key R", "step 60", "server state started", "server move 1 0 1 6", "step 5", "mousebutton 0", "step 20");
+            Do("key R", "step 60", "server state started", "server move 1 0 111 6", "step 5", "mousebutton 0", "step 20");
             float health = ServerSide(1).Health;
             Assert.True(health < 100f, "server health " + health + ", magazine " + Me.m_inventory.weapon01Ammo);
             Assert.True(Logged("Damaging PLayer Index: 1 Local index: 0"));
@@ -155,7 +155,7 @@ namespace Tests
         {
             ToMatchWithBob();
             PickUpFromServer(ItemPrefabs.Taser, ItemPrefabs.PistolAmmo);
-            Do("key R", "step 60", "server state started", "server move 1 0 1 6", "step 5", "mousebutton 0", "step 20");
+            Do("key R", "step 60", "server state started", "server move 1 0 111 6", "step 5", "mousebutton 0", "step 20");
             Assert.True(Logged("Adding PLayer Effect: Tase To PLayer: 1"));
             Assert.True(Body("Bob").GetComponent<PhysicsEffects>().taserEffect > 0f);
             Do("server effect 1 skydiving", "server effect 0 skydiving", "step 1");
@@ -197,7 +197,7 @@ namespace Tests
         {
             ToMatch();
             // Bob stands where the interaction probe looks (2 m ahead of the camera, tilted down to his chest), then goes down.
-            Do("server addplayer Bob 0", "server state started", "mouse 0 -1 16", "step 30", "server move 1 0 1 1.9", "step 5", "server damage 1 150", "step 30");
+            Do("server addplayer Bob 0", "server state started", "mouse 0 -1 16", "step 30", "server move 1 0 111 1.9", "step 5", "server damage 1 150", "step 30");
             Player bob = Body("Bob");
             Assert.True(bob.m_playerDeath.isDown);
             Do("key F", "step 5");
@@ -205,7 +205,7 @@ namespace Tests
             // Health rises 10 a second from 0; Bob's position keeps coming from the server meanwhile.
             for (int i = 0; i < 11; i++)
             {
-                Do("server move 1 0 1 1.9", "wait 1");
+                Do("server move 1 0 111 1.9", "wait 1");
             }
             Assert.False(bob.m_playerDeath.isDown, "health " + bob.m_playerDeath.health);
             Assert.Equal(15f, bob.m_playerDeath.health, 0);
@@ -248,7 +248,7 @@ namespace Tests
             PickUpFromServer(ItemPrefabs.Vest);
             Assert.Equal(Me.m_characterGearHandler.GetAllGearIndices(), ServerSide(0).Gear);
             Assert.Equal(4, ServerSide(0).Gear[2 * (int)Gear.GearType.ARMOR]);
-            Do("server move 1 0 1 3", "step 5", "server gear 1 0 2 1 3 -1 -1 -1 -1 -1 -1 -1 -1", "step 2");
+            Do("server move 1 0 111 3", "step 5", "server gear 1 0 2 1 3 -1 -1 -1 -1 -1 -1 -1 -1", "step 2");
             Assert.Equal(new[] { 0, 2, 1, 3, -1, -1, -1, -1, -1, -1, -1, -1 }, Body("Bob").m_characterGearHandler.GetAllGearIndices());
         }
 

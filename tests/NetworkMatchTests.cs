@@ -118,7 +118,7 @@ namespace Tests
             Input.SetMousePosition(new Vector3(100f, 50f, 0f));
             Do("key M", "mousebutton 1", "step 2");
             Assert.True(Markers[0].active);
-            Assert.Equal(new Vector3(400f, 0f, 200f), Markers[0].position);
+            Assert.Equal(new Vector3(400f, 110f, 200f), Markers[0].position);
         }
 
         // G26: M opens the map; the wheel zooms, a left drag pans, the ring's circles follow the ring; M closes it.
@@ -196,7 +196,7 @@ namespace Tests
         public void G30_TheHudShowsTheHeldGunsAmmoAndFireMode()
         {
             ToMatch();
-            Do("server loot 8 30 0 0.5 1", "server loot 1 1 0.3 0.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key F", "step 5");
+            Do("server loot 8 30 0 110.5 1", "server loot 1 1 0.3 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key F", "step 5");
             Assert.True(Shows("SINGLE"));
             Assert.True(Shows("30"));
             Assert.True(Shows("|"));
@@ -207,7 +207,7 @@ namespace Tests
         public void G30_TheProgressBarShowsWhileHealing()
         {
             ToMatch();
-            Do("server loot 4 1 0 0.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "server damage 0 60", "step 2", "key Tab", "step 2");
+            Do("server loot 4 1 0 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "server damage 0 60", "step 2", "key Tab", "step 2");
             RightClick("Item BANDAGE");
             Do("step 10");
             Assert.True(Shows("HEALING"));

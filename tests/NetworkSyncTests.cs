@@ -88,7 +88,7 @@ namespace Tests
         public void G4_AnotherPlayersUpdateMovesItsRagdoll()
         {
             ToMatchWithBob();
-            Do("server move 1 6 2 4", "step 30");
+            Do("server move 1 6 112 4", "step 30");
             Assert.True(Flat(HipOf(Bob), new Vector3(6f, 0f, 4f)) < 0.5f);
         }
 
@@ -111,7 +111,7 @@ namespace Tests
         {
             ToMatchWithBob();
             Vector3 before = HipOf(Bob);
-            Do("server move 1 10 2 0", "server move 1 11 2 0", "server move 1 12 2 0", "server move 1 13 2 0", "server move 1 14 2 0", "step 30");
+            Do("server move 1 10 112 0", "server move 1 11 112 0", "server move 1 12 112 0", "server move 1 13 112 0", "server move 1 14 112 0", "step 30");
             Assert.Contains(Debug.Lines, l => l.Contains("UpdateQueue is: 5 BEHIND!"));
             Assert.True(Flat(HipOf(Bob), before) < 1f);
         }
@@ -156,9 +156,9 @@ namespace Tests
             Skydiving bobSky = Bob.GetComponent<Skydiving>();
             Assert.True(bobSky.enabled && bobSky.hasStarted);
             Assert.True(HipOf(Bob).y > 8f);
-            Do("server land 1 3 0 3", "step 2");
+            Do("server land 1 3 110 3", "step 2");
             Assert.False(bobSky.enabled);
-            Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => Vector3.Distance(p.transform.position, new Vector3(3f, 0f, 3f)) < 0.01f);
+            Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => Vector3.Distance(p.transform.position, new Vector3(3f, 110f, 3f)) < 0.01f);
 
             for (int i = 0; i < 900 && sky.enabled; i++)
             {
@@ -167,7 +167,7 @@ namespace Tests
             Assert.False(sky.enabled);
             Do("step 2");
             Assert.False(OnServer(0).Skydiving);
-            Assert.True(HipOf(Player.localPlayer).y < 2f);
+            Assert.True(HipOf(Player.localPlayer).y < 112f);
         }
 
         // The plane's end drops everyone who has not jumped, the local player included.

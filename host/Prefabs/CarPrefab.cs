@@ -5,7 +5,8 @@ using UnityEngine.Events;
 namespace Host
 {
     // "Jeep": Car, GenericInputHandler, VehicleSoundHandler, the body rigidbody (mainRig) and its
-    // Damagable; "DriverSeat" (drives: inputHandler set) and "PassengerSeat", each a Seat with an
+    // Damagable (hits play "DamageSmoke"; out of life Car.Die and "WreckFire"; CarPostDeathExplosion sets off
+    // "WreckExplosion" on the wreck's next hard hit); "DriverSeat" (drives: inputHandler set) and "PassengerSeat", each a Seat with an
     // exit point and an inactive sitting pose of body-part markers; a CarDoor on a joint; "Wheels"
     // holding four Wheel rigidbodies with sphere colliders and collision checkers.
     public static class CarPrefab
@@ -35,7 +36,22 @@ namespace Host
             damagable.health = 500f;
             damagable.outOfLiveEvent = new UnityEvent();
             damagable.damageEvent = new UnityEvent();
-            car.AddComponent<CarPostDeathExplosion>().collisionEvent = new UnityEvent();
+            CarPostDeathExplosion wreck = car.AddComponent<CarPostDeathExplosion>();
+            wreck.collisionEvent = new UnityEvent();
+            // The editor's persistent listeners: a hit shows smoke; out of life the car dies (no more driving) and
+            // burns; the wreck's next hard hit blows it up where it hit.
+            GameObject smoke = SceneKit.Child("DamageSmoke", car.transform, new Vector3(0f, 0.6f, 1.6f));
+            Link(damagable, "damageEvent", smoke.AddComponent<ParticleSystem>(), "Play");
+            Link(damagable, "outOfLiveEvent", drive, "Die");
+            GameObject fire = SceneKit.Child("WreckFire", car.transform, new Vector3(0f, 0.6f, 0f));
+            Link(damagable, "outOfLiveEvent", fire.AddComponent<ParticleSystem>(), "Play");
+            GameObject blast = SceneKit.Child("WreckExplosion", car.transform);
+            Explosion explosion = blast.AddComponent<Explosion>();
+            explosion.radius = 6f;
+            explosion.damage = 40f;
+            explosion.force = 500f;
+            wreck.transformToMoveToCollisionPoint = blast.transform;
+            Link(wreck, "collisionEvent", explosion, "Explode");
 
             Seat driver = MakeSeat(car.transform, "DriverSeat", new Vector3(-0.5f, 0.6f, 0.2f), body);
             driver.inputHandler = input;
@@ -70,6 +86,15 @@ namespace Host
             }
             PrefabKit.Fill(car);
             return car;
+        }
+
+        private static void Link(Component source, string eventField, Component target, string method)
+        {
+            EventLink link = source.gameObject.AddComponent<EventLink>();
+            link.source = source;
+            link.eventField = eventField;
+            link.target = target;
+            link.method = method;
         }
 
         private static Seat MakeSeat(Transform car, string name, Vector3 position, Rigidbody body)

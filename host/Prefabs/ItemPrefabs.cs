@@ -321,6 +321,8 @@ namespace Host
             volley.scaler1 = SceneKit.Child("Scaler", volley.move).AddComponent<PhysicsScaler>();
             volley.scaler1.transform.localScale = Vector3.one * 26f;
             volley.scaler1.targetScale = 26f;
+            // Springs out fast enough to spread the arrows (scale / 26 times their 1 m grid) in the 0.4 s they follow it.
+            volley.scaler1.spring = 100f;
             volley.arrowHolder = SceneKit.Child("ArrowHolder", volley.move).transform;
             for (int i = 0; i < 9; i++)
             {

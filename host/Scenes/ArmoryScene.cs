@@ -25,7 +25,21 @@ namespace Host
         public const string Name = "Armory";
         public const float ItemRowX = -3f;
 
+        // The same scene as the developers try things in it: the test enemy chases from (0, 0, 6) and the debug gear is on.
+        public const int DebugIndex = 6;
+        public const string DebugName = "DebugArmory";
+
         public static void Build()
+        {
+            Build(false);
+        }
+
+        public static void BuildDebug()
+        {
+            Build(true);
+        }
+
+        private static void Build(bool debug)
         {
             SceneKit.Begin();
             SceneKit.PlayRoots();
@@ -37,7 +51,7 @@ namespace Host
             GameObject player = Object.Instantiate(template);
             player.name = "Player";
             player.GetComponent<HasControl>().hasControl = true;
-            AddDebugGear(player);
+            AddDebugGear(player, debug);
             GameObject teammate = Object.Instantiate(template);
             teammate.name = "Teammate";
             teammate.GetComponent<HasControl>().hasControl = false;
@@ -45,11 +59,11 @@ namespace Host
             GameObject enemy = Object.Instantiate(template);
             enemy.name = "Enemy";
             enemy.GetComponent<HasControl>().hasControl = false;
-            enemy.transform.position = new Vector3(-8f, 0f, 8f);
+            enemy.transform.position = debug ? new Vector3(0f, 0f, 6f) : new Vector3(-8f, 0f, 8f);
             EnemyAI ai = enemy.AddComponent<EnemyAI>();
             ai.target = player.GetComponentInChildren<Hip>(true).transform;
             ai.rotationTarget = enemy.GetComponentInChildren<TABG.RotateByMouseInput>(true).transform;
-            ai.enabled = false;
+            ai.enabled = debug;
             GameObject dummy = Object.Instantiate(template, SceneKit.Templates);
             dummy.name = "TargetDummy";
             dummy.GetComponent<HasControl>().hasControl = false;
@@ -65,15 +79,15 @@ namespace Host
             enemy.SetActive(true);
         }
 
-        // Switched off, as the developers leave it: WeaponDebugger fills the ammo, ForceItemPickUp hands a rifle.
-        private static void AddDebugGear(GameObject player)
+        // Switched off, as the developers leave it (on in DebugArmory): WeaponDebugger fills the ammo, ForceItemPickUp hands a rifle.
+        private static void AddDebugGear(GameObject player, bool on)
         {
             WeaponDebugger debugger = player.AddComponent<WeaponDebugger>();
             debugger.ammo = new[] { ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.RifleAmmo).prefab, ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.PistolAmmo).prefab };
-            debugger.enabled = false;
+            debugger.enabled = on;
             ForceItemPickUp force = player.AddComponent<ForceItemPickUp>();
             force.weapon1 = ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.AssaultRifle).prefab;
-            force.enabled = false;
+            force.enabled = on;
         }
 
         private static void BuildRange(GameObject dummy)
@@ -168,12 +182,9 @@ namespace Host
             inventorySlot.slot = InventoryUI.DragDropSlot.Inventory;
             inventorySlot.isSlot = false;
             InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", inventoryArea.transform).transform, "ArmoryUIItem");
-            GameObject lockedOut = SceneKit.Template("ArmoryLockedOut");
-            lockedOut.AddComponent<Canvas>();
-            lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
-            inventory.lockedOutScreenPrefab = lockedOut;
+            inventory.lockedOutScreenPrefab = MatchScene.LockedOutTemplate();
+            PlaygroundScene.DeathDoors(hud.transform);
             PrefabKit.Fill(hud);
-            PrefabKit.Fill(lockedOut);
             return hud;
         }
 

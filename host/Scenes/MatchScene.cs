@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace Host
 {
     // Roots, in activation order: Managed (the managed update handlers), HaxInput, EventSystem,
-    // World (ground, a hill at x 100 above the sea line, light, day cycle, stream tweaker, particle
+    // World (ground with its top at 110 above the sea line, light, day cycle, stream tweaker, particle
     // player, pickup manager, loot spawn markers), Markers (MarkerHandler), Network (PhotonServerHandler). Templates: "Player" (whose
     // m_inventoryPrefab is "MatchHUD", the in-match UI the local player spawns), "TheRing", "Plane".
     // HUD object names the host's commands can use: MatchHUD, InventoryScreen, ItemList,
@@ -19,6 +19,11 @@ namespace Host
     {
         public const int Index = 1;
         public const string Name = "BattleRoyale";
+
+        public const float GroundTop = 110f;
+
+        // Where the stand-in server spawns the players on this ground (the host sets it as the server starts).
+        public static readonly Vector3 SpawnPoint = new Vector3(0f, GroundTop + 2f, 0f);
 
         // The downed banner's place below the screen's bottom edge (the HUD is 1080 high).
 
@@ -53,14 +58,12 @@ namespace Host
         private static void BuildWorld(bool brawl)
         {
             GameObject world = SceneKit.Root("World");
-            GameObject ground = SceneKit.Child("Ground", world.transform, new Vector3(0f, -0.5f, 0f));
+            // The ground's top (y 110) lies above the sea line (y 109), as the game's maps do: below it the camera is
+            // under water and seats eject their occupants.
+            GameObject ground = SceneKit.Child("Ground", world.transform, new Vector3(0f, GroundTop - 0.5f, 0f));
             ground.layer = PrefabKit.Layer("Terrain", 12);
             PrefabKit.Box(ground, new Vector3(4000f, 1f, 4000f));
             PrefabKit.Mesh(SceneKit.Child("GroundModel", ground.transform), "Ground");
-            // A hill at x 100 whose top (y 110) is above the sea line (y 109): seats eject their occupants below it.
-            GameObject hill = SceneKit.Child("Hill", world.transform, new Vector3(100f, 55f, 0f));
-            hill.layer = ground.layer;
-            PrefabKit.Box(hill, new Vector3(40f, 110f, 40f));
 
             GameObject sun = SceneKit.Child("Sun", world.transform, new Vector3(0f, 100f, 0f));
             Light light = sun.AddComponent<Light>();
@@ -82,7 +85,7 @@ namespace Host
             GameObject loot = SceneKit.Child("LootSpawns", world.transform);
             for (int i = 0; i < 4; i++)
             {
-                SceneKit.Child("LootSpawn" + i, loot.transform, new Vector3(5f * i - 7.5f, 0.5f, 10f)).AddComponent<SpawnPointTAG>();
+                SceneKit.Child("LootSpawn" + i, loot.transform, new Vector3(5f * i - 7.5f, GroundTop + 0.5f, 10f)).AddComponent<SpawnPointTAG>();
             }
             PrefabKit.Fill(world);
         }
@@ -136,18 +139,22 @@ namespace Host
             GameObject blue = SceneKit.Child("Blue", ring.transform);
             PrefabKit.Mesh(white, "White Ring");
             PrefabKit.Mesh(blue, "Blue Ring");
-            GameObject effects = SceneKit.Child("RingEffect", ring.transform);
+            // The pillars stand on the blue circle's edge (half its size out), facing its centre; each follows its edge
+            // point while the circle closes, then stays where the ring stopped (freed to the ring's root).
+            GameObject effects = SceneKit.Child("RingEffect", blue.transform);
             GameObject pillarBase = SceneKit.Child("RingPillar", effects.transform);
             RingPillar pillar = pillarBase.AddComponent<RingPillar>();
-            GameObject column = SceneKit.Child("Pillar", pillarBase.transform, new Vector3(0f, 0f, 1000f));
-            column.AddComponent<FollowTransform>().target = pillarBase.transform;
+            GameObject edge = SceneKit.Child("Edge", pillarBase.transform, new Vector3(0f, 0f, 0.5f));
+            GameObject column = SceneKit.Child("Pillar", pillarBase.transform, new Vector3(0f, 0f, 0.5f));
+            column.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            column.AddComponent<FollowTransform>().target = edge.transform;
             PrefabKit.Mesh(column, "Pillar");
             column.AddComponent<Raycast>();
             SceneKit.Child("Ground", column.transform).AddComponent<GroundMover>();
             pillar.pillar = column.transform;
-            pillar.pillarParent = pillarBase.transform;
+            pillar.pillarParent = ring.transform;
             pillar.anims = SceneKit.Child("Anims", column.transform);
-            GameObject lava = SceneKit.Inactive(SceneKit.Child("Lava", effects.transform));
+            GameObject lava = SceneKit.Inactive(SceneKit.Child("Lava", ring.transform));
             RingEffect ringEffect = effects.AddComponent<RingEffect>();
             ringEffect.pillarBase = pillarBase;
             ringEffect.lava = lava;
@@ -191,6 +198,7 @@ namespace Host
             TextMeshProUGUI alive = SceneKit.Label("PlayersAliveText", inGame.transform, string.Empty);
             TextMeshProUGUI spectator = SceneKit.Label("SpectatorText", inGame.transform, string.Empty);
             TextMeshProUGUI ringText = SceneKit.Label("RingProgressText", inGame.transform, string.Empty);
+            ringText.gameObject.AddComponent<RingCounter>().text = ringText;
             TextMeshProUGUI kills = SceneKit.Label("KillsText", inGame.transform, "TOTAL KILLS: 0");
             TextMeshProUGUI prompt = SceneKit.Label("PromptText", inGame.transform, string.Empty);
             TextMeshProUGUI lives = SceneKit.Label("LivesLeftText", inGame.transform, string.Empty);
@@ -308,12 +316,29 @@ namespace Host
             }
 
             BuildScoreboard(t);
+            BuildEscapeMenu(t);
 
             GameObject screen = SceneKit.UI("InventoryScreen", t);
             InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", screen.transform).transform, "UIItem");
             inventory.lockedOutScreenPrefab = LockedOutTemplate();
             PrefabKit.Fill(hud);
             return hud;
+        }
+
+        // The escape menu: Escape opens its panel (InGameMenuTransitions through MenuTransitions and MenuState);
+        // QuitButton leaves the match (disconnects), BACK or Escape again closes it.
+        private static void BuildEscapeMenu(Transform hud)
+        {
+            GameObject menu = SceneKit.UI("EscapeMenu", hud);
+            menu.AddComponent<MenuState>();
+            MenuTransitions transitions = menu.AddComponent<MenuTransitions>();
+            menu.AddComponent<InGameMenuTransitions>();
+            GameObject escape = SceneKit.Inactive(SceneKit.UI("EscapePanel", menu.transform));
+            menu.AddComponent<TransitionEscape>().obj = escape;
+            SceneKit.Label("EscapeTitle", escape.transform, "LEAVE MATCH?");
+            QuitButton quit = escape.AddComponent<QuitButton>();
+            SceneKit.OnClick(SceneKit.Button("QuitButton", escape.transform, "LEAVE MATCH"), quit, "GoToMenuScene");
+            SceneKit.OnClick(SceneKit.Button("EscapeBackButton", escape.transform, "BACK"), transitions, "GoToMain");
         }
 
         // The scoreboard (held Q, or shown at a brawl's end; outside the in-game HUD, which the end
@@ -353,7 +378,7 @@ namespace Host
         // The doors that close over the screen at the end (win, death, locked out, brawl defeat):
         // two door panels that grow to half the screen each, then the inactive "Texts" child with the
         // left and right words, shown once the doors are shut. Time slows down first (curve).
-        private static GameObject LockedOutTemplate()
+        internal static GameObject LockedOutTemplate()
         {
             GameObject screen = SceneKit.Template("LockedOutScreen");
             screen.AddComponent<Canvas>();
@@ -407,6 +432,8 @@ namespace Host
         public static void BuildExtras()
         {
             GameObject brawl = SceneKit.Root("Brawl");
+            // On the match ground, as everything of the arena stands.
+            brawl.transform.position = new Vector3(0f, MatchScene.GroundTop, 0f);
             GameObject walls = SceneKit.Child("BrawlWalls", brawl.transform);
             TeamSoloSelectorBrawl selector = walls.AddComponent<TeamSoloSelectorBrawl>();
             SceneKit.Set(selector, "m_TeamWalls", SceneKit.Child("TeamWalls", walls.transform));

@@ -94,21 +94,21 @@ namespace Host
             HudKit.DownedText(t);
             GameObject screen = SceneKit.UI("InventoryScreen", t);
             InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", screen.transform).transform, name + "UIItem");
-            GameObject lockedOut = SceneKit.Template(name + "LockedOut");
-            lockedOut.AddComponent<Canvas>();
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject door = SceneKit.UI(i == 0 ? "LeftDoor" : "RightDoor", lockedOut.transform, new Vector2(960f, 1080f));
-                door.AddComponent<Image>();
-                PhysicsLerpToLocalScale lerp = door.AddComponent<PhysicsLerpToLocalScale>();
-                lerp.targetScale = new Vector2(960f, 1080f);
-                lerp.enabled = false;
-            }
-            lockedOut.AddComponent<UILockedOutScreen>().curve = SceneKit.Curve(0f, 0f, 1f, 1f);
-            inventory.lockedOutScreenPrefab = lockedOut;
+            // The match's lock-out screen: doors, and the texts its Awake and SetTextColor read.
+            inventory.lockedOutScreenPrefab = MatchScene.LockedOutTemplate();
+            DeathDoors(t);
             PrefabKit.Fill(hud);
-            PrefabKit.Fill(lockedOut);
             return hud;
+        }
+
+        // Offline, death closes these doors (LockedOutScreen), then the menu opens with its death doors.
+        internal static void DeathDoors(Transform hud)
+        {
+            GameObject screen = SceneKit.UI("DeathScreen", hud);
+            SceneKit.Inactive(SceneKit.Image("DeathScreenDoors", screen.transform, new Vector2(1920f, 1080f)).gameObject);
+            LockedOutScreen lockedOut = screen.AddComponent<LockedOutScreen>();
+            lockedOut.m_doorType = LockedOutScreen.LockedDoorMode.Death;
+            lockedOut.m_transition = new TimeHandler.TimeTransition(0.2f, SceneKit.Curve(0f, 1f, 1f, 1f));
         }
     }
 }

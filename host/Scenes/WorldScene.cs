@@ -11,11 +11,11 @@ namespace Host
 {
     // Roots, in activation order: Managed, HaxInput, EventSystem, World (ground with its top at
     // y 150, sun and DayAndNightCycle, particle player, pickup manager, skydiving stream tweaker),
-    // TheRing (stage 0: white/blue circles of 4000, RingEffect pillars, hot spots, LaserRing,
+    // TheRing (stage 0: white/blue circles of 4000 centred at (-1900, 150, 0), RingEffect pillars on the blue edge, hot spots, LaserRing,
     // PillarSounds), Streaming (AssignAllStreamers, a Streamer, UILoadingStreamer whose onDone
     // calls LoadingScreenDisabler), Vehicles ("Jeep" at (0.2, 151, 3) side-on with its driver door
     // toward the player), Things ("LaunchPad" behind the player at z -6, "Lava" at (300, 150, 300)
-    // rising 0.05/s, inactive "RedZone", "LootLayouts" (Team/Solo x High/Med/Low/Attach LootTAGs and
+    // rising 0.5/s with a sinking "LavaSegment", "RedZone" (its explosions fall around the player at the start), "LootLayouts" (Team/Solo x High/Med/Low/Attach LootTAGs and
     // a BrawlLootSelector), "VehicleSpawn", "Radio", "Turbines", "Snake" at (-30, 151, 0),
     // "ChickenMan", "BirdCage", "Plane" (Dropper), "BattleCamera"), Doggo, HUD ("RingText", a
     // RingCounter), then the Player (PlayerPrefab, offline, in control, plus StayInRing and
@@ -25,6 +25,10 @@ namespace Host
         public const int Index = 4;
         public const string Name = "World";
         public const float GroundTop = 150f;
+
+        // The stage-0 circle (4000 wide) lies to the west, so the player stands 30 units inside the line where
+        // StayInRing blasts him back (70 units in from the edge): a walk of 30 units east leaves the ring.
+        public static readonly Vector3 RingCentre = new Vector3(-1900f, GroundTop, 0f);
 
         public static void Build()
         {
@@ -86,22 +90,28 @@ namespace Host
             GameObject blue = SceneKit.Child("Blue", ring.transform);
             white.transform.localScale = Vector3.one * 4000f;
             blue.transform.localScale = Vector3.one * 4000f;
+            white.transform.position = RingCentre;
+            blue.transform.position = RingCentre;
             PrefabKit.Mesh(white, "White Ring");
             PrefabKit.Mesh(blue, "Blue Ring");
-            GameObject effects = SceneKit.Child("RingEffect", ring.transform);
+            // The pillars stand on the blue circle's edge (half its size out), facing its centre; each follows its edge
+            // point while the circle closes, then stays where the ring stopped (freed to the ring's root).
+            GameObject effects = SceneKit.Child("RingEffect", blue.transform);
             GameObject pillarBase = SceneKit.Child("RingPillar", effects.transform);
             RingPillar pillar = pillarBase.AddComponent<RingPillar>();
-            GameObject column = SceneKit.Child("Pillar", pillarBase.transform, new Vector3(0f, 0f, 1000f));
-            column.AddComponent<FollowTransform>().target = pillarBase.transform;
+            GameObject edge = SceneKit.Child("Edge", pillarBase.transform, new Vector3(0f, 0f, 0.5f));
+            GameObject column = SceneKit.Child("Pillar", pillarBase.transform, new Vector3(0f, 0f, 0.5f));
+            column.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+            column.AddComponent<FollowTransform>().target = edge.transform;
             GameObject cube = SceneKit.Inactive(SceneKit.Child("Cube", column.transform));
             PrefabKit.Mesh(cube, "Pillar");
             Raycast raycast = column.AddComponent<Raycast>();
             raycast.mask = PrefabKit.Mask(PrefabKit.Layer("Terrain", 12));
             SceneKit.Child("Ground", column.transform).AddComponent<GroundMover>();
             pillar.pillar = column.transform;
-            pillar.pillarParent = pillarBase.transform;
+            pillar.pillarParent = ring.transform;
             pillar.anims = SceneKit.Inactive(SceneKit.Child("Anims", column.transform));
-            GameObject lava = SceneKit.Inactive(SceneKit.Child("Lava", effects.transform, new Vector3(0f, 100f, 0f)));
+            GameObject lava = SceneKit.Inactive(SceneKit.Child("Lava", ring.transform, new Vector3(0f, 100f, 0f)));
             RingEffect ringEffect = effects.AddComponent<RingEffect>();
             ringEffect.pillarBase = pillarBase;
             ringEffect.lava = lava;
@@ -117,6 +127,8 @@ namespace Host
             theRing.currentRingID = 0;
             theRing.currentWhiteSize = 4000f;
             theRing.currentBlueSize = 4000f;
+            theRing.currentWhiteRingPosition = RingCentre;
+            theRing.currentBluePosition = RingCentre;
             GameObject hotSpots = SceneKit.Child("HotSpots", ring.transform);
             hotSpots.AddComponent<RingHotSpots>();
             SceneKit.Child("HotSpot0", hotSpots.transform, new Vector3(150f, 0f, 150f)).AddComponent<RingHotspot>();
@@ -175,9 +187,14 @@ namespace Host
 
             GameObject lava = SceneKit.Child("Lava", things.transform, new Vector3(300f, GroundTop, 300f));
             PrefabKit.Mesh(lava, "Lava");
-            lava.AddComponent<Lava>().velocity = 0.05f;
+            // It settles 20 units under the ground and rises half a unit a second: it reaches a standing torso in about 45 s.
+            lava.AddComponent<Lava>().velocity = 0.5f;
+            // A slab of the ground by the lava that sinks into it once it has found the ground under it.
+            LavaSegment segment = SceneKit.Child("LavaSegment", lava.transform, new Vector3(0f, 21f, 0f)).AddComponent<LavaSegment>();
+            segment.goDownCurve = SceneKit.Curve(0f, 21f, 30f, 0f);
+            PrefabKit.Mesh(segment.gameObject, "Lava Segment");
 
-            GameObject redZone = SceneKit.Inactive(SceneKit.Child("RedZone", things.transform));
+            GameObject redZone = SceneKit.Child("RedZone", things.transform);
             redZone.AddComponent<RedZone>();
             redZone.AddComponent<VisualRedZone>().m_rndTime = 0f;
 

@@ -123,20 +123,32 @@ namespace UnityEngine
             }
         }
 
+        // As the engine does, every object of the hierarchy that became active is woken, even one an Awake of it moves
+        // elsewhere before its turn (a RingPillar's column freed to the ring's root): the hierarchy is listed first.
         internal void OnBecameActive()
         {
-            foreach (Component c in m_components.ToArray())
+            List<GameObject> tree = new List<GameObject>();
+            ListTree(tree);
+            foreach (GameObject go in tree)
             {
-                if (c is Behaviour b && !b.m_destroyed && activeInHierarchy)
+                foreach (Component c in go.m_components.ToArray())
                 {
-                    b.Activate();
+                    if (c is Behaviour b && !b.m_destroyed && go.activeInHierarchy)
+                    {
+                        b.Activate();
+                    }
                 }
             }
-            foreach (Transform child in m_transform.m_children.ToArray())
+        }
+
+        private void ListTree(List<GameObject> tree)
+        {
+            tree.Add(this);
+            foreach (Transform child in m_transform.m_children)
             {
-                if (child.m_gameObject.activeInHierarchy)
+                if (child.m_gameObject.m_activeSelf)
                 {
-                    child.m_gameObject.OnBecameActive();
+                    child.m_gameObject.ListTree(tree);
                 }
             }
         }

@@ -1,0 +1,159 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    // Jobs that hang on what the host's scenes and prefabs hold, run from the start with typed commands and read
+    // in what the program prints.
+    public class SceneTests : TestGame
+    {
+        // The numbers of a printed "(x, y, z)" after the given word.
+        private static float[] Triple(string line, string word)
+        {
+            Match m = Regex.Match(line, word + @" \((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)");
+            Assert.True(m.Success, line);
+            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+        }
+
+        private static float Health(string state)
+        {
+            return float.Parse(Regex.Match(state, @"health (\d+)").Groups[1].Value, CultureInfo.InvariantCulture);
+        }
+
+        // How far a looked-at object is turned from level (its x and z angles).
+        private static float Tilt(string look)
+        {
+            float[] r = Triple(look, "rotation");
+            return Math.Max(Math.Min(r[0], 360f - r[0]), Math.Min(r[2], 360f - r[2]));
+        }
+
+        private static string State()
+        {
+            return Run("state")[0];
+        }
+
+        private static bool Texts(string text)
+        {
+            return Run("texts").Any(t => t.Contains(text));
+        }
+
+        [Fact]
+        public void P3_TheTorsoStraightensAfterAWalk()
+        {
+            Do("load Playground", "step 60", "down W", "step 90", "up W", "step 180");
+            Assert.True(Tilt(Run("look Torso")[0]) < 10f, Run("look Torso")[0]);
+        }
+
+        [Fact]
+        public void P10_AJumpTurnsTheViewAndItSettlesBack()
+        {
+            Do("load Playground", "step 60", "key Space", "step 5");
+            Assert.True(Tilt(Run("look WobbleShake")[0]) > 0.1f, Run("look WobbleShake")[0]);
+            Do("step 120");
+            Assert.True(Tilt(Run("look WobbleShake")[0]) < 0.05f, Run("look WobbleShake")[0]);
+        }
+
+        [Fact]
+        public void P11_TheMatchGroundIsAboveTheSeaLine()
+        {
+            ToMatch();
+            Assert.True(Triple(State(), "player")[1] > 110f, State());
+            Assert.True(Triple(Run("look Main Camera")[0], "position")[1] > 109.01f);
+        }
+
+        [Fact]
+        public void M7_DyingOfflineClosesTheDoorsAndTheMenuOpensWithTheDeathDoors()
+        {
+            Do("load DebugArmory");
+            for (int i = 0; i < 40 && !State().Contains("scene MainMenu"); i++)
+            {
+                Do("wait 0.5");
+            }
+            Assert.Contains("scene MainMenu", State());
+            Assert.True(Texts("YOU DIED"));
+        }
+
+        [Fact]
+        public void G32_TheEscapeMenuLeavesTheMatch()
+        {
+            ToMatch();
+            Do("key Escape", "step 2");
+            Assert.True(Texts("LEAVE MATCH?"));
+            Do("click QuitButton", "step 120");
+            Assert.Contains("scene MainMenu", State());
+        }
+
+        [Fact]
+        public void R3_TheHudCountsTheRingsProgress()
+        {
+            ToMatch();
+            Do("server ring set 1 0 110 0 300", "step 2", "server ring move", "wait 3");
+            Assert.True(Texts("RING PROGRESS: "));
+        }
+
+        // The ring's kill check, 50 s after the ring stopped, leaves a player inside it alone.
+        [Fact]
+        public void G7_R4_APlayerInsideTheClosedRingIsNotLockedOut()
+        {
+            ToMatch();
+            Do("server ring set 1 0 110 14 300", "step 2", "server ring move", "server ring time 1000", "wait 52");
+            Assert.True(Logged("Check if local player is inside ring"));
+            Assert.False(Logged("Kill local player because not inside ring"));
+            Assert.Contains("scene BattleRoyale", State());
+        }
+
+        // The world's ring line lies 30 units east of the player: a run east crosses it and the ring blasts him back.
+        [Fact]
+        public void R4_WalkingOutOfTheRingHurtsAndThrowsThePlayerBack()
+        {
+            Do("load World", "step 30", "mouse 1 0 30", "down LeftShift", "down W");
+            float east = 0f;
+            for (int i = 0; i < 30 && Health(State()) == 100f; i++)
+            {
+                Do("wait 0.5");
+                east = Math.Max(east, Triple(State(), "player")[0]);
+            }
+            Do("up W", "up LeftShift", "wait 2");
+            Assert.True(Health(State()) < 100f, State());
+            Assert.True(Triple(State(), "player")[0] < east - 5f, State());
+        }
+
+        [Fact]
+        public void R5_TheLavaReachesAndBurnsThePlayerWithinAMinute()
+        {
+            Do("load World", "wait 50");
+            Assert.DoesNotContain("health 100 ", State());
+        }
+
+        [Fact]
+        public void R6_TheRedZonesExplosionsFallAroundThePlayer()
+        {
+            Do("load World", "step 30");
+            float[] blast = Triple(Run("look Effect0(Clone)")[0], "position");
+            float[] me = Triple(State(), "player");
+            Assert.InRange(Math.Sqrt(Math.Pow(blast[0] - me[0], 2) + Math.Pow(blast[2] - me[2], 2)), 2.5, 30.5);
+        }
+
+        [Fact]
+        public void H4_TheTestEnemyChasesAndHurtsThePlayer()
+        {
+            Do("load DebugArmory", "wait 2");
+            string[] state = Run("state");
+            Assert.True(Health(state[0]) < 100f, state[0]);
+            float[] enemy = Triple(state.Single(l => l.StartsWith("other: Enemy")), "Enemy");
+            Assert.True(enemy[2] < 3f, state[0]);
+        }
+
+        [Fact]
+        public void I13_TheDebugGearHandsARifleAndFillsTheAmmo()
+        {
+            Do("load DebugArmory", "step 2");
+            Assert.Contains("holding AssaultRifle", State());
+            Do("key Tab");
+            Assert.Equal(3, Run("texts").Count(t => t == "text: 999"));
+        }
+    }
+}
