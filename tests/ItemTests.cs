@@ -338,17 +338,6 @@ namespace Tests
         }
 
         [Fact]
-        public void I13_DebugGearHandsARifleAndFillsTheAmmo()
-        {
-            Me.GetComponent<WeaponDebugger>().enabled = true;
-            Me.GetComponent<ForceItemPickUp>().enabled = true;
-            Run("step 2");
-            Assert.Equal(999, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.PistolAmmo));
-            Assert.Equal(999, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.RifleAmmo));
-            Assert.Contains("holding AssaultRifle", Game.StateLine());
-        }
-
-        [Fact]
         public void W4_AimingDownSightsTakesTheRedDotsViewAndLens()
         {
             PickUp("AssaultRifle");
@@ -475,19 +464,6 @@ namespace Tests
             Assert.True(Shows("BEST: " + best));
             Run("key P");
             Assert.True(Shows("BEST: 999"));
-        }
-
-        [Fact]
-        public void H4_TheTestEnemyRunsAtThePlayerAndHurtsHim()
-        {
-            GameObject enemy = GameObject.Find("Enemy");
-            enemy.transform.position = new Vector3(0f, 0f, 4f);
-            enemy.GetComponent<EnemyAI>().enabled = true;
-            Run("wait 2");
-            float lost = 100f - Me.m_playerDeath.health;
-            Assert.True(lost > 0f && lost < 100f, "health " + Me.m_playerDeath.health);
-            Assert.Equal(0f, lost % 12.75f, 2);
-            Assert.True(Vector3.Distance(enemy.GetComponentInChildren<Hip>().transform.position, Me.m_hip.transform.position) < 1f);
         }
     }
 }

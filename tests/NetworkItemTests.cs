@@ -130,13 +130,17 @@ namespace Tests
         [Fact]
         public void G8_LeavingTheChunkClearsItsLootAndPlayersAndEnteringBringsThemBack()
         {
+            // The server's start loot lies on the sea floor, out of the pickup manager's reach: two items by the player.
             TABGPlayerClient bob = ToMatchWithBobInChunk();
-            Assert.Equal(10, GroundCount);
+            Loot(ItemPrefabs.Pistol, 1);
+            Loot(ItemPrefabs.Bat, 1);
+            Do("step 10");
+            Assert.Equal(2, GroundCount);
             Do("server chunk leave 0", "step 5");
             Assert.Equal(0, GroundCount);
             Assert.True(bob.PlayerObject == null);
             Do("server chunk enter 0", "step 20");
-            Assert.Equal(10, GroundCount);
+            Assert.Equal(2, GroundCount);
             Assert.True(bob.PlayerObject != null);
         }
 
@@ -144,9 +148,11 @@ namespace Tests
         public void G8_LootAnotherPlayerTakesLeavesTheMapForHisHands()
         {
             TABGPlayerClient bob = ToMatchWithBobInChunk();
-            Assert.NotNull(Ground(2));
-            Do("server pickup 1 2", "step 5");
-            Assert.Null(Ground(2));
+            int pistol = Loot(ItemPrefabs.Pistol, 1);
+            Do("step 10");
+            Assert.NotNull(Ground(pistol));
+            Do("server pickup 1 " + pistol, "step 5");
+            Assert.Null(Ground(pistol));
             Assert.Equal("Pistol(Clone)", bob.PlayerObject.GetComponent<Holding>().heldObject.name);
         }
 

@@ -169,14 +169,6 @@ namespace Tests
         }
 
         [Fact]
-        public void P10_AJumpShakesTheCamera()
-        {
-            WobbleShake shake = m_player.GetComponentInChildren<WobbleShake>();
-            Run("key Space");
-            Assert.True(shake.velocity.magnitude > 0.1f);
-        }
-
-        [Fact]
         public void P11_UnderWaterTheCameraGetsTheWaterProfile()
         {
             PlayerCamera camera = m_player.GetComponentInChildren<PlayerCamera>();

@@ -155,5 +155,24 @@ namespace Tests
             Do("key Tab");
             Assert.Equal(3, Run("texts").Count(t => t == "text: 999"));
         }
+
+        // The rain rises over the grenade, its arrows spread out (one every 13 m) and fall until every one has hit.
+        [Fact]
+        public void W11_TheVolleyGrenadesArrowsRiseSpreadAndRainDown()
+        {
+            ToMatch();
+            Do("server loot 15 1 0 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key 4", "mousebutton 0");
+            for (int i = 0; i < 40 && Run("look VolleyRain(Clone)")[0].StartsWith("error"); i++)
+            {
+                Do("wait 0.25");
+            }
+            float[] grenade = Triple(Run("look VolleyRain(Clone)")[0], "position");
+            Do("wait 1");
+            float[] arrow = Triple(Run("look Arrow")[0], "position");
+            Assert.True(arrow[1] > grenade[1] + 3f, "arrow at height " + arrow[1]);
+            Assert.True(Math.Abs(arrow[0] - grenade[0]) > 10f || Math.Abs(arrow[2] - grenade[2]) > 10f);
+            Do("wait 4");
+            Assert.StartsWith("error: no active object named 'Arrow'", Run("look Arrow")[0]);
+        }
     }
 }

@@ -12,9 +12,9 @@ namespace Host
     // eight at x -3, -4..., z -3.5..3.5, within the pickup manager's 10 m; a particle player), then
     // the Player (PlayerPrefab in control, offline: Player.Awake makes it local and spawns its HUD
     // "ArmoryHUD") at the origin facing +z, and "Teammate" (the same prefab, not in control) at x 2
-    // as a target; "Enemy" (the same, not in control, its EnemyAI switched off until a test sets it
-    // on) at (-8, 0, 8). The player carries the debug gear switched off (WeaponDebugger,
-    // ForceItemPickUp). A second Revolver lies at x -2, z -3.5. The range: DummySpawner (a target
+    // as a target; "Enemy" (the same, not in control, its EnemyAI switched off) at (-8, 0, 8). The player
+    // carries the debug gear switched off (WeaponDebugger, ForceItemPickUp). DebugArmory: the same with the
+    // enemy chasing from (0, 0, 6) and the debug gear on. A second Revolver lies at x -2, z -3.5. The range: DummySpawner (a target
     // dummy at (6, 0, 8): isDummy, no network player) and TimeTrail (its clock, three Damagable targets at x 6, z -2..2). The HUD
     // holds KillBanner (KillFeedback). The HUD's inventory screen holds, by name: Weapon01Slot, Weapon02Slot,
     // Weapon03Slot, ScopeSlot (weapon 1's scope), ThrowSlot, HelmetSlot, ArmorSlot, DualWield,

@@ -64,6 +64,11 @@ namespace Host
             ground.layer = PrefabKit.Layer("Terrain", 12);
             PrefabKit.Box(ground, new Vector3(4000f, 1f, 4000f));
             PrefabKit.Mesh(SceneKit.Child("GroundModel", ground.transform), "Ground");
+            // The sea floor (top at y 0), where what the stand-in server lays at its own heights (its start loot lies at
+            // y 0.5) comes to rest instead of falling forever.
+            GameObject seabed = SceneKit.Child("Seabed", world.transform, new Vector3(0f, -0.5f, 0f));
+            seabed.layer = ground.layer;
+            PrefabKit.Box(seabed, new Vector3(4000f, 1f, 4000f));
 
             GameObject sun = SceneKit.Child("Sun", world.transform, new Vector3(0f, 100f, 0f));
             Light light = sun.AddComponent<Light>();
