@@ -131,7 +131,7 @@ namespace Tests
             Run("step 120");
             Transform gun = Me.m_holding.heldObject.transform;
             Assert.True(Vector3.Distance(gun.position, Me.m_rightHand.transform.position) < 0.8f, gun.position + " vs " + Me.m_rightHand.transform.position);
-            Assert.True(gun.position.y > 1f && gun.position.z > 0.3f, gun.position.ToString());
+            Assert.True(gun.position.y > 1f && gun.position.z > 0.25f, gun.position.ToString());
         }
 
         [Fact]

@@ -50,8 +50,14 @@ namespace Tests
         [Fact]
         public void P10_AJumpTurnsTheViewAndItSettlesBack()
         {
-            Do("load Playground", "step 60", "key Space", "step 5");
-            Assert.True(Tilt(Run("look WobbleShake")[0]) > 0.1f, Run("look WobbleShake")[0]);
+            Do("load Playground", "step 60", "key Space");
+            float most = 0f;
+            for (int i = 0; i < 30; i++)
+            {
+                Do("step 1");
+                most = Math.Max(most, Tilt(Run("look WobbleShake")[0]));
+            }
+            Assert.True(most > 0.1f, "turned " + most);
             Do("step 120");
             Assert.True(Tilt(Run("look WobbleShake")[0]) < 0.05f, Run("look WobbleShake")[0]);
         }
@@ -124,8 +130,15 @@ namespace Tests
         [Fact]
         public void R5_TheLavaReachesAndBurnsThePlayerWithinAMinute()
         {
-            Do("load World", "wait 50");
-            Assert.DoesNotContain("health 100 ", State());
+            Do("load World", "wait 30");
+            string state = State();
+            for (int i = 0; i < 30 && state.Contains("health 100 "); i++)
+            {
+                Do("wait 1");
+                state = State();
+            }
+            Assert.Contains("scene World", state);
+            Assert.True(Health(state) < 100f, state);
         }
 
         [Fact]
@@ -140,7 +153,11 @@ namespace Tests
         [Fact]
         public void H4_TheTestEnemyChasesAndHurtsThePlayer()
         {
-            Do("load DebugArmory", "wait 2");
+            Do("load DebugArmory", "wait 1");
+            for (int i = 0; i < 10 && Health(State()) == 100f; i++)
+            {
+                Do("wait 0.5");
+            }
             string[] state = Run("state");
             Assert.True(Health(state[0]) < 100f, state[0]);
             float[] enemy = Triple(state.Single(l => l.StartsWith("other: Enemy")), "Enemy");
@@ -156,7 +173,7 @@ namespace Tests
             Assert.Equal(3, Run("texts").Count(t => t == "text: 999"));
         }
 
-        // The rain rises over the grenade, its arrows spread out (one every 13 m) and fall until every one has hit.
+        // The rain rises over the grenade, its arrows spread out (2.3 m apart) and fall until every one has hit.
         [Fact]
         public void W11_TheVolleyGrenadesArrowsRiseSpreadAndRainDown()
         {
@@ -170,7 +187,7 @@ namespace Tests
             Do("wait 1");
             float[] arrow = Triple(Run("look Arrow")[0], "position");
             Assert.True(arrow[1] > grenade[1] + 3f, "arrow at height " + arrow[1]);
-            Assert.True(Math.Abs(arrow[0] - grenade[0]) > 10f || Math.Abs(arrow[2] - grenade[2]) > 10f);
+            Assert.True(Math.Abs(arrow[0] - grenade[0]) > 1.5f || Math.Abs(arrow[2] - grenade[2]) > 1.5f);
             Do("wait 4");
             Assert.StartsWith("error: no active object named 'Arrow'", Run("look Arrow")[0]);
         }

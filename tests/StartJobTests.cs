@@ -165,7 +165,8 @@ namespace Tests
             PhotonServerHandler handler = Object.FindObjectOfType<PhotonServerHandler>();
             Assert.Equal(local, handler.LocalPlayer.PlayerObject.GetComponent<Player>());
             Assert.Contains(handler.Players, p => p.PlayerName == "Bob");
-            Assert.Equal(Game.Server.ActiveRoom.Loot.Count, Object.FindObjectsOfType<Pickup>().Length);
+            // The start loot lies on the sea floor, out of the pickup manager's reach, which switches it off.
+            Assert.Equal(Game.Server.ActiveRoom.Loot.Count, SceneManager.GetActiveScene().GetRootGameObjects().Count(g => g.GetComponent<Pickup>() != null));
             Assert.Equal(HudKit.DownedHidden, Commands.FindActive("DownedText").transform.localPosition);
         }
 

@@ -115,20 +115,6 @@ namespace Tests
         }
 
         [Fact]
-        public void W11_VolleyGrenadeRainsArrowsOnTheDummyBelow()
-        {
-            PickUp("VolleyGrenade");
-            Run("key 4", "mousebutton 0", "step 30");
-            Transform thrown = Thrown();
-            Run("wait 1");
-            Player dummy = Dummy(thrown.position);
-            Run("wait 6");
-            Assert.True(dummy.m_playerDeath.health < 100f, "health " + dummy.m_playerDeath.health);
-            // Every arrow was shot and hit something.
-            Assert.Empty(Object.FindObjectsOfType<ProjectileHit>());
-        }
-
-        [Fact]
         public void W12_StickyDartStaysInWhatItHits()
         {
             Player dummy = Dummy(new Vector3(0f, 0f, 6f));

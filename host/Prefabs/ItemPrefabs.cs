@@ -330,7 +330,7 @@ namespace Host
         }
 
         // The volley grenade's arrow rain: Move rises and turns its forward up, ArrowHolder's nine
-        // arrows (facing down, 1 m apart) spread out as the scaler grows and are shot down one by one.
+        // arrows (facing down, 0.2 m apart) spread out as the scaler grows and are shot down one by one.
         private static GameObject VolleyRain(Transform assets)
         {
             GameObject go = SceneKit.Child("VolleyRain", assets);
@@ -350,7 +350,8 @@ namespace Host
             {
                 GameObject arrow = Dart(assets, "Arrow", 20f);
                 arrow.transform.SetParent(volley.arrowHolder, false);
-                arrow.transform.localPosition = new Vector3(i % 3 - 1f, i / 3 - 1f, 0f);
+                // 0.2 m apart: spread out to scale / 26 times that, they fall 2.3 m apart around the grenade.
+                arrow.transform.localPosition = new Vector3(i % 3 - 1f, i / 3 - 1f, 0f) * 0.2f;
                 arrow.transform.localRotation = Quaternion.Euler(180f, 0f, 0f);
                 arrow.GetComponent<MoveTransform>().startForce = new Vector3(0f, 0f, 40f);
                 arrow.GetComponent<MoveTransform>().enabled = false;
