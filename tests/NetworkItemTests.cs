@@ -32,7 +32,7 @@ namespace Tests
         // The server lays the item 1 m before the player (it falls to the ground); returns its network index.
         private static int Loot(int item, int quantity)
         {
-            string line = Run("server loot " + item + " " + quantity + " 0 0.5 1").Single();
+            string line = Run("server loot " + item + " " + quantity + " 0 110.5 1").Single();
             return int.Parse(line.Substring("server: loot ".Length));
         }
 
@@ -106,12 +106,12 @@ namespace Tests
         public void G12_DeathLootLiesOnTheGroundAtTheSpot()
         {
             ToMatch();
-            string ids = Run("server deathloot 3 0.5 3").Single().Substring("server: death loot ".Length);
+            string ids = Run("server deathloot 3 110.5 3").Single().Substring("server: death loot ".Length);
             Do("step 60");
             Pickup[] loot = ids.Split(',').Select(id => Ground(int.Parse(id))).ToArray();
             Assert.Equal(new[] { ItemPrefabs.AssaultRifle, ItemPrefabs.Pistol, ItemPrefabs.Bat }, loot.Select(p => p.m_itemIndex));
-            Assert.All(loot, p => Assert.InRange(p.transform.position.y, 0f, 0.5f));
-            Assert.All(loot, p => Assert.True(Vector3.Distance(p.transform.position, new Vector3(3f, 0f, 3f)) < 1.5f));
+            Assert.All(loot, p => Assert.InRange(p.transform.position.y, 110f, 110.5f));
+            Assert.All(loot, p => Assert.True(Vector3.Distance(p.transform.position, new Vector3(3f, 110f, 3f)) < 1.5f));
         }
 
         [Fact]
@@ -130,13 +130,17 @@ namespace Tests
         [Fact]
         public void G8_LeavingTheChunkClearsItsLootAndPlayersAndEnteringBringsThemBack()
         {
+            // The server's start loot lies on the sea floor, out of the pickup manager's reach: two items by the player.
             TABGPlayerClient bob = ToMatchWithBobInChunk();
-            Assert.Equal(10, GroundCount);
+            Loot(ItemPrefabs.Pistol, 1);
+            Loot(ItemPrefabs.Bat, 1);
+            Do("step 10");
+            Assert.Equal(2, GroundCount);
             Do("server chunk leave 0", "step 5");
             Assert.Equal(0, GroundCount);
             Assert.True(bob.PlayerObject == null);
             Do("server chunk enter 0", "step 20");
-            Assert.Equal(10, GroundCount);
+            Assert.Equal(2, GroundCount);
             Assert.True(bob.PlayerObject != null);
         }
 
@@ -144,9 +148,11 @@ namespace Tests
         public void G8_LootAnotherPlayerTakesLeavesTheMapForHisHands()
         {
             TABGPlayerClient bob = ToMatchWithBobInChunk();
-            Assert.NotNull(Ground(2));
-            Do("server pickup 1 2", "step 5");
-            Assert.Null(Ground(2));
+            int pistol = Loot(ItemPrefabs.Pistol, 1);
+            Do("step 10");
+            Assert.NotNull(Ground(pistol));
+            Do("server pickup 1 " + pistol, "step 5");
+            Assert.Null(Ground(pistol));
             Assert.Equal("Pistol(Clone)", bob.PlayerObject.GetComponent<Holding>().heldObject.name);
         }
 
@@ -188,9 +194,9 @@ namespace Tests
         public void G14_ARemoteShotIsReplayedFromTheSentPositionAndDirection()
         {
             TABGPlayerClient bob = ToMatchWithBobInChunk();
-            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 2 1.5 0 0 0 1", "step 1");
+            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 2 111.5 0 0 0 1", "step 1");
             NetworkOwner shot = Object.FindObjectsOfType<NetworkOwner>().Single(o => o.OwnerID == 1);
-            Assert.True(Vector3.Distance(shot.transform.position, new Vector3(2f, 1.5f, 0f)) < 1f, shot.transform.position.ToString());
+            Assert.True(Vector3.Distance(shot.transform.position, new Vector3(2f, 111.5f, 0f)) < 1f, shot.transform.position.ToString());
         }
 
         [Fact]
@@ -223,7 +229,7 @@ namespace Tests
         [Fact]
         public void V5_AShotCarLosesHealthThroughThePartsItsTypeNames()
         {
-            Do("server car 0 2 0 1 8 90");
+            Do("server car 0 2 0 111 8 90");
             ToMatch();
             Do("server state started", "server chunk enter 0", "step 30");
             PickUp(ItemPrefabs.AssaultRifle);

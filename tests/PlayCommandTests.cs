@@ -30,7 +30,7 @@ namespace Tests
         [Fact]
         public void G4_ARemotePlayersMoveIsSeenOnItsOtherLine()
         {
-            ToMatchWithBobAt("", "6", "1", "4");
+            ToMatchWithBobAt("", "6", "111", "4");
             float[] bob = Position(OtherLine("Bob"));
             Assert.InRange(bob[0], 5.5f, 6.5f);
             Assert.InRange(bob[2], 3.5f, 4.5f);
@@ -41,9 +41,9 @@ namespace Tests
         [Fact]
         public void G14_ARemotePlayersReplayedShotHitsTheLocalPlayer()
         {
-            ToMatchWithBobAt("", "0", "1", "3");
-            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 0 1.2 2 0 0 -1", "step 1");
-            Assert.StartsWith("look: Bullet(Clone) active position (0.00, 1.20, 2.", Run("look Bullet(Clone)").Single());
+            ToMatchWithBobAt("", "0", "111", "3");
+            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 0 111.2 2 0 0 -1", "step 1");
+            Assert.StartsWith("look: Bullet(Clone) active position (0.00, 111.20, 2.", Run("look Bullet(Clone)").Single());
             Assert.Contains("rotation (-0.00, 180.00, 0.00)", Run("look Bullet(Clone)").Single());
             Assert.StartsWith("error: no active object", Run("step 1", "look Bullet(Clone)").Single());
             Do("server damage 0 25 1", "step 2");
@@ -54,7 +54,7 @@ namespace Tests
         public void G17_ABandageUsedByRightClickHealsThroughTheServer()
         {
             ToMatch();
-            Do("mouse 0 -5 12", "step 30", "server loot 4 1 0 0.5 0.9", "step 10", "key F", "step 10", "mouse 0 5 12", "step 30");
+            Do("mouse 0 -5 12", "step 30", "server loot 4 1 0 110.5 0.9", "step 10", "key F", "step 10", "mouse 0 5 12", "step 30");
             Do("server damage 0 60", "step 2", "key Tab", "step 2");
             Assert.Contains("text: BANDAGE", Run("texts"));
             Do("rightclick Item Bandage", "wait 1");
@@ -69,7 +69,7 @@ namespace Tests
         public void G18_FByADownedTeammateRevivesHimThroughTheServer()
         {
             ToMatch();
-            Do("server addplayer Bob 0", "server state started", "mouse 0 -1 16", "step 30", "server move 1 0 1 1.9", "server input 1 none 0 0 0",
+            Do("server addplayer Bob 0", "server state started", "mouse 0 -1 16", "step 30", "server move 1 0 111 1.9", "server input 1 none 0 0 0",
                 "step 5", "server damage 1 150", "step 30");
             Assert.EndsWith(" down", OtherLine("Bob"));
             Do("key F", "step 5");
