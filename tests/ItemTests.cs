@@ -223,7 +223,8 @@ namespace Tests
             Assert.InRange(hurt, 30f, 90f);
             Do("key Tab", "step 2", "rightclick Item BANDAGE", "step 10");
             Assert.Contains("text: HEALING", Run("texts"));
-            Do("step 240");
+            // The bar fills in about three seconds; its "Done!" shows as the health comes, then fades.
+            Do("step 180");
             Assert.Equal(hurt + 25f, Health(State()), 0);
             Assert.Contains("text: Done!", Run("texts"));
         }

@@ -232,10 +232,10 @@ namespace Tests
             Do("server car 0 2 0 111 8 90");
             ToMatch();
             Do("server state started", "server chunk enter 0", "step 30");
-            PickUp(ItemPrefabs.AssaultRifle);
-            PickUp(ItemPrefabs.RifleAmmo, 30);
+            Do("server loot 0 1 0 110.5 1", "server loot 7 30 0.3 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key F", "step 5", "mouse 0 5 12");
             Assert.EndsWith("parts 0 'Jeep(Clone)' 500", Run("server cars").Single());
-            Do("key R", "step 90", "mousebutton 0", "step 10");
+            // The car stands 8 m ahead, a metre below the eyes: aim a little down at its body.
+            Do("key R", "step 90", "mouse 0 -1 4", "step 5", "mousebutton 0", "step 10");
             Assert.Matches(@"parts 0 'Jeep\(Clone\)' 4\d\d$", Run("server cars").Single());
             Assert.False(Logged("NullReferenceException"));
         }

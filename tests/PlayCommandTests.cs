@@ -42,8 +42,8 @@ namespace Tests
         public void G14_ARemotePlayersReplayedShotHitsTheLocalPlayer()
         {
             ToMatchWithBobAt("", "0", "111", "3");
-            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 0 111.2 2 0 0 -1", "step 1");
-            Assert.StartsWith("look: Bullet(Clone) active position (0.00, 111.20, 2.", Run("look Bullet(Clone)").Single());
+            Do("server weapon 1 2 -1 1 -1", "step 5", "server fire 1 semi 0 111.4 2 0 0 -1", "step 1");
+            Assert.StartsWith("look: Bullet(Clone) active position (0.00, 111.40, 2.", Run("look Bullet(Clone)").Single());
             Assert.Contains("rotation (-0.00, 180.00, 0.00)", Run("look Bullet(Clone)").Single());
             Assert.StartsWith("error: no active object", Run("step 1", "look Bullet(Clone)").Single());
             Do("server damage 0 25 1", "step 2");

@@ -46,7 +46,8 @@ namespace Tests
             Take("BAT");
             Do("down W", "step 75", "up W", "step 40");
             Assert.Contains("health 100", Other("Teammate"));
-            Do("mousebutton 0", "step 40");
+            // The walk drifts half a metre to his right; a small turn left brings the bat in the right hand onto him.
+            Do("mouse -3 0 1", "step 20", "mousebutton 0", "step 40");
             Assert.InRange(Health(Other("Teammate")), 1f, 99f);
         }
 
