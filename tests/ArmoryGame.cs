@@ -56,22 +56,5 @@ namespace Tests
             }
             Do("key Tab");
         }
-
-        protected static string State()
-        {
-            return Run("state")[0];
-        }
-
-        // The `other:` line of the named player.
-        protected static string Other(string name)
-        {
-            return Run("state").Single(l => l.StartsWith("other: " + name + " "));
-        }
-
-        protected static float Health(string line)
-        {
-            string rest = line.Substring(line.IndexOf(" health ") + 8);
-            return float.Parse(rest.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture);
-        }
     }
 }

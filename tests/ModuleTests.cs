@@ -38,13 +38,6 @@ namespace Tests
             Load("Sandbox");
         }
 
-        // The x, y, z after "position" and after "scale" in a `look` line.
-        private static float[] Look(string line, string what)
-        {
-            string v = line.Substring(line.IndexOf(what + " (") + what.Length + 2);
-            return v.Substring(0, v.IndexOf(')')).Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-        }
-
         // T1: with the default options, layer 2 is picked with its number key and a bush sprayed ahead
         // lands, stops on the ground's friction within reach and roots: it stays put, its center lower than
         // its half size (0.25 a unit of scale) above the ground (it sank); the right button aimed at it erases it.
@@ -55,9 +48,9 @@ namespace Tests
             string settled = Run("look Bush(Clone)")[0];
             Do("step 120");
             Assert.Equal(settled, Run("look Bush(Clone)")[0]);
-            float[] p = Look(settled, "position");
+            float[] p = Triple(settled, "position");
             Assert.InRange(p[2], 3f, 15f);
-            Assert.InRange(p[1], -1f, 0.25f * Look(settled, "scale")[1]);
+            Assert.InRange(p[1], -1f, 0.25f * Triple(settled, "scale")[1]);
             float yaw = Mathf.Atan2(p[0], p[2]) * Mathf.Rad2Deg, pitch = Mathf.Atan2(3f - p[1], new Vector2(p[0], p[2]).magnitude) * Mathf.Rad2Deg;
             Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1}", yaw, -pitch), "mousebutton 1");
             Assert.StartsWith("error: no active object", Run("look Bush(Clone)")[0]);

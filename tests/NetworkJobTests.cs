@@ -170,7 +170,7 @@ namespace Tests
             ToMatch();
             PickUpFromServer(ItemPrefabs.Bandage);
             Do("server damage 0 60", "step 2", "key Tab", "step 2");
-            RightClick("Item BANDAGE");
+            Run("rightclick Item BANDAGE");
             Do("wait 3.5");
             Assert.True(Logged("Requesting healing..."));
             Assert.Contains("health 90", Run("state").Single());

@@ -220,7 +220,7 @@ namespace Tests
         {
             ToMatch();
             Do("server loot 4 1 0 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "server damage 0 60", "step 2", "key Tab", "step 2");
-            RightClick("Item BANDAGE");
+            Run("rightclick Item BANDAGE");
             Do("step 10");
             Assert.True(Shows("HEALING"));
         }

@@ -1,6 +1,4 @@
-using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,14 +17,8 @@ namespace Tests
         // "position", "rotation" or "scale" of the named active object.
         public static Vector3 Get(string name, string what)
         {
-            Match m = Regex.Match(Line(name), what + @" \((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)");
-            Assert.True(m.Success, Line(name));
-            return new Vector3(Number(m.Groups[1].Value), Number(m.Groups[2].Value), Number(m.Groups[3].Value));
-        }
-
-        private static float Number(string s)
-        {
-            return float.Parse(s, CultureInfo.InvariantCulture);
+            float[] v = TestGame.Triple(Line(name), what);
+            return new Vector3(v[0], v[1], v[2]);
         }
 
         public static bool Seen(string name)

@@ -1,6 +1,4 @@
-using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -16,22 +14,11 @@ namespace Tests
             Do("server addplayer Bob " + group, "server chunk enter 1", "step 5", "server move 1 " + x + " " + y + " " + z, "server input 1 none 0 0 0", "step 30");
         }
 
-        private static string OtherLine(string name)
-        {
-            return Run("state").Single(l => l.StartsWith("other: " + name));
-        }
-
-        private static float[] Position(string line)
-        {
-            Match m = Regex.Match(line, @"\((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)");
-            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
-        }
-
         [Fact]
-        public void G4_ARemotePlayersMoveIsSeenOnItsOtherLine()
+        public void G4_ARemotePlayersMoveIsSeenOnItsOther()
         {
             ToMatchWithBobAt("", "6", "111", "4");
-            float[] bob = Position(OtherLine("Bob"));
+            float[] bob = Triple(Other("Bob"), "");
             Assert.InRange(bob[0], 5.5f, 6.5f);
             Assert.InRange(bob[2], 3.5f, 4.5f);
         }
@@ -71,11 +58,11 @@ namespace Tests
             ToMatch();
             Do("server addplayer Bob 0", "server state started", "mouse 0 -1 16", "step 30", "server move 1 0 111 1.9", "server input 1 none 0 0 0",
                 "step 5", "server damage 1 150", "step 30");
-            Assert.EndsWith(" down", OtherLine("Bob"));
+            Assert.EndsWith(" down", Other("Bob"));
             Do("key F", "step 5");
             Assert.Contains("text: HELPING FRIEND UP", Run("texts"));
             Do("wait 11");
-            Assert.EndsWith("health 15", OtherLine("Bob"));
+            Assert.EndsWith("health 15", Other("Bob"));
             Assert.Contains(Run("server players").Single().Split('\n'), l => l.StartsWith("1 'Bob'") && l.Contains(" health 15 fake"));
         }
     }

@@ -1,7 +1,5 @@
 using System;
-using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -10,34 +8,11 @@ namespace Tests
     // in what the program prints.
     public class SceneTests : TestGame
     {
-        // The numbers of a printed "(x, y, z)" after the given word.
-        private static float[] Triple(string line, string word)
-        {
-            Match m = Regex.Match(line, word + @" \((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)");
-            Assert.True(m.Success, line);
-            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
-        }
-
-        private static float Health(string state)
-        {
-            return float.Parse(Regex.Match(state, @"health (\d+)").Groups[1].Value, CultureInfo.InvariantCulture);
-        }
-
         // How far a looked-at object is turned from level (its x and z angles).
         private static float Tilt(string look)
         {
             float[] r = Triple(look, "rotation");
             return Math.Max(Math.Min(r[0], 360f - r[0]), Math.Min(r[2], 360f - r[2]));
-        }
-
-        private static string State()
-        {
-            return Run("state")[0];
-        }
-
-        private static bool Texts(string text)
-        {
-            return Run("texts").Any(t => t.Contains(text));
         }
 
         [Fact]
@@ -79,7 +54,7 @@ namespace Tests
                 Do("wait 0.5");
             }
             Assert.Contains("scene MainMenu", State());
-            Assert.True(Texts("YOU DIED"));
+            Assert.True(Shows("YOU DIED"));
         }
 
         [Fact]
@@ -87,7 +62,7 @@ namespace Tests
         {
             ToMatch();
             Do("key Escape", "step 2");
-            Assert.True(Texts("LEAVE MATCH?"));
+            Assert.True(Shows("LEAVE MATCH?"));
             Do("click QuitButton", "step 120");
             Assert.Contains("scene MainMenu", State());
         }
@@ -97,7 +72,7 @@ namespace Tests
         {
             ToMatch();
             Do("server ring set 1 0 110 0 300", "step 2", "server ring move", "wait 3");
-            Assert.True(Texts("RING PROGRESS: "));
+            Assert.True(Shows("RING PROGRESS: "));
         }
 
         // The ring's kill check, 50 s after the ring stopped, leaves a player inside it alone.

@@ -1,10 +1,11 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -87,19 +88,34 @@ namespace Tests
             get { return Player.localPlayer.m_inventory; }
         }
 
-        // A right click on a screen element, through its pointer handlers (the host's click command is a left click).
-        protected static void RightClick(string name)
-        {
-            foreach (IPointerClickHandler h in Commands.FindActive(name).GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
-            {
-                h.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right });
-            }
-            Run("step 1");
-        }
-
         protected static bool Shows(string text)
         {
             return Commands.VisibleTexts().Any(t => t.Contains(text));
+        }
+
+        protected static string State()
+        {
+            return Run("state")[0];
+        }
+
+        // The `other:` line of the named player.
+        protected static string Other(string name)
+        {
+            return Run("state").Single(l => l.StartsWith("other: " + name + " "));
+        }
+
+        protected static float Health(string line)
+        {
+            string rest = line.Substring(line.IndexOf(" health ") + 8);
+            return float.Parse(rest.Split(' ')[0], CultureInfo.InvariantCulture);
+        }
+
+        // The numbers of a printed "(x, y, z)" after the given word (the first one where the word is empty).
+        public static float[] Triple(string line, string word)
+        {
+            Match m = Regex.Match(line, word + @" \((-?[\d.]+), (-?[\d.]+), (-?[\d.]+)\)");
+            Assert.True(m.Success, line);
+            return new[] { 1, 2, 3 }.Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
         }
     }
 }

@@ -41,17 +41,17 @@ namespace Host
             // The editor's persistent listeners: a hit shows smoke; out of life the car dies (no more driving) and
             // burns; the wreck's next hard hit blows it up where it hit.
             GameObject smoke = SceneKit.Child("DamageSmoke", car.transform, new Vector3(0f, 0.6f, 1.6f));
-            Link(damagable, "damageEvent", smoke.AddComponent<ParticleSystem>(), "Play");
-            Link(damagable, "outOfLiveEvent", drive, "Die");
+            PrefabKit.Link(damagable, "damageEvent", smoke.AddComponent<ParticleSystem>(), "Play");
+            PrefabKit.Link(damagable, "outOfLiveEvent", drive, "Die");
             GameObject fire = SceneKit.Child("WreckFire", car.transform, new Vector3(0f, 0.6f, 0f));
-            Link(damagable, "outOfLiveEvent", fire.AddComponent<ParticleSystem>(), "Play");
+            PrefabKit.Link(damagable, "outOfLiveEvent", fire.AddComponent<ParticleSystem>(), "Play");
             GameObject blast = SceneKit.Child("WreckExplosion", car.transform);
             Explosion explosion = blast.AddComponent<Explosion>();
             explosion.radius = 6f;
             explosion.damage = 40f;
             explosion.force = 500f;
             wreck.transformToMoveToCollisionPoint = blast.transform;
-            Link(wreck, "collisionEvent", explosion, "Explode");
+            PrefabKit.Link(wreck, "collisionEvent", explosion, "Explode");
 
             Seat driver = MakeSeat(car.transform, "DriverSeat", new Vector3(-0.5f, 0.6f, 0.2f), body);
             driver.inputHandler = input;
@@ -86,15 +86,6 @@ namespace Host
             }
             PrefabKit.Fill(car);
             return car;
-        }
-
-        private static void Link(Component source, string eventField, Component target, string method)
-        {
-            EventLink link = source.gameObject.AddComponent<EventLink>();
-            link.source = source;
-            link.eventField = eventField;
-            link.target = target;
-            link.method = method;
         }
 
         private static Seat MakeSeat(Transform car, string name, Vector3 position, Rigidbody body)

@@ -322,11 +322,7 @@ namespace Host
         // The editor's persistent listener: the fuse's event calls target.method.
         private static void OnFuse(GameObject go, Component target, string method)
         {
-            EventLink link = go.AddComponent<EventLink>();
-            link.source = go.GetComponent<CountEvent>();
-            link.eventField = "countEvent";
-            link.target = target;
-            link.method = method;
+            PrefabKit.Link(go.GetComponent<CountEvent>(), "countEvent", target, method);
         }
 
         // The volley grenade's arrow rain: Move rises and turns its forward up, ArrowHolder's nine

@@ -276,11 +276,7 @@ namespace Host
                 // again (with a new footstep) once it plants.
                 foreach (bool planted in new[] { false, true })
                 {
-                    EventLink link = part.gameObject.AddComponent<EventLink>();
-                    link.source = animation;
-                    link.eventField = planted ? "switchToBackwardsEvent" : "switchToForwardEvent";
-                    link.target = part.GetComponent<CollisionChecker>();
-                    link.method = "SwitchActive";
+                    EventLink link = PrefabKit.Link(animation, planted ? "switchToBackwardsEvent" : "switchToForwardEvent", part.GetComponent<CollisionChecker>(), "SwitchActive");
                     link.withArgument = true;
                     link.argument = planted;
                 }

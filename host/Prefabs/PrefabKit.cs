@@ -12,6 +12,17 @@ namespace Host
 {
     public static class PrefabKit
     {
+        // The editor's persistent listener: source's UnityEvent (the field eventField) calls target.method.
+        public static EventLink Link(Component source, string eventField, Component target, string method)
+        {
+            EventLink link = source.gameObject.AddComponent<EventLink>();
+            link.source = source;
+            link.eventField = eventField;
+            link.target = target;
+            link.method = method;
+            return link;
+        }
+
         private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         // A persistent inactive holder for templates that outlive scene loads (database prefabs).

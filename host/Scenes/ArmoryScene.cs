@@ -133,11 +133,7 @@ namespace Host
                 damagable.outOfLiveEvent = new UnityEvent();
                 damagable.damageEvent = new UnityEvent();
                 // The editor's persistent listener: a target out of life counts a kill.
-                EventLink link = target.AddComponent<EventLink>();
-                link.source = damagable;
-                link.eventField = "outOfLiveEvent";
-                link.target = target.AddComponent<ShowKill>();
-                link.method = "GetKill";
+                PrefabKit.Link(damagable, "outOfLiveEvent", target.AddComponent<ShowKill>(), "GetKill");
             }
             PrefabKit.Fill(spawner);
             PrefabKit.Fill(trail);

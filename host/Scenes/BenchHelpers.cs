@@ -58,16 +58,6 @@ namespace Host
             return go;
         }
 
-        // An editor-set listener: source's UnityEvent calls target.method.
-        private static void Link(Component source, string eventField, Component target, string method)
-        {
-            EventLink link = source.gameObject.AddComponent<EventLink>();
-            link.source = source;
-            link.eventField = eventField;
-            link.target = target;
-            link.method = method;
-        }
-
         // T5: the bench camera is the main one, keeps the only listener and renders depth; a click (mouse at the
         // screen's corner) places "MouseTarget" 1.5 above the ground; "Average" sits at its hands' mean, offset by
         // its rig's rotation target; "Sway" swings against the falling "SwayBody"; "ChaseCam" chases the running
@@ -337,9 +327,9 @@ namespace Host
             AddForceEvent jump = ball.AddComponent<AddForceEvent>();
             jump.rig = ballBody;
             jump.force = 5f;
-            Link(hit, "collisionEvent", jump, "Go");
-            Link(hit, "collisionEvent", ball.transform.Find("Lid").GetComponent<UnparentAndAddRigidbody>(), "DoThing");
-            Link(hit, "collisionEvent", ball.AddComponent<RemovePhysicsMaterials>(), "go");
+            PrefabKit.Link(hit, "collisionEvent", jump, "Go");
+            PrefabKit.Link(hit, "collisionEvent", ball.transform.Find("Lid").GetComponent<UnparentAndAddRigidbody>(), "DoThing");
+            PrefabKit.Link(hit, "collisionEvent", ball.AddComponent<RemovePhysicsMaterials>(), "go");
 
             GameObject lucky = Root("Lucky", new Vector3(-10f, 1f, 70f));
             UnparentObject unparent = lucky.AddComponent<UnparentObject>();
@@ -348,7 +338,7 @@ namespace Host
             RandomEvent draw = lucky.AddComponent<RandomEvent>();
             draw.randomEvent = new UnityEvent();
             draw.chance = 1f;
-            Link(draw, "randomEvent", unparent, "Go");
+            PrefabKit.Link(draw, "randomEvent", unparent, "Go");
 
             GameObject bomb = Root("Bomb", new Vector3(-5f, 1f, 70f));
             bomb.AddComponent<RemoveAfterSeconds>().seconds = 1.5f;
@@ -358,7 +348,7 @@ namespace Host
             CountEvent fuse = bomb.AddComponent<CountEvent>();
             fuse.countEvent = new UnityEvent();
             fuse.secondsToCount = 1f;
-            Link(fuse, "countEvent", save, "SaveThem");
+            PrefabKit.Link(fuse, "countEvent", save, "SaveThem");
             bomb.AddComponent<StripEvent>().stripEvent = new UnityEvent();
 
             Root("Hidden", new Vector3(0f, 1f, 70f)).AddComponent<SetActiveOnAwake>();
@@ -381,7 +371,7 @@ namespace Host
             damagable.damageEvent = new UnityEvent();
             PlayParticle hurt = dummy.AddComponent<PlayParticle>();
             hurt.ID = 1;
-            Link(damagable, "damageEvent", hurt, "Play");
+            PrefabKit.Link(damagable, "damageEvent", hurt, "Play");
             GameObject smoke = Child("DummySmoke", dummy, Vector3.up);
             smoke.AddComponent<ParticleSystem>();
             smoke.AddComponent<ChangeParticleSettingsByHealth>().emissionRate = SceneKit.Curve(0f, 0f, 1f, 1f);
@@ -397,7 +387,7 @@ namespace Host
             sound.threshold = 0f;
             CollisionEvent landed = crate.AddComponent<CollisionEvent>();
             landed.collisionEvent = new UnityEvent();
-            Link(landed, "collisionEvent", crate.AddComponent<PlayParticle>(), "Play");
+            PrefabKit.Link(landed, "collisionEvent", crate.AddComponent<PlayParticle>(), "Play");
 
             GameObject zapper = Root("Zapper", new Vector3(5f, 3f, 80f));
             Body(zapper, false);
@@ -462,7 +452,7 @@ namespace Host
             InputEvent toggle = debug.AddComponent<InputEvent>();
             toggle.keyCode = KeyCode.P;
             toggle.inputEvent = new UnityEvent();
-            Link(toggle, "inputEvent", prefab, "DebugPref");
+            PrefabKit.Link(toggle, "inputEvent", prefab, "DebugPref");
 
             GameObject lit = Root("Lit", new Vector3(-5f, 1f, 100f));
             lit.AddComponent<Highlighter>();

@@ -178,13 +178,7 @@ namespace Host
             ground.transform.position = new Vector3(0f, -0.5f, 0f);
             ground.layer = PrefabKit.Layer("Terrain", 12);
             PrefabKit.Box(ground, new Vector3(200f, 1f, 200f));
-            GameObject template = PlayerPrefab.Build();
-            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", PlaygroundScene.BuildHUD("DevNetworkTest"));
-            template.SetActive(false);
-            GameObject player = Object.Instantiate(template);
-            template.SetActive(true);
-            player.name = "Player";
-            player.GetComponent<HasControl>().hasControl = true;
+            GameObject player = PlaygroundScene.OfflinePlayer("DevNetworkTest");
             player.AddComponent<SimulateMovementController>();
             return player;
         }

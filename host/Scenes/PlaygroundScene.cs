@@ -29,16 +29,8 @@ namespace Host
             SceneKit.PlayRoots();
             BuildWorld();
 
-            GameObject template = PlayerPrefab.Build();
-            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD("Playground"));
-            // The scene's own player: a root that comes on last, in control (offline, Player.Awake
-            // initializes it as the local player).
-            template.SetActive(false);
-            GameObject player = Object.Instantiate(template);
-            template.SetActive(true);
-            player.name = "Player";
+            GameObject player = OfflinePlayer("Playground");
             player.transform.position = new Vector3(0f, GroundTop, 0f);
-            player.GetComponent<HasControl>().hasControl = true;
             AddPhotoMode();
             SceneKit.ActivateRoots();
             player.SetActive(true);
@@ -96,6 +88,20 @@ namespace Host
             go.layer = layer;
             PrefabKit.Box(go, size);
             PrefabKit.Mesh(SceneKit.Child(name + "Model", go.transform), name);
+        }
+
+        // The scene's own player: a root that comes on last, in control (offline, Player.Awake
+        // initializes it as the local player), spawning the offline HUD named for the scene.
+        internal static GameObject OfflinePlayer(string name)
+        {
+            GameObject template = PlayerPrefab.Build();
+            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", BuildHUD(name));
+            template.SetActive(false);
+            GameObject player = Object.Instantiate(template);
+            template.SetActive(true);
+            player.name = "Player";
+            player.GetComponent<HasControl>().hasControl = true;
+            return player;
         }
 
         // The HUD an offline player spawns (Player.m_inventoryPrefab): the inventory UI, the

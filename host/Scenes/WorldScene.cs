@@ -40,14 +40,8 @@ namespace Host
             BuildThings();
             BuildHUD();
 
-            GameObject template = PlayerPrefab.Build();
-            SceneKit.Set(template.GetComponent<Player>(), "m_inventoryPrefab", PlaygroundScene.BuildHUD("World"));
-            template.SetActive(false);
-            GameObject player = Object.Instantiate(template);
-            template.SetActive(true);
-            player.name = "Player";
+            GameObject player = PlaygroundScene.OfflinePlayer("World");
             player.transform.position = new Vector3(0f, GroundTop, 0f);
-            player.GetComponent<HasControl>().hasControl = true;
             player.AddComponent<StayInRing>();
             SceneKit.ActivateRoots();
             player.SetActive(true);
