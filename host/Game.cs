@@ -73,8 +73,7 @@ namespace Host
             string player = "none";
             if (Player.localPlayer != null)
             {
-                Hip hip = Player.localPlayer.GetComponentInChildren<Hip>();
-                Vector3 position = (hip != null ? hip.transform : Player.localPlayer.transform).position;
+                Vector3 position = BodyPosition(Player.localPlayer);
                 PlayerDeath death = Player.localPlayer.GetComponent<PlayerDeath>();
                 Holding holding = Player.localPlayer.GetComponent<Holding>();
                 player = string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}) health {3:F0} holding {4}",
@@ -86,7 +85,7 @@ namespace Host
                 {
                     player += string.Format(CultureInfo.InvariantCulture, " armour {0:F2} helmet {1:F2}", me.bodyDamagable.armorFactor, me.headDamagable.armorFactor);
                 }
-                player += death != null && death.dead ? " dead" : death != null && death.isDown ? " down" : string.Empty;
+                player += DownOrDead(death);
             }
             Camera camera = Camera.main;
             return "state: scene " + SceneManager.GetActiveScene().name + " | connection " + connection + " | player " + player +
@@ -104,13 +103,24 @@ namespace Host
                 {
                     continue;
                 }
-                Hip hip = other.GetComponentInChildren<Hip>();
                 PlayerDeath death = other.GetComponent<PlayerDeath>();
-                lines.Add("other: " + other.name + " " + Vector((hip != null ? hip.transform : other.transform).position) +
+                lines.Add("other: " + other.name + " " + Vector(BodyPosition(other)) +
                     " health " + (death != null ? death.health : 0f).ToString("F0", CultureInfo.InvariantCulture) +
-                    (death != null && death.dead ? " dead" : death != null && death.isDown ? " down" : string.Empty));
+                    DownOrDead(death));
             }
             return lines;
+        }
+
+        // Where a player's body is: its hip (the root stays where it spawned).
+        private static Vector3 BodyPosition(Player player)
+        {
+            Hip hip = player.GetComponentInChildren<Hip>();
+            return (hip != null ? hip.transform : player.transform).position;
+        }
+
+        private static string DownOrDead(PlayerDeath death)
+        {
+            return death != null && death.dead ? " dead" : death != null && death.isDown ? " down" : string.Empty;
         }
 
         // What a look at one object shows: active flag, place, turn and size, and a graphic's alpha or a camera's field of view.
