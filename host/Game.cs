@@ -139,6 +139,11 @@ namespace Host
             {
                 line += " fov " + camera.fieldOfView.ToString("F0", CultureInfo.InvariantCulture);
             }
+            ParticleSystem particles = target.GetComponent<ParticleSystem>();
+            if (particles != null)
+            {
+                line += particles.isPlaying ? " playing" : " stopped";
+            }
             return line;
         }
 

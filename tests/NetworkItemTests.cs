@@ -224,19 +224,30 @@ namespace Tests
             Assert.Matches("(?m)^0 .* fired Semi,FullAutoStart,FullAutoStop$", Run("server players").Single());
         }
 
-        // V5: a car laid without part names gets its parts from its type on the server, so a shot at it
-        // goes to the server as DamageCar and comes back as CAR_DAMAGE on its body.
+        // V5: a car laid without part names gets its parts from its type on the server, so each shot at it goes
+        // to the server as DamageCar and comes back as CAR_DAMAGE on its body; shot to pieces, the car is a burning wreck.
         [Fact]
-        public void V5_AShotCarLosesHealthThroughThePartsItsTypeNames()
+        public void V5_ACarShotToPiecesThroughTheServerIsWrecked()
         {
             Do("server car 0 2 0 111 8 90");
             ToMatch();
             Do("server state started", "server chunk enter 0", "step 30");
-            Do("server loot 0 1 0 110.5 1", "server loot 7 30 0.3 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key F", "step 5", "mouse 0 5 12");
+            Do("server loot 0 1 0 110.5 1", "server loot 7 90 0.3 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key F", "step 5", "mouse 0 5 12");
             Assert.EndsWith("parts 0 'Jeep(Clone)' 500", Run("server cars").Single());
             // The car stands 8 m ahead, a metre below the eyes: aim a little down at its body.
-            Do("key R", "step 90", "mouse 0 -1 4", "step 5", "mousebutton 0", "step 10");
+            Do("key R", "step 90", "mouse 0 -1 4", "step 5", "mousebutton 0", "step 15");
             Assert.Matches(@"parts 0 'Jeep\(Clone\)' 4\d\d$", Run("server cars").Single());
+            Assert.EndsWith("stopped", Run("look WreckFire").Single());
+            for (int shot = 1; shot < 40 && Run("look WreckFire").Single().EndsWith("stopped"); shot++)
+            {
+                if (shot % 12 == 0)
+                {
+                    Do("key R", "step 90");
+                }
+                Do("mousebutton 0", "step 15");
+            }
+            Assert.EndsWith("playing", Run("look WreckFire").Single());
+            Assert.True(int.Parse(Run("server cars").Single().Split(' ').Last()) <= 0);
             Assert.False(Logged("NullReferenceException"));
         }
     }

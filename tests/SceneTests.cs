@@ -148,23 +148,28 @@ namespace Tests
             Assert.Equal(3, Run("texts").Count(t => t == "text: 999"));
         }
 
-        // The rain rises over the grenade, its arrows spread out (2.3 m apart) and fall until every one has hit.
+        // The volley grenade thrown at the Armory's target dummy's feet: the rain rises over it, its arrows spread out
+        // (2.3 m apart; a shot arrow falls straight down) and fall until every one has hit, one of them on the dummy.
         [Fact]
-        public void W11_TheVolleyGrenadesArrowsRiseSpreadAndRainDown()
+        public void W11_TheVolleyGrenadesArrowsRiseSpreadAndRainDownOnTheDummy()
         {
-            ToMatch();
-            Do("server loot 15 1 0 110.5 1", "mouse 0 -5 12", "step 30", "key F", "step 5", "key 4", "mousebutton 0");
+            Do("load Armory", "step 30", "down W", "step 70", "up W", "step 20", "down A", "step 70", "up A", "step 20");
+            Do("key Tab", "step 5", "rightclick Item VOLLEYGRENADE", "step 5", "key Tab", "step 5", "key 4");
+            // Turns to the dummy (6, 0, 8), walks to within 4 m of it and throws at its feet.
+            Do("mouse 18.9 0 1", "step 5", "down W", "step 160", "up W", "step 30", "mouse -0.9 -54 1", "step 5", "mousebutton 0");
             for (int i = 0; i < 40 && Run("look VolleyRain(Clone)")[0].StartsWith("error"); i++)
             {
                 Do("wait 0.25");
             }
             float[] grenade = Triple(Run("look VolleyRain(Clone)")[0], "position");
             Do("wait 1");
+            float[] holder = Triple(Run("look ArrowHolder")[0], "position");
+            Assert.True(holder[1] > grenade[1] + 3f, "arrows at height " + holder[1]);
             float[] arrow = Triple(Run("look Arrow")[0], "position");
-            Assert.True(arrow[1] > grenade[1] + 3f, "arrow at height " + arrow[1]);
             Assert.True(Math.Abs(arrow[0] - grenade[0]) > 1.5f || Math.Abs(arrow[2] - grenade[2]) > 1.5f);
             Do("wait 4");
             Assert.StartsWith("error: no active object named 'Arrow'", Run("look Arrow")[0]);
+            Assert.InRange(Health(Other("TargetDummy(Clone)")), 1f, 99f);
         }
     }
 }
