@@ -335,7 +335,7 @@ namespace Host
             volley.move = SceneKit.Child("Move", go.transform).transform;
             volley.moveUpSpring = 100f;
             // Its ceilings are the world's (the default, map and terrain layers): a player standing over it is none.
-            volley.mask = PrefabKit.Mask(0, PrefabKit.Layer("Map", 9), PrefabKit.Layer("Terrain", 12));
+            volley.mask = PrefabKit.WorldMask;
             volley.arrowMoveCurve = SceneKit.Curve(0f, 0f, 0.3f, 1f);
             volley.scaler1 = SceneKit.Child("Scaler", volley.move).AddComponent<PhysicsScaler>();
             volley.scaler1.transform.localScale = Vector3.one * 26f;

@@ -27,7 +27,7 @@ namespace Host
             int playerLayer = PrefabKit.Layer("Player", 10);
             int mapLayer = PrefabKit.Layer("Map", 9);
             int terrainLayer = PrefabKit.Layer("Terrain", 12);
-            LayerMask groundMask = PrefabKit.Mask(0, mapLayer, terrainLayer);
+            LayerMask groundMask = PrefabKit.WorldMask;
 
             // Peer components, in the order the prefab lists them (Awake runs in this order).
             HasControl hasControl = root.AddComponent<HasControl>();

@@ -59,6 +59,12 @@ namespace Host
             return result;
         }
 
+        // The world's layers (default, map, terrain): what ground checks, throws, markers and ceilings see.
+        public static LayerMask WorldMask
+        {
+            get { return Mask(0, Layer("Map", 9), Layer("Terrain", 12)); }
+        }
+
         // Every serialized field of every component under root that is still null gets the value
         // the engine's deserializer would give it; empty FMOD event fields get an event path.
         public static void Fill(GameObject root)

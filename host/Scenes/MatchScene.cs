@@ -121,7 +121,7 @@ namespace Host
         {
             GameObject root = SceneKit.Root("Markers");
             MarkerHandler handler = root.AddComponent<MarkerHandler>();
-            root.AddComponent<MarkerRaycaster>().mask = PrefabKit.Mask(0, PrefabKit.Layer("Map", 9), PrefabKit.Layer("Terrain", 12));
+            root.AddComponent<MarkerRaycaster>().mask = PrefabKit.WorldMask;
             handler.markers = new Marker[4];
             for (int i = 0; i < handler.markers.Length; i++)
             {
