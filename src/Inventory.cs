@@ -651,7 +651,7 @@ public class Inventory
     //Swap Weapons in slots
     public void SwapWeapons(Pickup.EquipSlots slot01, Pickup.EquipSlots slot02)
     {
-        if(CanSwap(slot01, this.GetEquipmentInSlot(slot02).equipSlots) == Pickup.EquipSlots.None) {
+        if(this.GetEquipmentInSlot(slot02) && CanSwap(slot01, this.GetEquipmentInSlot(slot02).equipSlots) == Pickup.EquipSlots.None) {
             return;
         }
         

@@ -79,7 +79,7 @@ public class WeaponSlot : UIItemSlot
             }
 
             int countInInvInSlotAndOutside = Player.localPlayer.m_inventory.HowManyExistsInInventoryOfType(gun.m_ammoType.GetComponent<Pickup>().m_itemIndex);
-            extraCount.text = (countInInvInSlotAndOutside - countInInvInSlot).ToString();
+            extraCount.text = countInInvInSlotAndOutside.ToString();
         }
 
         TABGWeapon tabgWeapon = itemInf.TABGWeapon;

@@ -66,7 +66,9 @@ namespace Tests
         {
             ArmPistol();
             Assert.Equal(12, Bag.weapon01Ammo);
-            Run("key Tab", "drag Weapon01Slot InventoryScreen");
+            // I9: the weapon slot shows the 3 rounds outside the gun, as the ammo's own row in the list does.
+            Assert.Equal(2, Run("key Tab", "step 2", "texts").Count(t => t == "text: 3"));
+            Run("drag Weapon01Slot InventoryScreen");
             Assert.Null(Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01));
             Assert.Equal(15, Bag.HowManyExistsInInventoryOfType(ItemPrefabs.PistolAmmo));
             Assert.Contains(Object.FindObjectsOfType<Pickup>(), p => p.m_itemIndex == ItemPrefabs.Pistol && p.canInteract);
@@ -182,6 +184,17 @@ namespace Tests
             Assert.Contains("holding Pistol", State());
             Do("key Tab", "step 2", "drag Weapon01Slot Weapon02Slot", "key Tab", "key 1");
             Assert.Contains("holding AssaultRifle", State());
+            Do("key 2");
+            Assert.Contains("holding Pistol", State());
+        }
+
+        [Fact]
+        public void I7_DraggingAWeaponOntoAnEmptySlotMovesIt()
+        {
+            ToGuns();
+            Take("PISTOL");
+            Do("key Tab", "step 2", "drag Weapon01Slot Weapon02Slot", "key Tab", "key 1");
+            Assert.Contains("holding nothing", State());
             Do("key 2");
             Assert.Contains("holding Pistol", State());
         }

@@ -130,17 +130,17 @@ namespace Tests
         [Fact]
         public void G8_LeavingTheChunkClearsItsLootAndPlayersAndEnteringBringsThemBack()
         {
-            // The server's start loot lies on the sea floor, out of the pickup manager's reach: two items by the player.
+            // The server's start loot lies around the spawn, and two items by the player.
             TABGPlayerClient bob = ToMatchWithBobInChunk();
             Loot(ItemPrefabs.Pistol, 1);
             Loot(ItemPrefabs.Bat, 1);
             Do("step 10");
-            Assert.Equal(2, GroundCount);
+            Assert.Equal(12, GroundCount);
             Do("server chunk leave 0", "step 5");
             Assert.Equal(0, GroundCount);
             Assert.True(bob.PlayerObject == null);
             Do("server chunk enter 0", "step 20");
-            Assert.Equal(2, GroundCount);
+            Assert.Equal(12, GroundCount);
             Assert.True(bob.PlayerObject != null);
         }
 

@@ -246,7 +246,8 @@ namespace Tests
             Assert.True(Shows("GET 20 KILLS"));
             Assert.True(Commands.FindActive("BattleCameraView") != null);
             Do("wait 5");
-            Assert.Equal("PLAYER", Commands.FindActive("Place1").GetComponentInChildren<TMPro.TextMeshPro>().text);
+            // R12: the winner's name over Place1, seen through the battle camera (the podium copies' own cameras are off).
+            Assert.True(Shows("PLAYER"));
             Assert.Equal(Commands.FindActive("PodiumView").transform.position, Commands.FindActive("BattleCameraView").transform.position);
             Do("wait 6");
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);

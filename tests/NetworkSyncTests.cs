@@ -85,6 +85,15 @@ namespace Tests
             Assert.InRange(float.Parse(sent, System.Globalization.CultureInfo.InvariantCulture), look.rotation.eulerAngles.y - 0.5f, look.rotation.eulerAngles.y + 0.5f);
         }
 
+        // G4: an added player's place follows his join, so his body stands where the server holds him.
+        [Fact]
+        public void G4_AnAddedPlayerStandsWhereTheServerHoldsHim()
+        {
+            ToMatchWithBob();
+            float[] at = Triple(Other("Bob"), "");
+            Assert.True(Vector3.Distance(new Vector3(at[0], at[1], at[2]), new Vector3(2f, 112f, 0f)) < 0.5f, Other("Bob"));
+        }
+
         [Fact]
         public void G4_AnotherPlayersUpdateMovesItsRagdoll()
         {

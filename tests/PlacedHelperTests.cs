@@ -262,11 +262,12 @@ namespace Tests
             Assert.True(slow < 0.3f * (Looks.Get("GodCamRig", "position").y - y));
         }
 
-        // D5: DEBUGDUDE sits on the held gun's shoot point; the up arrow pushes that point 50 units ahead.
+        // D5: DEBUGDUDE, in DebugArmory only, sits on the held gun's shoot point; the up arrow pushes that point 50 units ahead.
         [Fact]
         public void D5_DebugDudeMovesTheShootPoint()
         {
-            PickUp("Pistol");
+            Assert.False(Looks.Seen("DEBUGDUDE"));
+            Do("load DebugArmory", "step 2");
             Vector3 point = Looks.Get("DEBUGDUDE", "position");
             Run("key UpArrow");
             Assert.Equal(50f, Vector3.Distance(point, Looks.Get("DEBUGDUDE", "position")), 0);

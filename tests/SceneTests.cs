@@ -139,6 +139,15 @@ namespace Tests
             Assert.True(enemy[2] < 3f, state[0]);
         }
 
+        // G27 offline: Escape closes nothing and throws nothing; Return, the text, Return shows it over the player's head.
+        [Fact]
+        public void G27_OfflineChatShowsTheMessageOverThePlayer()
+        {
+            Do("load Armory", "step 30", "key Escape", "step 2", "key Return", "step 2", "type ChatInput hello there", "key Return", "mouse 0 80 1", "step 2");
+            Assert.False(Logged("NullReferenceException"));
+            Assert.True(Shows("hello there"));
+        }
+
         [Fact]
         public void I13_TheDebugGearHandsARifleAndFillsTheAmmo()
         {

@@ -157,7 +157,7 @@ namespace Tests
             PhotonServerHandler handler = Object.FindObjectOfType<PhotonServerHandler>();
             Assert.Equal(local, handler.LocalPlayer.PlayerObject.GetComponent<Player>());
             Assert.Contains(handler.Players, p => p.PlayerName == "Bob");
-            // The start loot lies on the sea floor, out of the pickup manager's reach, which switches it off.
+            // The start loot lies on the ground around the spawn: a ground item each.
             Assert.Equal(Game.Server.ActiveRoom.Loot.Count, SceneManager.GetActiveScene().GetRootGameObjects().Count(g => g.GetComponent<Pickup>() != null));
             Assert.Equal(HudKit.DownedHidden, Commands.FindActive("DownedText").transform.localPosition);
         }

@@ -31,7 +31,6 @@ namespace Host
 
             // Peer components, in the order the prefab lists them (Awake runs in this order).
             HasControl hasControl = root.AddComponent<HasControl>();
-            hasControl.objectsToRemove = new GameObject[0];
             Player player = root.AddComponent<Player>();
             root.AddComponent<RigidbodyHolder>();
             // Sets the time scale back to 1 as the player starts (the menu's intro stops it).
@@ -185,6 +184,9 @@ namespace Host
             GameObject characterCamera = SceneKit.Child("UICharacterCamera", characterPivot.transform, new Vector3(0f, 0.3f, 3f));
             characterCamera.AddComponent<Camera>().enabled = false;
             characterCamera.AddComponent<UICharacterCamera>();
+            // Only the controlling player sees through these cameras; a player not in control switches them off (and on while spectated).
+            // The rest of the rig stays: its rotation target and holding base aim and carry a remote player's gun.
+            hasControl.objectsToRemove = new[] { camera.gameObject, characterCamera };
 
             GameObject flight = SceneKit.Inactive(SceneKit.Child("FlightLoop", root.transform));
             flight.AddComponent<FlightLoopTag>();

@@ -18,7 +18,7 @@ namespace Host
     // dummy at (6, 0, 8): isDummy, no network player) and TimeTrail (its clock, on a board in view of the spawn, three Damagable targets at x 6, z -2..2). The HUD
     // holds KillBanner (KillFeedback). The HUD's inventory screen holds, by name: Weapon01Slot, Weapon02Slot,
     // Weapon03Slot, ScopeSlot (weapon 1's scope), ThrowSlot, HelmetSlot, ArmorSlot, DualWield,
-    // InventoryArea > ItemList and NearbyList (clones "Item NAME"); beside it ProgressBar, DownedText.
+    // InventoryArea > ItemList and NearbyList (clones "Item NAME"); beside it ProgressBar, DownedText, ChatInput.
     public static class ArmoryScene
     {
         public const int Index = 5;
@@ -80,7 +80,8 @@ namespace Host
             enemy.SetActive(true);
         }
 
-        // Switched off, as the developers leave it (on in DebugArmory): WeaponDebugger fills the ammo, ForceItemPickUp hands a rifle.
+        // Switched off, as the developers leave it (on in DebugArmory): WeaponDebugger fills the ammo, ForceItemPickUp hands a rifle;
+        // DEBUGDUDE (DebugArmory only) sits on the held gun's shoot point, which the arrows move.
         private static void AddDebugGear(GameObject player, bool on)
         {
             WeaponDebugger debugger = player.AddComponent<WeaponDebugger>();
@@ -89,15 +90,17 @@ namespace Host
             ForceItemPickUp force = player.AddComponent<ForceItemPickUp>();
             force.weapon1 = ItemPrefabs.Loot.GetDataEntry(ItemPrefabs.AssaultRifle).prefab;
             force.enabled = on;
+            if (on)
+            {
+                SceneKit.Root("DEBUGDUDE").AddComponent<DEBUGDUDE>();
+            }
         }
 
-        // The range's debug tools: the scroll wheel slows time; the arrows move the held gun's shoot point (DEBUGDUDE
-        // sits on it); a god camera rig flies with WASD, E and Q along the player's view; the ragdoll spawner
+        // The range's debug tools: the scroll wheel slows time; a god camera rig flies with WASD, E and Q along the player's view; the ragdoll spawner
         // spawns dummies only in the editor.
         private static void AddDebugTools(GameObject player, GameObject dummy)
         {
             SceneKit.Root("SlowMotion").AddComponent<SlowMotion>();
-            SceneKit.Root("DEBUGDUDE").AddComponent<DEBUGDUDE>();
             GameObject god = SceneKit.Root("GodCamRig");
             god.transform.position = new Vector3(0f, 3f, -5f);
             god.AddComponent<HasControl>().objectsToRemove = new GameObject[0];
@@ -161,7 +164,7 @@ namespace Host
         }
 
         // The HUD the offline player spawns (Player.m_inventoryPrefab): the inventory screen with
-        // its slots, the progress bar, the downed text and the lock-out screen.
+        // its slots, the progress bar, the downed text, the chat box and the lock-out screen.
         private static GameObject BuildHUD()
         {
             GameObject hud = SceneKit.Template("ArmoryHUD");
@@ -172,6 +175,7 @@ namespace Host
             HudKit.DownedText(t);
             HudKit.KillBanner(t);
             HudKit.ProgressBar(t);
+            HudKit.Chat(t);
 
             GameObject screen = SceneKit.UI("InventoryScreen", t);
             WeaponSlot weapon01 = WeaponSlot("Weapon01Slot", screen.transform, InventoryUI.DragDropSlot.Weapon01);

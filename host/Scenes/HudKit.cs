@@ -30,6 +30,16 @@ namespace Host
             return inventory;
         }
 
+        // The chat box TABGChat finds under the inventory UI (its TABGInputTag); the PhysicsScaler pops it as text is typed.
+        public static void Chat(Transform parent)
+        {
+            GameObject chat = SceneKit.UI("Chat", parent);
+            chat.AddComponent<PhysicsScaler>();
+            GameObject chatInput = SceneKit.UI("ChatInput", chat.transform, new Vector2(400f, 40f));
+            chatInput.AddComponent<TABGInputTag>();
+            chatInput.AddComponent<TMPro.TMP_InputField>();
+        }
+
         public static GameObject DownedText(Transform parent)
         {
             GameObject downed = SceneKit.UI("DownedText", parent);

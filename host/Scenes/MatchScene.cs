@@ -267,11 +267,7 @@ namespace Host
 
             HudKit.DownedText(inGame.transform);
 
-            GameObject chat = SceneKit.UI("Chat", inGame.transform);
-            chat.AddComponent<PhysicsScaler>();
-            GameObject chatInput = SceneKit.UI("ChatInput", chat.transform, new Vector2(400f, 40f));
-            chatInput.AddComponent<TABGInputTag>();
-            chatInput.AddComponent<TMP_InputField>();
+            HudKit.Chat(inGame.transform);
 
             // The map (M key): MapHandler shows or hides its first child "MapImages", which MapControl
             // zooms (scroll wheel) while panning its first child "MapMove" (left-button drag); MapMove

@@ -105,7 +105,7 @@ namespace Host
         }
 
         // The HUD an offline player spawns (Player.m_inventoryPrefab): the inventory UI, the
-        // downed text and the lock-out screen with its doors. The offline scenes share it.
+        // downed text, the chat box and the lock-out screen with its doors. The offline scenes share it.
         internal static GameObject BuildHUD(string name)
         {
             GameObject hud = SceneKit.Template(name + "HUD");
@@ -113,6 +113,7 @@ namespace Host
             hud.AddComponent<CanvasScaler>();
             Transform t = hud.transform;
             HudKit.DownedText(t);
+            HudKit.Chat(t);
             GameObject screen = SceneKit.UI("InventoryScreen", t);
             InventoryUI inventory = HudKit.Inventory(hud, screen, SceneKit.UI("ItemList", screen.transform).transform, name + "UIItem");
             // The match's lock-out screen: doors, and the texts its Awake and SetTextColor read.

@@ -302,7 +302,7 @@ namespace GameServer
                     Vector3 to = V3(a, 2);
                     o.MoveDir = (to - o.Position).normalized;
                     o.Position = to;
-                    ToAll(room, Ev.PLAYER_UPDATE, Events.PlayerUpdate(new List<byte[]> { Events.OnFootEntry(o) }, new List<byte[]>()), o);
+                    SendPlace(room, o);
                     return o.ToString();
                 }
                 case "leave":
@@ -469,6 +469,11 @@ namespace GameServer
             List<ServerPlayer> others = room.Players.Where(o => o != who && !o.Dead).ToList();
             if (enter)
             {
+                // His place first, so the body a client makes for him stands there (the chunk entry carries none).
+                if (CarOf(room, who) == null)
+                {
+                    SendPlace(room, who);
+                }
                 ToAll(room, Ev.CHUNK_ENTERED, Events.ChunkEntered(who, CarOf(room, who)), who);
                 Send(who, Ev.CHUNK_DOOR_ENTRY, Events.ChunkDoorEntry(who.Index, others, room.Loot, room.Cars));
             }
@@ -478,6 +483,11 @@ namespace GameServer
                 Send(who, Ev.CHUNK_DOOR_EXIT, Events.ChunkDoorExit(who.Index, others, room.Loot, room.Cars));
             }
             return "chunk " + (enter ? "enter " : "leave ") + who.Index + ": " + others.Count + " players, " + room.Loot.Count + " loot";
+        }
+
+        private void SendPlace(ServerRoom room, ServerPlayer o)
+        {
+            ToAll(room, Ev.PLAYER_UPDATE, Events.PlayerUpdate(new List<byte[]> { Events.OnFootEntry(o) }, new List<byte[]>()), o);
         }
 
         // A player takes a loot item: everyone sees who took it (PICKUP_WEAPON), the others take it off their map (SERVER_LOOT_REMOVE).

@@ -247,7 +247,8 @@ namespace GameServer
             for (int i = 0; i < 10; i++)
             {
                 float angle = i * Mathf.PI * 2f / 10f;
-                Vector3 pos = new Vector3(SpawnPosition.x + 4f * Mathf.Cos(angle), 0.5f, SpawnPosition.z + 4f * Mathf.Sin(angle));
+                // On the ground the players spawn 1.5 m above.
+                Vector3 pos = new Vector3(SpawnPosition.x + 4f * Mathf.Cos(angle), SpawnPosition.y - 1.5f, SpawnPosition.z + 4f * Mathf.Sin(angle));
                 room.Loot.Add(new ServerLoot { NetId = room.NextNetId++, Type = i, Quantity = i < 5 ? 1 : 30, Position = pos });
             }
             foreach (ServerCar template in StartCars)

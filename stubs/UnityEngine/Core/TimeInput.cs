@@ -30,9 +30,11 @@ namespace UnityEngine
             get { return s_timeScale; }
             set
             {
+                // The engine logs an out-of-range value and keeps the one it has.
                 if (value < 0f || float.IsNaN(value))
                 {
-                    throw new ArgumentException("Time.timeScale is out of range. Needs to be between 0 and 100.");
+                    Debug.LogError("Time.timeScale is out of range. Needs to be between 0 and 100.");
+                    return;
                 }
                 s_timeScale = value;
             }
