@@ -59,6 +59,23 @@ namespace Tests
             return Vector3.Distance(new Vector3(a.x, 0f, a.z), new Vector3(b.x, 0f, b.z));
         }
 
+        // Where a looked-at object is, or how it is turned.
+        private static float[] Look(string name, string word)
+        {
+            return Triple(Run("look " + name)[0], word);
+        }
+
+        private static float Apart(float[] a, float[] b)
+        {
+            return Vector3.Distance(new Vector3(a[0], a[1], a[2]), new Vector3(b[0], b[1], b[2]));
+        }
+
+        private static float Tilt(string name)
+        {
+            float[] r = Look(name, "rotation");
+            return Vector3.Angle(Quaternion.Euler(r[0], r[1], r[2]) * Vector3.up, Vector3.up);
+        }
+
         private void Log()
         {
             foreach (string line in Debug.Lines.Where(l => l.Contains("xception") || l.Contains("rror")).Take(20))
@@ -327,28 +344,41 @@ namespace Tests
             Assert.True(Find<TalkingRock>() == null);
         }
 
-        // C1: the snake slithers toward the player's hip.
+        // C1: the snake slithers toward the player's hip, and its body, joined segment to segment, follows the head.
         [Fact]
         public void SnakeChasesThePlayer()
         {
-            Transform head = Named("Snake").GetComponentInChildren<Head>().transform;
-            float start = Vector3.Distance(head.position, Torso);
+            float start = Apart(Look("Segment0", "position"), Triple(State(), "player"));
             Wait(3f);
-            Assert.Same(Me.GetComponentInChildren<Hip>().transform, Find<SnakeAI>().target);
-            Assert.True(Vector3.Distance(head.position, Torso) < start - 5f);
+            Assert.True(Apart(Look("Segment0", "position"), Triple(State(), "player")) < start - 5f);
+            Wait(5f);
+            float[] head = Look("Segment0", "position");
+            for (int i = 1; i < 5; i++)
+            {
+                Assert.True(Apart(Look("Segment" + i, "position"), head) < 0.7f * i, Run("look Segment" + i)[0]);
+            }
         }
 
-        // C2: a tipped dog rights itself on the ground; the chicken man's parts are shaken.
+        // C2: the chicken man, on the ground with its parts joined, shakes where it stands; the dog stands inside the
+        // ring by the player, where a walk into it pushes it along, and tipped it rights itself on the ground (the
+        // physics stand-in's contacts push without turning, so the walk cannot tip it: the tip is set by hand).
         [Fact]
         public void CreaturesAreStabilisedAndShaken()
         {
-            Transform dog = Named("DogBody").transform;
-            Rigidbody chicken = Find<ChickenManManEffect>().GetComponentInChildren<Rigidbody>();
-            Run("step 20");
-            Assert.True(chicken.velocity.magnitude > 0.05f);
-            dog.rotation = Quaternion.Euler(0f, 0f, 50f);
+            float[] chicken = Look("Part0", "position");
+            float[] dog = Look("DogBody", "position");
+            Run("step 30", "mouse 1 0 45", "down W", "wait 3", "up W");
+            float[] turned = Look("Part1", "rotation");
+            Wait(1f);
+            float[] shaken = Look("Part1", "rotation");
+            Assert.True(Quaternion.Angle(Quaternion.Euler(turned[0], turned[1], turned[2]), Quaternion.Euler(shaken[0], shaken[1], shaken[2])) > 1f);
+            Wait(6f);
+            Assert.True(Apart(Look("Part0", "position"), chicken) < 1f, Run("look Part0")[0]);
+            Assert.True(Apart(Look("DogBody", "position"), dog) > 1f, Run("look DogBody")[0]);
+            Assert.True(Tilt("DogBody") < 20f);
+            Named("DogBody").transform.rotation = Quaternion.Euler(0f, 0f, 50f);
             Wait(3f);
-            Assert.True(Vector3.Angle(dog.up, Vector3.up) < 20f);
+            Assert.True(Tilt("DogBody") < 20f, Run("look DogBody")[0]);
         }
 
         // R12: the end-of-match camera turns on and moves to the podium view.

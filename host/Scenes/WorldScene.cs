@@ -17,7 +17,7 @@ namespace Host
     // toward the player), Things ("LaunchPad" behind the player at z -6, "Lava" at (300, 150, 300)
     // rising 0.5/s with a sinking "LavaSegment", "RedZone" (its explosions fall around the player at the start), "LootLayouts" (Team/Solo x High/Med/Low/Attach LootTAGs and
     // a BrawlLootSelector), "VehicleSpawn", "Radio", "Turbines", "Snake" at (-30, 151, 0),
-    // "ChickenMan", "BirdCage", "Plane" (Dropper), "BattleCamera"), Doggo, HUD ("RingText", a
+    // "ChickenMan", "BirdCage", "Plane" (Dropper), "BattleCamera"), Doggo (at (2.5, 150.5, -3), by the player), HUD ("RingText", a
     // RingCounter), then the Player (PlayerPrefab, offline, in control, plus StayInRing and
     // TimeHandler) at (0, 150, 0) facing +z.
     public static class WorldScene
@@ -286,7 +286,7 @@ namespace Host
             return drop;
         }
 
-        // The snake: a chain of five segments (the first with the Head marker), moved by
+        // The snake: a chain of five segments (the first with the Head marker, each joined to the one before), moved by
         // GenericForceMovement toward the player, wiggled by Slither, pulling the player's hip.
         private static void BuildSnake(Transform parent)
         {
@@ -305,6 +305,10 @@ namespace Host
                 {
                     segment.AddComponent<Head>();
                 }
+                else
+                {
+                    PrefabKit.Joint(segment, movement.rigs[i - 1].rig, 45f);
+                }
                 movement.rigs[i] = new MovementRig { rig = body, multiplier = 1f };
             }
             Slither slither = snake.AddComponent<Slither>();
@@ -320,7 +324,7 @@ namespace Host
         private static void BuildCreatures(Transform parent)
         {
             GameObject dog = SceneKit.Root("Doggo");
-            dog.transform.position = new Vector3(30f, GroundTop + 0.5f, -30f);
+            dog.transform.position = new Vector3(2.5f, GroundTop + 0.5f, -3f);
             GameObject dogBody = SceneKit.Child("DogBody", dog.transform);
             PrefabKit.Body(dogBody, 10f, 0f, 0f);
             PrefabKit.Box(dogBody, new Vector3(0.4f, 0.4f, 1f));
@@ -332,7 +336,12 @@ namespace Host
             for (int i = 0; i < 2; i++)
             {
                 GameObject part = SceneKit.Child("Part" + i, chicken.transform, new Vector3(0f, 0.5f * i, 0f));
-                PrefabKit.Body(part, 1f, 0f, 0f).useGravity = false;
+                PrefabKit.Body(part, 1f, 0f, 0f);
+                PrefabKit.Box(part, Vector3.one * 0.5f);
+                if (i > 0)
+                {
+                    PrefabKit.Joint(part, chicken.GetComponentInChildren<Rigidbody>(true), 45f);
+                }
             }
             chicken.AddComponent<ChickenManManEffect>().force = 50f;
 
