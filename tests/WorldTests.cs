@@ -59,21 +59,9 @@ namespace Tests
             return Vector3.Distance(new Vector3(a.x, 0f, a.z), new Vector3(b.x, 0f, b.z));
         }
 
-        // Where a looked-at object is, or how it is turned.
-        private static float[] Look(string name, string word)
-        {
-            return Triple(Run("look " + name)[0], word);
-        }
-
-        private static float Apart(float[] a, float[] b)
-        {
-            return Vector3.Distance(new Vector3(a[0], a[1], a[2]), new Vector3(b[0], b[1], b[2]));
-        }
-
         private static float Tilt(string name)
         {
-            float[] r = Look(name, "rotation");
-            return Vector3.Angle(Quaternion.Euler(r[0], r[1], r[2]) * Vector3.up, Vector3.up);
+            return Vector3.Angle(Quaternion.Euler(Looks.Get(name, "rotation")) * Vector3.up, Vector3.up);
         }
 
         private void Log()
@@ -348,14 +336,14 @@ namespace Tests
         [Fact]
         public void SnakeChasesThePlayer()
         {
-            float start = Apart(Look("Segment0", "position"), Triple(State(), "player"));
+            float start = Vector3.Distance(Looks.Get("Segment0", "position"), Torso);
             Wait(3f);
-            Assert.True(Apart(Look("Segment0", "position"), Triple(State(), "player")) < start - 5f);
+            Assert.True(Vector3.Distance(Looks.Get("Segment0", "position"), Torso) < start - 5f);
             Wait(5f);
-            float[] head = Look("Segment0", "position");
+            Vector3 head = Looks.Get("Segment0", "position");
             for (int i = 1; i < 5; i++)
             {
-                Assert.True(Apart(Look("Segment" + i, "position"), head) < 0.7f * i, Run("look Segment" + i)[0]);
+                Assert.True(Vector3.Distance(Looks.Get("Segment" + i, "position"), head) < 0.7f * i, Looks.Line("Segment" + i));
             }
         }
 
@@ -365,20 +353,19 @@ namespace Tests
         [Fact]
         public void CreaturesAreStabilisedAndShaken()
         {
-            float[] chicken = Look("Part0", "position");
-            float[] dog = Look("DogBody", "position");
+            Vector3 chicken = Looks.Get("Part0", "position");
+            Vector3 dog = Looks.Get("DogBody", "position");
             Run("step 30", "mouse 1 0 45", "down W", "wait 3", "up W");
-            float[] turned = Look("Part1", "rotation");
+            Vector3 turned = Looks.Get("Part1", "rotation");
             Wait(1f);
-            float[] shaken = Look("Part1", "rotation");
-            Assert.True(Quaternion.Angle(Quaternion.Euler(turned[0], turned[1], turned[2]), Quaternion.Euler(shaken[0], shaken[1], shaken[2])) > 1f);
+            Assert.True(Quaternion.Angle(Quaternion.Euler(turned), Quaternion.Euler(Looks.Get("Part1", "rotation"))) > 1f);
             Wait(6f);
-            Assert.True(Apart(Look("Part0", "position"), chicken) < 1f, Run("look Part0")[0]);
-            Assert.True(Apart(Look("DogBody", "position"), dog) > 1f, Run("look DogBody")[0]);
+            Assert.True(Vector3.Distance(Looks.Get("Part0", "position"), chicken) < 1f, Looks.Line("Part0"));
+            Assert.True(Vector3.Distance(Looks.Get("DogBody", "position"), dog) > 1f, Looks.Line("DogBody"));
             Assert.True(Tilt("DogBody") < 20f);
             Named("DogBody").transform.rotation = Quaternion.Euler(0f, 0f, 50f);
             Wait(3f);
-            Assert.True(Tilt("DogBody") < 20f, Run("look DogBody")[0]);
+            Assert.True(Tilt("DogBody") < 20f, Looks.Line("DogBody"));
         }
 
         // R12: the end-of-match camera turns on and moves to the podium view.
