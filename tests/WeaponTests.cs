@@ -52,12 +52,18 @@ namespace Tests
         }
 
         [Fact]
-        public void W6_PunchesHurtTheTeammateInFront()
+        public void W6_APunchHurtsTheDummyAtArmsReach()
         {
-            // A step ahead, so that the right fist lines up with him once turned to him (2 m to the right); then up to him.
-            Do("down W", "step 9", "up W", "step 20", "mouse 29.3 0 1", "step 10", "down W", "step 20", "up W", "step 30");
-            Do("mousebutton 0", "step 30", "mousebutton 0", "step 30");
-            Assert.InRange(Health(Other("Teammate")), 1f, 99f);
+            // Turns to the dummy (10 m ahead to the right, at (6, 8)), a little left of it so that the right fist lines
+            // up with it, and walks up to it: it stands a metre from the player, its near side at arm's reach, half a metre
+            // ahead of the resting fist.
+            Do("mouse 11.1 0 1", "step 10", "down W", "step 204", "up W", "step 40");
+            string dummy = Other("TargetDummy(Clone)");
+            float[] me = Triple(State(), "player"), it = Triple(dummy, "");
+            Assert.InRange(new Vector2(it[0] - me[0], it[2] - me[2]).magnitude, 1f, 1.15f);
+            Assert.Contains("health 100", dummy);
+            Do("mousebutton 0", "step 30");
+            Assert.InRange(Health(Other("TargetDummy(Clone)")), 1f, 99f);
         }
 
         [Fact]

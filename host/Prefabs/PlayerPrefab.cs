@@ -298,7 +298,9 @@ namespace Host
             hand.gameObject.AddComponent<MeleeSFX>();
             MeleeWeapon punch = hand.gameObject.AddComponent<MeleeWeapon>();
             punch.animationCurve = SceneKit.Curve(0f, 1f, 0.5f, 0f);
-            punch.force = 120f;
+            // A punch counts at 5 m/s or more (MeleeWeapon); the arm swings up about the shoulder and slows the fist,
+            // so at 120 it fell below that 0.45 m out. 200 keeps it above 5 m/s to about 0.6 m, arm's reach.
+            punch.force = 200f;
             punch.damageOnHit = 10f;
             punch.cd = 0.5f;
             punch.swingEvent = new UnityEvent();
