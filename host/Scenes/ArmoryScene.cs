@@ -96,8 +96,8 @@ namespace Host
             }
         }
 
-        // The range's debug tools: the scroll wheel slows time; a god camera rig flies with WASD, E and Q along the player's view; the ragdoll spawner
-        // spawns dummies only in the editor.
+        // The range's debug tools: the scroll wheel slows time; a god camera rig flies with WASD, E and Q along the
+        // player's view; the ragdoll spawner spawns dummies only in the editor.
         private static void AddDebugTools(GameObject player, GameObject dummy)
         {
             SceneKit.Root("SlowMotion").AddComponent<SlowMotion>();
