@@ -338,6 +338,7 @@ namespace Tests
         {
             float start = Vector3.Distance(Looks.Get("Segment0", "position"), Torso);
             Wait(3f);
+            Assert.Same(Me.GetComponentInChildren<Hip>().transform, Find<SnakeAI>().target);
             Assert.True(Vector3.Distance(Looks.Get("Segment0", "position"), Torso) < start - 5f);
             Wait(5f);
             Vector3 head = Looks.Get("Segment0", "position");

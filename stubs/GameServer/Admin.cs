@@ -470,11 +470,12 @@ namespace GameServer
             if (enter)
             {
                 // His place first, so the body a client makes for him stands there (the chunk entry carries none).
-                if (CarOf(room, who) == null)
+                ServerCar car = CarOf(room, who);
+                if (car == null)
                 {
                     SendPlace(room, who);
                 }
-                ToAll(room, Ev.CHUNK_ENTERED, Events.ChunkEntered(who, CarOf(room, who)), who);
+                ToAll(room, Ev.CHUNK_ENTERED, Events.ChunkEntered(who, car), who);
                 Send(who, Ev.CHUNK_DOOR_ENTRY, Events.ChunkDoorEntry(who.Index, others, room.Loot, room.Cars));
             }
             else
