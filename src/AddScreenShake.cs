@@ -45,7 +45,7 @@ public class AddScreenShake : MonoBehaviour
             // With no HoldableObject the multiplier keeps its last value, which starts at 1.
             if (holdableObject)
             {
-                if (Player.localPlayer &&
+                if (Player.localPlayer && holdableObject.holder != null &&
                     holdableObject.holder.transform.root != Player.localPlayer.transform.root)
                     otherPlayerMultiplier = 0.2f;
                 else
