@@ -60,7 +60,7 @@ public class AlternativeHoldingData : MonoBehaviour
         {
             holdable.holdingPosition = holdingPosition;
             holdable.holdingRotation = holdingRotation;
-            holdable.holdingUpRotation = holdingUpRotationDefault;
+            holdable.holdingUpRotation = holdingUpRotation;
         }
         else
         {
