@@ -105,6 +105,7 @@ public class AnimationObject : ManagedFixedUpdateObject
     public override void ManagedFixedUpdate()
     {
         currentAnim = null;
+        muscleMultiplier = 1f;
 
 
         if (death)
@@ -205,8 +206,6 @@ public class AnimationObject : ManagedFixedUpdateObject
             var centerForceLoc = hip.InverseTransformPoint(transform.position);
             centerForceLoc.x = 0f;
             var fpos = hip.TransformPoint(centerForceLoc);
-
-            rig.AddForce(force * muscleMultiplier * multiplier, ForceMode.Acceleration);
 
             rig.AddForce((fpos - transform.position) * currentAnim.centerForce, ForceMode.Acceleration);
         }
