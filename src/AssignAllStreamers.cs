@@ -36,7 +36,10 @@ public class AssignAllStreamers : MonoBehaviour
 
     private void OnDestroy()
     {
-        m_instance = null;
+        if(m_instance == this)
+        {
+            m_instance = null;
+        }
     }
 
     // Use this for initialization
@@ -54,7 +57,11 @@ public class AssignAllStreamers : MonoBehaviour
     {
         foreach(Streamer streamer in m_streamers)
         {
-            Debug.LogError("Cannot set player hip to streamer");
+            if (streamer == null)
+            {
+                Debug.LogError("Cannot set player hip to streamer");
+                continue;
+            }
             streamer.player = t;
         }
         m_player = t;
