@@ -39,6 +39,7 @@ public class BouncyRayCastTrail : MonoBehaviour
 		// The ray runs from the last position along this frame's movement, with a length equal to
 		// the distance moved.
 		RaycastHit[] array = Physics.RaycastAll(ray, Vector3.Distance(base.transform.position, lastPosition), mask);
+		System.Array.Sort(array, (a, b) => a.distance.CompareTo(b.distance));
 		for (int i = 0; i < array.Length; i++)
 		{
 			if (!array[i].collider)
@@ -56,6 +57,7 @@ public class BouncyRayCastTrail : MonoBehaviour
 				{
 					sfx.PlaySound(TagToGroundID.GetGroundID(array[i].collider.transform.tag), array[i].point);
 				}
+				break;
 			}
 			else
 			{
