@@ -64,7 +64,7 @@ public class BrawlLootSelector : MonoBehaviour
         {
             GameObject gameObject = parent.GetChild(j).gameObject;
             LootTAG[] componentsInChildren2 = gameObject.GetComponentsInChildren<LootTAG>();
-            for (int k = 0; k < componentsInChildren2.Length; k++)
+            for (int k = 0; k < componentsInChildren2.Length && k < componentsInChildren.Length; k++)
             {
                 if (componentsInChildren2[k] != null && componentsInChildren[k] != null && componentsInChildren[k].lootPreset != null)
                 {
