@@ -42,7 +42,10 @@ public class Car : MonoBehaviour
 		this.isSimulatedByMe = false;
 		if (this.driverSeat.occupant && this.driverSeat.occupant)
 		{
-			this.sounds.Drive();
+			if (this.sounds)
+			{
+				this.sounds.Drive();
+			}
 			if (Player.localPlayer && Player.localPlayer.transform.root == this.driverSeat.occupant.transform.root)
 			{
 				this.isSimulatedByMe = true;
@@ -206,6 +209,10 @@ public class Car : MonoBehaviour
 
 	private void OnDisable()
 	{
+		if (!this.sounds)
+		{
+			return;
+		}
 		this.sounds.stopBrake();
 		this.sounds.StopDrive();
 		this.sounds.StopSkid();
@@ -315,7 +322,7 @@ public class Car : MonoBehaviour
 		this.recievedRotation = carRot;
 		if ((state & CarDrivingState.HONK) == CarDrivingState.HONK)
 		{
-			if (!this.m_NetworkHonking)
+			if (!this.m_NetworkHonking && this.sounds)
 			{
 				this.sounds.Honk();
 			}
