@@ -7,7 +7,7 @@ public class CenterOfMass : MonoBehaviour
 	void Start ()
 	{
 		rig = GetComponentInParent<Rigidbody> ();
-		rig.centerOfMass = rig.transform.parent.InverseTransformPoint (transform.position);
+		rig.centerOfMass = rig.transform.InverseTransformPoint (transform.position);
 	}
 	
 	public void Reset ()
