@@ -139,7 +139,7 @@ public class CollisionChecker : ManagedUpdateObject
         {
             if (onlyRemoveGravity)
             {
-                if (data.sinceGrounded >= 0.2f)
+                if (!data || data.sinceGrounded >= 0.2f)
                 {
                     sinceGrounded = 0.2f;
                     if ((bool)data)
