@@ -11,12 +11,14 @@ public class CountEvent : MonoBehaviour
 
 	public float secondsToCount = 1;
 	bool done;
+	float interval;
 
     public bool repeating;
 	// Use this for initialization
 	void Start ()
 	{
 		secondsToCount += Random.Range (0f, additionalRandomSeconds);
+		interval = secondsToCount;
 	}
 	
 	// Update is called once per frame
@@ -34,6 +36,10 @@ public class CountEvent : MonoBehaviour
             if(!repeating)
             {
                 done = true;
+            }
+            else
+            {
+                secondsToCount += interval;
             }
 			countEvent.Invoke ();
 		}
