@@ -20,6 +20,7 @@ public class DotJoints : MonoBehaviour {
 		ConfigurableJoint[] joints = GetComponents<ConfigurableJoint>();
 		Damagable dmg;
 		foreach (var joint in joints) {
+			if (joint.connectedBody == null) continue;
 			dmg = joint.connectedBody.transform.GetComponent<Damagable>();
 			if (dmg == null) return;
 			
