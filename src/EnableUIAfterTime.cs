@@ -112,7 +112,6 @@ public class EnableUIAfterTime : MonoBehaviour {
 			if (lr.material.color.a < 0.8f)
 				{
 				lr.material.color = new Color(lr.material.color.r, lr.material.color.g, lr.material.color.b, lr.material.color.a +Time.unscaledDeltaTime*pace);
-				lr.material.color = new Color(lr.material.color.r, lr.material.color.g, lr.material.color.b, lr.material.color.a +Time.unscaledDeltaTime*pace);
 			}
 		}
 
