@@ -54,20 +54,20 @@ public class Explosion : MonoBehaviour
 				{
 					continue;
 				}
-				this.rigs.Add(componentInParent);
 			}
 			float num = 0f;
 			float num2 = Vector3.Distance(base.transform.position, collider.transform.position);
 			Ray ray = new Ray(base.transform.position, collider.transform.position - base.transform.position);
 			RaycastHit raycastHit;
-			Physics.Raycast(ray, out raycastHit, num2);
-			if (Vector3.Distance(base.transform.position, raycastHit.point) < num2 - 0.5f && !this.ignoreWalls)
+			bool flag = Physics.Raycast(ray, out raycastHit, num2);
+			if (flag && Vector3.Distance(base.transform.position, raycastHit.point) < num2 - 0.5f && !this.ignoreWalls)
 			{
 				continue;
 			}
 			if (componentInParent)
 			{
-				num = (this.radius - Vector3.Distance(base.transform.position, componentInParent.position)) / this.radius;
+				this.rigs.Add(componentInParent);
+				num = Mathf.Max(0f, (this.radius - Vector3.Distance(base.transform.position, componentInParent.position)) / this.radius);
 				componentInParent.AddExplosionForce(this.force, base.transform.position, this.radius, 1f, ForceMode.Impulse);
 				componentInParent.AddExplosionForce(this.unscalingForce, base.transform.position, this.radius, 1f, ForceMode.VelocityChange);
 			}
