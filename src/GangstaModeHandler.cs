@@ -61,6 +61,7 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 					this.m_soundInfos[i].m_soundInstance.getTimelinePosition(out this.m_soundTime);
 				}
 				this.m_soundInfos[i].m_soundInstance.stop(STOP_MODE.IMMEDIATE);
+				this.m_soundInfos[i].m_soundInstance.release();
 				this.m_soundInfos.RemoveAt(i);
 				break;
 			}
