@@ -333,7 +333,7 @@ public class Gun : TABGWeapon
                 if (countEvent)
                 {
                     countEvent.enabled = true;
-                    if (m_NetworkOwner != null)
+                    if (m_NetworkOwner != null && newProjectile.GetComponent<NetworkOwner>() == null)
                     {
                         m_NetworkOwner = m_holdableObject.m_player.GetComponent<Landfall.Network.NetworkPlayer>();
                         byte index = m_NetworkOwner.Index;
