@@ -78,7 +78,7 @@ public class HardAnimations : MonoBehaviour
         velocity += (currentTargetGoal - currentTarget) * Time.deltaTime;
 
         // slow down velocity if we're close
-        velocity *= animations[animHandler.animationState].friction;
+        velocity *= Mathf.Pow(animations[animHandler.animationState].friction, Time.deltaTime / Time.fixedDeltaTime);
 
         currentTarget += velocity * animations[animHandler.animationState].movementAmount * Time.deltaTime;
     }
