@@ -283,7 +283,7 @@ public class Holding : MonoBehaviour
                 holdingPosition.x *= -1f;
             }
             held.rig.transform.position = this.grabbingBaseTransform.TransformPoint(holdingPosition);
-            held.rig.transform.rotation = Quaternion.LookRotation(this.grabbingBaseTransform.TransformDirection(this.heldObject.holdingRotation));
+            held.rig.transform.rotation = Quaternion.LookRotation(this.grabbingBaseTransform.TransformDirection(held.holdingRotation));
             yield return null;
         }
         yield break;
@@ -380,9 +380,9 @@ public class Holding : MonoBehaviour
         highAngularXLimit.limit = held.swingAngles.y;
         configurableJoint.angularZLimit = highAngularXLimit;
         SoftJointLimitSpring angularXLimitSpring = configurableJoint.angularXLimitSpring;
-        angularXLimitSpring.spring = held.swingSpring;
-        configurableJoint.angularXLimitSpring = angularXLimitSpring;
         angularXLimitSpring.spring = held.twistSpring;
+        configurableJoint.angularXLimitSpring = angularXLimitSpring;
+        angularXLimitSpring.spring = held.swingSpring;
         configurableJoint.angularYZLimitSpring = angularXLimitSpring;
         configurableJoint.anchor = startRig.transform.InverseTransformPoint(startRig.transform.GetChild(0).position);
         bool flag2 = isLeft;
