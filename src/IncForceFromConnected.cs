@@ -17,6 +17,7 @@ public class IncForceFromConnected : MonoBehaviour
         {
             return;
         }
+        this.mDoShit = false;
         this.mRigidBody.AddRelativeForce(this.mForce, ForceMode.VelocityChange);
         Debug.Log("Do it");
         return;
@@ -24,6 +25,9 @@ public class IncForceFromConnected : MonoBehaviour
 
     private void Update()
     {
-        this.mDoShit = Input.GetMouseButtonDown(0);
+        if (Input.GetMouseButtonDown(0))
+        {
+            this.mDoShit = true;
+        }
     }
 }

@@ -130,8 +130,8 @@ namespace Tests
         [Fact]
         public void T15_RigidbodyTweaks()
         {
-            // A click counts only in a frame with a physics step; a second click two frames later is sure to land in one.
-            Run("mousebutton 0", "mousebutton 0", "step 150");
+            // A click counts once, also when its frame has no physics step.
+            Run("mousebutton 0", "step 150");
             Assert.True(Pos("SwarmBody0").y > 4f);
             Assert.True(Pos("Drifter").y > 30f);
             Assert.True(Pos("Feather").y > 8f);
