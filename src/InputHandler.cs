@@ -292,7 +292,7 @@ public class InputHandler : MonoBehaviour
             bool flag23 = !this.hasControl.hasControl && PhotonServerConnector.IsNetworkMatch && this.m_NetworkFireMode == FiringMode.FullAutoStart;
             if (flag23)
             {
-                bool flag24 = this.weaponHandler.rightWeapon != null;
+                bool flag24 = this.weaponHandler.rightWeapon != null && this.weaponHandler.rightWeapon.gun;
                 if (flag24)
                 {
                     this.weaponHandler.rightWeapon.gun.currentFireMode = 2;
