@@ -116,14 +116,16 @@ namespace Landfall.Network
                 return new byte[0];
 
             byte type = 1;
-            byte[] data = new byte[2 * roomName.Length + 1];
+            byte[] data;
 
-            using (MemoryStream stream = new MemoryStream(data))
+            using (MemoryStream stream = new MemoryStream())
             {
                 using (BinaryWriter writer = new BinaryWriter(stream))
                 {
                     writer.Write(type);
                     writer.Write(roomName);
+                    writer.Flush();
+                    data = stream.ToArray();
                 }
             }
             return data;
@@ -470,7 +472,7 @@ namespace Landfall.Network
             if (type == EChatEntryType.k_EChatEntryTypeChatMsg)
             {
                 //create a buffer which is as large as we need to recieve
-                int maxBufferSize = 60;
+                int maxBufferSize = 4096;
                 byte[] buffer = new byte[maxBufferSize];
 
                 EChatEntryType r;
