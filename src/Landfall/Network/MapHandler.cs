@@ -143,7 +143,7 @@ namespace Landfall.Network
 
         void Update()
         {
-            if(m_NetworkManager.GameEnded)
+            if(m_NetworkManager != null && m_NetworkManager.GameEnded)
             {
                 if (images.activeSelf)
                     images.SetActive(false);
@@ -202,8 +202,9 @@ namespace Landfall.Network
 
                 if (!m_IsSpectating)
                 {
-                    playerBalls[(int)m_LocalPlayer.PlayerTeamIndex].transform.localPosition = new Vector3(playerHead.position.x, playerHead.position.z, 0) * mapScale;
-                    playerBalls[(int)m_LocalPlayer.PlayerTeamIndex].transform.localRotation = Quaternion.Euler(0, 0, -playerCamera.rotation.eulerAngles.y + 90);
+                    int localBall = m_LocalPlayer != null ? (int)m_LocalPlayer.PlayerTeamIndex : 0;
+                    playerBalls[localBall].transform.localPosition = new Vector3(playerHead.position.x, playerHead.position.z, 0) * mapScale;
+                    playerBalls[localBall].transform.localRotation = Quaternion.Euler(0, 0, -playerCamera.rotation.eulerAngles.y + 90);
                 }
 
                 // Draw players
