@@ -100,7 +100,8 @@ namespace Landfall.Network
                 InventoryUI.instance.GetComponentInChildren<MapHandler>(true).ReDrawMarkers();
             }
 
-            AngleBarHandler.Instance.SetMarkers(markers);
+            if (AngleBarHandler.Instance)
+                AngleBarHandler.Instance.SetMarkers(markers);
         }
 
         public void AddMarker(Vector3 position, Vector3 normal)
@@ -123,7 +124,10 @@ namespace Landfall.Network
             }
 
             // Redraw local markers
-            InventoryUI.instance.GetComponentInChildren<MapHandler>().ReDrawMarkers();
+            if (InventoryUI.instance)
+            {
+                InventoryUI.instance.GetComponentInChildren<MapHandler>(true).ReDrawMarkers();
+            }
         }
 
         public void RemoveMarker()
