@@ -222,6 +222,9 @@ namespace Tests
             Assert.Matches("(?m)^0 .* fired Semi$", Run("server players").Single());
             Do("key V", "mousebutton 0 20", "step 5");
             Assert.Matches("(?m)^0 .* fired Semi,FullAutoStart,FullAutoStop$", Run("server players").Single());
+            // Holstered while full auto is held, the gun is gone when the fire is let go: the stop still goes out.
+            Do("down Mouse0", "step 5", "key X", "step 2", "up Mouse0", "step 5");
+            Assert.Matches("(?m)^0 .* fired Semi,FullAutoStart,FullAutoStop,FullAutoStart,Semi,FullAutoStop$", Run("server players").Single());
         }
 
         // V5: a car laid without part names gets its parts from its type on the server, so each shot at it goes

@@ -528,7 +528,7 @@ namespace Landfall.Network
             }
             else if (m_IsCurrentlyFullAuto && !m_InputHandler.IsHoldingFire)
             {
-                int bullets = m_Weaponhandler.rightWeapon.gun.bullets;
+                int bullets = (m_Weaponhandler.rightWeapon != null && m_Weaponhandler.rightWeapon.gun != null) ? m_Weaponhandler.rightWeapon.gun.bullets : m_AmmoWhenStartedFullAuto;
                 byte[] data = BitConverter.GetBytes(checked(m_AmmoWhenStartedFullAuto - bullets));
                 m_NetworkManager.SendPlayerFireUpdate(FiringMode.FullAutoStop, data);
                 m_IsCurrentlyFullAuto = false;
