@@ -510,7 +510,7 @@ namespace Landfall.Network
 
         public bool JoinRoom(string roomName, string[] users = null)
         {
-            return base.OpJoinRoom(roomName, null);
+            return base.OpJoinRoom(roomName, users);
         }
 
         public void JoinFirstRoom(int f, MatchmakingSettings settings, List<string> blackList)
