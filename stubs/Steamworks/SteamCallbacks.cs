@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Steamworks
 {
-    public sealed class Callback<T> where T : struct
+    public sealed class Callback<T> : IDisposable where T : struct
     {
         public delegate void DispatchDelegate(T param);
 
@@ -19,6 +19,12 @@ namespace Steamworks
         public static Callback<T> Create(DispatchDelegate func)
         {
             return new Callback<T>(func);
+        }
+
+        // Unregisters the callback, so no later run calls it.
+        public void Dispose()
+        {
+            SteamDispatcher.Callbacks.Remove(this);
         }
 
         internal void Dispatch(T param)

@@ -148,8 +148,8 @@ namespace Landfall.Network
         private bool m_refreshing;
         public void SetRegion(string region)
         {
-            m_DontRegionCallback = true;
             var regionEnum = (Region) Enum.Parse(typeof(Region), region);
+            m_DontRegionCallback = m_RegionDropdown.value != (int) regionEnum;
             m_RegionDropdown.value = (int) regionEnum;
         }
 
@@ -406,6 +406,7 @@ namespace Landfall.Network
             uint pcbTicket;
             var ticketData = new byte[ticketSize];
             var ticketHandle = SteamUser.GetAuthSessionTicket(ticketData, ticketSize, out pcbTicket);
+            Array.Resize(ref ticketData, (int) pcbTicket);
             
             var ticketID = ticketHandle.m_HAuthTicket;
             
@@ -514,6 +515,7 @@ namespace Landfall.Network
                 RefreshRegionIP();
                 PlayerPrefs.SetInt(TABGKeys.AUTO_REGION_KEY, 1);
                 PlayerPrefs.Save();
+                m_RegionDropdown.onValueChanged.AddListener(RegionSwitch);
                 return;
             }
             
@@ -1237,6 +1239,15 @@ namespace Landfall.Network
         private void OnApplicationQuit()
         {
             Disconnect();
+        }
+
+        private void OnDestroy()
+        {
+            if (m_TicketResponseCallback != null)
+            {
+                m_TicketResponseCallback.Dispose();
+                m_TicketResponseCallback = null;
+            }
         }
 
         public void Disconnect()
