@@ -74,6 +74,9 @@ namespace Tests
             // Bob steps in front of the camera, so the bubble over his head is on the screen.
             Do("server move 1 0 111 5", "step 10", "server chunk enter 1", "step 5", "server message 1 hello there", "step 5");
             Assert.True(Shows("hello there"));
+            // The player's own message, in letters of more than one byte, goes through the server and shows over his head.
+            Do("key Return", "step 2", "type ChatInput 日本語", "key Return", "step 5", "mouse 0 80 1", "step 2");
+            Assert.True(Shows("日本語"));
         }
 
         [Fact]

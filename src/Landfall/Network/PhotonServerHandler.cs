@@ -611,6 +611,10 @@ namespace Landfall.Network
             byte index = player.GroupIndex;
 
             TeamWrapper wrapper = m_TeamsAlive.GetTeamWithIndex(index);
+            if (wrapper == null)
+            {
+                return;
+            }
             wrapper.RemovePlayerFromTeam(player);
             if (wrapper.PlayersInTeam.Count <= 0)
             {
@@ -1183,10 +1187,10 @@ namespace Landfall.Network
                 }
             }
 
-            if(CurrentGameMode == GameMode.Brawl)
+            if(CurrentGameMode == GameMode.Brawl && dead != null)
             {
                 // Team killed...
-                if (killer.GroupIndex == dead.GroupIndex)
+                if (killer == null || killer.GroupIndex == dead.GroupIndex)
                 {
                     // Add a death, Killer is teammate!
                     m_TeamsAlive.GetTeamWithIndex(dead.GroupIndex).AddDeath();
@@ -1686,7 +1690,10 @@ namespace Landfall.Network
                     RemovePlayer(player, destroyPlayer);
                 }
             }
-            RemovePlayerFromTeam(player);
+            if (player != null)
+            {
+                RemovePlayerFromTeam(player);
+            }
         }
 
         public void HandleWeaponPickUp(EventData data)
@@ -2349,6 +2356,10 @@ namespace Landfall.Network
             }
 
             TABGPlayerClient player = FindPlayer(playerIndex);
+            if (player == null)
+            {
+                return;
+            }
 
             NetworkPlayer network = player.NetworkPlayerHandler;
             if (network != null)
@@ -2844,6 +2855,10 @@ namespace Landfall.Network
                     }
 
                     TABGPlayerClient player = FindPlayer(index);
+                    if (player == null)
+                    {
+                        return;
+                    }
 
                     player.ChangeWeaponType(weaponIndex);
                     // So we know what is on him pretty much...
@@ -3038,6 +3053,7 @@ namespace Landfall.Network
 
 
                         NetworkGun lootChunk = FindWeapon(weaponIndex);
+                        m_weaponsToSpawn.Remove(weaponIndex);
 
                         if (lootChunk != null)
                         {
@@ -3545,7 +3561,7 @@ namespace Landfall.Network
         
         public void SendChatMessage(string text)
         {
-            byte[] data = new byte[1 + 2 * text.Length];
+            byte[] data = new byte[Math.Max(1 + 2 * text.Length, 1 + 5 + System.Text.Encoding.UTF8.GetByteCount(text))];
             using (MemoryStream stream = new MemoryStream(data))
             {
                 using (BinaryWriter writer = new BinaryWriter(stream))
@@ -3942,7 +3958,7 @@ namespace Landfall.Network
 
         public void ClientRequestTalkingRockThrow(Vector3 pos, Vector3 rot, string text)
         {
-            byte[] data = new byte[2 * text.Length];
+            byte[] data = new byte[Math.Max(2 * text.Length, 5 + System.Text.Encoding.UTF8.GetByteCount(text))];
 
             using (MemoryStream stream = new MemoryStream(data))
             {
