@@ -58,7 +58,7 @@ namespace Landfall.Network
             {
                 Color clr = new Color();
 
-                bool x = ColorUtility.TryParseHtmlString(LOCAL_COLOR_HEX, out clr);
+                bool x = ColorUtility.TryParseHtmlString("#" + LOCAL_COLOR_HEX, out clr);
                 clr.a = 1f;
                 m_Image.color = clr;
             }
