@@ -106,6 +106,10 @@ namespace Landfall.Network {
 				return;
 			}
 			dmgPart.UpdatePartHealth(newPartHealth);
+			if(dmgPart.DamageObject == null) {
+				Debug.LogError("Car part with index: " + partIndex + " has no damagable object");
+				return;
+			}
 			dmgPart.DamageObject.NetworkDamage(newPartHealth);
 		}
 	}
