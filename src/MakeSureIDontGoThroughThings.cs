@@ -43,7 +43,7 @@ public class MakeSureIDontGoThroughThings : MonoBehaviour
 			this.timesInARow++;
 			// Any frame without a correction resets the count, so 16 corrections in a row are
 			// needed.
-			if (this.timesInARow > 15)
+			if (this.timesInARow > 15 && !this.hasDied)
 			{
 				this.hasDied = true;
 				// Network matches with a NetworkPlayer die through it. Otherwise the death is
