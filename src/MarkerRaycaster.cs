@@ -17,7 +17,7 @@ public class MarkerRaycaster : MonoBehaviour
 
     void Update()
     {
-        if (m_playerActions.PlaceMarker.WasPressed && !Player.localPlayer.m_inUI && !TABGChat.inChat)
+        if (m_playerActions.PlaceMarker.WasPressed && Player.localPlayer && !Player.localPlayer.m_inUI && !TABGChat.inChat)
         {
             Transform usedTransform = markerHandler.usedTransform;
             if(Player.localPlayer && !Player.localPlayer.GetComponent<HasControl>().hasControl)
