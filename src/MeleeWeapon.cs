@@ -97,8 +97,7 @@ public class MeleeWeapon : TABGWeapon
         {
             if (holdable.holder != null)
             {
-                // AllRigs is read only when a holder exists at Start; the whole-body impulse in
-                // Swing uses this list.
+                // The whole-body impulse in Swing uses this list, read again there for the current holder.
                 m_rigidbodies = holdable.holder.GetComponent<RigidbodyHolder>().AllRigs;
             }
         }
@@ -118,14 +117,18 @@ public class MeleeWeapon : TABGWeapon
         }
         hasPlayedWallHit = false;
         counter = 0;
-        // The swing starts before the remote check, so remote calls still animate the weapon
-        // locally.
-        StartCoroutine(Swing(playsound));
         // A remote call marks this weapon remote for good, and on that first remote call the
         // network callback is skipped.
-        if (!isRemote && remote)
+        bool firstRemote = !isRemote && remote;
+        if (firstRemote)
         {
             isRemote = true;
+        }
+        // The swing starts before the network callback is skipped, so remote calls still animate
+        // the weapon locally.
+        StartCoroutine(Swing(playsound));
+        if (firstRemote)
+        {
             return;
         }
         if (networkShoot != null)
@@ -170,6 +173,7 @@ public class MeleeWeapon : TABGWeapon
         // the timed force starts.
         if (holdable && holdable.holder && forceToAllRigs != 0f)
         {
+            m_rigidbodies = holdable.holder.GetComponent<RigidbodyHolder>().AllRigs;
             for (int i = 0; i < m_rigidbodies.Count; i++)
             {
                 m_rigidbodies[i].AddForce(dir * forceToAllRigs, ForceMode.Impulse);
