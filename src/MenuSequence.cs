@@ -15,7 +15,7 @@ public class MenuSequence : MonoBehaviour
     void Start()
     {
         if (eventID == -1)
-            eventID = Random.Range(-2, 7);
+            eventID = Random.Range(-2, 8);
 
         if (eventID == 1)
         {
