@@ -30,7 +30,7 @@ public class PDSOReverse : PDSO
     IEnumerator DelayStop()
     {
         Vector3 centerPos = GetComponent<Collider>().bounds.center;
-        transform.Rotate(transform.right, 180f);
+        transform.Rotate(Vector3.right, 180f);
         yield return null;
         Vector3 deltaPos = centerPos - GetComponent<Collider>().bounds.center;
         transform.position += deltaPos;
