@@ -43,6 +43,7 @@ namespace PhysicsDressingSystem
                 xVel *= 0.95f;
 
                 y += yVel;
+                y = Mathf.Clamp(y, -90, 90);
                 x += xVel;
             }
             transform.localEulerAngles = new Vector3(y, x, 0);
