@@ -36,6 +36,10 @@ namespace PhysicsDressingSystem
             for (int i = 0; i < PDSSystem.allObjects.Count; i++)
             {
                 Rigidbody rig = PDSSystem.allObjects[i].rig;
+                if (rig == null)
+                {
+                    continue;
+                }
                 // Each noise call passes the same value twice, so x and z are each sampled along
                 // one diagonal of the noise.
                 force = new Vector3(
