@@ -1,7 +1,7 @@
 /*
  * Each frame, sets the sibling PhysicsLerpToLocalPosition to aim at m_downedTarget while the local
  * player is downed but not dead, and at m_notDownedTarget otherwise. It needs that component on
- * the same object, and the PlayerDeath found in Start.
+ * the same object, and the PlayerDeath found on the local player once it exists.
  */
 using UnityEngine;
 
@@ -27,6 +27,10 @@ public class PhysicsLerpWhenDowned : MonoBehaviour
     void Update()
     {
         if (!Player.localPlayer) return;
+        if (!m_playerDeath)
+        {
+            m_playerDeath = Player.localPlayer.transform.root.GetComponent<PlayerDeath>();
+        }
         if (m_playerDeath.isDown && !m_playerDeath.dead)
         {
             m_lerper.targetPosition = m_downedTarget;
