@@ -27,6 +27,10 @@ public class PhysicsScaleWhenDowned : MonoBehaviour
     private void Update()
     {
         if (!Player.localPlayer) return;
+        if (!m_playerDeath)
+        {
+            m_playerDeath = Player.localPlayer.transform.root.GetComponent<PlayerDeath>();
+        }
         if (m_playerDeath.isDown)
         {
             m_scaler.targetScale = m_downedTarget;
