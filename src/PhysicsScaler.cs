@@ -28,7 +28,7 @@ public class PhysicsScaler : ManagedUpdateObject
         {
             isSleeping = false;
         }
-        else if (scaleVelocity < 0.01f)
+        else if (Mathf.Abs(scaleVelocity) < 0.01f)
         {
             isSleeping = true;
         }
