@@ -170,7 +170,7 @@ public class Pickup : MonoBehaviour
         }
 
         if (!bulletProofOnBack
-            || (player && Player.localPlayer && player == Player.localPlayer || player.m_sitting.isSeated)
+            || (player && (Player.localPlayer && player == Player.localPlayer || player.m_sitting.isSeated))
             )
         {
             var colliders = GetComponentsInChildren < Collider>();
