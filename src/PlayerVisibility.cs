@@ -75,6 +75,8 @@ public class PlayerVisibility : MonoBehaviour
             {
                 Debug.Log("New Player: " + otherPlayers[i].PlayerName);
                 AddNewPlayer(otherPlayers[i]);
+                IsPlayerInside(otherPlayers[i], out index);
+                UpdateGearForPlayer(index, otherPlayers[i].GearData);
             }
             else
             {
