@@ -4,9 +4,9 @@ public struct QuadData
 {
 	public QuadData(Vector3[] v, Vector2[] uv, int[] t)
 	{
-		this.v = new Vector3[4];
-		this.uv = new Vector2[4];
-		this.t = new int[6];
+		this.v = v;
+		this.uv = uv;
+		this.t = t;
 	}
 
 	public void OffsetQuad(Vector3 offset)
