@@ -50,7 +50,7 @@ public class Radio : MonoBehaviour
 		{
 			Initialize();
 		}
-		channelNum += 1.01f;
+		channelNum += 1f;
 		if (channelNum >= (float)NUM_CHANNELS)
 		{
 			channelNum -= NUM_CHANNELS;
@@ -75,5 +75,15 @@ public class Radio : MonoBehaviour
 	{
 		RuntimeManager.PlayOneShot(onOffSwitchSound, base.transform.position);
 		radioPlayer.setParameterValue("PowerParam", 0f);
+	}
+
+	private void OnDestroy()
+	{
+		if (m_isInitialized)
+		{
+			radioPlayer.stop(STOP_MODE.IMMEDIATE);
+			radioPlayer.release();
+			m_isInitialized = false;
+		}
 	}
 }

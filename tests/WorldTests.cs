@@ -292,7 +292,7 @@ namespace Tests
             radio.ChangeRadioChannel();
             radio.ChangeRadioChannel();
             music.getParameterValue("RadioChannel", out float channel);
-            Assert.Equal(0.02f, channel, 4);
+            Assert.Equal(0f, channel, 4);
             radio.PowerOff();
             music.getParameterValue("PowerParam", out float power);
             Assert.Equal(0f, power);
