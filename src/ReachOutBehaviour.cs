@@ -24,7 +24,7 @@ public class ReachOutBehaviour : MonoBehaviour
 	public float Reach(Transform target)
 	{
 		this.isReaching = true;
-		this.reachedLastFrame = false;
+		this.reachedLastFrame = true;
 		float num = 0f;
 		Vector3 vector = target.position - this.rightHandPosition.position;
 		// Offsets longer than 1 are normalized, so the force scales with distance up to 1 unit and
