@@ -105,6 +105,7 @@ public class Recoil : MonoBehaviour
 		}
 		if ((bool)holdableObject && (bool)holdableObject.holder && forceToAllRigs != 0f)
 		{
+			m_rigidbodies = holdableObject.holder.GetComponent<RigidbodyHolder>().AllRigs;
 			for (int j = 0; j < m_rigidbodies.Count; j++)
 			{
 				m_rigidbodies[j].AddForce(forceToAllRigs * recoilMultiplier * -base.transform.forward, ForceMode.VelocityChange);
