@@ -13,6 +13,13 @@ public class ScrollUVByMovement : MonoBehaviour
     void Start()
     {
         dirtMat = GetComponent<Renderer>().material;
+        lastPos = transform.position;
+    }
+
+    void OnDestroy()
+    {
+        if (dirtMat != null)
+            Destroy(dirtMat);
     }
 
     private void LateUpdate()
