@@ -20,7 +20,7 @@ public class SendImpulse : MonoBehaviour
 		m_scaler = GetComponent<PhysicsScaler>();
 		if (Player.localPlayer)
 		{
-			// Looked up once at Start, so a player that appears later is not picked up.
+			// Looked up at Start; Update retries the lookup while it is still missing.
 			m_playerDeath = Player.localPlayer.GetComponent<PlayerDeath>();
 		}
 
@@ -39,7 +39,12 @@ public class SendImpulse : MonoBehaviour
 			return;
 		}
 
-		if (m_playerDeath.isDown && !m_playerDeath.dead)
+		if (m_playerDeath == null && Player.localPlayer)
+		{
+			m_playerDeath = Player.localPlayer.GetComponent<PlayerDeath>();
+		}
+
+		if (m_playerDeath != null && m_playerDeath.isDown && !m_playerDeath.dead)
 		{
 			m_lerper.targetPosition = m_showPos;
 		}
