@@ -40,7 +40,7 @@ public class ServerCameraMovement : MonoBehaviour
             movementVector.x += 1 * m_zoom;
         }
 
-        if (Input.GetKey(KeyCode.O))
+        if (Input.GetKey(KeyCode.O) && m_camera.orthographicSize > 10)
         {
             m_camera.orthographicSize -= 10;
             m_zoom = m_camera.orthographicSize / 10;
