@@ -98,6 +98,7 @@ namespace TABG
 			else
 			{
 				sensX = 0.7f * (OptionsHolder.SensitivityX * Mathf.Pow(camMove.ADSFOV, 0.8f) / 25f);
+				sensY = 0.7f * (OptionsHolder.SensitivityY * Mathf.Pow(camMove.ADSFOV, 0.8f) / 25f);
 			}
 			if (useX)
 			{
