@@ -37,7 +37,7 @@ public class TimeHandler : MonoBehaviour
     public void ResetTime()
     {
         m_isDefaultTime = true;
-        ChangeTimeMode(m_defaultTime, float.MaxValue);
+        NewTime(m_defaultTime, float.MaxValue);
     }
 
     private void EvalCurve()
@@ -45,8 +45,10 @@ public class TimeHandler : MonoBehaviour
         Debug.Log("What");
         m_counter += Time.unscaledDeltaTime;
         float curveValue = m_currentTime.m_curve.Evaluate(m_counter);
-        float progress = Mathf.Clamp01(m_counter / m_currentTime.m_curve.length);
-        if (progress > 1f)
+        AnimationCurve curve = m_currentTime.m_curve;
+        float curveDuration = curve.length > 0 ? curve[curve.length - 1].time : 0f;
+        float progress = Mathf.Clamp01(m_counter / curveDuration);
+        if (progress >= 1f)
         {
             Time.timeScale = m_currentTime.m_timeScale;
         }
