@@ -243,6 +243,11 @@ namespace Host
             {
                 handler.OnPointerDown(data);
             }
+            data.hovered.Add(target);
+            foreach (IPointerUpHandler handler in Handlers<IPointerUpHandler>(target))
+            {
+                handler.OnPointerUp(data);
+            }
         }
 
         // Press on FROM, move over TO (its pointer-enter runs), release there: the drag and drop of the inventory screen.
@@ -265,6 +270,7 @@ namespace Host
             // As the event system does, the enter goes to TO and each parent up to one that FROM shares.
             for (Transform over = to.transform; over != null && !from.transform.IsChildOf(over); over = over.parent)
             {
+                data.hovered.Add(over.gameObject);
                 foreach (IPointerEnterHandler handler in Handlers<IPointerEnterHandler>(over.gameObject))
                 {
                     handler.OnPointerEnter(data);
@@ -272,6 +278,11 @@ namespace Host
             }
             Game.Frames(1);
             Input.SetMouseButton(0, false);
+            // The release goes to the object pressed, wherever the pointer is.
+            foreach (IPointerUpHandler handler in Handlers<IPointerUpHandler>(from))
+            {
+                handler.OnPointerUp(data);
+            }
             Game.Frames(2);
         }
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using TMPro;
 
 public class UIItemSlot : MonoBehaviour, IPointerEnterHandler, 
-    IPointerExitHandler, IPointerDownHandler
+    IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
 {
     public Transform[] turnOffWhenEmpty;
 
@@ -75,6 +75,18 @@ public class UIItemSlot : MonoBehaviour, IPointerEnterHandler,
             isDragging = true;
             m_targetColor = m_heightlightedColor;
         }
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        if (!isDragging)
+            return;
+
+        // End drag
+        isDragging = false;
+
+        if (!eventData.hovered.Contains(gameObject))
+            m_targetColor = m_standardColor;
     }
 
 

@@ -25,6 +25,11 @@ namespace UnityEngine.EventSystems
         void OnPointerDown(PointerEventData eventData);
     }
 
+    public interface IPointerUpHandler : IEventSystemHandler
+    {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
     public interface IPointerEnterHandler : IEventSystemHandler
     {
         void OnPointerEnter(PointerEventData eventData);
@@ -70,6 +75,8 @@ namespace UnityEngine.EventSystems
 
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
+        // The objects under the pointer, from the one entered up through its parents.
+        public List<GameObject> hovered = new List<GameObject>();
     }
 
     public class EventSystem : UIBehaviour
