@@ -92,7 +92,7 @@ public class WAStop : MonoBehaviour
 					float dist = Mathf.Abs(localPos.z);
 					// The push grows with depth, e.g. spring 10 at depth 0.05 adds 0.5 along
 					// forward every fixed step.
-					waobj[i].velocity += spring * dist * transform.forward;
+					waobj[i].velocity += spring * dist * transform.parent.InverseTransformDirection(transform.forward);
 				}
 			}
 			
