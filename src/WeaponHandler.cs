@@ -230,7 +230,7 @@ public class WeaponHandler : MonoBehaviour
                 if (gun)
                 {
                     gun.bullets = player.m_inventory.GetWeaponAmmo(otherSlot);
-                    gun.currentFireMode = player.m_inventory.GetWeaponFireMode(newSlot);
+                    gun.currentFireMode = player.m_inventory.GetWeaponFireMode(otherSlot);
                 }
 
                 TABGWeapon weapon = pickup.TABGWeapon;
@@ -615,7 +615,8 @@ public class WeaponHandler : MonoBehaviour
         }
         if (leftWeapon && leftWeapon.gun)
         {
-            leftWeapon.gun.ChangeFireMode(true);
+            Pickup.EquipSlots otherSlot = currentWeapon == Pickup.EquipSlots.WeaponSlot03 ? Pickup.EquipSlots.WeaponSlot02 : Pickup.EquipSlots.WeaponSlot03;
+            player.m_inventory.SetWeaponFireMode(otherSlot, leftWeapon.gun.ChangeFireMode(true));
         }
 
         if (Player.localPlayer == player)
