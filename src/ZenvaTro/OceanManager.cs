@@ -65,7 +65,7 @@ namespace ZenvaTro
                 b = GetGerstnerPositon(a);
                 Vector3 vector3 = b - worldPos;
                 vector3.y = 0.0f;
-                a = worldPos - vector3 * 0.5f;
+                a = a - vector3 * 0.5f;
             }
             return b.y;
         }
