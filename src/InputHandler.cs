@@ -77,41 +77,33 @@ public class InputHandler : MonoBehaviour
 
     private void Update()
     {
-        bool flag = this.death && this.death.dead;
-        if (!flag)
+        if (!(this.death && this.death.dead))
         {
-            bool flag2 = this.hasControl && this.hasControl.hasControl;
-            if (flag2)
+            if (this.hasControl && this.hasControl.hasControl)
             {
                 this.isWalkingForward = false;
                 this.isWalkingBackward = false;
                 this.isStrafing = false;
-                bool flag3 = this.m_playerActions.InputType != InputMode.Constant;
-                if (flag3)
+                if (this.m_playerActions.InputType != InputMode.Constant)
                 {
                     this.isSpringting = false;
                 }
                 this.inputMovementDirection = Vector3.zero;
-                bool inChat = TABGChat.inChat;
-                if (inChat)
+                if (TABGChat.inChat)
                 {
                     return;
                 }
-                bool wasPressed = this.m_playerActions.Crouch.WasPressed;
-                if (wasPressed)
+                if (this.m_playerActions.Crouch.WasPressed)
                 {
-                    bool flag4 = !this.swimming || !this.swimming.isSwimming;
-                    if (flag4)
+                    if (!this.swimming || !this.swimming.isSwimming)
                     {
                         this.isCrouching = !this.isCrouching;
                         this.isProne = false;
                     }
                 }
-                bool wasPressed2 = this.m_playerActions.Prone.WasPressed;
-                if (wasPressed2)
+                if (this.m_playerActions.Prone.WasPressed)
                 {
-                    bool flag5 = !this.swimming || !this.swimming.isSwimming;
-                    if (flag5)
+                    if (!this.swimming || !this.swimming.isSwimming)
                     {
                         this.isProne = !this.isProne;
                         this.isCrouching = false;
@@ -123,71 +115,57 @@ public class InputHandler : MonoBehaviour
                     this.holding.isGMode = !holding.isGMode;
                 }
 
-                bool isPressed = this.m_playerActions.MoveUp.IsPressed;
-                if (isPressed)
+                if (this.m_playerActions.MoveUp.IsPressed)
                 {
                     this.inputMovementDirection += this.movementData.groundedForward;
                     this.isWalkingForward = true;
                 }
-                bool isPressed2 = this.m_playerActions.MoveDown.IsPressed;
-                if (isPressed2)
+                if (this.m_playerActions.MoveDown.IsPressed)
                 {
                     this.inputMovementDirection += this.movementData.groundedBack;
                     this.isWalkingBackward = true;
-                    bool flag6 = this.m_playerActions.InputType == InputMode.Constant;
-                    if (flag6)
+                    if (this.m_playerActions.InputType == InputMode.Constant)
                     {
                         this.isSpringting = false;
                     }
                 }
-                bool flag7 = this.m_playerActions.MoveRight.Value > 0.3f && this.allowStrafe;
-                if (flag7)
+                if (this.m_playerActions.MoveRight.Value > 0.3f && this.allowStrafe)
                 {
-                    bool flag8 = !this.isWalkingForward;
-                    if (flag8)
+                    if (!this.isWalkingForward)
                     {
                         this.isStrafing = true;
                     }
                     this.inputMovementDirection += this.movementData.right;
                 }
-                bool flag9 = this.m_playerActions.MoveLeft.Value > 0.3f && this.allowStrafe;
-                if (flag9)
+                if (this.m_playerActions.MoveLeft.Value > 0.3f && this.allowStrafe)
                 {
-                    bool flag10 = !this.isWalkingForward;
-                    if (flag10)
+                    if (!this.isWalkingForward)
                     {
                         this.isStrafing = true;
                     }
                     this.inputMovementDirection += this.movementData.left;
                 }
-                bool flag11 = !this.cameraMovement || !this.cameraMovement.ADS;
-                if (flag11)
+                if (!this.cameraMovement || !this.cameraMovement.ADS)
                 {
-                    bool flag12 = !this.isStrafing && !this.m_playerActions.Fire.IsPressed && !this.isWalkingBackward;
-                    if (flag12)
+                    if (!this.isStrafing && !this.m_playerActions.Fire.IsPressed && !this.isWalkingBackward)
                     {
-                        bool wasPressed3 = this.m_playerActions.Sprint.WasPressed;
-                        if (wasPressed3)
+                        if (this.m_playerActions.Sprint.WasPressed)
                         {
                             this.isCrouching = false;
                             this.isProne = false;
                         }
-                        bool flag13 = !this.isProne && !this.isCrouching;
-                        if (flag13)
+                        if (!this.isProne && !this.isCrouching)
                         {
-                            bool flag14 = this.m_playerActions.InputType == InputMode.Constant;
-                            if (flag14)
+                            if (this.m_playerActions.InputType == InputMode.Constant)
                             {
-                                bool wasPressed4 = this.m_playerActions.Sprint.WasPressed;
-                                if (wasPressed4)
+                                if (this.m_playerActions.Sprint.WasPressed)
                                 {
                                     this.isSpringting = true;
                                 }
                             }
                             else
                             {
-                                bool isPressed3 = this.m_playerActions.Sprint.IsPressed;
-                                if (isPressed3)
+                                if (this.m_playerActions.Sprint.IsPressed)
                                 {
                                     this.isSpringting = true;
                                 }
@@ -196,42 +174,34 @@ public class InputHandler : MonoBehaviour
                     }
                 }
                 this.inputMovementDirection = this.inputMovementDirection.normalized;
-                bool flag15 = this.movement && this.m_playerActions.Jump.WasPressed;
-                if (flag15)
+                if (this.movement && this.m_playerActions.Jump.WasPressed)
                 {
                     this.movement.Jump();
                     this.isCrouching = false;
                     this.isProne = false;
                     this.m_DidJump = true;
                 }
-                bool flag16 = Player.localPlayer && this.weaponHandler && !Player.localPlayer.m_inUI && !Landfall.Network.MapHandler.isMiniMap && !this.death.isDown;
-                if (flag16)
+                if (Player.localPlayer && this.weaponHandler && !Player.localPlayer.m_inUI && !Landfall.Network.MapHandler.isMiniMap && !this.death.isDown)
                 {
-                    bool isDualWeilding = this.weaponHandler.isDualWeilding;
-                    if (isDualWeilding)
+                    if (this.weaponHandler.isDualWeilding)
                     {
-                        bool isPressed4 = this.m_playerActions.AimDownSight.IsPressed;
-                        if (isPressed4)
+                        if (this.m_playerActions.AimDownSight.IsPressed)
                         {
                             this.weaponHandler.HoldAttack(true, false);
                         }
-                        bool wasPressed5 = this.m_playerActions.AimDownSight.WasPressed;
-                        if (wasPressed5)
+                        if (this.m_playerActions.AimDownSight.WasPressed)
                         {
                             this.weaponHandler.PressAttack(true, false, null, null);
                         }
-                        bool isPressed5 = this.m_playerActions.Fire.IsPressed;
-                        if (isPressed5)
+                        if (this.m_playerActions.Fire.IsPressed)
                         {
                             this.weaponHandler.HoldAttack(false, false);
                         }
-                        bool wasPressed6 = this.m_playerActions.Fire.WasPressed;
-                        if (wasPressed6)
+                        if (this.m_playerActions.Fire.WasPressed)
                         {
                             this.weaponHandler.PressAttack(false, false, null, null);
                         }
-                        bool wasPressed7 = this.m_playerActions.NextFiringMode.WasPressed;
-                        if (wasPressed7)
+                        if (this.m_playerActions.NextFiringMode.WasPressed)
                         {
                             this.weaponHandler.SwitchFireMode();
                         }
@@ -248,16 +218,13 @@ public class InputHandler : MonoBehaviour
                         {
                             this.cameraMovement.ADS = false;
                         }
-                        bool flag20 = this.m_playerActions.Fire.IsPressed;
-                        if (flag20)
+                        if (this.m_playerActions.Fire.IsPressed)
                         {
                             this.isSpringting = false;
                             this.weaponHandler.HoldAttack(true, this.cameraMovement.ADS);
-                            bool flag21 = this.weaponHandler.rightWeapon && this.weaponHandler.rightWeapon.gun;
-                            if (flag21)
+                            if (this.weaponHandler.rightWeapon && this.weaponHandler.rightWeapon.gun)
                             {
-                                bool flag22 = this.weaponHandler.rightWeapon.gun.bullets <= 0;
-                                if (flag22)
+                                if (this.weaponHandler.rightWeapon.gun.bullets <= 0)
                                 {
                                     this.IsHoldingFire = false;
                                 }
@@ -271,14 +238,12 @@ public class InputHandler : MonoBehaviour
                         {
                             this.IsHoldingFire = false;
                         }
-                        bool wasPressed8 = this.m_playerActions.Fire.WasPressed;
-                        if (wasPressed8)
+                        if (this.m_playerActions.Fire.WasPressed)
                         {
                             this.isSpringting = false;
                             this.weaponHandler.PressAttack(true, this.cameraMovement.ADS, null, null);
                         }
-                        bool wasPressed9 = this.m_playerActions.NextFiringMode.WasPressed;
-                        if (wasPressed9)
+                        if (this.m_playerActions.NextFiringMode.WasPressed)
                         {
                             this.weaponHandler.SwitchFireMode();
                         }
@@ -289,18 +254,15 @@ public class InputHandler : MonoBehaviour
                     this.cameraMovement.ADS = false;
                 }
             }
-            bool flag23 = !this.hasControl.hasControl && PhotonServerConnector.IsNetworkMatch && this.m_NetworkFireMode == FiringMode.FullAutoStart;
-            if (flag23)
+            if (!this.hasControl.hasControl && PhotonServerConnector.IsNetworkMatch && this.m_NetworkFireMode == FiringMode.FullAutoStart)
             {
-                bool flag24 = this.weaponHandler.rightWeapon != null && this.weaponHandler.rightWeapon.gun;
-                if (flag24)
+                if (this.weaponHandler.rightWeapon != null && this.weaponHandler.rightWeapon.gun)
                 {
                     this.weaponHandler.rightWeapon.gun.currentFireMode = 2;
                 }
                 this.weaponHandler.HoldAttack(true, this.cameraMovement.ADS);
             }
-            bool flag25 = this.inputMovementDirection != Vector3.zero;
-            if (flag25)
+            if (this.inputMovementDirection != Vector3.zero)
             {
                 this.lastInputDirection = this.inputMovementDirection;
             }
@@ -340,8 +302,7 @@ public class InputHandler : MonoBehaviour
     public void NetworkShoot(FiringMode mode, ShootDirectionWrapper wrap = null)
     {
         this.m_NetworkFireMode = mode;
-        bool flag = this.weaponHandler.rightWeapon != null && this.weaponHandler.rightWeapon.gun;
-        if (flag)
+        if (this.weaponHandler.rightWeapon != null && this.weaponHandler.rightWeapon.gun)
         {
             this.weaponHandler.rightWeapon.gun.currentFireMode = 0;
         }
@@ -350,8 +311,7 @@ public class InputHandler : MonoBehaviour
 
     public void NetworkJump()
     {
-        bool flag = this.movement;
-        if (flag)
+        if (this.movement)
         {
             this.movement.Jump();
         }
