@@ -50,8 +50,7 @@ public class Holding : MonoBehaviour
             }
             bool flag = this.isgmode;
             this.isgmode = value;
-            bool flag2 = flag != this.isgmode;
-            if (flag2)
+            if (flag != this.isgmode)
             {
                 GlobalInstance<GangstaModeHandler>.Instance.UpdateSound(this.m_player);
             }
@@ -65,8 +64,7 @@ public class Holding : MonoBehaviour
         this.weapons = base.GetComponent<WeaponHandler>();
         this.standingData = base.GetComponent<StandingDataHandler>();
         this.str = base.GetComponent<Strength>();
-        bool flag = !this.baseTransform;
-        if (flag)
+        if (!this.baseTransform)
         {
             this.baseTransform = base.GetComponentInChildren<HoldingBaseTransform>().transform;
         }
@@ -93,18 +91,14 @@ public class Holding : MonoBehaviour
 
     private void Update()
     {
-        bool dead = this.death.dead;
-        if (!dead)
+        if (!this.death.dead)
         {
-            bool flag = !this.heldObject;
-            if (!flag)
+            if (this.heldObject)
             {
                 this.strength = this.str.strength;
-                bool flag2 = (this.rightHandJoint || !this.heldObject.rightHandPos) && (this.leftHandJoint || !this.heldObject.leftHandPos) && (!this.heldObjectOffHand || ((this.rightHandJoint || !this.heldObjectOffHand.rightHandPos) && (this.leftHandJoint || !this.heldObjectOffHand.leftHandPos))) || this.m_player.m_interactionHandler.hasTranscended;
-                if (flag2)
+                if ((this.rightHandJoint || !this.heldObject.rightHandPos) && (this.leftHandJoint || !this.heldObject.leftHandPos) && (!this.heldObjectOffHand || ((this.rightHandJoint || !this.heldObjectOffHand.rightHandPos) && (this.leftHandJoint || !this.heldObjectOffHand.leftHandPos))) || this.m_player.m_interactionHandler.hasTranscended)
                 {
-                    bool flag3 = this.isGrabbing;
-                    if (flag3)
+                    if (this.isGrabbing)
                     {
                         this.isGrabbing = false;
                     }
@@ -115,19 +109,15 @@ public class Holding : MonoBehaviour
 
     private void FixedUpdate()
     {
-        bool dead = this.death.dead;
-        if (!dead)
+        if (!this.death.dead)
         {
-            bool flag = !this.isGrabbing || this.m_player.m_interactionHandler.hasTranscended;
-            if (flag)
+            if (!this.isGrabbing || this.m_player.m_interactionHandler.hasTranscended)
             {
-                bool flag2 = this.heldObject;
-                if (flag2)
+                if (this.heldObject)
                 {
                     this.HoldObjectInPlace(this.heldObject.rig, this.heldObject, false);
                 }
-                bool flag3 = this.heldObjectOffHand;
-                if (flag3)
+                if (this.heldObjectOffHand)
                 {
                     this.HoldObjectInPlace(this.heldObjectOffHand.rig, this.heldObjectOffHand, true);
                 }
@@ -140,8 +130,7 @@ public class Holding : MonoBehaviour
         Vector3 targetPosition = held.holdingPosition;
         Vector3 targetRotation = held.holdingRotation;
         Vector3 targetUpRotation = held.holdingUpRotation;
-        bool hasTranscended = this.m_player.m_interactionHandler.hasTranscended;
-        if (hasTranscended)
+        if (this.m_player.m_interactionHandler.hasTranscended)
         {
             targetRotation.x = 0f;
             targetRotation.y = 0f;
@@ -149,8 +138,7 @@ public class Holding : MonoBehaviour
             targetUpRotation.z = 0f;
             targetPosition.z += 0.3f;
         }
-        bool flag = offHand;
-        if (flag)
+        if (offHand)
         {
             targetPosition.x *= -1f;
             targetRotation.x *= -1f;
@@ -160,11 +148,9 @@ public class Holding : MonoBehaviour
         targetPosition = this.baseTransform.TransformPoint(targetPosition);
         Vector3 forwardDirection = this.baseTransform.TransformDirection(targetRotation);
         Vector3 upDirection = this.baseTransform.TransformDirection(targetUpRotation);
-        bool isGMode = this.isGMode;
-        if (isGMode)
+        if (this.isGMode)
         {
-            bool flag2 = offHand;
-            if (flag2)
+            if (offHand)
             {
                 Vector3 holdingPosition = held.holdingPosition;
                 holdingPosition.x *= -1f;
@@ -178,20 +164,17 @@ public class Holding : MonoBehaviour
             }
         }
         bool isBusy = false;
-        bool flag4 = progress && progress.isProgressing;
-        if (flag4)
+        if (progress && progress.isProgressing)
         {
             isBusy = true;
         }
 
-        bool flag5 = swimming.isSwimming;
-        if (flag5)
+        if (swimming.isSwimming)
         {
             isBusy = true;
         }
 
-        bool flag6 = Vector3.Distance(rigi.position, targetPosition) > ((this.sitting && this.sitting.isSeated) ? 2f : 1f) && !this.skydiving.enabled;
-        if (flag6)
+        if (Vector3.Distance(rigi.position, targetPosition) > ((this.sitting && this.sitting.isSeated) ? 2f : 1f) && !this.skydiving.enabled)
         {
             rigi.transform.position = targetPosition;
         }
@@ -204,18 +187,15 @@ public class Holding : MonoBehaviour
         holdableObject.OnHold(this.m_player);
         this.isGrabbing = true;
         bool isOffHand = false;
-        bool flag2 = !this.hasMainHandWeapon;
-        if (flag2)
+        if (!this.hasMainHandWeapon)
         {
             this.hasMainHandWeapon = true;
             this.heldObject = holdableObject;
-            bool flag3 = this.heldObject.rightHandPos;
-            if (flag3)
+            if (this.heldObject.rightHandPos)
             {
                 base.StartCoroutine(this.GrabAfterAAfewFrames(true, this.rightHand, this.heldObject, false));
             }
-            bool flag4 = this.heldObject.leftHandPos && !hasOffHand;
-            if (flag4)
+            if (this.heldObject.leftHandPos && !hasOffHand)
             {
                 base.StartCoroutine(this.GrabAfterAAfewFrames(false, this.leftHand, this.heldObject, false));
             }
@@ -225,8 +205,7 @@ public class Holding : MonoBehaviour
             isOffHand = true;
             this.heldObjectOffHand = holdableObject;
             this.heldObjectOffHand.leftHandPos = this.heldObjectOffHand.rightHandPos;
-            bool flag5 = this.heldObjectOffHand.rightHandPos;
-            if (flag5)
+            if (this.heldObjectOffHand.rightHandPos)
             {
                 base.StartCoroutine(this.GrabAfterAAfewFrames(false, this.leftHand, this.heldObjectOffHand, true));
             }
@@ -249,8 +228,7 @@ public class Holding : MonoBehaviour
         {
             if (mainHand)
             {
-                bool flag = !this.rightHandJoint && !this.m_player.m_interactionHandler.hasTranscended;
-                if (flag)
+                if (!this.rightHandJoint && !this.m_player.m_interactionHandler.hasTranscended)
                 {
                     this.ReachForPoint(this.rightHand, this.rightHand.transform.GetChild(0).position, held.rightHandPos, false, held.rig, held, offHand);
                     this.rightHand.GetComponentInChildren<Collider>().enabled = false;
@@ -258,8 +236,7 @@ public class Holding : MonoBehaviour
             }
             else
             {
-                bool flag2 = !this.leftHandJoint && !this.m_player.m_interactionHandler.hasTranscended;
-                if (flag2)
+                if (!this.leftHandJoint && !this.m_player.m_interactionHandler.hasTranscended)
                 {
                     this.ReachForPoint(this.leftHand, this.leftHand.transform.GetChild(0).position, held.leftHandPos, true, held.rig, held, offHand);
                     this.leftHand.GetComponentInChildren<Collider>().enabled = false;
@@ -277,8 +254,7 @@ public class Holding : MonoBehaviour
         while (this.isGrabbing && held != null)
         {
             Vector3 holdingPosition = held.holdingPosition;
-            bool flag = offHand;
-            if (flag)
+            if (offHand)
             {
                 holdingPosition.x *= -1f;
             }
@@ -292,18 +268,15 @@ public class Holding : MonoBehaviour
     public void Drop()
     {
         System.Collections.Generic.List<HoldableObject> list = new System.Collections.Generic.List<HoldableObject>();
-        bool flag = this.heldObject;
-        if (flag)
+        if (this.heldObject)
         {
             list.Add(this.heldObject);
         }
-        bool flag2 = this.heldObjectOffHand;
-        if (flag2)
+        if (this.heldObjectOffHand)
         {
             list.Add(this.heldObjectOffHand);
         }
-        bool flag3 = this.heldObject;
-        if (flag3)
+        if (this.heldObject)
         {
             this.heldObject.OnDrop();
         }
@@ -325,13 +298,11 @@ public class Holding : MonoBehaviour
         this.heldObjectOffHand = null;
         this.hasMainHandWeapon = false;
         this.isGrabbing = false;
-        bool flag4 = this.rightHandJoint;
-        if (flag4)
+        if (this.rightHandJoint)
         {
             Object.DestroyImmediate(this.rightHandJoint);
         }
-        bool flag5 = this.leftHandJoint;
-        if (flag5)
+        if (this.leftHandJoint)
         {
             Object.DestroyImmediate(this.leftHandJoint);
         }
@@ -339,13 +310,11 @@ public class Holding : MonoBehaviour
 
     private void ReachForPoint(Rigidbody rigToReach, Vector3 forcePosition, Transform targetPositionTransform, bool isLeft, Rigidbody rigToGrab, HoldableObject held, bool offHand)
     {
-        bool flag = targetPositionTransform == null;
-        if (!flag)
+        if (targetPositionTransform != null)
         {
             Vector3 normalized = (targetPositionTransform.position - forcePosition).normalized;
             rigToReach.AddForceAtPosition(normalized * this.grabForce * Mathf.Clamp(Time.deltaTime, 0f, 0.1f), forcePosition, ForceMode.Acceleration);
-            bool flag2 = Vector3.Distance(targetPositionTransform.position, forcePosition) < 0.5f;
-            if (flag2)
+            if (Vector3.Distance(targetPositionTransform.position, forcePosition) < 0.5f)
             {
                 this.ConnectRig(rigToReach, rigToGrab, targetPositionTransform, isLeft, held, offHand);
             }
@@ -355,8 +324,7 @@ public class Holding : MonoBehaviour
     private void ConnectRig(Rigidbody startRig, Rigidbody targetRig, Transform targetPositionTransform, bool isLeft, HoldableObject held, bool offHand)
     {
         ConfigurableJoint configurableJoint = startRig.gameObject.AddComponent<ConfigurableJoint>();
-        bool flag = offHand;
-        if (flag)
+        if (offHand)
         {
             targetPositionTransform.localRotation = Quaternion.Euler(targetPositionTransform.localEulerAngles.x, -targetPositionTransform.localEulerAngles.y, targetPositionTransform.localEulerAngles.z);
         }
@@ -385,8 +353,7 @@ public class Holding : MonoBehaviour
         angularXLimitSpring.spring = held.swingSpring;
         configurableJoint.angularYZLimitSpring = angularXLimitSpring;
         configurableJoint.anchor = startRig.transform.InverseTransformPoint(startRig.transform.GetChild(0).position);
-        bool flag2 = isLeft;
-        if (flag2)
+        if (isLeft)
         {
             this.leftHandJoint = configurableJoint;
         }
