@@ -4,8 +4,7 @@ public static class JointUtilities
 {
     public static void SetJointSettings(JointSettings settings, ConfigurableJoint jointToConfigure)
     {
-        bool flag = jointToConfigure == null;
-        if (!flag)
+        if (jointToConfigure != null)
         {
             SoftJointLimit lowAngularXLimit = jointToConfigure.lowAngularXLimit;
             lowAngularXLimit.limit = settings.minX;
