@@ -48,9 +48,9 @@ public class Holding : MonoBehaviour
             {
                 value = false;
             }
-            bool flag = this.isgmode;
+            bool wasGMode = this.isgmode;
             this.isgmode = value;
-            if (flag != this.isgmode)
+            if (wasGMode != this.isgmode)
             {
                 GlobalInstance<GangstaModeHandler>.Instance.UpdateSound(this.m_player);
             }
@@ -267,27 +267,27 @@ public class Holding : MonoBehaviour
 
     public void Drop()
     {
-        System.Collections.Generic.List<HoldableObject> list = new System.Collections.Generic.List<HoldableObject>();
+        System.Collections.Generic.List<HoldableObject> droppedObjects = new System.Collections.Generic.List<HoldableObject>();
         if (this.heldObject)
         {
-            list.Add(this.heldObject);
+            droppedObjects.Add(this.heldObject);
         }
         if (this.heldObjectOffHand)
         {
-            list.Add(this.heldObjectOffHand);
+            droppedObjects.Add(this.heldObjectOffHand);
         }
         if (this.heldObject)
         {
             this.heldObject.OnDrop();
         }
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < droppedObjects.Count; i++)
         {
-            list[i].holder = null;
-            list[i].isHeld = false;
-            list[i].rig.useGravity = true;
-            list[i].rig.drag = 0f;
-            list[i].rig.angularDrag = 0f;
-            foreach (Collider collider in list[i].GetComponentsInChildren<Collider>())
+            droppedObjects[i].holder = null;
+            droppedObjects[i].isHeld = false;
+            droppedObjects[i].rig.useGravity = true;
+            droppedObjects[i].rig.drag = 0f;
+            droppedObjects[i].rig.angularDrag = 0f;
+            foreach (Collider collider in droppedObjects[i].GetComponentsInChildren<Collider>())
             {
                 collider.material = null;
             }
@@ -312,8 +312,8 @@ public class Holding : MonoBehaviour
     {
         if (targetPositionTransform != null)
         {
-            Vector3 normalized = (targetPositionTransform.position - forcePosition).normalized;
-            rigToReach.AddForceAtPosition(normalized * this.grabForce * Mathf.Clamp(Time.deltaTime, 0f, 0.1f), forcePosition, ForceMode.Acceleration);
+            Vector3 reachDirection = (targetPositionTransform.position - forcePosition).normalized;
+            rigToReach.AddForceAtPosition(reachDirection * this.grabForce * Mathf.Clamp(Time.deltaTime, 0f, 0.1f), forcePosition, ForceMode.Acceleration);
             if (Vector3.Distance(targetPositionTransform.position, forcePosition) < 0.5f)
             {
                 this.ConnectRig(rigToReach, rigToGrab, targetPositionTransform, isLeft, held, offHand);
@@ -338,20 +338,20 @@ public class Holding : MonoBehaviour
         configurableJoint.angularXMotion = ConfigurableJointMotion.Limited;
         configurableJoint.angularYMotion = ConfigurableJointMotion.Limited;
         configurableJoint.angularZMotion = ConfigurableJointMotion.Limited;
-        SoftJointLimit highAngularXLimit = configurableJoint.highAngularXLimit;
-        highAngularXLimit.limit = held.twistAngles.y;
-        configurableJoint.highAngularXLimit = highAngularXLimit;
-        highAngularXLimit.limit = held.twistAngles.x;
-        configurableJoint.lowAngularXLimit = highAngularXLimit;
-        highAngularXLimit.limit = held.swingAngles.x;
-        configurableJoint.angularYLimit = highAngularXLimit;
-        highAngularXLimit.limit = held.swingAngles.y;
-        configurableJoint.angularZLimit = highAngularXLimit;
-        SoftJointLimitSpring angularXLimitSpring = configurableJoint.angularXLimitSpring;
-        angularXLimitSpring.spring = held.twistSpring;
-        configurableJoint.angularXLimitSpring = angularXLimitSpring;
-        angularXLimitSpring.spring = held.swingSpring;
-        configurableJoint.angularYZLimitSpring = angularXLimitSpring;
+        SoftJointLimit jointLimit = configurableJoint.highAngularXLimit;
+        jointLimit.limit = held.twistAngles.y;
+        configurableJoint.highAngularXLimit = jointLimit;
+        jointLimit.limit = held.twistAngles.x;
+        configurableJoint.lowAngularXLimit = jointLimit;
+        jointLimit.limit = held.swingAngles.x;
+        configurableJoint.angularYLimit = jointLimit;
+        jointLimit.limit = held.swingAngles.y;
+        configurableJoint.angularZLimit = jointLimit;
+        SoftJointLimitSpring limitSpring = configurableJoint.angularXLimitSpring;
+        limitSpring.spring = held.twistSpring;
+        configurableJoint.angularXLimitSpring = limitSpring;
+        limitSpring.spring = held.swingSpring;
+        configurableJoint.angularYZLimitSpring = limitSpring;
         configurableJoint.anchor = startRig.transform.InverseTransformPoint(startRig.transform.GetChild(0).position);
         if (isLeft)
         {
