@@ -6,18 +6,18 @@ public static class JointUtilities
     {
         if (jointToConfigure != null)
         {
-            SoftJointLimit lowAngularXLimit = jointToConfigure.lowAngularXLimit;
-            lowAngularXLimit.limit = settings.minX;
-            jointToConfigure.lowAngularXLimit = lowAngularXLimit;
-            lowAngularXLimit = jointToConfigure.highAngularXLimit;
-            lowAngularXLimit.limit = settings.maxX;
-            jointToConfigure.highAngularXLimit = lowAngularXLimit;
-            lowAngularXLimit = jointToConfigure.angularYLimit;
-            lowAngularXLimit.limit = settings.limitY;
-            jointToConfigure.angularYLimit = lowAngularXLimit;
-            lowAngularXLimit = jointToConfigure.angularZLimit;
-            lowAngularXLimit.limit = settings.limitZ;
-            jointToConfigure.angularZLimit = lowAngularXLimit;
+            SoftJointLimit jointLimit = jointToConfigure.lowAngularXLimit;
+            jointLimit.limit = settings.minX;
+            jointToConfigure.lowAngularXLimit = jointLimit;
+            jointLimit = jointToConfigure.highAngularXLimit;
+            jointLimit.limit = settings.maxX;
+            jointToConfigure.highAngularXLimit = jointLimit;
+            jointLimit = jointToConfigure.angularYLimit;
+            jointLimit.limit = settings.limitY;
+            jointToConfigure.angularYLimit = jointLimit;
+            jointLimit = jointToConfigure.angularZLimit;
+            jointLimit.limit = settings.limitZ;
+            jointToConfigure.angularZLimit = jointLimit;
         }
     }
 }
