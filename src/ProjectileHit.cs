@@ -102,96 +102,96 @@ public class ProjectileHit : MonoBehaviour
 			done = true;
 		}
 		float multiplier = CalculateRangeDamageMultiplier(hit.point);
-		AnimationHandler component = hit.transform.root.GetComponent<AnimationHandler>();
-		Pickup componentInParent = hit.collider.GetComponentInParent<Pickup>();
-		if ((bool)componentInParent)
+		AnimationHandler animationHandler = hit.transform.root.GetComponent<AnimationHandler>();
+		Pickup pickup = hit.collider.GetComponentInParent<Pickup>();
+		if ((bool)pickup)
 		{
 			SpawnObjects(hit, playerHit: false);
 		}
 		else
 		{
-			SpawnObjects(hit, component);
+			SpawnObjects(hit, animationHandler);
 		}
 		HasControl hasControl = null;
-		if ((bool)component)
+		if ((bool)animationHandler)
 		{
-			hasControl = component.GetComponent<HasControl>();
+			hasControl = animationHandler.GetComponent<HasControl>();
 		}
-		bool flag = false;
+		bool applyHit = false;
 		if (m_HasControl)
 		{
-			flag = true;
+			applyHit = true;
 		}
-		if ((bool)component && damageSelfOnly && !hasControl.hasControl && !hasControl.isDummy)
+		if ((bool)animationHandler && damageSelfOnly && !hasControl.hasControl && !hasControl.isDummy)
 		{
-			flag = false;
+			applyHit = false;
 		}
-		if (flag)
+		if (applyHit)
 		{
 			Rigidbody rigidbody = hit.rigidbody;
-			float num = 1f;
-			float num2 = 1f;
+			float dragFactor = 1f;
+			float massFactor = 1f;
 			ForceWrapper forceWrapper = null;
-			if ((bool)component && componentInParent == null)
+			if ((bool)animationHandler && pickup == null)
 			{
 				if ((bool)rigidbody && force != 0f)
 				{
-					num2 = Mathf.Clamp(rigidbody.mass / 20f, 0f, 1f);
-					num = Mathf.Clamp(0.2f * rigidbody.drag, 0.2f, 1f);
-					Vector3 vector = base.transform.forward * force * num2 * num;
+					massFactor = Mathf.Clamp(rigidbody.mass / 20f, 0f, 1f);
+					dragFactor = Mathf.Clamp(0.2f * rigidbody.drag, 0.2f, 1f);
+					Vector3 hitForce = base.transform.forward * force * massFactor * dragFactor;
 					if ((bool)hit.rigidbody.GetComponent<Weapon>())
 					{
-						vector *= 0.5f;
-						vector = Vector3.ClampMagnitude(vector, 100f);
+						hitForce *= 0.5f;
+						hitForce = Vector3.ClampMagnitude(hitForce, 100f);
 					}
 					ForceMode forceMode = ForceMode.Impulse;
-					rigidbody.AddForce(vector, forceMode);
-					float num3 = vector.magnitude / 500f;
-					num3 = Mathf.Clamp(num3, 0f, 4f);
-					Standing component2 = rigidbody.transform.root.GetComponent<Standing>();
-					if ((bool)component2 && component2.forceCapTime < num3)
+					rigidbody.AddForce(hitForce, forceMode);
+					float forceCapTime = hitForce.magnitude / 500f;
+					forceCapTime = Mathf.Clamp(forceCapTime, 0f, 4f);
+					Standing standing = rigidbody.transform.root.GetComponent<Standing>();
+					if ((bool)standing && standing.forceCapTime < forceCapTime)
 					{
-						component2.forceCapTime = num3;
+						standing.forceCapTime = forceCapTime;
 					}
 					if (PhotonServerConnector.IsNetworkMatch)
 					{
 						byte index = rigidbody.GetComponent<RigidBodyIndex>().Index;
-						forceWrapper = new ForceWrapper(vector, index, (byte)forceMode);
+						forceWrapper = new ForceWrapper(hitForce, index, (byte)forceMode);
 					}
 				}
-				if (component.animationState != -2 && component.animationState != -1)
+				if (animationHandler.animationState != -2 && animationHandler.animationState != -1)
 				{
 					Player.localPlayer.m_player2dSFX.PlayHit();
 				}
 			}
-			else if (!component && (bool)rigidbody)
+			else if (!animationHandler && (bool)rigidbody)
 			{
-				num2 = Mathf.Clamp(rigidbody.mass / 20f, 0f, 1f);
-				num = Mathf.Clamp(0.2f * rigidbody.drag, 0.2f, 1f);
-				Vector3 vector2 = base.transform.forward * force * num2 * num;
+				massFactor = Mathf.Clamp(rigidbody.mass / 20f, 0f, 1f);
+				dragFactor = Mathf.Clamp(0.2f * rigidbody.drag, 0.2f, 1f);
+				Vector3 hitForce = base.transform.forward * force * massFactor * dragFactor;
 				if ((bool)hit.rigidbody.GetComponent<Weapon>())
 				{
-					vector2 *= 0.5f;
-					vector2 = Vector3.ClampMagnitude(vector2, 25f);
+					hitForce *= 0.5f;
+					hitForce = Vector3.ClampMagnitude(hitForce, 25f);
 				}
-				ForceMode forceMode2 = ForceMode.Impulse;
-				rigidbody.AddForce(vector2, forceMode2);
+				ForceMode forceMode = ForceMode.Impulse;
+				rigidbody.AddForce(hitForce, forceMode);
 			}
-			NetworkOwner componentInParent2 = GetComponentInParent<NetworkOwner>();
-			Damagable component3 = hit.collider.transform.GetComponent<Damagable>();
-			if ((bool)component3 && componentInParent == null)
+			NetworkOwner networkOwner = GetComponentInParent<NetworkOwner>();
+			Damagable damagable = hit.collider.transform.GetComponent<Damagable>();
+			if ((bool)damagable && pickup == null)
 			{
-				component3.TakeDamage(damage * multiplier * base.transform.forward * ((!ignoreBodypartModifier) ? 1f : (1f / component3.multiplier)), hit.point, true, forceWrapper, componentInParent2, false);
+				damagable.TakeDamage(damage * multiplier * base.transform.forward * ((!ignoreBodypartModifier) ? 1f : (1f / damagable.multiplier)), hit.point, true, forceWrapper, networkOwner, false);
 			}
-			else if (componentInParent == null)
+			else if (pickup == null)
 			{
-				component3 = hit.transform.GetComponent<Damagable>();
-				if ((bool)component3)
+				damagable = hit.transform.GetComponent<Damagable>();
+				if ((bool)damagable)
 				{
-					TABGWeapon componentInParent3 = hit.transform.GetComponentInParent<TABGWeapon>();
-					if (!componentInParent3 || componentInParent3.transform == component3.transform)
+					TABGWeapon tabgWeapon = hit.transform.GetComponentInParent<TABGWeapon>();
+					if (!tabgWeapon || tabgWeapon.transform == damagable.transform)
 					{
-						component3.TakeDamage(damage * multiplier * base.transform.forward * ((!ignoreBodypartModifier) ? 1f : (1f / component3.multiplier)), hit.point, true, forceWrapper, componentInParent2, false);
+						damagable.TakeDamage(damage * multiplier * base.transform.forward * ((!ignoreBodypartModifier) ? 1f : (1f / damagable.multiplier)), hit.point, true, forceWrapper, networkOwner, false);
 					}
 				}
 			}
@@ -222,10 +222,10 @@ public class ProjectileHit : MonoBehaviour
 
 	private void AddEffects(Transform target, float multiplier)
 	{
-		Landfall.Network.NetworkPlayer component = target.GetComponent<Landfall.Network.NetworkPlayer>();
-		if ((bool)component)
+		Landfall.Network.NetworkPlayer networkPlayer = target.GetComponent<Landfall.Network.NetworkPlayer>();
+		if ((bool)networkPlayer)
 		{
-			component.DoEffect(effect, multiplier);
+			networkPlayer.DoEffect(effect, multiplier);
 		}
 		else
 		{
@@ -235,28 +235,28 @@ public class ProjectileHit : MonoBehaviour
 
 	private void SpawnObjects(RaycastHit hit, bool playerHit)
 	{
-		ProjectileHitSpawn[] array = objectsToSpawnOnHit;
-		foreach (ProjectileHitSpawn projectileHitSpawn in array)
+		ProjectileHitSpawn[] spawns = objectsToSpawnOnHit;
+		foreach (ProjectileHitSpawn projectileHitSpawn in spawns)
 		{
 			if (playerHit == projectileHitSpawn.onPlayerHit && !projectileHitSpawn.onWaterHit)
 			{
 				Vector3 point = hit.point;
-				Vector3 vector = Vector3.zero;
+				Vector3 direction = Vector3.zero;
 				if (projectileHitSpawn.spawnRotation == ProjectileHitSpawn.SpawnRotation.forward)
 				{
-					vector = base.transform.forward;
+					direction = base.transform.forward;
 				}
 				if (projectileHitSpawn.spawnRotation == ProjectileHitSpawn.SpawnRotation.normal)
 				{
-					vector = hit.normal;
+					direction = hit.normal;
 				}
 				if ((bool)projectileHitSpawn.effectObject)
 				{
-					Object.Instantiate(projectileHitSpawn.effectObject, point, Quaternion.LookRotation(vector));
+					Object.Instantiate(projectileHitSpawn.effectObject, point, Quaternion.LookRotation(direction));
 					continue;
 				}
-				NetworkOwner componentInParent = GetComponentInParent<NetworkOwner>();
-				ParticlePlayer.PlayEffect(projectileHitSpawn.effectID, point, vector, componentInParent);
+				NetworkOwner networkOwner = GetComponentInParent<NetworkOwner>();
+				ParticlePlayer.PlayEffect(projectileHitSpawn.effectID, point, direction, networkOwner);
 			}
 		}
 	}
@@ -264,8 +264,8 @@ public class ProjectileHit : MonoBehaviour
 	private float CalculateRangeDamageMultiplier(Vector3 hitPoint)
 	{
 		float result = 0f;
-		float t = Vector3.Distance(startPos, hitPoint);
-		result = damageDropOffCurve.Evaluate(t);
+		float distance = Vector3.Distance(startPos, hitPoint);
+		result = damageDropOffCurve.Evaluate(distance);
 		return result;
 	}
 }
