@@ -89,11 +89,11 @@ public class ProjectileHit : MonoBehaviour
 		{
 			return;
 		}
-		if (gunThatShotMe != null && (bool)(hit.transform.root == gunThatShotMe))
+		if (gunThatShotMe != null && hit.transform.root == gunThatShotMe)
 		{
 			return;
 		}
-		if ((bool)unparent)
+		if (unparent)
 		{
 			unparent.transform.SetParent(null, worldPositionStays: true);
 		}
@@ -104,7 +104,7 @@ public class ProjectileHit : MonoBehaviour
 		float multiplier = CalculateRangeDamageMultiplier(hit.point);
 		AnimationHandler animationHandler = hit.transform.root.GetComponent<AnimationHandler>();
 		Pickup pickup = hit.collider.GetComponentInParent<Pickup>();
-		if ((bool)pickup)
+		if (pickup)
 		{
 			SpawnObjects(hit, playerHit: false);
 		}
@@ -113,7 +113,7 @@ public class ProjectileHit : MonoBehaviour
 			SpawnObjects(hit, animationHandler);
 		}
 		HasControl hasControl = null;
-		if ((bool)animationHandler)
+		if (animationHandler)
 		{
 			hasControl = animationHandler.GetComponent<HasControl>();
 		}
@@ -122,7 +122,7 @@ public class ProjectileHit : MonoBehaviour
 		{
 			applyHit = true;
 		}
-		if ((bool)animationHandler && damageSelfOnly && !hasControl.hasControl && !hasControl.isDummy)
+		if (animationHandler && damageSelfOnly && !hasControl.hasControl && !hasControl.isDummy)
 		{
 			applyHit = false;
 		}
@@ -132,14 +132,14 @@ public class ProjectileHit : MonoBehaviour
 			float dragFactor = 1f;
 			float massFactor = 1f;
 			ForceWrapper forceWrapper = null;
-			if ((bool)animationHandler && pickup == null)
+			if (animationHandler && pickup == null)
 			{
-				if ((bool)rigidbody && force != 0f)
+				if (rigidbody && force != 0f)
 				{
 					massFactor = Mathf.Clamp(rigidbody.mass / 20f, 0f, 1f);
 					dragFactor = Mathf.Clamp(0.2f * rigidbody.drag, 0.2f, 1f);
 					Vector3 hitForce = base.transform.forward * force * massFactor * dragFactor;
-					if ((bool)hit.rigidbody.GetComponent<Weapon>())
+					if (hit.rigidbody.GetComponent<Weapon>())
 					{
 						hitForce *= 0.5f;
 						hitForce = Vector3.ClampMagnitude(hitForce, 100f);
@@ -149,7 +149,7 @@ public class ProjectileHit : MonoBehaviour
 					float forceCapTime = hitForce.magnitude / 500f;
 					forceCapTime = Mathf.Clamp(forceCapTime, 0f, 4f);
 					Standing standing = rigidbody.transform.root.GetComponent<Standing>();
-					if ((bool)standing && standing.forceCapTime < forceCapTime)
+					if (standing && standing.forceCapTime < forceCapTime)
 					{
 						standing.forceCapTime = forceCapTime;
 					}
@@ -164,12 +164,12 @@ public class ProjectileHit : MonoBehaviour
 					Player.localPlayer.m_player2dSFX.PlayHit();
 				}
 			}
-			else if (!animationHandler && (bool)rigidbody)
+			else if (!animationHandler && rigidbody)
 			{
 				massFactor = Mathf.Clamp(rigidbody.mass / 20f, 0f, 1f);
 				dragFactor = Mathf.Clamp(0.2f * rigidbody.drag, 0.2f, 1f);
 				Vector3 hitForce = base.transform.forward * force * massFactor * dragFactor;
-				if ((bool)hit.rigidbody.GetComponent<Weapon>())
+				if (hit.rigidbody.GetComponent<Weapon>())
 				{
 					hitForce *= 0.5f;
 					hitForce = Vector3.ClampMagnitude(hitForce, 25f);
@@ -179,14 +179,14 @@ public class ProjectileHit : MonoBehaviour
 			}
 			NetworkOwner networkOwner = GetComponentInParent<NetworkOwner>();
 			Damagable damagable = hit.collider.transform.GetComponent<Damagable>();
-			if ((bool)damagable && pickup == null)
+			if (damagable && pickup == null)
 			{
 				damagable.TakeDamage(damage * multiplier * base.transform.forward * ((!ignoreBodypartModifier) ? 1f : (1f / damagable.multiplier)), hit.point, true, forceWrapper, networkOwner, false);
 			}
 			else if (pickup == null)
 			{
 				damagable = hit.transform.GetComponent<Damagable>();
-				if ((bool)damagable)
+				if (damagable)
 				{
 					TABGWeapon tabgWeapon = hit.transform.GetComponentInParent<TABGWeapon>();
 					if (!tabgWeapon || tabgWeapon.transform == damagable.transform)
@@ -196,11 +196,11 @@ public class ProjectileHit : MonoBehaviour
 				}
 			}
 		}
-		if ((bool)effect && m_HasControl)
+		if (effect && m_HasControl)
 		{
 			AddEffects(hit.transform.root, effectMultiplier);
 		}
-		if ((bool)hitSfx && (bool)hit.collider)
+		if (hitSfx && hit.collider)
 		{
 			hitSfx.PlaySound(TagToGroundID.GetGroundID(hit.collider.tag), hit.point);
 		}
@@ -214,7 +214,7 @@ public class ProjectileHit : MonoBehaviour
 
 	private void DoHitEffects(RaycastHit hit)
 	{
-		if ((bool)PHSticky)
+		if (PHSticky)
 		{
 			PHSticky.Stick(hit);
 		}
@@ -223,7 +223,7 @@ public class ProjectileHit : MonoBehaviour
 	private void AddEffects(Transform target, float multiplier)
 	{
 		Landfall.Network.NetworkPlayer networkPlayer = target.GetComponent<Landfall.Network.NetworkPlayer>();
-		if ((bool)networkPlayer)
+		if (networkPlayer)
 		{
 			networkPlayer.DoEffect(effect, multiplier);
 		}
@@ -250,7 +250,7 @@ public class ProjectileHit : MonoBehaviour
 				{
 					direction = hit.normal;
 				}
-				if ((bool)projectileHitSpawn.effectObject)
+				if (projectileHitSpawn.effectObject)
 				{
 					Object.Instantiate(projectileHitSpawn.effectObject, point, Quaternion.LookRotation(direction));
 					continue;
