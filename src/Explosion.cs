@@ -31,69 +31,69 @@ public class Explosion : MonoBehaviour
 	{
 		if (this.checkForOwner)
 		{
-			NetworkOwner component = base.GetComponent<NetworkOwner>();
-			if (component)
+			NetworkOwner networkOwner = base.GetComponent<NetworkOwner>();
+			if (networkOwner)
 			{
-				netOwner = component;
+				netOwner = networkOwner;
 			}
 		}
 		this.rigs.Clear();
 		foreach (Collider collider in Physics.OverlapSphere(base.transform.position, this.radius))
 		{
-			Rigidbody componentInParent = collider.GetComponentInParent<Rigidbody>();
-			RagdollHandler componentInParent2 = collider.GetComponentInParent<RagdollHandler>();
+			Rigidbody rig = collider.GetComponentInParent<Rigidbody>();
+			RagdollHandler ragdollHandler = collider.GetComponentInParent<RagdollHandler>();
 			Damagable damagable = null;
-			if (componentInParent && componentInParent.GetComponent<Grenade>())
+			if (rig && rig.GetComponent<Grenade>())
 			{
 				continue;
 			}
-			if (componentInParent)
+			if (rig)
 			{
-				damagable = componentInParent.GetComponent<Damagable>();
-				if (this.rigs.Contains(componentInParent))
+				damagable = rig.GetComponent<Damagable>();
+				if (this.rigs.Contains(rig))
 				{
 					continue;
 				}
 			}
-			float num = 0f;
-			float num2 = Vector3.Distance(base.transform.position, collider.transform.position);
+			float rangeMultiplier = 0f;
+			float distance = Vector3.Distance(base.transform.position, collider.transform.position);
 			Ray ray = new Ray(base.transform.position, collider.transform.position - base.transform.position);
 			RaycastHit raycastHit;
-			bool flag = Physics.Raycast(ray, out raycastHit, num2);
-			if (flag && Vector3.Distance(base.transform.position, raycastHit.point) < num2 - 0.5f && !this.ignoreWalls)
+			bool rayHit = Physics.Raycast(ray, out raycastHit, distance);
+			if (rayHit && Vector3.Distance(base.transform.position, raycastHit.point) < distance - 0.5f && !this.ignoreWalls)
 			{
 				continue;
 			}
-			if (componentInParent)
+			if (rig)
 			{
-				this.rigs.Add(componentInParent);
-				num = Mathf.Max(0f, (this.radius - Vector3.Distance(base.transform.position, componentInParent.position)) / this.radius);
-				componentInParent.AddExplosionForce(this.force, base.transform.position, this.radius, 1f, ForceMode.Impulse);
-				componentInParent.AddExplosionForce(this.unscalingForce, base.transform.position, this.radius, 1f, ForceMode.VelocityChange);
+				this.rigs.Add(rig);
+				rangeMultiplier = Mathf.Max(0f, (this.radius - Vector3.Distance(base.transform.position, rig.position)) / this.radius);
+				rig.AddExplosionForce(this.force, base.transform.position, this.radius, 1f, ForceMode.Impulse);
+				rig.AddExplosionForce(this.unscalingForce, base.transform.position, this.radius, 1f, ForceMode.VelocityChange);
 			}
 			if (damagable)
 			{
 				if (damagable.isMainDamagableOnBody && this.effect)
 				{
-					this.AddEffects(collider.transform.root.transform, num);
+					this.AddEffects(collider.transform.root.transform, rangeMultiplier);
 				}
 				if (!damagable.isMainDamagableOnBody)
 				{
-					num *= 0.2f;
+					rangeMultiplier *= 0.2f;
 				}
 				if (damagable.highExplosive)
 				{
-					num *= 15f;
+					rangeMultiplier *= 15f;
 				}
-				HasControl componentInParent3 = damagable.GetComponentInParent<HasControl>();
-				if ((!componentInParent3 || componentInParent3.hasControl || componentInParent3.isDummy) && this.damage != 0f)
+				HasControl hasControl = damagable.GetComponentInParent<HasControl>();
+				if ((!hasControl || hasControl.hasControl || hasControl.isDummy) && this.damage != 0f)
 				{
-					damagable.TakeDamage(this.damage * num * (componentInParent.position - base.transform.position).normalized, collider.ClosestPoint(base.transform.position), true, null, netOwner, true);
+					damagable.TakeDamage(this.damage * rangeMultiplier * (rig.position - base.transform.position).normalized, collider.ClosestPoint(base.transform.position), true, null, netOwner, true);
 				}
 			}
-			if (componentInParent2)
+			if (ragdollHandler)
 			{
-				componentInParent2.Fall(num * 2f * this.knockDownMultiplier);
+				ragdollHandler.Fall(rangeMultiplier * 2f * this.knockDownMultiplier);
 			}
 		}
 	}
