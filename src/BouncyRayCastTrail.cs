@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class BouncyRayCastTrail : MonoBehaviour
 {
-	private ProjectileHit hit;
+	private ProjectileHit projectileHit;
 
 	private Vector3 lastPosition;
 
@@ -25,7 +25,7 @@ public class BouncyRayCastTrail : MonoBehaviour
 
 	private void Start()
 	{
-		hit = GetComponent<ProjectileHit>();
+		projectileHit = GetComponent<ProjectileHit>();
 		spawnerHolder = GetComponent<SpawnerHolder>();
 		lastPosition = base.transform.position;
 		moveTrans = GetComponent<MoveTransform>();
@@ -34,34 +34,34 @@ public class BouncyRayCastTrail : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 vector = base.transform.position - lastPosition;
-		Ray ray = new Ray(lastPosition, vector);
+		Vector3 movement = base.transform.position - lastPosition;
+		Ray ray = new Ray(lastPosition, movement);
 		// The ray runs from the last position along this frame's movement, with a length equal to
 		// the distance moved.
-		RaycastHit[] array = Physics.RaycastAll(ray, Vector3.Distance(base.transform.position, lastPosition), mask);
-		System.Array.Sort(array, (a, b) => a.distance.CompareTo(b.distance));
-		for (int i = 0; i < array.Length; i++)
+		RaycastHit[] hits = Physics.RaycastAll(ray, Vector3.Distance(base.transform.position, lastPosition), mask);
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+		for (int i = 0; i < hits.Length; i++)
 		{
-			if (!array[i].collider)
+			if (!hits[i].collider)
 			{
 				continue;
 			}
-			if ((array[i].collider.gameObject.layer == 9 || array[i].collider.gameObject.layer == 12) && bouncesAllowed > 0)
+			if ((hits[i].collider.gameObject.layer == 9 || hits[i].collider.gameObject.layer == 12) && bouncesAllowed > 0)
 			{
-				moveTrans.velocity = Vector3.Reflect(moveTrans.velocity, array[i].normal);
-				base.transform.position = array[i].point;
+				moveTrans.velocity = Vector3.Reflect(moveTrans.velocity, hits[i].normal);
+				base.transform.position = hits[i].point;
 				// At zero, hits on layers 9 and 12 fall to the else branch as normal hits.
 				bouncesAllowed--;
-				ParticlePlayer.PlayEffect(bounceEffectID, array[i].point, array[i].normal, null);
+				ParticlePlayer.PlayEffect(bounceEffectID, hits[i].point, hits[i].normal, null);
 				if ((bool)sfx)
 				{
-					sfx.PlaySound(TagToGroundID.GetGroundID(array[i].collider.transform.tag), array[i].point);
+					sfx.PlaySound(TagToGroundID.GetGroundID(hits[i].collider.transform.tag), hits[i].point);
 				}
 				break;
 			}
 			else
 			{
-				hit.Hit(array[i]);
+				projectileHit.Hit(hits[i]);
 			}
 		}
 		// Recorded after any snap, so the next ray starts at the bounce point.
