@@ -53,7 +53,7 @@ public class BouncyRayCastTrail : MonoBehaviour
 				// At zero, hits on layers 9 and 12 fall to the else branch as normal hits.
 				bouncesAllowed--;
 				ParticlePlayer.PlayEffect(bounceEffectID, hits[i].point, hits[i].normal, null);
-				if ((bool)sfx)
+				if (sfx)
 				{
 					sfx.PlaySound(TagToGroundID.GetGroundID(hits[i].collider.transform.tag), hits[i].point);
 				}
