@@ -21,25 +21,25 @@ public class RaycastAllTrail : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 normalized = (base.transform.position - this.lastPosition).normalized;
-		Ray ray = new Ray(this.lastPosition, normalized);
+		Vector3 direction = (base.transform.position - this.lastPosition).normalized;
+		Ray ray = new Ray(this.lastPosition, direction);
 		// RaycastAll returns hits in no set order, which is why they are sorted next. With no
 		// movement the cast length is zero, so nothing is hit.
-		RaycastHit[] array = Physics.RaycastAll(ray, Vector3.Distance(base.transform.position, this.lastPosition), this.mask);
-		List<RaycastHit> list = new List<RaycastHit>();
-		for (int i = 0; i < array.Length; i++)
+		RaycastHit[] hits = Physics.RaycastAll(ray, Vector3.Distance(base.transform.position, this.lastPosition), this.mask);
+		List<RaycastHit> hitList = new List<RaycastHit>();
+		for (int i = 0; i < hits.Length; i++)
 		{
-			list.Add(array[i]);
+			hitList.Add(hits[i]);
 		}
-		list.Sort((RaycastHit hit1, RaycastHit hit2) => Vector3.Distance(hit1.point, this.lastPosition).CompareTo(Vector3.Distance(hit2.point, this.lastPosition)));
-		array = list.ToArray();
-		for (int j = 0; j < array.Length; j++)
+		hitList.Sort((RaycastHit hit1, RaycastHit hit2) => Vector3.Distance(hit1.point, this.lastPosition).CompareTo(Vector3.Distance(hit2.point, this.lastPosition)));
+		hits = hitList.ToArray();
+		for (int j = 0; j < hits.Length; j++)
 		{
-			if (array[j].collider)
+			if (hits[j].collider)
 			{
-				if (!this.holdable || !this.holdable.spawner || this.holdable.spawner != array[j].transform.root)
+				if (!this.holdable || !this.holdable.spawner || this.holdable.spawner != hits[j].transform.root)
 				{
-					this.projectileHit.Hit(array[j]);
+					this.projectileHit.Hit(hits[j]);
 					// Each hit halves the damage for the next one; for example, three colliders
 					// take 100, then 50, then 25.
 					this.projectileHit.damage *= 0.5f;
