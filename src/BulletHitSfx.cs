@@ -58,32 +58,32 @@ public class BulletHitSfx : MonoBehaviour
         Vector3 position = Player.localPlayer.m_playerCamera.transform.position;
         // This is the angle between the bullet's forward and the direction to the camera. Over 30
         // degrees the shot is not heading toward the player, so no swosh plays.
-        float num = Vector3.Angle(position - base.transform.position, base.transform.forward);
-        if (num > 30f)
+        float angleToCamera = Vector3.Angle(position - base.transform.position, base.transform.forward);
+        if (angleToCamera > 30f)
         {
             return;
         }
-        float num2 = Vector3.Distance(position, base.transform.position);
+        float cameraDistance = Vector3.Distance(position, base.transform.position);
         // Within 2 units the bullet is already at the camera, so it is skipped.
-        if (num2 < 2f)
+        if (cameraDistance < 2f)
         {
             return;
         }
         // Projects a point along the launch direction at the camera's distance; e.g. with the
         // camera 40 units away, the point lies 40 units down the flight line. If that point is
         // more than 10 units from the camera, the shot passes too far away to be heard.
-        Vector3 a = base.transform.position + base.transform.TransformDirection(this.moveTrans.startForce).normalized * num2;
-        float num3 = Vector3.Distance(a, position);
-        if (num3 > 10f)
+        Vector3 projectedPoint = base.transform.position + base.transform.TransformDirection(this.moveTrans.startForce).normalized * cameraDistance;
+        float missDistance = Vector3.Distance(projectedPoint, position);
+        if (missDistance > 10f)
         {
             return;
         }
         // Travel time is distance over launch speed: 40 units at speed 200 gives 0.2 s. The drop
         // 0.5·g·t² then lowers the play point, about 0.2 units with gravity 9.81.
-        float time = num2 / this.moveTrans.startForce.magnitude;
-        float num4 = this.moveTrans.gravity;
-        float num5 = time * time * num4 * 0.5f;
-        base.StartCoroutine(this.PlaySwoshAfterDelay(time, a + Vector3.down * num5));
+        float time = cameraDistance / this.moveTrans.startForce.magnitude;
+        float gravity = this.moveTrans.gravity;
+        float drop = time * time * gravity * 0.5f;
+        base.StartCoroutine(this.PlaySwoshAfterDelay(time, projectedPoint + Vector3.down * drop));
     }
 
     private IEnumerator PlaySwoshAfterDelay(float time, Vector3 playPosition)
