@@ -25,51 +25,51 @@ public class BrawlLootSelector : MonoBehaviour
         // A preset is drawn uniformly, then thrown away and redrawn whenever its redoChance beats
         // a random value in [0,1]. For example, redoChance 0.7 keeps a draw only about 30% of the
         // time.
-        int num = UnityEngine.Random.Range(0, this.lootPresets.Length);
-        if (this.lootPresets[num].redoChance > UnityEngine.Random.value)
+        int presetIndex = UnityEngine.Random.Range(0, this.lootPresets.Length);
+        if (this.lootPresets[presetIndex].redoChance > UnityEngine.Random.value)
         {
             this.Init();
             return;
         }
         // The team parent wins whenever it is active in the hierarchy; otherwise the solo parent
         // is used.
-        Transform transform = (!this.teamLootParent.gameObject.activeInHierarchy) ? this.soloLootParent : this.teamLootParent;
-        Transform parent = transform.parent;
-        LootTAG[] componentsInChildren = transform.GetComponentsInChildren<LootTAG>();
-        for (int i = 0; i < componentsInChildren.Length; i++)
+        Transform activeLayout = (!this.teamLootParent.gameObject.activeInHierarchy) ? this.soloLootParent : this.teamLootParent;
+        Transform parent = activeLayout.parent;
+        LootTAG[] markers = activeLayout.GetComponentsInChildren<LootTAG>();
+        for (int i = 0; i < markers.Length; i++)
         {
-            if (!(componentsInChildren[i] == null))
+            if (!(markers[i] == null))
             {
-                if (componentsInChildren[i].transform.parent.name == "High")
+                if (markers[i].transform.parent.name == "High")
                 {
-                    componentsInChildren[i].lootPreset = this.lootPresets[num].highLoots;
+                    markers[i].lootPreset = this.lootPresets[presetIndex].highLoots;
                 }
-                if (componentsInChildren[i].transform.parent.name == "Med")
+                if (markers[i].transform.parent.name == "Med")
                 {
-                    componentsInChildren[i].lootPreset = this.lootPresets[num].medLoots;
+                    markers[i].lootPreset = this.lootPresets[presetIndex].medLoots;
                 }
-                if (componentsInChildren[i].transform.parent.name == "Low")
+                if (markers[i].transform.parent.name == "Low")
                 {
-                    componentsInChildren[i].lootPreset = this.lootPresets[num].lowLoots;
+                    markers[i].lootPreset = this.lootPresets[presetIndex].lowLoots;
                 }
-                if (componentsInChildren[i].transform.parent.name == "Attach")
+                if (markers[i].transform.parent.name == "Attach")
                 {
-                    componentsInChildren[i].lootPreset = this.lootPresets[num].attachLoot;
+                    markers[i].lootPreset = this.lootPresets[presetIndex].attachLoot;
                 }
-                componentsInChildren[i].DecideYou();
+                markers[i].DecideYou();
             }
         }
         // The parent's children include the active layout itself, so it is walked here too.
         for (int j = 0; j < parent.childCount; j++)
         {
-            GameObject gameObject = parent.GetChild(j).gameObject;
-            LootTAG[] componentsInChildren2 = gameObject.GetComponentsInChildren<LootTAG>();
-            for (int k = 0; k < componentsInChildren2.Length && k < componentsInChildren.Length; k++)
+            GameObject child = parent.GetChild(j).gameObject;
+            LootTAG[] childMarkers = child.GetComponentsInChildren<LootTAG>();
+            for (int k = 0; k < childMarkers.Length && k < markers.Length; k++)
             {
-                if (componentsInChildren2[k] != null && componentsInChildren[k] != null && componentsInChildren[k].lootPreset != null)
+                if (childMarkers[k] != null && markers[k] != null && markers[k].lootPreset != null)
                 {
-                    componentsInChildren2[k].lootPreset = componentsInChildren[k].lootPreset;
-                    componentsInChildren2[k].GiveDecidedLoot(componentsInChildren[k].GetLoot());
+                    childMarkers[k].lootPreset = markers[k].lootPreset;
+                    childMarkers[k].GiveDecidedLoot(markers[k].GetLoot());
                 }
             }
         }
