@@ -4,7 +4,7 @@ public class IncForceFromConnected : MonoBehaviour
 {
     public Vector3 mForce;
     private Rigidbody mRigidBody;
-    private bool mDoShit;
+    private bool mClickPending;
 
     private void Start()
     {
@@ -13,11 +13,11 @@ public class IncForceFromConnected : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (!mDoShit)
+        if (!mClickPending)
         {
             return;
         }
-        this.mDoShit = false;
+        this.mClickPending = false;
         this.mRigidBody.AddRelativeForce(this.mForce, ForceMode.VelocityChange);
         Debug.Log("Do it");
         return;
@@ -27,7 +27,7 @@ public class IncForceFromConnected : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            this.mDoShit = true;
+            this.mClickPending = true;
         }
     }
 }
