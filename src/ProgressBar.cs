@@ -27,17 +27,17 @@ public class ProgressBar : MonoBehaviour
 		// Applies the spring velocity every frame; the factor 5 sets how quickly the fill chases
 		// the target.
 		this.bar.fillAmount += this.barVelocity * 5f * Time.deltaTime;
-		float num = 0.05f;
+		float backgroundShade = 0.05f;
 		if (this.isProgressing)
 		{
 			this.text.color = new Color(1f, 1f, 1f, Mathf.Lerp(this.text.color.a, 1f, Time.deltaTime * 15f));
 			this.bar.color = new Color(1f, 1f, 1f, Mathf.Lerp(this.bar.color.a, 1f, Time.deltaTime * 15f));
-			this.barBackground.color = new Color(num, num, num, Mathf.Lerp(this.barBackground.color.a, 0.3f, Time.deltaTime * 5f));
+			this.barBackground.color = new Color(backgroundShade, backgroundShade, backgroundShade, Mathf.Lerp(this.barBackground.color.a, 0.3f, Time.deltaTime * 5f));
 			return;
 		}
 		this.text.color = new Color(1f, 1f, 1f, Mathf.Lerp(this.text.color.a, 0f, Time.deltaTime * 15f));
 		this.bar.color = new Color(1f, 1f, 1f, Mathf.Lerp(this.bar.color.a, 0f, Time.deltaTime * 15f));
-		this.barBackground.color = new Color(num, num, num, Mathf.Lerp(this.barBackground.color.a, 0f, Time.deltaTime * 5f));
+		this.barBackground.color = new Color(backgroundShade, backgroundShade, backgroundShade, Mathf.Lerp(this.barBackground.color.a, 0f, Time.deltaTime * 5f));
 		// done is false only after DoProgress started a run, so the kick fires on the first idle
 		// frame alone; later idle frames just hold fill and velocity at zero.
 		if (!this.done)
