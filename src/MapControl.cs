@@ -37,29 +37,29 @@ public class MapControl : MonoBehaviour
 		this.mapObjectMove.transform.localPosition += new Vector3(this.moveVelocity.x, this.moveVelocity.y, 0f) * Time.deltaTime * 300f / this.currentZoomLevel;
 		// The pan limit grows as the square root of (zoom minus 1). For example, zoom 5 with
 		// xScale 100 allows ±200. At zoom 1 or below, panning is held at 0.
-		float num = Mathf.Pow(Mathf.Clamp(this.currentZoomLevel - 1f, 0f, 99909f), 0.5f) * this.xScale;
-		float num2 = Mathf.Pow(Mathf.Clamp(this.currentZoomLevel - 1f, 0f, 99999f), 0.5f) * this.yScale;
-		this.mapObjectMove.transform.localPosition = new Vector3(Mathf.Clamp(this.mapObjectMove.transform.localPosition.x, -num, num), Mathf.Clamp(this.mapObjectMove.transform.localPosition.y, -num2, num2), 0f);
+		float xLimit = Mathf.Pow(Mathf.Clamp(this.currentZoomLevel - 1f, 0f, 99909f), 0.5f) * this.xScale;
+		float yLimit = Mathf.Pow(Mathf.Clamp(this.currentZoomLevel - 1f, 0f, 99999f), 0.5f) * this.yScale;
+		this.mapObjectMove.transform.localPosition = new Vector3(Mathf.Clamp(this.mapObjectMove.transform.localPosition.x, -xLimit, xLimit), Mathf.Clamp(this.mapObjectMove.transform.localPosition.y, -yLimit, yLimit), 0f);
 	}
 
 	private void Zoom()
 	{
 		// The step grows with the current zoom. For example, scroll 0.1 at zoom 1 gives 0.1 × 2.8
 		// × 1.5 = 0.42, and zooming in then multiplies it by 1.15 to 0.483.
-		float num = Input.GetAxis("Mouse ScrollWheel") * (0.8f + this.currentZoomLevel * 2f) * 1.5f;
-		if (num > 0f)
+		float zoomStep = Input.GetAxis("Mouse ScrollWheel") * (0.8f + this.currentZoomLevel * 2f) * 1.5f;
+		if (zoomStep > 0f)
 		{
-			num *= 1.15f;
+			zoomStep *= 1.15f;
 		}
 		// The target moves by half the step and stays within 1 to 20.
-		this.targetZoomLevel += num * 0.5f;
+		this.targetZoomLevel += zoomStep * 0.5f;
 		this.targetZoomLevel = Mathf.Clamp(this.targetZoomLevel, 1f, 20f);
-		this.zoomVelocity += num * 5f;
-		float num2 = this.targetZoomLevel - this.currentZoomLevel;
+		this.zoomVelocity += zoomStep * 5f;
+		float zoomGap = this.targetZoomLevel - this.currentZoomLevel;
 		// The gap to the target is capped at ±15 before it pulls the velocity at 250 per second
 		// per unit of gap.
-		num2 = Mathf.Clamp(num2, -15f, 15f);
-		this.zoomVelocity += num2 * Time.deltaTime * 250f;
+		zoomGap = Mathf.Clamp(zoomGap, -15f, 15f);
+		this.zoomVelocity += zoomGap * Time.deltaTime * 250f;
 		this.currentZoomLevel += this.zoomVelocity * Time.deltaTime;
 		// The current zoom may overshoot the target range slightly, to between 0.95 and 25.
 		this.currentZoomLevel = Mathf.Clamp(this.currentZoomLevel, 0.95f, 25f);
