@@ -30,10 +30,10 @@ public class Car : MonoBehaviour
 	public void Die()
 	{
 		base.enabled = false;
-		Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Collider[] colliders = base.GetComponentsInChildren<Collider>();
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			componentsInChildren[i].sharedMaterial = null;
+			colliders[i].sharedMaterial = null;
 		}
 	}
 
@@ -51,19 +51,19 @@ public class Car : MonoBehaviour
 				this.isSimulatedByMe = true;
 			}
 		}
-		float num = 1f;
+		float travelSign = 1f;
 		if (this.mainRig.transform.InverseTransformDirection(this.mainRig.velocity).z < 0f)
 		{
-			num = -1f;
+			travelSign = -1f;
 		}
 		this.forwardVector = this.mainRig.transform.forward;
 		if (this.removeY)
 		{
 			this.forwardVector.y = 0f;
 		}
-		float num3 = Mathf.Clamp(Vector3.Angle(this.mainRig.velocity, this.forwardVector * num), 1f, 90f);
+		float slipAngle = Mathf.Clamp(Vector3.Angle(this.mainRig.velocity, this.forwardVector * travelSign), 1f, 90f);
 		this.thrust = Mathf.Lerp(this.thrust, Mathf.Clamp(this.input.inputDirection.z, -0.7f, 1f), Time.deltaTime * 3f);
-		float num4 = this.speedTurnCurve.Evaluate(this.mainRig.velocity.magnitude * num);
+		float speedTurnFactor = this.speedTurnCurve.Evaluate(this.mainRig.velocity.magnitude * travelSign);
 		if (this.gainSpeedFromSlopeAmount != 0f)
 		{
 			float target = Mathf.Clamp(this.forwardVector.y * -1f, 0f, 1f) * 2f;
@@ -102,7 +102,7 @@ public class Car : MonoBehaviour
 				this.driftAmount = Mathf.Lerp(this.driftAmount, 0f, Time.deltaTime * 3f);
 			}
 		}
-		float num5 = this.driftCurveGas.Evaluate(Mathf.Clamp(num3, this.driftAmount * 70f, 999f) / 10f);
+		float driftGas = this.driftCurveGas.Evaluate(Mathf.Clamp(slipAngle, this.driftAmount * 70f, 999f) / 10f);
 		foreach (Collider collider in this.wheelColliders)
 		{
 			collider.material.dynamicFriction = Mathf.Clamp(5f / this.mainRig.velocity.magnitude - 0.2f, 0f, 0.5f);
@@ -112,44 +112,44 @@ public class Car : MonoBehaviour
 			if (wheel.isActive || this.minWheelMultiplier != 0f)
 			{
 				this.mainRig.AddForce(-this.mainRig.transform.up * this.mainRig.velocity.magnitude * this.downwardsForce * this.groundMultiplier, ForceMode.Acceleration);
-				this.mainRig.AddTorque(this.mainRig.transform.up * (1f + this.driftAmount * 0.5f) * this.input.inputDirection.x * this.driftTurnCurve.Evaluate(num3 / 90f) * num4 * this.turnTorque * this.groundMultiplier, ForceMode.Acceleration);
-				Vector3 normalized = Vector3.Lerp(this.forwardVector, this.removeY ? this.forwardVector : wheel.forward, this.useWheelToTurnCurve.Evaluate(this.mainRig.velocity.magnitude)).normalized;
-				Vector3 vector = normalized * this.forwardForceMultiplier * this.groundMultiplier * (1f + Mathf.Clamp(Vector3.Angle(this.forwardVector, this.mainRig.velocity), 0f, 20f) * 0.01f);
+				this.mainRig.AddTorque(this.mainRig.transform.up * (1f + this.driftAmount * 0.5f) * this.input.inputDirection.x * this.driftTurnCurve.Evaluate(slipAngle / 90f) * speedTurnFactor * this.turnTorque * this.groundMultiplier, ForceMode.Acceleration);
+				Vector3 driveDirection = Vector3.Lerp(this.forwardVector, this.removeY ? this.forwardVector : wheel.forward, this.useWheelToTurnCurve.Evaluate(this.mainRig.velocity.magnitude)).normalized;
+				Vector3 driveForce = driveDirection * this.forwardForceMultiplier * this.groundMultiplier * (1f + Mathf.Clamp(Vector3.Angle(this.forwardVector, this.mainRig.velocity), 0f, 20f) * 0.01f);
 				if (this.thrust != 0f)
 				{
-					vector *= this.thrust;
+					driveForce *= this.thrust;
 				}
-				Vector3 force = Vector3.ProjectOnPlane(vector, this.mainRig.velocity);
-				Vector3 a = vector - force;
+				Vector3 force = Vector3.ProjectOnPlane(driveForce, this.mainRig.velocity);
+				Vector3 forceAlongVelocity = driveForce - force;
 				if (Mathf.Abs(this.thrust) > 0.1f)
 				{
 					this.mainRig.AddForceAtPosition(force, wheel.transform.position, ForceMode.Acceleration);
 				}
 				if (Mathf.Abs(this.thrust) > 0.1f)
 				{
-					this.mainRig.AddForceAtPosition(a, wheel.transform.position, ForceMode.Acceleration);
+					this.mainRig.AddForceAtPosition(forceAlongVelocity, wheel.transform.position, ForceMode.Acceleration);
 				}
 				if (this.leanTorque != 0f)
 				{
-					this.mainRig.AddTorque(this.forwardVector * vector.magnitude * this.input.inputDirection.x * this.leanTorque, ForceMode.Acceleration);
+					this.mainRig.AddTorque(this.forwardVector * driveForce.magnitude * this.input.inputDirection.x * this.leanTorque, ForceMode.Acceleration);
 				}
-				float num6 = Mathf.Clamp(this.thrust, 0.2f, 1f);
+				float thrustAmount = Mathf.Clamp(this.thrust, 0.2f, 1f);
 				if (this.thrust < 0f)
 				{
-					num6 = Mathf.Clamp(-this.thrust, 0.2f, 1f);
+					thrustAmount = Mathf.Clamp(-this.thrust, 0.2f, 1f);
 				}
-				float num7 = 1f;
+				float slopeGain = 1f;
 				if (this.gainSpeedFromSlopeAmount != 0f)
 				{
-					num7 = this.gainSpeedFromSlopeCurve.Evaluate(this.slopeAmount * this.gainSpeedFromSlopeAmount);
+					slopeGain = this.gainSpeedFromSlopeCurve.Evaluate(this.slopeAmount * this.gainSpeedFromSlopeAmount);
 				}
-				this.mainRig.AddForceAtPosition(-this.mainRig.velocity.normalized * Mathf.Pow(this.mainRig.velocity.magnitude, 1f) * num7 * this.forwardForceMultiplier * this.driveCounter * this.staticBreakForce * this.groundMultiplier * num6, wheel.transform.position, ForceMode.Acceleration);
+				this.mainRig.AddForceAtPosition(-this.mainRig.velocity.normalized * Mathf.Pow(this.mainRig.velocity.magnitude, 1f) * slopeGain * this.forwardForceMultiplier * this.driveCounter * this.staticBreakForce * this.groundMultiplier * thrustAmount, wheel.transform.position, ForceMode.Acceleration);
 				if (base.transform.InverseTransformPoint(wheel.transform.position).z > 0f)
 				{
 					this.mainRig.AddForceAtPosition(-this.mainRig.velocity.normalized * Mathf.Pow(this.mainRig.velocity.magnitude, 1f) * this.forwardForceMultiplier * this.driftAmount * 0.02f * this.driftBreak * this.groundMultiplier, wheel.transform.position, ForceMode.Acceleration);
 				}
-				this.mainRig.AddForce(this.mainRig.velocity * this.breakForce * -1f * this.driftBreakForceCurve.Evaluate(num3 / 10f) * this.groundMultiplier, ForceMode.Acceleration);
-				this.mainRig.AddForce(-this.mainRig.transform.right * this.mainRig.transform.InverseTransformDirection(this.mainRig.velocity).x * 0.2f * this.groundMultiplier * this.glide * this.driftMultiplier * 10f / num5, ForceMode.Acceleration);
+				this.mainRig.AddForce(this.mainRig.velocity * this.breakForce * -1f * this.driftBreakForceCurve.Evaluate(slipAngle / 10f) * this.groundMultiplier, ForceMode.Acceleration);
+				this.mainRig.AddForce(-this.mainRig.transform.right * this.mainRig.transform.InverseTransformDirection(this.mainRig.velocity).x * 0.2f * this.groundMultiplier * this.glide * this.driftMultiplier * 10f / driftGas, ForceMode.Acceleration);
 			}
 		}
 		if (!this.sounds)
@@ -164,14 +164,14 @@ public class Car : MonoBehaviour
 		{
 			this.sounds.StopDrive();
 		}
-		float num8 = Mathf.Clamp(this.mainRig.velocity.magnitude * 0.03f, 0f, 1f);
+		float targetVolume = Mathf.Clamp(this.mainRig.velocity.magnitude * 0.03f, 0f, 1f);
 		this.drivePitch = Mathf.Clamp(this.mainRig.velocity.magnitude * 0.03f, 0.2f, 1.2f);
-		this.driveVolume = Mathf.Lerp(this.driveVolume, num8, Time.fixedDeltaTime * 3f);
-		if (num8 > this.driveVolume)
+		this.driveVolume = Mathf.Lerp(this.driveVolume, targetVolume, Time.fixedDeltaTime * 3f);
+		if (targetVolume > this.driveVolume)
 		{
-			this.driveVolume = num8;
+			this.driveVolume = targetVolume;
 		}
-		if (num3 * this.groundMultiplier * Mathf.Clamp(this.mainRig.velocity.magnitude * 0.1f, 0f, 1f) > 15f)
+		if (slipAngle * this.groundMultiplier * Mathf.Clamp(this.mainRig.velocity.magnitude * 0.1f, 0f, 1f) > 15f)
 		{
 			this.sounds.Skid();
 		}
@@ -200,10 +200,10 @@ public class Car : MonoBehaviour
 			return;
 		}
 		this.drowned = true;
-		Collider[] componentsInChildren = base.GetComponentsInChildren<Collider>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Collider[] colliders = base.GetComponentsInChildren<Collider>();
+		for (int i = 0; i < colliders.Length; i++)
 		{
-			componentsInChildren[i].enabled = false;
+			colliders[i].enabled = false;
 		}
 	}
 
@@ -252,36 +252,36 @@ public class Car : MonoBehaviour
 
 	private void MoveCar(Vector3 carPos, Quaternion carRot)
 	{
-		Transform[] array = new Transform[base.transform.childCount];
-		for (int i = 0; i < array.Length; i++)
+		Transform[] children = new Transform[base.transform.childCount];
+		for (int i = 0; i < children.Length; i++)
 		{
-			array[i] = base.transform.GetChild(i);
+			children[i] = base.transform.GetChild(i);
 		}
-		for (int j = 0; j < array.Length; j++)
+		for (int j = 0; j < children.Length; j++)
 		{
-			array[j].SetParent(null, true);
+			children[j].SetParent(null, true);
 		}
 		base.transform.position = this.mainRig.position;
 		base.transform.rotation = this.mainRig.rotation;
-		for (int k = 0; k < array.Length; k++)
+		for (int k = 0; k < children.Length; k++)
 		{
-			array[k].SetParent(base.transform, true);
+			children[k].SetParent(base.transform, true);
 		}
 		for (int l = 0; l < this.seats.Length; l++)
 		{
 			Transform occupant = this.seats[l].occupant;
 			if (occupant)
 			{
-				WeaponHandler component = occupant.transform.root.GetComponent<WeaponHandler>();
-				if (component)
+				WeaponHandler weaponHandler = occupant.transform.root.GetComponent<WeaponHandler>();
+				if (weaponHandler)
 				{
-					if (component.leftWeapon)
+					if (weaponHandler.leftWeapon)
 					{
-						component.leftWeapon.transform.SetParent(base.transform, true);
+						weaponHandler.leftWeapon.transform.SetParent(base.transform, true);
 					}
-					if (component.rightWeapon)
+					if (weaponHandler.rightWeapon)
 					{
-						component.rightWeapon.transform.SetParent(base.transform, true);
+						weaponHandler.rightWeapon.transform.SetParent(base.transform, true);
 					}
 				}
 				occupant.SetParent(base.transform, true);
@@ -291,22 +291,22 @@ public class Car : MonoBehaviour
 		base.transform.rotation = carRot;
 		for (int m = 0; m < this.seats.Length; m++)
 		{
-			Transform occupant2 = this.seats[m].occupant;
-			if (occupant2)
+			Transform occupant = this.seats[m].occupant;
+			if (occupant)
 			{
-				WeaponHandler component2 = occupant2.transform.root.GetComponent<WeaponHandler>();
-				if (component2)
+				WeaponHandler weaponHandler = occupant.transform.root.GetComponent<WeaponHandler>();
+				if (weaponHandler)
 				{
-					if (component2.leftWeapon)
+					if (weaponHandler.leftWeapon)
 					{
-						component2.leftWeapon.transform.SetParent(null, true);
+						weaponHandler.leftWeapon.transform.SetParent(null, true);
 					}
-					if (component2.rightWeapon)
+					if (weaponHandler.rightWeapon)
 					{
-						component2.rightWeapon.transform.SetParent(null, true);
+						weaponHandler.rightWeapon.transform.SetParent(null, true);
 					}
 				}
-				occupant2.SetParent(null, true);
+				occupant.SetParent(null, true);
 			}
 		}
 	}
@@ -369,8 +369,8 @@ public class Car : MonoBehaviour
 
 	public void AssignLocalTemporaryOwner(PhotonServerHandler networkHandler, float t)
 	{
-		int num = 5;
-		float sendRate = 1f / (float)num;
+		int updatesPerSecond = 5;
+		float sendRate = 1f / (float)updatesPerSecond;
 		if (this.m_TempUpdates != null)
 		{
 			base.StopCoroutine(this.m_TempUpdates);
