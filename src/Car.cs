@@ -244,7 +244,7 @@ public class Car : MonoBehaviour
 	private void CheckForFreeze()
 	{
 		float time = Time.time;
-		if (time - this.m_LastMessage > 10f)
+		if (time - this.m_LastMessage > FREEZE_AFTER)
 		{
 			this.Freeze();
 		}
