@@ -98,20 +98,20 @@ namespace Landfall.Network
         }
         private void DisableUnwantedThings()
         {
-            IgnoreLocalAxis componentInChildren = m_Xrot.GetComponentInChildren<IgnoreLocalAxis>(true);
-            if (componentInChildren)
+            IgnoreLocalAxis ignoreLocalAxis = m_Xrot.GetComponentInChildren<IgnoreLocalAxis>(true);
+            if (ignoreLocalAxis)
             {
-                componentInChildren.enabled = false;
+                ignoreLocalAxis.enabled = false;
             }
         }
         private void InitRigidbodies()
         {
-            Rigidbody[] componentsInChildren = GetComponentsInChildren<Rigidbody>();
-            int num = componentsInChildren.Length;
-            m_Rigidbodies = new Rigidbody[num];
-            for (byte b = 0; b < num; b++)
+            Rigidbody[] rigidbodies = GetComponentsInChildren<Rigidbody>();
+            int count = rigidbodies.Length;
+            m_Rigidbodies = new Rigidbody[count];
+            for (byte b = 0; b < count; b++)
             {
-                Rigidbody rigidbody = componentsInChildren[b];
+                Rigidbody rigidbody = rigidbodies[b];
                 rigidbody.gameObject.FetchComponent<RigidBodyIndex>().Init(b);
                 m_Rigidbodies[b] = rigidbody;
             }
@@ -154,15 +154,15 @@ namespace Landfall.Network
             }
             if (m_ReggingHealth)
             {
-                float num = m_Player.Health;
-                if (num >= 100f)
+                float health = m_Player.Health;
+                if (health >= 100f)
                 {
                     m_ReggingHealth = false;
                     return;
                 }
-                num += 2.5f * Time.deltaTime;
-                m_Player.UpdateHealth(num);
-                m_PlayerDeath.AssignNewHealth(num);
+                health += 2.5f * Time.deltaTime;
+                m_Player.UpdateHealth(health);
+                m_PlayerDeath.AssignNewHealth(health);
             }
         }
         public void DoEffect(PlayerEffect effect, float multiplier)
@@ -242,15 +242,15 @@ namespace Landfall.Network
                 m_LerpSpeedY = 5f;
                 m_LerpSpeedXZ = 10f;
             }
-            Vector3 a = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedXZ);
-            Vector3 b = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedY);
-            Vector3 vector = new Vector3(a.x, b.y, a.z) - m_Hip.position;
+            Vector3 lerpedXZ = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedXZ);
+            Vector3 lerpedY = Vector3.Lerp(m_Hip.position, m_Player.PlayerPosition, Time.deltaTime * m_LerpSpeedY);
+            Vector3 moveDelta = new Vector3(lerpedXZ.x, lerpedY.y, lerpedXZ.z) - m_Hip.position;
             if (!m_SIMULATE || !m_PlayerDeath.isDown)
             {
-                Rigidbody[] componentsInChildren = GetComponentsInChildren<Rigidbody>();
-                foreach (Rigidbody rigidbody in componentsInChildren)
+                Rigidbody[] rigidbodies = GetComponentsInChildren<Rigidbody>();
+                foreach (Rigidbody rigidbody in rigidbodies)
                 {
-                    rigidbody.MovePosition(rigidbody.position + vector);
+                    rigidbody.MovePosition(rigidbody.position + moveDelta);
                 }
             }
             byte movementType = m_Player.MovementType;
@@ -287,23 +287,23 @@ namespace Landfall.Network
                 {
                     return;
                 }
-                float num = Vector3.Distance(m_Hip.position, m_Player.PlayerPosition);
-                float num2;
+                float distance = Vector3.Distance(m_Hip.position, m_Player.PlayerPosition);
+                float snapDistance;
                 if (m_IsSkydiving)
                 {
-                    num2 = 50f;
+                    snapDistance = 50f;
                 }
                 else
                 {
-                    num2 = 5f;
+                    snapDistance = 5f;
                 }
-                if (num > num2)
+                if (distance > snapDistance)
                 {
-                    Vector3 a = m_Player.PlayerPosition - m_Hip.position;
-                    Rigidbody[] componentsInChildren = GetComponentsInChildren<Rigidbody>();
-                    foreach (Rigidbody rigidbody in componentsInChildren)
+                    Vector3 offset = m_Player.PlayerPosition - m_Hip.position;
+                    Rigidbody[] rigidbodies = GetComponentsInChildren<Rigidbody>();
+                    foreach (Rigidbody rigidbody in rigidbodies)
                     {
-                        rigidbody.MovePosition(rigidbody.position + a);
+                        rigidbody.MovePosition(rigidbody.position + offset);
                     }
                 }
             }
@@ -371,20 +371,20 @@ namespace Landfall.Network
         }
         private void ResetCar()
         {
-            Transform[] array = new Transform[m_CurrentCar.transform.childCount];
-            for (int i = 0; i < array.Length; i++)
+            Transform[] children = new Transform[m_CurrentCar.transform.childCount];
+            for (int i = 0; i < children.Length; i++)
             {
-                array[i] = m_CurrentCar.transform.GetChild(i);
+                children[i] = m_CurrentCar.transform.GetChild(i);
             }
-            for (int j = 0; j < array.Length; j++)
+            for (int j = 0; j < children.Length; j++)
             {
-                array[j].SetParent(null, true);
+                children[j].SetParent(null, true);
             }
             m_CurrentCar.transform.position = m_CurrentCar.mainRig.position;
             m_CurrentCar.transform.rotation = m_CurrentCar.mainRig.rotation;
-            for (int k = 0; k < array.Length; k++)
+            for (int k = 0; k < children.Length; k++)
             {
-                array[k].SetParent(m_CurrentCar.transform, true);
+                children[k].SetParent(m_CurrentCar.transform, true);
             }
         }
         private void TickSendCounter()
@@ -462,8 +462,8 @@ namespace Landfall.Network
             {
                 movementType = movementType.SetBit(7);
             }
-            Vector2 rot2 = new Vector2(m_Yrot.rotation.eulerAngles.x, m_Xrot.rotation.eulerAngles.y);
-            m_NetworkManager.SendPlayerUpdate(m_Hip.position, rot2, inputMovementDirection, movementType, adsState);
+            Vector2 lookRotation = new Vector2(m_Yrot.rotation.eulerAngles.x, m_Xrot.rotation.eulerAngles.y);
+            m_NetworkManager.SendPlayerUpdate(m_Hip.position, lookRotation, inputMovementDirection, movementType, adsState);
             HandleShooting();
             ResetCounter();
         }
@@ -483,11 +483,11 @@ namespace Landfall.Network
 
                     if (currentFireMode == 0)
                     {
-                        byte[] array = new byte[0];
+                        byte[] shotData = new byte[0];
                         if (shootWrapper.HasDirection)
                         {
-                            array = new byte[28];
-                            using (MemoryStream output = new MemoryStream(array))
+                            shotData = new byte[28];
+                            using (MemoryStream output = new MemoryStream(shotData))
                             {
                                 using (BinaryWriter binaryWriter = new BinaryWriter(output))
                                 {
@@ -506,7 +506,7 @@ namespace Landfall.Network
                         {
                             firingMode |= FiringMode.ContainsDirection;
                         }
-                        m_NetworkManager.SendPlayerFireUpdate(firingMode, array);
+                        m_NetworkManager.SendPlayerFireUpdate(firingMode, shotData);
                         return;
                     }
                     if (currentFireMode == 1)
@@ -557,12 +557,12 @@ namespace Landfall.Network
                 return;
             }
             Pickup equipmentInSlot = Player.localPlayer.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
-            int num = (equipmentInSlot == null) ? -1 : equipmentInSlot.m_itemIndex;
+            int firstItemIndex = (equipmentInSlot == null) ? -1 : equipmentInSlot.m_itemIndex;
             equipmentInSlot = Player.localPlayer.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02);
-            int num2 = (equipmentInSlot == null) ? -1 : equipmentInSlot.m_itemIndex;
+            int secondItemIndex = (equipmentInSlot == null) ? -1 : equipmentInSlot.m_itemIndex;
             equipmentInSlot = Player.localPlayer.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03);
-            int num3 = (equipmentInSlot == null) ? -1 : equipmentInSlot.m_itemIndex;
-            byte b = checked((byte)equipSlot);
+            int thirdItemIndex = (equipmentInSlot == null) ? -1 : equipmentInSlot.m_itemIndex;
+            byte slotFlag = checked((byte)equipSlot);
             if (m_Weaponhandler.isDualWeilding)
             {
                 Pickup.EquipSlots equipSlots = Pickup.EquipSlots.WeaponSlot02 | Pickup.EquipSlots.WeaponSlot03;
@@ -570,28 +570,28 @@ namespace Landfall.Network
                 {
                     equipSlots |= Pickup.EquipSlots.ThrowableSlot;
                 }
-                b = checked((byte)equipSlots);
+                slotFlag = checked((byte)equipSlots);
             }
-            List<int> list = new List<int>();
+            List<int> allAttachments = new List<int>();
             Pickup.AttatchSlot[] allAttatchedSlots = Player.localPlayer.m_inventory.GetAllAttatchedSlots(Pickup.EquipSlots.WeaponSlot01, out int[] attach);
-            list.AddRange(GetAttachmentsForNetworkSend(attach, allAttatchedSlots));
+            allAttachments.AddRange(GetAttachmentsForNetworkSend(attach, allAttatchedSlots));
             allAttatchedSlots = Player.localPlayer.m_inventory.GetAllAttatchedSlots(Pickup.EquipSlots.WeaponSlot02, out attach);
-            list.AddRange(GetAttachmentsForNetworkSend(attach, allAttatchedSlots));
+            allAttachments.AddRange(GetAttachmentsForNetworkSend(attach, allAttatchedSlots));
             allAttatchedSlots = Player.localPlayer.m_inventory.GetAllAttatchedSlots(Pickup.EquipSlots.WeaponSlot03, out attach);
-            list.AddRange(GetAttachmentsForNetworkSend(attach, allAttatchedSlots));
+            allAttachments.AddRange(GetAttachmentsForNetworkSend(attach, allAttatchedSlots));
             switch (equipSlot)
             {
                 case Pickup.EquipSlots.WeaponSlot01:
-                    m_Player.ChangeWeaponType(num);
+                    m_Player.ChangeWeaponType(firstItemIndex);
                     break;
                 case Pickup.EquipSlots.WeaponSlot02:
-                    m_Player.ChangeWeaponType(num2);
+                    m_Player.ChangeWeaponType(secondItemIndex);
                     break;
                 case Pickup.EquipSlots.WeaponSlot03:
-                    m_Player.ChangeWeaponType(num3);
+                    m_Player.ChangeWeaponType(thirdItemIndex);
                     break;
             }
-            m_NetworkManager.ClientChangedWeapon(num, num2, num3, b, list.ToArray());
+            m_NetworkManager.ClientChangedWeapon(firstItemIndex, secondItemIndex, thirdItemIndex, slotFlag, allAttachments.ToArray());
         }
         private List<int> GetAttachmentsForNetworkSend(int[] attach, Pickup.AttatchSlot[] slots)
         {
@@ -685,20 +685,20 @@ namespace Landfall.Network
                     {
                         return;
                     }
-                    Skydiving component = GetComponent<Skydiving>();
-                    if (component)
+                    Skydiving skydiving = GetComponent<Skydiving>();
+                    if (skydiving)
                     {
-                        component.enabled = true;
-                        component.Launch(Vector3.up);
+                        skydiving.enabled = true;
+                        skydiving.Launch(Vector3.up);
                     }
                 }
             }
             else
             {
-                PhysicsEffects component2 = GetComponent<PhysicsEffects>();
-                if (component2)
+                PhysicsEffects physicsEffects = GetComponent<PhysicsEffects>();
+                if (physicsEffects)
                 {
-                    component2.Tase(rangeMultiplier);
+                    physicsEffects.Tase(rangeMultiplier);
                 }
             }
             Debug.Log("Adding PLayer Effect: " + w.ToString() + " To PLayer: " + m_Index);
@@ -718,9 +718,9 @@ namespace Landfall.Network
         }
         public void StartReviving(TABGPlayerClient revivedPlayer, byte startHealth)
         {
-            float a = startHealth;
+            float health = startHealth;
             Transform playerHip = revivedPlayer.PlayerHip;
-            m_Resurection.NetworkStartRessing(playerHip, a);
+            m_Resurection.NetworkStartRessing(playerHip, health);
         }
         public void FinishedReviving(TABGPlayerClient revivedPlayer)
         {
@@ -808,11 +808,11 @@ namespace Landfall.Network
                 return;
             }
             m_Rigidbodies[(int)rigIndex].AddForce(force, (ForceMode)forceMode);
-            float num = force.magnitude / 500f;
-            num = Mathf.Clamp(num, 0f, 4f);
-            if (m_Standing.forceCapTime < num)
+            float forceCapTime = force.magnitude / 500f;
+            forceCapTime = Mathf.Clamp(forceCapTime, 0f, 4f);
+            if (m_Standing.forceCapTime < forceCapTime)
             {
-                m_Standing.forceCapTime = num;
+                m_Standing.forceCapTime = forceCapTime;
             }
         }
         public void NetworkJump()
@@ -826,15 +826,15 @@ namespace Landfall.Network
             {
                 return 0;
             }
-            int num = 0;
-            foreach (TABGPlayerClient obj in teamMates)
+            int count = 0;
+            foreach (TABGPlayerClient teamMate in teamMates)
             {
-                if (!obj.IsDowned && !obj.IsDead)
+                if (!teamMate.IsDowned && !teamMate.IsDead)
                 {
-                    num = checked(num + 1);
+                    count = checked(count + 1);
                 }
             }
-            return num;
+            return count;
         }
         public void SendSkydivingLand(Vector3 pos)
         {
@@ -853,10 +853,10 @@ namespace Landfall.Network
             Debug.Log("Losing control of local player");
             m_ControlObject.ChangeVisualControl(false);
             m_ControlObject.ChangeControl(false);
-            Player component = GetComponent<Player>();
-            if (component)
+            Player player = GetComponent<Player>();
+            if (player)
             {
-                Destroy(component);
+                Destroy(player);
             }
             if (m_PlayerDeath)
             {
@@ -869,21 +869,21 @@ namespace Landfall.Network
             EnableCamera();
             ChangeSpectatingControl(true);
             m_IsSpectatingThis = true;
-            PostProcessingBehaviour component = m_Camera.GetComponent<PostProcessingBehaviour>();
-            if (component)
+            PostProcessingBehaviour postProcessing = m_Camera.GetComponent<PostProcessingBehaviour>();
+            if (postProcessing)
             {
-                Debug.Log("Starting to spectate: " + name + " Enabling Post: ", component);
-                component.enabled = true;
+                Debug.Log("Starting to spectate: " + name + " Enabling Post: ", postProcessing);
+                postProcessing.enabled = true;
             }
             else
             {
                 Debug.Log("Could not find postprocessing on: " + name, this);
             }
-            FMODUnity.StudioListener component2 = m_Camera.GetComponent<FMODUnity.StudioListener>();
-            if (component2)
+            FMODUnity.StudioListener listener = m_Camera.GetComponent<FMODUnity.StudioListener>();
+            if (listener)
             {
-                Debug.Log("Starting to spectate: " + name + " Enabling Studiolistener: ", component2);
-                component2.enabled = true;
+                Debug.Log("Starting to spectate: " + name + " Enabling Studiolistener: ", listener);
+                listener.enabled = true;
                 return;
             }
             Debug.Log("Could not find listener on: " + name, this);
@@ -893,15 +893,15 @@ namespace Landfall.Network
             m_IsSpectatingThis = false;
             DisableCamera();
             ChangeSpectatingControl(false);
-            PostProcessingBehaviour componentInChildren = GetComponentInChildren<PostProcessingBehaviour>();
-            if (componentInChildren)
+            PostProcessingBehaviour postProcessing = GetComponentInChildren<PostProcessingBehaviour>();
+            if (postProcessing)
             {
-                componentInChildren.enabled = false;
+                postProcessing.enabled = false;
             }
-            FMODUnity.StudioListener componentInChildren2 = GetComponentInChildren<FMODUnity.StudioListener>();
-            if (componentInChildren2)
+            FMODUnity.StudioListener listener = GetComponentInChildren<FMODUnity.StudioListener>();
+            if (listener)
             {
-                componentInChildren2.enabled = false;
+                listener.enabled = false;
             }
         }
         private void EnableCamera()
