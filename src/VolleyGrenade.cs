@@ -46,7 +46,7 @@ public class VolleyGrenade : MonoBehaviour
 		Vector3 target = base.transform.position + Vector3.up * 8f;
 		Ray ray = new Ray(base.transform.position, Vector3.up);
 		Physics.Raycast(ray, out var hitInfo, 8f, mask);
-		if ((bool)hitInfo.transform)
+		if (hitInfo.transform)
 		{
 			// Stops 0.6 units below any masked ceiling within 8 units, so the effect stays beneath
 			// it.
@@ -58,14 +58,14 @@ public class VolleyGrenade : MonoBehaviour
 		while (t < 0.5f)
 		{
 			t += Time.deltaTime;
-			Vector3 vector = Vector3.Cross(move.forward, Vector3.up) * Vector3.Angle(move.forward, Vector3.up);
-			torque += vector * Time.deltaTime * 400f;
+			Vector3 uprightTorque = Vector3.Cross(move.forward, Vector3.up) * Vector3.Angle(move.forward, Vector3.up);
+			torque += uprightTorque * Time.deltaTime * 400f;
 			// Damping of 0.7 and 0.85 per frame keeps the spin and the rise from overshooting.
 			torque *= 0.7f;
 			move.Rotate(torque * Time.deltaTime, Space.World);
-			Vector3 vector2 = target - move.position;
-			vector2 = Vector3.ClampMagnitude(vector2, 1f);
-			velocity += vector2 * Time.deltaTime * 1.3f * moveUpSpring;
+			Vector3 toTarget = target - move.position;
+			toTarget = Vector3.ClampMagnitude(toTarget, 1f);
+			velocity += toTarget * Time.deltaTime * 1.3f * moveUpSpring;
 			velocity *= 0.85f;
 			move.position += velocity * Time.deltaTime;
 			yield return null;
@@ -77,10 +77,10 @@ public class VolleyGrenade : MonoBehaviour
 			t += Time.deltaTime;
 			// The arrows spread in proportion to the scaler's x scale, and at a scale of 26 they
 			// sit at their recorded positions.
-			float num = scaler1.transform.localScale.x / 26f;
+			float spreadScale = scaler1.transform.localScale.x / 26f;
 			for (int j = 0; j < startPositions.Length; j++)
 			{
-				arrows[j].transform.localPosition = startPositions[j] * num;
+				arrows[j].transform.localPosition = startPositions[j] * spreadScale;
 			}
 			yield return null;
 		}
@@ -92,10 +92,10 @@ public class VolleyGrenade : MonoBehaviour
 		while (t < 0.2f)
 		{
 			t += Time.deltaTime;
-			float num = scaler1.transform.localScale.x / 26f;
+			float spreadScale = scaler1.transform.localScale.x / 26f;
 			for (int l = 0; l < startPositions.Length; l++)
 			{
-				arrows[l].transform.localPosition = startPositions[l] * num;
+				arrows[l].transform.localPosition = startPositions[l] * spreadScale;
 			}
 			yield return null;
 		}
@@ -113,9 +113,9 @@ public class VolleyGrenade : MonoBehaviour
 		// backward along the arrow's forward axis and applying it as per-frame deltas.
 		while (t < arrowMoveCurve.keys[arrowMoveCurve.keys.Length - 1].time)
 		{
-			float num = arrowMoveCurve.Evaluate(t);
-			float num2 = num - lastValue;
-			target.position += -target.forward * num2;
+			float value = arrowMoveCurve.Evaluate(t);
+			float delta = value - lastValue;
+			target.position += -target.forward * delta;
 			lastValue = arrowMoveCurve.Evaluate(t);
 			t += Time.deltaTime;
 			yield return null;
