@@ -18,19 +18,19 @@ public class VehicleSpawn : MonoBehaviour
 	public GameObject GetRandomVehicle()
 	{
 		GameObject result = null;
-		float num = 0f;
+		float totalRarity = 0f;
 		for (int i = 0; i < spawns.Length; i++)
 		{
-			num += spawns[i].m_Rarity;
+			totalRarity += spawns[i].m_Rarity;
 		}
 		// With rarities 1 and 3 the total is 4, and a draw of 2.5 exceeds 1 but not 4, so the
 		// second entry is picked.
-		float num2 = Random.Range(0f, num);
-		float num3 = 0f;
+		float roll = Random.Range(0f, totalRarity);
+		float cumulativeRarity = 0f;
 		for (int j = 0; j < spawns.Length; j++)
 		{
-			num3 += spawns[j].m_Rarity;
-			if (num2 < num3)
+			cumulativeRarity += spawns[j].m_Rarity;
+			if (roll < cumulativeRarity)
 			{
 				result = spawns[j].m_Vehicle;
 				break;
