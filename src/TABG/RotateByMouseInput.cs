@@ -90,7 +90,7 @@ namespace TABG
 					return;
 				}
 			}
-			if (!(bool)camMove)
+			if (!camMove)
 			{
 				sensY = 0.7f * OptionsHolder.SensitivityY;
 				sensX = 0.7f * OptionsHolder.SensitivityX;
@@ -102,10 +102,10 @@ namespace TABG
 			}
 			if (useX)
 			{
-				Vector3 vector = xVector;
+				Vector3 xAxis = xVector;
 				if (xSpace == XSpace.self)
 				{
-					vector = base.transform.TransformDirection(vector);
+					xAxis = base.transform.TransformDirection(xAxis);
 				}
 				if (xSpace == XSpace.Parent)
 				{
@@ -115,7 +115,7 @@ namespace TABG
 					}
 					else
 					{
-						vector = base.transform.parent.TransformDirection(vector);
+						xAxis = base.transform.parent.TransformDirection(xAxis);
 					}
 				}
 				if (isGodCam)
@@ -128,25 +128,25 @@ namespace TABG
 					{
 						sensX *= 3f;
 					}
-					base.transform.Rotate(vector * m_PlayerActions.Aim.Value.x * m * sensX, Space.World);
+					base.transform.Rotate(xAxis * m_PlayerActions.Aim.Value.x * m * sensX, Space.World);
 				}
 			}
 			if (useY)
 			{
-				Vector3 vector2 = yVector;
+				Vector3 yAxis = yVector;
 				if (ySpace == YSpace.self)
 				{
-					vector2 = base.transform.TransformDirection(vector2);
+					yAxis = base.transform.TransformDirection(yAxis);
 				}
 				if (ySpace == YSpace.Parent)
 				{
-					vector2 = base.transform.parent.TransformDirection(vector2);
+					yAxis = base.transform.parent.TransformDirection(yAxis);
 				}
 				if (m_PlayerActions.InputType == InputType.KeyboardAndMouse)
 				{
 					sensY *= 1.5f;
 				}
-				base.transform.Rotate(vector2 * m_PlayerActions.Aim.Value.y * m * sensY, Space.World);
+				base.transform.Rotate(yAxis * m_PlayerActions.Aim.Value.y * m * sensY, Space.World);
 			}
 			if (!freezeUnusedAngles)
 			{
