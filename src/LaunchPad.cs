@@ -34,17 +34,17 @@ public class LaunchPad : MonoBehaviour
 		{
 			return;
 		}
-		AnimationHandler component = collision.transform.root.GetComponent<AnimationHandler>();
-		if (!component)
+		AnimationHandler animationHandler = collision.transform.root.GetComponent<AnimationHandler>();
+		if (!animationHandler)
 		{
 			return;
 		}
-		if (!component.GetComponent<HasControl>().hasControl)
+		if (!animationHandler.GetComponent<HasControl>().hasControl)
 		{
 			return;
 		}
-		Skydiving component2 = component.GetComponent<Skydiving>();
-		if (!component2.enabled)
+		Skydiving skydiving = animationHandler.GetComponent<Skydiving>();
+		if (!skydiving.enabled)
 		{
 			// Bodies with drag below 6.5 are ignored. A launch also drops all of the local
 			// player's items and calls YaBoyMileyCyrus.ammo and nextGun.
@@ -52,7 +52,7 @@ public class LaunchPad : MonoBehaviour
 			{
 				return;
 			}
-			component2.NetworkLaunch(base.transform.forward * this.multiplier);
+			skydiving.NetworkLaunch(base.transform.forward * this.multiplier);
 			Player.localPlayer.m_inventory.DropAllItems();
 			YaBoyMileyCyrus.ammo();
 			YaBoyMileyCyrus.nextGun();
