@@ -31,10 +31,10 @@ public class WAFireStop : MonoBehaviour
 
 	private bool RemoveSelfIfPickup()
 	{
-		HoldableObject componentInParent = GetComponentInParent<HoldableObject>();
+		HoldableObject holdable = GetComponentInParent<HoldableObject>();
 		// When a local player exists and the object is not held, the component removes itself at
 		// once.
-		if ((bool)Player.localPlayer && !componentInParent.isHeld)
+		if (Player.localPlayer && !holdable.isHeld)
 		{
 			Object.DestroyImmediate(this);
 			return true;
@@ -50,8 +50,8 @@ public class WAFireStop : MonoBehaviour
 			defaultPos = base.transform.parent.GetComponentInChildren<WAOBJ>().transform.localPosition;
 			gun = GetComponentInParent<Gun>();
 			gun.AddReloadAction(ReloadAction);
-			HoldableObject componentInParent = base.transform.GetComponentInParent<HoldableObject>();
-			if ((bool)componentInParent && componentInParent.isHeld)
+			HoldableObject holdable = base.transform.GetComponentInParent<HoldableObject>();
+			if (holdable && holdable.isHeld)
 			{
 				isHeld = true;
 			}
