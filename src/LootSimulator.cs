@@ -13,12 +13,12 @@ public class LootSimulator : MonoBehaviour
 		// The array is filled once, so loot created later is never included.
 		this.loot = UnityEngine.Object.FindObjectsOfType<LootTAG>();
 		Debug.Log(this.loot.Length);
-		Vector3 vector = Vector3.one * 0.2f;
+		Vector3 lootScale = Vector3.one * 0.2f;
 		for (int i = 0; i < this.loot.Length; i++)
 		{
 			// true keeps each item's world position and rotation when it is parented here.
 			this.loot[i].transform.SetParent(base.transform, true);
-			this.loot[i].transform.localScale = vector;
+			this.loot[i].transform.localScale = lootScale;
 			// FetchComponent is called for a BoxCollider and a Rigidbody on each item; the results
 			// are not kept.
 			this.loot[i].gameObject.FetchComponent<BoxCollider>();
@@ -34,15 +34,15 @@ public class LootSimulator : MonoBehaviour
 			{
 				UnityEngine.Object.Destroy(this.loot[i].gameObject.GetComponent<BoxCollider>());
 				UnityEngine.Object.Destroy(this.loot[i].gameObject.GetComponent<Rigidbody>());
-				Renderer component = this.loot[i].gameObject.GetComponent<Renderer>();
-				if (component)
+				Renderer lootRenderer = this.loot[i].gameObject.GetComponent<Renderer>();
+				if (lootRenderer)
 				{
-					UnityEngine.Object.Destroy(component);
+					UnityEngine.Object.Destroy(lootRenderer);
 				}
-				MeshFilter component2 = this.loot[i].gameObject.GetComponent<MeshFilter>();
-				if (component2)
+				MeshFilter meshFilter = this.loot[i].gameObject.GetComponent<MeshFilter>();
+				if (meshFilter)
 				{
-					UnityEngine.Object.Destroy(component2);
+					UnityEngine.Object.Destroy(meshFilter);
 				}
 			}
 		}
