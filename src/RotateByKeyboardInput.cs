@@ -51,24 +51,24 @@ public class RotateByKeyboardInput : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 zero = Vector3.zero;
+		Vector3 keyDirection = Vector3.zero;
 		if (Input.GetKey(KeyCode.W))
 		{
-			zero += Vector3.forward;
+			keyDirection += Vector3.forward;
 		}
 		if (Input.GetKey(KeyCode.S))
 		{
-			zero -= Vector3.forward;
+			keyDirection -= Vector3.forward;
 		}
 		if (Input.GetKey(KeyCode.D))
 		{
-			zero += Vector3.right;
+			keyDirection += Vector3.right;
 		}
 		if (Input.GetKey(KeyCode.A))
 		{
-			zero += Vector3.left;
+			keyDirection += Vector3.left;
 		}
-		zero = zero.normalized;
+		keyDirection = keyDirection.normalized;
 		if (needControl && !hasControl.hasControl)
 		{
 			return;
@@ -83,21 +83,21 @@ public class RotateByKeyboardInput : MonoBehaviour
 		}
 		if (useX)
 		{
-			Vector3 vector = xVector;
+			Vector3 xAxis = xVector;
 			if (xSpace == XSpace.self)
 			{
-				vector = base.transform.TransformDirection(vector);
+				xAxis = base.transform.TransformDirection(xAxis);
 			}
-			base.transform.Rotate(vector * zero.x * m * 0.8f, Space.World);
+			base.transform.Rotate(xAxis * keyDirection.x * m * 0.8f, Space.World);
 		}
 		if (useY)
 		{
-			Vector3 vector2 = yVector;
+			Vector3 yAxis = yVector;
 			if (ySpace == YSpace.self)
 			{
-				vector2 = base.transform.TransformDirection(vector2);
+				yAxis = base.transform.TransformDirection(yAxis);
 			}
-			base.transform.Rotate(vector2 * zero.z * m * 0.8f, Space.World);
+			base.transform.Rotate(yAxis * keyDirection.z * m * 0.8f, Space.World);
 		}
 	}
 }
