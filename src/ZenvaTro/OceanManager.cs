@@ -63,9 +63,9 @@ namespace ZenvaTro
             {
                 a.y = transform.position.y;
                 b = GetGerstnerPositon(a);
-                Vector3 vector3 = b - worldPos;
-                vector3.y = 0.0f;
-                a = a - vector3 * 0.5f;
+                Vector3 horizontalOffset = b - worldPos;
+                horizontalOffset.y = 0.0f;
+                a = a - horizontalOffset * 0.5f;
             }
             return b.y;
         }
