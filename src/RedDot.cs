@@ -12,11 +12,11 @@ public class RedDot : MonoBehaviour
 {
 	private void Start()
 	{
-		TABGWeapon componentInParent = base.GetComponentInParent<TABGWeapon>();
-		if (componentInParent)
+		TABGWeapon weapon = base.GetComponentInParent<TABGWeapon>();
+		if (weapon)
 		{
-			HoldableObject component = componentInParent.GetComponent<HoldableObject>();
-			if (!component || !component.isHeld)
+			HoldableObject holdable = weapon.GetComponent<HoldableObject>();
+			if (!holdable || !holdable.isHeld)
 			{
 				this.DisableSelf();
 				return;
@@ -95,8 +95,8 @@ public class RedDot : MonoBehaviour
 		// Takes the camera position in the dot parent's local space and drops z, projecting it
 		// onto the parent's XY plane; for example, a camera 0.01 right of centre puts the dot at x
 		// 0.01.
-		Vector3 vector = this.dotOrigin.InverseTransformPoint(this.camera.position);
-		this.dotTransform.localPosition = new Vector3(vector.x, vector.y, 0f);
+		Vector3 localCameraPos = this.dotOrigin.InverseTransformPoint(this.camera.position);
+		this.dotTransform.localPosition = new Vector3(localCameraPos.x, localCameraPos.y, 0f);
 		if (this.dotTransform.localPosition.x > this.maxPos.x || (this.dotTransform.localPosition.y > this.maxPos.y || (this.dotTransform.localPosition.x < this.minPos.x || this.dotTransform.localPosition.y < this.minPos.y)))
 		{
 			this.dotTransform.gameObject.SetActive(false);
