@@ -13,11 +13,11 @@ public class FPSCarCam : MonoBehaviour
 	// Token: 0x060018CB RID: 6347 RVA: 0x000DFEB4 File Offset: 0x000DE0B4
 	private void Update()
 	{
-		Vector3 vector = this.rig.velocity - this.lastRigVelocity;
-		this.cameraVelocity -= vector;
+		Vector3 rigVelocityChange = this.rig.velocity - this.lastRigVelocity;
+		this.cameraVelocity -= rigVelocityChange;
 		this.cameraVelocity -= this.cameraVelocity * Time.deltaTime * this.friction;
-		Vector3 vector2 = base.transform.parent.TransformPoint(this.startPos) - base.transform.position;
-		this.cameraVelocity += vector2.normalized * Mathf.Pow(vector2.magnitude, 2f) * Time.deltaTime * this.returnAmount;
+		Vector3 toStartPos = base.transform.parent.TransformPoint(this.startPos) - base.transform.position;
+		this.cameraVelocity += toStartPos.normalized * Mathf.Pow(toStartPos.magnitude, 2f) * Time.deltaTime * this.returnAmount;
 		base.transform.position += this.cameraVelocity * Time.deltaTime * this.movementAmount;
 		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, this.rig.rotation, 10f * Time.deltaTime);
 		this.lastRigVelocity = this.rig.velocity;
