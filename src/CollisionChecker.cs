@@ -91,12 +91,12 @@ public class CollisionChecker : ManagedUpdateObject
 			return;
 		}
         Rigidbody rigid = collision.rigidbody;
-        if ((bool)rigid)
+        if (rigid)
         {
-            if ((bool)death && (bool)hasControl && hasControl.hasControl)
+            if (death && hasControl && hasControl.hasControl)
             {
                 Car car = collision.gameObject.GetComponentInParent<Car>();
-                if ((bool)car && (bool)sitting && !sitting.isSeated && sitting.sinceLeftSeat > 1f)
+                if (car && sitting && !sitting.isSeated && sitting.sinceLeftSeat > 1f)
                 {
                     Vector3 frameForce = collision.impulse * 0.05f;
                     if (frameForce.magnitude > 15f)
@@ -105,13 +105,13 @@ public class CollisionChecker : ManagedUpdateObject
                         {
                             NetworkOwner networkOwner = null;
                             Seat driverSeat = car.driverSeat;
-                            if ((bool)driverSeat)
+                            if (driverSeat)
                             {
                                 Transform occupant = driverSeat.occupant;
-                                if ((bool)occupant)
+                                if (occupant)
                                 {
                                     Landfall.Network.NetworkPlayer occupantPlayer = occupant.transform.root.GetComponent<Landfall.Network.NetworkPlayer>();
-                                    if ((bool)occupantPlayer)
+                                    if (occupantPlayer)
                                     {
                                         byte index = occupantPlayer.Index;
                                         networkOwner = car.gameObject.FetchComponent<NetworkOwner>();
@@ -130,7 +130,7 @@ public class CollisionChecker : ManagedUpdateObject
                 return;
             }
         }
-        if (!active && (bool)anim && anim.animationState != 0 && anim.animationState != 6)
+        if (!active && anim && anim.animationState != 0 && anim.animationState != 6)
         {
             return;
         }
@@ -142,7 +142,7 @@ public class CollisionChecker : ManagedUpdateObject
                 if (!data || data.sinceGrounded >= 0.2f)
                 {
                     sinceGrounded = 0.2f;
-                    if ((bool)data)
+                    if (data)
                     {
                         data.TouchGround(Mathf.Abs(hip.position.y - (collision.contacts[0].point.y - 2f)), collision.contacts[0].normal);
                     }
@@ -151,19 +151,19 @@ public class CollisionChecker : ManagedUpdateObject
             else
             {
                 sinceGrounded = 0f;
-                if (!hasPlayedGroundSound && playFootSound && Player.localPlayer != null && (bool)ownCamera)
+                if (!hasPlayedGroundSound && playFootSound && Player.localPlayer != null && ownCamera)
                 {
                     if(collision.impulse.magnitude > 0.3f)
                         playerSounds.Footstep(TagToGroundID.GetGroundID(collision.collider.tag), ownCamera.position);
                     hasPlayedGroundSound = true;
                 }
-                if ((bool)data)
+                if (data)
                 {
                     data.TouchGround(Mathf.Abs(hip.position.y - collision.contacts[0].point.y), collision.contacts[0].normal);
                 }
             }
         }
-            else if ((bool)data && data.sinceGrounded > 10f && (bool)skydiving && !skydiving.enabled)
+            else if (data && data.sinceGrounded > 10f && skydiving && !skydiving.enabled)
         {
             for (int i = 0; i < m_rigidbodies.Count; i++)
             {
