@@ -78,7 +78,7 @@ public class VehicleSoundHandler : MonoBehaviour
 	private void Start()
 	{
 		car = GetComponent<Car>();
-		if ((bool)car)
+		if (car)
 		{
 			positionTransform = car.mainRig.transform;
 		}
