@@ -48,7 +48,7 @@ public class RagdollHandler : ManagedUpdateObject
 
 	public override void ManagedUpdate()
 	{
-		if ((bool)swimming && swimming.isSwimming)
+		if (swimming && swimming.isSwimming)
 		{
 			timeToFall = -1f;
 		}
@@ -70,10 +70,10 @@ public class RagdollHandler : ManagedUpdateObject
 		for (int i = 0; i < m_rigidbodies.Count; i++)
 		{
 			Rigidbody rigidbody = m_rigidbodies[i];
-			if ((bool)rigidbody)
+			if (rigidbody)
 			{
 				DragHandler dragHandler = m_dragHandlers[i];
-				if ((bool)dragHandler)
+				if (dragHandler)
 				{
 					dragHandler.dragAmount = notRagdollMultiplier;
 				}
@@ -81,7 +81,7 @@ public class RagdollHandler : ManagedUpdateObject
 		}
 		for (int j = 0; j < colliders.Length; j++)
 		{
-			if ((bool)colliders[j])
+			if (colliders[j])
 			{
 				if (notRagdollMultiplier < 0.5f)
 				{
