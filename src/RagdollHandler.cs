@@ -52,11 +52,11 @@ public class RagdollHandler : ManagedUpdateObject
 		{
 			timeToFall = -1f;
 		}
-		if ((double)timeToFall > 0.5 || standingData.isGrounded)
+		if (timeToFall > 0.5f || standingData.isGrounded)
 		{
 			timeToFall -= Time.deltaTime;
 		}
-		if ((double)timeToFall > 0.0 || death.dead)
+		if (timeToFall > 0f || death.dead)
 		{
 			notRagdollMultiplier = 0f;
 			isRagdoll = true;
