@@ -75,13 +75,13 @@ public class Lava : MonoBehaviour
 			// since rising began.
 			if (Player.localPlayer.m_torso.transform.position.y < base.transform.position.y && this.counter > 0.3f)
 			{
-				PlayerDeath component = Player.localPlayer.GetComponent<PlayerDeath>();
-				if (!component.isDown && !component.dead)
+				PlayerDeath playerDeath = Player.localPlayer.GetComponent<PlayerDeath>();
+				if (!playerDeath.isDown && !playerDeath.dead)
 				{
 					// Damage is dealt only to a player who is neither down nor dead. The upward
 					// push below is applied on every frame the player is below the surface,
 					// whatever their state.
-					component.TakeDamage(Vector3.up * 10f, Vector3.zero, false, null, false, true, null, null);
+					playerDeath.TakeDamage(Vector3.up * 10f, Vector3.zero, false, null, false, true, null, null);
 				}
 				foreach (Rigidbody rigidbody in Player.localPlayer.GetComponent<RigidbodyHolder>().AllRigs)
 				{
