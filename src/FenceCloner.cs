@@ -7,16 +7,16 @@ public class FenceCloner
 {
 	public List<Vector3> GetClickPointsFromFence(GameObject fenceToCopyFrom)
 	{
-		List<Vector3> list = new List<Vector3>();
-		Transform[] componentsInChildren = fenceToCopyFrom.GetComponentsInChildren<Transform>(true);
-		foreach (Transform transform in componentsInChildren)
+		List<Vector3> clickPoints = new List<Vector3>();
+		Transform[] childTransforms = fenceToCopyFrom.GetComponentsInChildren<Transform>(true);
+		foreach (Transform transform in childTransforms)
 		{
-			string text = transform.gameObject.name;
-			if (text.Contains("_click"))
+			string objectName = transform.gameObject.name;
+			if (objectName.Contains("_click"))
 			{
-				list.Add(transform.position);
+				clickPoints.Add(transform.position);
 			}
 		}
-		return list;
+		return clickPoints;
 	}
 }
