@@ -14,8 +14,8 @@ public class DebugWeaponSpawner : MonoBehaviour
     {
         if (!PhotonServerConnector.IsNetworkMatch)
         {
-            LootTAG[] array = UnityEngine.Object.FindObjectsOfType<LootTAG>();
-            for (int i = 0; i < array.Length; i++)
+            LootTAG[] lootTags = UnityEngine.Object.FindObjectsOfType<LootTAG>();
+            for (int i = 0; i < lootTags.Length; i++)
             {
             }
         }
