@@ -23,8 +23,8 @@ public class MeleeWeapon : TABGWeapon
     public AnimationCurve animationCurve;
     public float force;
     private Rigidbody rig;
-    private Rigidbody rigHip;
-    private Rigidbody rigTorso;
+    private Rigidbody torsoRig;
+    private Rigidbody hipRig;
     /// <summary>
     /// Seconds since the last swing began; Update adds to it every frame and Attack resets it to 0,
     /// so with cd 1 a new swing is refused until a full second has passed.
@@ -83,8 +83,8 @@ public class MeleeWeapon : TABGWeapon
         {
             if (holdable.holder)
             {
-                rigHip = holdable.holder.GetComponentInChildren<Torso>().GetComponent<Rigidbody>();
-                rigTorso = holdable.holder.GetComponentInChildren<Hip>().GetComponent<Rigidbody>();
+                torsoRig = holdable.holder.GetComponentInChildren<Torso>().GetComponent<Rigidbody>();
+                hipRig = holdable.holder.GetComponentInChildren<Hip>().GetComponent<Rigidbody>();
             }
         }
         var foc = GetComponentInChildren<ForcePosition>();
@@ -222,8 +222,8 @@ public class MeleeWeapon : TABGWeapon
             {
                 // Both body parts get the same curve-shaped push scaled by forceOnBodyOverTime; a
                 // value of zero skips this.
-                rigHip.AddForce(dir * force * forceOnBodyOverTime * animationCurve.Evaluate(t) * Time.deltaTime * 60, ForceMode.Acceleration);
-                rigTorso.AddForce(dir * force * forceOnBodyOverTime * animationCurve.Evaluate(t) * Time.deltaTime * 60, ForceMode.Acceleration);
+                torsoRig.AddForce(dir * force * forceOnBodyOverTime * animationCurve.Evaluate(t) * Time.deltaTime * 60, ForceMode.Acceleration);
+                hipRig.AddForce(dir * force * forceOnBodyOverTime * animationCurve.Evaluate(t) * Time.deltaTime * 60, ForceMode.Acceleration);
             }
             yield return null;
         }
