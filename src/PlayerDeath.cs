@@ -81,10 +81,10 @@ public class PlayerDeath : MonoBehaviour
 		m_netPlayer = GetComponent<Landfall.Network.NetworkPlayer>();
 		if (InventoryUI.instance != null)
 		{
-			Downedtexttag componentInChildren = InventoryUI.instance.GetComponentInChildren<Downedtexttag>();
-			if (componentInChildren != null)
+			Downedtexttag downedTextTag = InventoryUI.instance.GetComponentInChildren<Downedtexttag>();
+			if (downedTextTag != null)
 			{
-				m_downedEffect = componentInChildren.GetComponent<SendImpulse>();
+				m_downedEffect = downedTextTag.GetComponent<SendImpulse>();
 			}
 		}
 		SFX = GetComponentInChildren<Player2dSFX>();
@@ -194,8 +194,8 @@ public class PlayerDeath : MonoBehaviour
 			{
 				wrapper = new ForceWrapper(force, index, forceMode);
 			}
-			byte arg = (byte)(netOwner == null ? byte.MaxValue : netOwner.OwnerID);
-			m_OnDamageEvent(damage, wrapper, arg);
+			byte netOwnerId = (byte)(netOwner == null ? byte.MaxValue : netOwner.OwnerID);
+			m_OnDamageEvent(damage, wrapper, netOwnerId);
 		}
 	}
 
@@ -210,15 +210,15 @@ public class PlayerDeath : MonoBehaviour
 		if (dead != setDead)
 		{
 			player.m_weaponHandler.CurrentWeapon = player.m_weaponHandler.CurrentWeapon;
-			Pickup equipmentInSlot = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.ArmorSlot);
-			if ((bool)equipmentInSlot)
+			Pickup armorPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.ArmorSlot);
+			if ((bool)armorPickup)
 			{
-				player.m_characterGearHandler.AttachGear(equipmentInSlot.GetComponent<GearPickup>().gear);
+				player.m_characterGearHandler.AttachGear(armorPickup.GetComponent<GearPickup>().gear);
 			}
-			Pickup equipmentInSlot2 = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.HeadSlot);
-			if ((bool)equipmentInSlot2)
+			Pickup helmetPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.HeadSlot);
+			if ((bool)helmetPickup)
 			{
-				player.m_characterGearHandler.AttachGear(equipmentInSlot2.GetComponent<GearPickup>().gear);
+				player.m_characterGearHandler.AttachGear(helmetPickup.GetComponent<GearPickup>().gear);
 			}
 		}
 		health = setHealth;
@@ -302,23 +302,23 @@ public class PlayerDeath : MonoBehaviour
 			InventoryUI.SetState(false);
 			if (!PhotonServerConnector.IsNetworkMatch || (bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0)
 			{
-				Pickup equipmentInSlot = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
-				if ((bool)equipmentInSlot)
+				Pickup weaponPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
+				if ((bool)weaponPickup)
 				{
 					player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot01);
-					player.m_interactionHandler.Drop(equipmentInSlot.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot01, false, false);
+					player.m_interactionHandler.Drop(weaponPickup.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot01, false, false);
 				}
-				equipmentInSlot = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02);
-				if ((bool)equipmentInSlot)
+				weaponPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02);
+				if ((bool)weaponPickup)
 				{
 					player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot02);
-					player.m_interactionHandler.Drop(equipmentInSlot.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot02, false, false);
+					player.m_interactionHandler.Drop(weaponPickup.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot02, false, false);
 				}
-				equipmentInSlot = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03);
-				if ((bool)equipmentInSlot)
+				weaponPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03);
+				if ((bool)weaponPickup)
 				{
 					player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot03);
-					player.m_interactionHandler.Drop(equipmentInSlot.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot03, false, false);
+					player.m_interactionHandler.Drop(weaponPickup.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot03, false, false);
 				}
 				player.m_weaponHandler.CurrentWeapon = Pickup.EquipSlots.WeaponSlot01;
 			}
@@ -342,10 +342,10 @@ public class PlayerDeath : MonoBehaviour
 
 	public void DamagePlayer(float dmg, Vector3 dir)
 	{
-		Vector3 vector = dir.normalized * dmg;
+		Vector3 damage = dir.normalized * dmg;
 		if (hasControll.hasControl || hasControll.hasVisualControl)
 		{
-			damageEffects.TakeDamage(vector, false);
+			damageEffects.TakeDamage(damage, false);
 			if ((bool)SFX)
 			{
 				SFX.TakeDamage();
@@ -355,7 +355,7 @@ public class PlayerDeath : MonoBehaviour
 				m_downedEffect.Pulse();
 			}
 		}
-		if (vector.magnitude > 80f)
+		if (damage.magnitude > 80f)
 		{
 			ragdoll.Fall(0.5f);
 		}
