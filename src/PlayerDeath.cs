@@ -99,7 +99,7 @@ public class PlayerDeath : MonoBehaviour
 			if (health <= 0f && !m_IsNetworkMatch)
 			{
 				Kill(networkForce: true);
-				if ((bool)m_netPlayer)
+				if (m_netPlayer)
 				{
 					m_netPlayer.DieLocal();
 				}
@@ -138,13 +138,13 @@ public class PlayerDeath : MonoBehaviour
 				Debug.LogError("Local player should have killed himself now accidently when downed! Did it work?");
 				return;
 			}
-			if ((bool)shake)
+			if (shake)
 			{
 				shake.AddShakeWorld(damage * 0.2f, 0.7f, Vector3.zero, 1f);
 			}
-			if (downDamage && (bool)hasControll && hasControll.hasControl)
+			if (downDamage && hasControll && hasControll.hasControl)
 			{
-				if ((bool)m_downedEffect)
+				if (m_downedEffect)
 				{
 					m_downedEffect.Pulse();
 				}
@@ -159,7 +159,7 @@ public class PlayerDeath : MonoBehaviour
 				{
 					damageEffects.TakeDamage(damage, false);
 				}
-				if ((bool)SFX)
+				if (SFX)
 				{
 					SFX.TakeDamage();
 				}
@@ -176,7 +176,7 @@ public class PlayerDeath : MonoBehaviour
 		}
 		if (health <= 0f)
 		{
-			if ((bool)SFX)
+			if (SFX)
 			{
 				SFX.PlayHeartBeat();
 			}
@@ -211,12 +211,12 @@ public class PlayerDeath : MonoBehaviour
 		{
 			player.m_weaponHandler.CurrentWeapon = player.m_weaponHandler.CurrentWeapon;
 			Pickup armorPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.ArmorSlot);
-			if ((bool)armorPickup)
+			if (armorPickup)
 			{
 				player.m_characterGearHandler.AttachGear(armorPickup.GetComponent<GearPickup>().gear);
 			}
 			Pickup helmetPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.HeadSlot);
-			if ((bool)helmetPickup)
+			if (helmetPickup)
 			{
 				player.m_characterGearHandler.AttachGear(helmetPickup.GetComponent<GearPickup>().gear);
 			}
@@ -277,7 +277,7 @@ public class PlayerDeath : MonoBehaviour
 		}
 		m_iDiedThisFrame = true;
 		StartCoroutine(DontDieWhenDeadBecauseHealthShit());
-		if ((bool)player && (bool)player.m_holding)
+		if (player && player.m_holding)
 		{
 			player.m_holding.isGMode = false;
 		}
@@ -300,22 +300,22 @@ public class PlayerDeath : MonoBehaviour
 		if ((UnityEngine.Object)player == (UnityEngine.Object)Player.localPlayer)
 		{
 			InventoryUI.SetState(false);
-			if (!PhotonServerConnector.IsNetworkMatch || (bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0)
+			if (!PhotonServerConnector.IsNetworkMatch || m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0)
 			{
 				Pickup weaponPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01);
-				if ((bool)weaponPickup)
+				if (weaponPickup)
 				{
 					player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot01);
 					player.m_interactionHandler.Drop(weaponPickup.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot01, false, false);
 				}
 				weaponPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot02);
-				if ((bool)weaponPickup)
+				if (weaponPickup)
 				{
 					player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot02);
 					player.m_interactionHandler.Drop(weaponPickup.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot02, false, false);
 				}
 				weaponPickup = player.m_inventory.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot03);
-				if ((bool)weaponPickup)
+				if (weaponPickup)
 				{
 					player.m_inventory.RemoveAllAttatchmentsFromSlot(Pickup.EquipSlots.WeaponSlot03);
 					player.m_interactionHandler.Drop(weaponPickup.m_itemIndex, 1, true, Pickup.EquipSlots.WeaponSlot03, false, false);
@@ -325,7 +325,7 @@ public class PlayerDeath : MonoBehaviour
 		}
 		isDown = true;
 		ragdoll.Fall(2f);
-		if (PhotonServerConnector.IsNetworkMatch && (bool)m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 && PhotonServerConnector.IsNetworkMatch)
+		if (PhotonServerConnector.IsNetworkMatch && m_netPlayer && m_netPlayer.GetVeryAliveTeamMateCount() > 0 && PhotonServerConnector.IsNetworkMatch)
 		{
 			health = 100f;
 		}
@@ -346,11 +346,11 @@ public class PlayerDeath : MonoBehaviour
 		if (hasControll.hasControl || hasControll.hasVisualControl)
 		{
 			damageEffects.TakeDamage(damage, false);
-			if ((bool)SFX)
+			if (SFX)
 			{
 				SFX.TakeDamage();
 			}
-			if (isDown && (bool)m_downedEffect)
+			if (isDown && m_downedEffect)
 			{
 				m_downedEffect.Pulse();
 			}
