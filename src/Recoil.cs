@@ -57,10 +57,10 @@ public class Recoil : MonoBehaviour
 		mMovingWeaponParts = GetComponentsInChildren<MovingWeaponPart>();
 		holdableObject = GetComponent<HoldableObject>();
 		ads = GetComponentInChildren<ADS>();
-		AttachmentStats componentInChildren = GetComponentInChildren<AttachmentStats>();
-		if ((bool)componentInChildren)
+		AttachmentStats attachmentStats = GetComponentInChildren<AttachmentStats>();
+		if ((bool)attachmentStats)
 		{
-			recoilMultiplier = componentInChildren.recoilMultiplier;
+			recoilMultiplier = attachmentStats.recoilMultiplier;
 		}
 		if (holdableObject.holder != null)
 		{
@@ -120,12 +120,12 @@ public class Recoil : MonoBehaviour
 		{
 			rig = GetComponent<Rigidbody>();
 		}
-		float num = 1f * (1f + multiplier * 0.2f);
+		float gunKickMultiplier = 1f * (1f + multiplier * 0.2f);
 		if (ADS)
 		{
-			num *= ADSMovementMultiplier;
+			gunKickMultiplier *= ADSMovementMultiplier;
 		}
-		rig.AddForce(base.transform.TransformDirection(gunForce + new Vector3(Random.Range(0f - gunForceRandom.x, gunForceRandom.x), Random.Range(0f - gunForceRandom.y, gunForceRandom.y), Random.Range(0f - gunForceRandom.z, gunForceRandom.z))) * num, ForceMode.VelocityChange);
-		rig.AddTorque(base.transform.TransformDirection(gunTorque + new Vector3(Random.Range(0f - gunTorqueRandom.x, gunTorqueRandom.x), Random.Range(0f - gunTorqueRandom.y, gunTorqueRandom.y), Random.Range(0f - gunTorqueRandom.z, gunTorqueRandom.z))) * num, ForceMode.VelocityChange);
+		rig.AddForce(base.transform.TransformDirection(gunForce + new Vector3(Random.Range(0f - gunForceRandom.x, gunForceRandom.x), Random.Range(0f - gunForceRandom.y, gunForceRandom.y), Random.Range(0f - gunForceRandom.z, gunForceRandom.z))) * gunKickMultiplier, ForceMode.VelocityChange);
+		rig.AddTorque(base.transform.TransformDirection(gunTorque + new Vector3(Random.Range(0f - gunTorqueRandom.x, gunTorqueRandom.x), Random.Range(0f - gunTorqueRandom.y, gunTorqueRandom.y), Random.Range(0f - gunTorqueRandom.z, gunTorqueRandom.z))) * gunKickMultiplier, ForceMode.VelocityChange);
 	}
 }
