@@ -58,7 +58,7 @@ public class Recoil : MonoBehaviour
 		holdableObject = GetComponent<HoldableObject>();
 		ads = GetComponentInChildren<ADS>();
 		AttachmentStats attachmentStats = GetComponentInChildren<AttachmentStats>();
-		if ((bool)attachmentStats)
+		if (attachmentStats)
 		{
 			recoilMultiplier = attachmentStats.recoilMultiplier;
 		}
@@ -70,7 +70,7 @@ public class Recoil : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)holdableObject && !holdableObject.isHeld && (bool)cameraRecoil)
+		if (holdableObject && !holdableObject.isHeld && cameraRecoil)
 		{
 			cameraRecoil = null;
 		}
@@ -78,11 +78,11 @@ public class Recoil : MonoBehaviour
 
 	public void AddRecoil(bool ADS)
 	{
-		if (!cameraRecoil && (bool)holdableObject)
+		if (!cameraRecoil && holdableObject)
 		{
 			cameraRecoil = holdableObject.holder.GetComponentInChildren<TABG.CameraRecoil>();
 		}
-		if ((bool)this.ads)
+		if (this.ads)
 		{
 			this.ads.PlayRecoilAnimation();
 		}
@@ -93,7 +93,7 @@ public class Recoil : MonoBehaviour
 				mMovingWeaponParts[i].PlayRecoilAnimation();
 			}
 		}
-		if ((bool)holdableObject && (bool)holdableObject.holder && torsoForco != 0f && hipForco != 0f)
+		if (holdableObject && holdableObject.holder && torsoForco != 0f && hipForco != 0f)
 		{
 			holdableObject.holder.GetComponentInChildren<Torso>().GetComponent<Rigidbody>().AddForce(torsoForco * recoilMultiplier * -base.transform.forward, ForceMode.VelocityChange);
 			holdableObject.holder.GetComponentInChildren<Hip>().GetComponent<Rigidbody>().AddForce(hipForco * recoilMultiplier * -base.transform.forward, ForceMode.VelocityChange);
@@ -103,7 +103,7 @@ public class Recoil : MonoBehaviour
 			}
 			holdableObject.holder.GetComponent<StayInPlace>().Recoil((torsoForco + hipForco) * -base.transform.forward);
 		}
-		if ((bool)holdableObject && (bool)holdableObject.holder && forceToAllRigs != 0f)
+		if (holdableObject && holdableObject.holder && forceToAllRigs != 0f)
 		{
 			m_rigidbodies = holdableObject.holder.GetComponent<RigidbodyHolder>().AllRigs;
 			for (int j = 0; j < m_rigidbodies.Count; j++)
@@ -112,7 +112,7 @@ public class Recoil : MonoBehaviour
 			}
 			holdableObject.holder.GetComponent<StayInPlace>().Recoil(forceToAllRigs * 2f * -base.transform.forward);
 		}
-		if ((bool)cameraRecoil)
+		if (cameraRecoil)
 		{
 			cameraRecoil.AddRecoil((recoil + new Vector2(Random.Range(0f - randomRecoil.x, randomRecoil.x), Random.Range(0f - randomRecoil.y, randomRecoil.y))) * multiplier, recoilCurve);
 		}
