@@ -25,19 +25,19 @@ public class ReachOutBehaviour : MonoBehaviour
 	{
 		this.isReaching = true;
 		this.reachedLastFrame = true;
-		float num = 0f;
-		Vector3 vector = target.position - this.rightHandPosition.position;
+		float distance = 0f;
+		Vector3 offset = target.position - this.rightHandPosition.position;
 		// Offsets longer than 1 are normalized, so the force scales with distance up to 1 unit and
 		// is capped beyond that; for example, 0.4 away gives 0.4 × 50 = 20 acceleration.
-		if (vector.magnitude > 1f)
+		if (offset.magnitude > 1f)
 		{
-			vector = vector.normalized;
+			offset = offset.normalized;
 		}
-		this.rightHandRig.AddForceAtPosition(vector * this.force, this.rightHandPosition.position, ForceMode.Acceleration);
-		num = Vector3.Distance(this.rightHandPosition.position, target.position);
+		this.rightHandRig.AddForceAtPosition(offset * this.force, this.rightHandPosition.position, ForceMode.Acceleration);
+		distance = Vector3.Distance(this.rightHandPosition.position, target.position);
 		// Measured before the force acts, because the force only moves the hand in the next
 		// physics step.
-		return num;
+		return distance;
 	}
 
 	private Transform rightHandPosition;
