@@ -30,26 +30,26 @@ public class EquipableCamera : MonoBehaviour
         if (cam == null)
             cam = GetComponent<Camera>();
         cam.enabled = true;
-		int num = -1;
+		int weaponSlotIndex = -1;
 		foreach (object obj in Enum.GetValues(typeof(Pickup.EquipSlots)))
 		{
-			if (num == -1)
+			if (weaponSlotIndex == -1)
 			{
-				num++;
+				weaponSlotIndex++;
 			}
 			else
 			{
-				if (num > 2)
+				if (weaponSlotIndex > 2)
 				{
 					break;
 				}
 				if (equipSlot == (Pickup.EquipSlots)obj)
 				{
-					cam.targetTexture = renderTextures[num];
-					cam.cullingMask = 1 << 14 + num;
+					cam.targetTexture = renderTextures[weaponSlotIndex];
+					cam.cullingMask = 1 << 14 + weaponSlotIndex;
 					break;
 				}
-				num++;
+				weaponSlotIndex++;
 			}
 		}
 	}
