@@ -35,16 +35,16 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 
 	private int GetCurrentSoundTime()
 	{
-		int b;
-		for(b = 0; b < this.m_soundInfos.Count; b++)
+		int i;
+		for(i = 0; i < this.m_soundInfos.Count; i++)
 		{
-			PLAYBACK_STATE playback_STATE;
-			this.m_soundInfos[b].m_soundInstance.getPlaybackState(out playback_STATE);
-			if(playback_STATE == PLAYBACK_STATE.PLAYING)
+			PLAYBACK_STATE playbackState;
+			this.m_soundInfos[i].m_soundInstance.getPlaybackState(out playbackState);
+			if(playbackState == PLAYBACK_STATE.PLAYING)
 			{
-				int result;
-				this.m_soundInfos[b].m_soundInstance.getTimelinePosition(out result);
-				return result;
+				int timelinePosition;
+				this.m_soundInfos[i].m_soundInstance.getTimelinePosition(out timelinePosition);
+				return timelinePosition;
 			}
 		}
 		return this.m_soundTime;
@@ -79,27 +79,27 @@ public class GangstaModeHandler : GlobalInstance<GangstaModeHandler>
 
 	public void UpdateSound(Player player)
 	{
-		int num = -1;
+		int soundInfoIndex = -1;
 		for(int i = 0; i < this.m_soundInfos.Count; i++)
 		{
 			if(this.m_soundInfos[i].m_player == player)
 			{
-				num = i;
+				soundInfoIndex = i;
 				break;
 			}
 		}
-		if(num == -1)
+		if(soundInfoIndex == -1)
 		{
 			return;
 		}
 		if(player.m_holding.isGMode)
 		{
-			this.PlaySound(this.m_soundInfos[num].m_soundInstance, player.m_characterGearHandler.IsSetBonusActive(Gear.SetBonus.TRI_POLOSKI, 2));
+			this.PlaySound(this.m_soundInfos[soundInfoIndex].m_soundInstance, player.m_characterGearHandler.IsSetBonusActive(Gear.SetBonus.TRI_POLOSKI, 2));
 		}
 		else
 		{
-			this.m_soundInfos[num].m_soundInstance.getTimelinePosition(out this.m_soundTime);
-			this.m_soundInfos[num].m_soundInstance.stop(STOP_MODE.IMMEDIATE);
+			this.m_soundInfos[soundInfoIndex].m_soundInstance.getTimelinePosition(out this.m_soundTime);
+			this.m_soundInfos[soundInfoIndex].m_soundInstance.stop(STOP_MODE.IMMEDIATE);
 		}
 	}
 
