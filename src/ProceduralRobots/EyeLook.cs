@@ -15,8 +15,8 @@ namespace ProceduralRobots
 		// Token: 0x0600189F RID: 6303 RVA: 0x000DF470 File Offset: 0x000DD670
 		private void Update()
 		{
-			Vector3 b = Vector3.ProjectOnPlane(this.rig.velocity, base.transform.parent.forward) * Time.deltaTime * 2f;
-			this.velocity += b;
+			Vector3 bodyMotion = Vector3.ProjectOnPlane(this.rig.velocity, base.transform.parent.forward) * Time.deltaTime * 2f;
+			this.velocity += bodyMotion;
 			if (this.target)
 			{
 				this.velocity += (this.target.position - base.transform.position) * Time.deltaTime * 50f;
@@ -26,13 +26,13 @@ namespace ProceduralRobots
 				this.velocity += (base.transform.parent.TransformPoint(this.startPos) - base.transform.position) * Time.deltaTime * 100f;
 			}
 			this.velocity = Vector3.ProjectOnPlane(this.velocity, base.transform.parent.forward);
-			Vector3 vector = base.transform.position + this.velocity * Time.deltaTime;
-			if (Vector3.Distance(base.transform.parent.TransformPoint(this.startPos), vector) > this.movementRadius)
+			Vector3 nextPosition = base.transform.position + this.velocity * Time.deltaTime;
+			if (Vector3.Distance(base.transform.parent.TransformPoint(this.startPos), nextPosition) > this.movementRadius)
 			{
-				this.velocity = Vector3.ProjectOnPlane(this.velocity, base.transform.parent.TransformPoint(this.startPos) - vector);
-				vector = base.transform.position + this.velocity * Time.deltaTime;
+				this.velocity = Vector3.ProjectOnPlane(this.velocity, base.transform.parent.TransformPoint(this.startPos) - nextPosition);
+				nextPosition = base.transform.position + this.velocity * Time.deltaTime;
 			}
-			base.transform.position = vector;
+			base.transform.position = nextPosition;
 			base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y, this.defaultZ);
 		}
 
