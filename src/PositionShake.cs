@@ -18,8 +18,8 @@ public class PositionShake : ManagedFixedUpdateObject
 	public override void ManagedFixedUpdate()
 	{
 		Vector3 position = base.transform.parent.position;
-		Vector3 vector = position - base.transform.position;
-		velocity += vector * spring;
+		Vector3 offset = position - base.transform.position;
+		velocity += offset * spring;
 		velocity *= friction;
 		base.transform.position += velocity * 0.1f;
 		friction = Mathf.Lerp(friction, 0.7f, Time.fixedDeltaTime * 1f);
@@ -35,12 +35,12 @@ public class PositionShake : ManagedFixedUpdateObject
 		{
 			friction = newFriction;
 		}
-		float num = 1f;
+		float distanceMultiplier = 1f;
 		if (position != Vector3.zero)
 		{
-			num = GetMultiplier(position, 15f);
+			distanceMultiplier = GetMultiplier(position, 15f);
 		}
-		velocity += shake * num;
+		velocity += shake * distanceMultiplier;
 	}
 
 	private float GetMultiplier(Vector3 pos, float max)
