@@ -71,7 +71,7 @@ public class ColorMenu : MonoBehaviour
 
     private void Update()
     {
-        float num = Mathf.Clamp(Time.unscaledDeltaTime, 0f, 0.02f);
+        float dt = Mathf.Clamp(Time.unscaledDeltaTime, 0f, 0.02f);
         if (this.target)
         {
             this.targetPos = this.target.position;
@@ -81,17 +81,17 @@ public class ColorMenu : MonoBehaviour
             // With no target, the panel rests 3 units above idePos.
             this.targetPos = this.idePos.position + Vector3.up * 3f;
         }
-        Vector3 a = this.targetPos - base.transform.position;
+        Vector3 offset = this.targetPos - base.transform.position;
         // The offset is capped at 5 units so a distant target does not fling the panel.
-        if (a.magnitude > 5f)
+        if (offset.magnitude > 5f)
         {
-            a = a.normalized * 5f;
+            offset = offset.normalized * 5f;
         }
-        this.velocity += a * num;
+        this.velocity += offset * dt;
         this.velocity *= 0.75f;
         // With dt clamped to 0.02, each frame adds offset·0.02, damps by 0.75, then moves
         // velocity·8 units.
-        base.transform.position += this.velocity * num * 400f;
+        base.transform.position += this.velocity * dt * 400f;
     }
 
     private void SetGearType(Gear.GearType gearType)
