@@ -48,27 +48,27 @@ public class RotationHandler : ManagedFixedUpdateObject
 	{
 		if (!death.dead)
 		{
-			float x = head.transform.InverseTransformPoint(rotationTarget.position).x;
-			float x2 = torso.transform.InverseTransformPoint(rotationTarget.position).x;
+			float headCorrectionAmount = head.transform.InverseTransformPoint(rotationTarget.position).x;
+			float torsoCorrectionAmount = torso.transform.InverseTransformPoint(rotationTarget.position).x;
 			hipCorrectionAmount = hip.transform.InverseTransformPoint(rotationTarget.position).x;
-			float num = str.strength;
+			float strength = str.strength;
 			if (clamp != 0f)
 			{
 				hipCorrectionAmount = Mathf.Clamp(hipCorrectionAmount, 0f - clamp, clamp);
-				x = Mathf.Clamp(x, 0f - clamp, clamp);
-				x2 = Mathf.Clamp(x2, 0f - clamp, clamp);
+				headCorrectionAmount = Mathf.Clamp(headCorrectionAmount, 0f - clamp, clamp);
+				torsoCorrectionAmount = Mathf.Clamp(torsoCorrectionAmount, 0f - clamp, clamp);
 			}
 			if (useHip)
 			{
-				hip.AddTorque(Vector3.up * num * rotationTorque * hipCorrectionAmount, ForceMode.Acceleration);
+				hip.AddTorque(Vector3.up * strength * rotationTorque * hipCorrectionAmount, ForceMode.Acceleration);
 			}
 			if (useTorso)
 			{
-				torso.AddTorque(Vector3.up * num * rotationTorque * x2, ForceMode.Acceleration);
+				torso.AddTorque(Vector3.up * strength * rotationTorque * torsoCorrectionAmount, ForceMode.Acceleration);
 			}
 			if (useHead)
 			{
-				head.AddTorque(Vector3.up * num * rotationTorque * x, ForceMode.Acceleration);
+				head.AddTorque(Vector3.up * strength * rotationTorque * headCorrectionAmount, ForceMode.Acceleration);
 			}
 		}
 	}
