@@ -31,13 +31,13 @@ public class PlayerKnockback : MonoBehaviour
 		int i = 0;
 		for (int count = m_rigidbodies.Count; i < count; i++)
 		{
-			Rigidbody rig2 = m_rigidbodies[i];
-			float num = 1f;
-			if ((bool)rig && rig == rig2)
+			Rigidbody currentRig = m_rigidbodies[i];
+			float forceMultiplier = 1f;
+			if ((bool)rig && rig == currentRig)
 			{
-				num *= 1f;
+				forceMultiplier *= 1f;
 			}
-			rig2.AddForce(force * num * 20f, ForceMode.Acceleration);
+			currentRig.AddForce(force * forceMultiplier * 20f, ForceMode.Acceleration);
 		}
 	}
 }
