@@ -33,7 +33,7 @@ public class PlayerKnockback : MonoBehaviour
 		{
 			Rigidbody currentRig = m_rigidbodies[i];
 			float forceMultiplier = 1f;
-			if ((bool)rig && rig == currentRig)
+			if (rig && rig == currentRig)
 			{
 				forceMultiplier *= 1f;
 			}
