@@ -28,13 +28,13 @@ public class MakeSureIDontGoThroughThings : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 vector = base.transform.position - this.lastPosition;
-		Ray ray = new Ray(this.lastPosition, vector);
-		float num = Vector3.Distance(this.lastPosition, base.transform.position);
+		Vector3 movement = base.transform.position - this.lastPosition;
+		Ray ray = new Ray(this.lastPosition, movement);
+		float distanceMoved = Vector3.Distance(this.lastPosition, base.transform.position);
 		RaycastHit raycastHit;
 		Physics.Raycast(ray, out raycastHit, Vector3.Distance(base.transform.position, this.lastPosition), this.mask);
 		// Moves of 5 units or more are not corrected, even when the ray hits.
-		if (raycastHit.collider && num < 5f)
+		if (raycastHit.collider && distanceMoved < 5f)
 		{
 			// The velocity is reflected about the surface and cut to 30 percent. For example, 10
 			// units per second into a wall becomes 3 back out.
