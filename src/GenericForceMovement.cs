@@ -21,21 +21,21 @@ public class GenericForceMovement : MonoBehaviour
 	// Token: 0x060018D3 RID: 6355 RVA: 0x000E014C File Offset: 0x000DE34C
 	private void FixedUpdate()
 	{
-		float num = 1f;
+		float groundedMultiplier = 1f;
 		if (this.useGroundedMultiplier)
 		{
-			num = 0f;
+			groundedMultiplier = 0f;
 			for (int i = 0; i < this.checkers.Length; i++)
 			{
 				if (this.checkers[i].sinceGrounded < 0.4f)
 				{
-					num += 1f / (float)this.checkers.Length;
+					groundedMultiplier += 1f / (float)this.checkers.Length;
 				}
 			}
 		}
 		foreach (MovementRig movementRig in this.rigs)
 		{
-			movementRig.rig.AddForce(this.movementDirection * num * this.forceMultiplier * movementRig.multiplier + Vector3.up * num * this.forceMultiplierUp * movementRig.multiplier, ForceMode.Acceleration);
+			movementRig.rig.AddForce(this.movementDirection * groundedMultiplier * this.forceMultiplier * movementRig.multiplier + Vector3.up * groundedMultiplier * this.forceMultiplierUp * movementRig.multiplier, ForceMode.Acceleration);
 		}
 	}
 
