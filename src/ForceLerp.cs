@@ -14,21 +14,21 @@ public class ForceLerp : MonoBehaviour
 	private void LateUpdate()
 	{
 		float deltaTime = Time.deltaTime;
-		float num = 1f;
+		float groundedMultiplier = 1f;
 		if (this.checkers.Length > 0)
 		{
-			num = 0f;
+			groundedMultiplier = 0f;
 			for (int i = 0; i < this.checkers.Length; i++)
 			{
 				if (this.checkers[i].sinceGrounded < 0.2f)
 				{
-					num += 1f / (float)this.checkers.Length;
+					groundedMultiplier += 1f / (float)this.checkers.Length;
 				}
 			}
 		}
-		this.inputVelocity += this.rig.angularVelocity.y * 0.5f * num * deltaTime - deltaTime * this.inputVelocity * this.inputFriction;
-		Vector3 a = this.target.position - base.transform.position + this.rig.transform.right * this.inputVelocity * this.inputVelocityAmount + this.rig.velocity * this.predictionAmount;
-		this.velocity += a * deltaTime;
+		this.inputVelocity += this.rig.angularVelocity.y * 0.5f * groundedMultiplier * deltaTime - deltaTime * this.inputVelocity * this.inputFriction;
+		Vector3 acceleration = this.target.position - base.transform.position + this.rig.transform.right * this.inputVelocity * this.inputVelocityAmount + this.rig.velocity * this.predictionAmount;
+		this.velocity += acceleration * deltaTime;
 		base.transform.position += this.velocity * this.movementMultiplier * deltaTime;
 		base.transform.rotation = Quaternion.Lerp(base.transform.rotation, Quaternion.LookRotation(this.target.forward), deltaTime * 10f);
 	}
