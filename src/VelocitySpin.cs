@@ -23,9 +23,9 @@ public class VelocitySpin : MonoBehaviour
 	{
 		// Capping the step at 0.02 s keeps long frames from jumping ahead on the curves, and the
 		// factor 60 makes rotation read as degrees per frame at 60 fps.
-		float num = Mathf.Clamp(Time.deltaTime, 0f, 0.02f);
-		counter += num;
-		base.transform.Rotate(rotation * multiplier * curve.Evaluate(counter) * num * 60f, Space.Self);
+		float cappedDeltaTime = Mathf.Clamp(Time.deltaTime, 0f, 0.02f);
+		counter += cappedDeltaTime;
+		base.transform.Rotate(rotation * multiplier * curve.Evaluate(counter) * cappedDeltaTime * 60f, Space.Self);
 		base.transform.localScale = Vector3.one * scaleCurve.Evaluate(counter);
 	}
 }
