@@ -15,15 +15,15 @@ namespace TABG
 			{
 				return;
 			}
-			float d = Mathf.Clamp(Time.deltaTime, 0f, 0.02f);
+			float cappedDeltaTime = Mathf.Clamp(Time.deltaTime, 0f, 0.02f);
 			if (this.counter < this.usedCurve.keys[this.usedCurve.length - 1].time)
 			{
-				float num = this.usedCurve.Evaluate(this.counter);
-				this.counter += d;
-				this.deltaValue = num - this.lastValue;
-				this.lastValue = num;
-				this.xRotation.Rotate(Vector3.up * d * this.xRecoil * this.deltaValue, Space.World);
-				this.mouseY.rotation += d * this.yRecoil * this.deltaValue;
+				float curveValue = this.usedCurve.Evaluate(this.counter);
+				this.counter += cappedDeltaTime;
+				this.deltaValue = curveValue - this.lastValue;
+				this.lastValue = curveValue;
+				this.xRotation.Rotate(Vector3.up * cappedDeltaTime * this.xRecoil * this.deltaValue, Space.World);
+				this.mouseY.rotation += cappedDeltaTime * this.yRecoil * this.deltaValue;
 			}
 		}
 
