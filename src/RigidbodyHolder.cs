@@ -34,10 +34,10 @@ public class RigidbodyHolder : MonoBehaviour
 
 	private void Awake()
 	{
-		List<Rigidbody> list = new List<Rigidbody>();
-		GetComponentsInChildren(list);
-		Predicate<Rigidbody> match = (Rigidbody p) => p.GetComponent<Pickup>() == null;
-		m_initialRigList = new List<Rigidbody>(list.FindAll(match));
+		List<Rigidbody> childRigs = new List<Rigidbody>();
+		GetComponentsInChildren(childRigs);
+		Predicate<Rigidbody> isNotPickup = (Rigidbody p) => p.GetComponent<Pickup>() == null;
+		m_initialRigList = new List<Rigidbody>(childRigs.FindAll(isNotPickup));
 		for (int i = 0; i < m_initialRigList.Count; i++)
 		{
 			m_initialDragHandlerList.Add(m_initialRigList[i].GetComponent<DragHandler>());
