@@ -80,9 +80,9 @@ public class RigidbodyHolder : MonoBehaviour
 				m_allDragHandlers.Add(m_initialDragHandlerList[i]);
 			}
 		}
-		if ((bool)weapons)
+		if (weapons)
 		{
-			if ((bool)weapons.leftWeapon && (bool)weapons.leftWeapon.rig)
+			if (weapons.leftWeapon && weapons.leftWeapon.rig)
 			{
 				m_allRigs.Add(weapons.leftWeapon.rig);
 				m_allDragHandlers.Add(weapons.leftWeapon.rig.GetComponent<DragHandler>());
@@ -91,7 +91,7 @@ public class RigidbodyHolder : MonoBehaviour
 					m_lastFrameWeaponState = true;
 				}
 			}
-			if ((bool)weapons.rightWeapon && (bool)weapons.rightWeapon.rig)
+			if (weapons.rightWeapon && weapons.rightWeapon.rig)
 			{
 				m_allRigs.Add(weapons.rightWeapon.rig);
 				m_allDragHandlers.Add(weapons.rightWeapon.rig.GetComponent<DragHandler>());
