@@ -22,8 +22,8 @@ public class RaycastTrail : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 vector = base.transform.position - lastPosition;
-		Ray ray = new Ray(lastPosition, vector);
+		Vector3 movement = base.transform.position - lastPosition;
+		Ray ray = new Ray(lastPosition, movement);
 		Physics.Raycast(ray, out RaycastHit hitInfo, Vector3.Distance(base.transform.position, lastPosition), (int)mask);
 		if ((bool)hitInfo.collider)
 		{
