@@ -8,11 +8,11 @@ public class RandomizeRotation : MonoBehaviour
 
 	private void Start()
 	{
-		float num = Random.Range(0f - spread, spread);
+		float angle = Random.Range(0f - spread, spread);
 		if (normalized)
 		{
-			num = ((!(num > 0f)) ? (-1f * spread) : (1f * spread));
+			angle = ((!(angle > 0f)) ? (-1f * spread) : (1f * spread));
 		}
-		base.transform.Rotate(Random.insideUnitSphere.normalized, num);
+		base.transform.Rotate(Random.insideUnitSphere.normalized, angle);
 	}
 }
