@@ -35,9 +35,9 @@ public class Gravity : MonoBehaviour
 			{
 				if (this.m_rigidbodies[i])
 				{
-					float num = Mathf.Clamp(this.m_rigidbodies[i].drag / 7f, 1f, 2f);
-					num *= this.gravityMultiplier * this.standingData.sinceGrounded * this.scalingGravity;
-					this.m_rigidbodies[i].AddForce(Vector3.down * num, ForceMode.Acceleration);
+					float gravityStrength = Mathf.Clamp(this.m_rigidbodies[i].drag / 7f, 1f, 2f);
+					gravityStrength *= this.gravityMultiplier * this.standingData.sinceGrounded * this.scalingGravity;
+					this.m_rigidbodies[i].AddForce(Vector3.down * gravityStrength, ForceMode.Acceleration);
 				}
 			}
 		}
