@@ -24,7 +24,7 @@ public class VisualEffects : MonoBehaviour
 		{
 			stunEffect.Stun(strength);
 		}
-		if (id == 3 && (bool)fadeToBlack)
+		if (id == 3 && fadeToBlack)
 		{
 			fadeToBlack.Play();
 		}
