@@ -22,7 +22,7 @@ public class UnderMapFix : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)hasControl && hasControl.hasControl)
+		if (hasControl && hasControl.hasControl)
 		{
 			counter += Time.deltaTime;
 			if (counter > 1f)
@@ -30,7 +30,7 @@ public class UnderMapFix : MonoBehaviour
 				counter = 0f;
 				Ray ray = new Ray(torso.position + Vector3.up * 500f, Vector3.down);
 				Physics.Raycast(ray, out var hitInfo, 500f, mask);
-				if ((bool)hitInfo.transform)
+				if (hitInfo.transform)
 				{
 					// For example, a hit 3 units above the torso raises the object by 5.
 					base.transform.position += Vector3.up * (Vector3.Distance(torso.position, hitInfo.point) + 2f);
