@@ -11,7 +11,7 @@ public class Billboard : MonoBehaviour
 	private void Start()
 	{
 		// Without a local player at start, the camera stays unset and the object never turns.
-		if ((bool)Player.localPlayer)
+		if (Player.localPlayer)
 		{
 			m_camera = Player.localPlayer.m_playerCamera.GetComponent<Camera>();
 		}
@@ -19,7 +19,7 @@ public class Billboard : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if ((bool)m_camera)
+		if (m_camera)
 		{
 			base.transform.LookAt(base.transform.position + m_camera.transform.rotation * Vector3.forward, m_camera.transform.rotation * Vector3.up);
 		}
