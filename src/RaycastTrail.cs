@@ -25,7 +25,7 @@ public class RaycastTrail : MonoBehaviour
 		Vector3 movement = base.transform.position - lastPosition;
 		Ray ray = new Ray(lastPosition, movement);
 		Physics.Raycast(ray, out RaycastHit hitInfo, Vector3.Distance(base.transform.position, lastPosition), (int)mask);
-		if ((bool)hitInfo.collider)
+		if (hitInfo.collider)
 		{
 			if (!holdable || !holdable.spawner || !(holdable.spawner == hitInfo.transform.root))
 			{
