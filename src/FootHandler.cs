@@ -20,14 +20,14 @@ public class FootHandler : MonoBehaviour
 	// Token: 0x060018BA RID: 6330 RVA: 0x000DFB3C File Offset: 0x000DDD3C
 	private void Update()
 	{
-		float num = Mathf.Abs(this.torso.position.x - base.transform.position.x) + Mathf.Abs(this.torso.position.z - base.transform.position.z);
+		float flatDistanceToTorso = Mathf.Abs(this.torso.position.x - base.transform.position.x) + Mathf.Abs(this.torso.position.z - base.transform.position.z);
 		if (this.rot.hipCorrectionAmount > 30f || (this.anim && this.anim.isLeft != this.handler.isLeft))
 		{
 			this.SetFoot(false);
 		}
 		else if (this.animHandler.animationState == 0)
 		{
-			if (num > 0.1f || this.rotationDif.magnitude > 15f)
+			if (flatDistanceToTorso > 0.1f || this.rotationDif.magnitude > 15f)
 			{
 				this.SetFoot(false);
 			}
