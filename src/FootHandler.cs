@@ -12,8 +12,8 @@ public class FootHandler : MonoBehaviour
 		this.rig = base.GetComponent<Rigidbody>();
 		this.footMaterial = this.collider.material;
 		this.torso = base.transform.root.GetComponentInChildren<Torso>().transform;
-		this.rot = base.transform.root.GetComponent<RotationHandler>();
-		this.handler = base.transform.root.GetComponent<StepHandler>();
+		this.rotationHandler = base.transform.root.GetComponent<RotationHandler>();
+		this.stepHandler = base.transform.root.GetComponent<StepHandler>();
 		this.anim = base.GetComponentInChildren<AnimationObject>();
 	}
 
@@ -21,7 +21,7 @@ public class FootHandler : MonoBehaviour
 	private void Update()
 	{
 		float flatDistanceToTorso = Mathf.Abs(this.torso.position.x - base.transform.position.x) + Mathf.Abs(this.torso.position.z - base.transform.position.z);
-		if (this.rot.hipCorrectionAmount > 30f || (this.anim && this.anim.isLeft != this.handler.isLeft))
+		if (this.rotationHandler.hipCorrectionAmount > 30f || (this.anim && this.anim.isLeft != this.stepHandler.isLeft))
 		{
 			this.SetFoot(false);
 		}
@@ -81,7 +81,7 @@ public class FootHandler : MonoBehaviour
 	private Rigidbody rig;
 
 	// Token: 0x04001835 RID: 6197
-	private RotationHandler rot;
+	private RotationHandler rotationHandler;
 
 	// Token: 0x04001836 RID: 6198
 	private Vector3 rotationDif;
@@ -90,5 +90,5 @@ public class FootHandler : MonoBehaviour
 	private AnimationObject anim;
 
 	// Token: 0x04001838 RID: 6200
-	private StepHandler handler;
+	private StepHandler stepHandler;
 }
