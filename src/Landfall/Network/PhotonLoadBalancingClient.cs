@@ -61,20 +61,20 @@ namespace Landfall.Network
 
         public bool CreateRoom(MatchmakingSettings settings)
         {
-            bool flag;
+            bool requestSent;
             Hashtable customRoomProperties = new Hashtable(2);
             customRoomProperties.Add(TABGKeys.MATCHMODE_KEY, (byte)settings.MatchMode);
             customRoomProperties.Add(TABGKeys.GAMEMODE_KEY, (byte)settings.GameMode);
-            Hashtable h2 = customRoomProperties;
+            Hashtable roomProperties = customRoomProperties;
             RoomOptions roomOptions = new RoomOptions
             {
                 MaxPlayers = 0,
                 CustomRoomProperties = customRoomProperties,
                 CustomRoomPropertiesForLobby = new[] { TABGKeys.MATCHMODE_KEY, TABGKeys.GAMEMODE_KEY }
             };
-            flag = base.OpCreateRoom(null, roomOptions, TypedLobby.Default, null);
-            Debug.Log("Creating Room: Sent Status: " + (flag ? "SUCCESS" : "FAILURE") + " HASH: " + h2[TABGKeys.MATCHMODE_KEY]);
-            return flag;
+            requestSent = base.OpCreateRoom(null, roomOptions, TypedLobby.Default, null);
+            Debug.Log("Creating Room: Sent Status: " + (requestSent ? "SUCCESS" : "FAILURE") + " HASH: " + roomProperties[TABGKeys.MATCHMODE_KEY]);
+            return requestSent;
         }
 
         public void TryJoinRandomRoom(MatchMode searchMode)
@@ -146,18 +146,18 @@ namespace Landfall.Network
                             RoomInfoList = new Dictionary<string, RoomInfo>();
                             Debug.Log("Made new RoomInfoList: ");
                         }
-                        Hashtable h35 = (Hashtable)networkEvent[222];
-                        foreach (string k in h35.Keys)
+                        Hashtable gameList = (Hashtable)networkEvent[222];
+                        foreach (string k in gameList.Keys)
                         {
-                            RoomInfo info2 = new RoomInfo(k, (Hashtable)h35[k]);
-                            if (info2.removedFromList)
+                            RoomInfo roomInfo = new RoomInfo(k, (Hashtable)gameList[k]);
+                            if (roomInfo.removedFromList)
                             {
                                 base.RoomInfoList.Remove(k);
                                 Debug.Log("RoomInfoList Update: Removed GameName: " + k);
                             }
                             else
                             {
-                                RoomInfoList[k] = info2;
+                                RoomInfoList[k] = roomInfo;
                             }
                         }
                         break;
@@ -428,9 +428,9 @@ namespace Landfall.Network
                     returnCode = operationResponse.ReturnCode;
                     if (returnCode == 0)
                     {
-                        foreach (TypedLobbyInfo info2 in base.LobbyStatistics)
+                        foreach (TypedLobbyInfo lobbyInfo in base.LobbyStatistics)
                         {
-                            Debug.Log("Game Server: " + info2.Name + " Room Count: " + info2.RoomCount + " Players: " + info2.PlayerCount);
+                            Debug.Log("Game Server: " + lobbyInfo.Name + " Room Count: " + lobbyInfo.RoomCount + " Players: " + lobbyInfo.PlayerCount);
                         }
                         Debug.Log("Created Room: " + this.GameServerAddress + " Master: " + this.MasterServerAddress + "RoomName: " + CurrentRoom.Name);
                         this.m_ServerConnector.RequestInit();
@@ -475,15 +475,15 @@ namespace Landfall.Network
                             {
                                 Debug.LogError("Joinrandom room failed but there are rooms?");
                                 int roomId = 1;
-                                foreach (KeyValuePair<string, RoomInfo> info3 in RoomInfoList)
+                                foreach (KeyValuePair<string, RoomInfo> roomEntry in RoomInfoList)
                                 {
-                                    Debug.Log(roomId + " Rooms free: " + info3.Key + " : " + info3.Value.ToStringFull());
+                                    Debug.Log(roomId + " Rooms free: " + roomEntry.Key + " : " + roomEntry.Value.ToStringFull());
                                     string[] teamMates = this.m_ServerConnector.GetTeamMates();
                                     int teamSize = (teamMates.Length != 0) ? teamMates.Length : 1;
-                                    int freePlayerSpace = 40 - info3.Value.PlayerCount;
+                                    int freePlayerSpace = 40 - roomEntry.Value.PlayerCount;
                                     if (freePlayerSpace >= teamSize)
                                     {
-                                        this.JoinRoom(info3.Key, teamMates);
+                                        this.JoinRoom(roomEntry.Key, teamMates);
                                         return;
                                     }
                                     roomId++;
