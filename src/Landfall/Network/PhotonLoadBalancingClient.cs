@@ -146,7 +146,7 @@ namespace Landfall.Network
                             RoomInfoList = new Dictionary<string, RoomInfo>();
                             Debug.Log("Made new RoomInfoList: ");
                         }
-                        Hashtable gameList = (Hashtable)networkEvent[222];
+                        Hashtable gameList = (Hashtable)networkEvent[ParameterCode.GameList];
                         foreach (string k in gameList.Keys)
                         {
                             RoomInfo roomInfo = new RoomInfo(k, (Hashtable)gameList[k]);
