@@ -1076,14 +1076,12 @@ namespace Landfall.Network
             string requester = string.Empty;
             string intended = string.Empty;
 
-            bool r = data.Parameters.ContainsKey((byte) 14);
-            if (r)
+            if (data.Parameters.ContainsKey((byte) 14))
             {
                 requester = (string) data.Parameters[(byte) 14];
             }
 
-            bool i = data.Parameters.ContainsKey((byte) 15);
-            if (i)
+            if (data.Parameters.ContainsKey((byte) 15))
             {
                 intended = (string) data.Parameters[(byte) 15];
             }
