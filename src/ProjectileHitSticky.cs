@@ -21,7 +21,7 @@ public class ProjectileHitSticky : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		if ((bool)stuckTransform)
+		if (stuckTransform)
 		{
 			base.transform.position = stuckTransform.TransformPoint(stuckPos);
 			base.transform.rotation = Quaternion.LookRotation(stuckTransform.TransformDirection(stuckRot));
