@@ -16,12 +16,12 @@ public class Raycast : MonoBehaviour
 	private void LateUpdate()
 	{
 		Ray ray = new Ray(base.transform.position, Vector3.down);
-		RaycastHit raycastHit;
-		Physics.Raycast(ray, out raycastHit, 5000f, this.mask);
-		if (raycastHit.transform)
+		RaycastHit groundHit;
+		Physics.Raycast(ray, out groundHit, 5000f, this.mask);
+		if (groundHit.transform)
 		{
-			this.groundHeight = raycastHit.point.y + this.offset;
-			this.normal = raycastHit.normal;
+			this.groundHeight = groundHit.point.y + this.offset;
+			this.normal = groundHit.normal;
 			return;
 		}
 		// With no hit, a fixed height of 120 plus offset is used, and normal keeps its last value.
