@@ -298,7 +298,7 @@ public class Inventory
         if (equipSlot == Pickup.EquipSlots.None)
         {
             int j = items[index].m_quanitity;
-            for (int i = j - 1; i >= j - amount; i--)
+            for (int i = j - 1, removed = 0; removed < amount; i--, removed++)
             {
                 try
                 {
@@ -580,7 +580,7 @@ public class Inventory
 
             if(slotToEquip == Pickup.EquipSlots.None) {
                 slotToEquip = GetEquipSlot(pickup.equipSlots, allEquipedSlots);
-                if(slotToEquip != Pickup.EquipSlots.None && slotToEquip == Pickup.EquipSlots.WeaponSlot01) {
+                if(slotToEquip != Pickup.EquipSlots.None && slotToEquip == Pickup.EquipSlots.WeaponSlot01 && (allEquipedSlots & Pickup.EquipSlots.WeaponSlot02) == 0) {
                     slotToEquip = GetEquipSlot(Pickup.EquipSlots.WeaponSlot02, allEquipedSlots);
                 }
             }

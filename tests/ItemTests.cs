@@ -223,6 +223,10 @@ namespace Tests
             Assert.InRange(Alpha(Run("look DualWieldBG").Single()), 0.2f, 0.4f);
             Do("click DualWield", "step 20");
             Assert.InRange(Alpha(Run("look DualWieldBG").Single()), 0.9f, 1f);
+            // With the revolvers in slots 3 and 2, the bat (slots 1 to 3, preferring 3) goes into the free first slot.
+            Do("key Tab");
+            PickUp("Bat");
+            Assert.Equal(ItemPrefabs.Bat, Bag.GetEquipmentInSlot(Pickup.EquipSlots.WeaponSlot01).m_itemIndex);
         }
 
         [Fact]

@@ -39,12 +39,15 @@ namespace Tests
         }
 
         // T1: with the default options, layer 2 is picked with its number key and a bush sprayed ahead
-        // lands, stops on the ground's friction within reach and roots: it stays put, its center lower than
-        // its half size (0.25 a unit of scale) above the ground (it sank); the right button aimed at it erases it.
+        // lands keeping the drag set at spawn, stops on the ground's friction within reach and roots: it stays
+        // put, its center lower than its half size (0.25 a unit of scale) above the ground (it sank); the right
+        // button aimed at it erases it.
         [Fact]
         public void SandboxSpraysSettlesAndErasesProps()
         {
-            Do("load Sandbox", "key 2", "mousebutton 0", "step 120");
+            Do("load Sandbox", "key 2", "mousebutton 0", "step 70");
+            Assert.Equal(0.3f, Pds.Instance.allObjects[0].GetComponent<Rigidbody>().drag);
+            Do("step 50");
             string settled = Run("look Bush(Clone)")[0];
             Do("step 120");
             Assert.Equal(settled, Run("look Bush(Clone)")[0]);

@@ -44,6 +44,8 @@ namespace Tests
         {
             Run("key D 10");
             Assert.Equal(8f, Rot("Turret").y, 1);
+            Run("key W 10");
+            Assert.Equal(8f, Rot("Turret").x, 0);
         }
 
         // A click at the screen's corner places the target 1.5 above the ground; the average sits at its hands'

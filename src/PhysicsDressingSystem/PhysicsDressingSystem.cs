@@ -103,6 +103,7 @@ namespace PhysicsDressingSystem
             {
                 r.drag = PDSOptions.objectDrag * 0.3f;
                 r.angularDrag = PDSOptions.objectDrag * 0.3f;
+                col.targetDrag = r.drag;
             }
 
             MeshCollider[] cols = spawnedObj.GetComponentsInChildren<MeshCollider>();
